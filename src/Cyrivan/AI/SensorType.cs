@@ -1,0 +1,12 @@
+namespace Cyrivan.AI
+{
+    /// <summary>
+    /// The default value, 0, is Sight.
+    /// </summary>
+    public enum SensorType
+    {
+        Sight,
+        Hear,
+        Smell,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Cyrivan.AchievementNs
+{
+    /// <summary>
+    /// Max counts the ids; new achievements go before it.
+    /// </summary>
+    public enum AchievementId
+    {
+        Test,
+        Test1,
+
+        Max
+    }
+}

@@ -1,0 +1,13 @@
+namespace Cyrivan.Festival.SnowBallFight
+{
+    /// <summary>
+    /// None means not taking part.
+    /// </summary>
+    public enum EBehaveType
+    {
+        None,
+
+        Audience,
+        Player,
+    }
+}

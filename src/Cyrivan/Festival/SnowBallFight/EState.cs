@@ -1,0 +1,11 @@
+namespace Cyrivan.Festival.SnowBallFight
+{
+    public enum EState
+    {
+        None,
+        Preparing,
+        Running,
+        Ending,
+        Finish
+    }
+}

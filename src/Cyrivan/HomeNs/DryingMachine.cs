@@ -1,0 +1,193 @@
+using Cyrivan.FarmNs;
+using Cyrivan.ItemSystem;
+using Cyrivan.ModuleNs;
+using Cyrivan.InputSolutionNs;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using System.Linq;
+
+namespace Cyrivan.HomeNs
+{
+    public class DryingMachine : BaseMachine
+    {
+        public DryingMachine() : base() { }
+
+        #region Public Management
+        /// <summary>
+        /// Fixed item type that identifies this machine as a drying rack among farm items.
+        /// </summary>
+        public FarmNormalItemType farmNormalItemType { get { return FarmNormalItemType.DryingMachine; } }
+
+        public CookMachineData Machine { get; private set; }
+        #endregion
+
+        #region Private Management
+        /// <summary>
+        /// Game-clock minutes since the zero game date at the last update; zero means no baseline
+        /// yet.
+        /// </summary>
+        private double runningTime;
+        private double lastTime;
+
+        /// <summary>
+        /// Item id to remaining drying minutes; each inserted item adds 10 minutes.
+        /// </summary>
+        private Dictionary<int, float> dryingMats = new Dictionary<int, float>();
+        /// <summary>
+        /// Item id to count of finished items waiting to be collected.
+        /// </summary>
+        private Dictionary<int, int> dryedMats = new Dictionary<int, int>();
+
+        /// <summary>
+        /// Cached key snapshot so entries can be changed while iterating; rebuilt only when the
+        /// count differs.
+        /// </summary>
+        private int[] keys = new int[8];
+        #endregion
+
+        #region Unit Interface
+        protected override void OnSerialize(BinaryWriter w)
+        {
+            base.OnSerialize(w);
+            w.Write(Machine.working);
+        }
+
+        /// <summary>
+        /// Machine data must exist before the saved working flag is written into it, so OnInit runs
+        /// first.
+        /// </summary>
+        protected override void OnDeserialize(BinaryReader r)
+        {
+            base.OnDeserialize(r);
+            // Reloads the machine stats from the database, which also drops any in-memory drying
+            // progress.
+            OnInit();
+            Machine.working = r.ReadBoolean();
+        }
+
+        protected override void OnInit()
+        {
+            base.OnInit();
+
+            Machine = DryingMachineData.GetMachineData(SystemId);
+            Machine.machineId = MachineId;
+        }
+
+        protected override void OnTerminate()
+        {
+            base.OnTerminate();
+            Debug.Log("Recycle Cook Mat");
+        }
+
+        protected override void OnUpdate()
+        {
+            base.OnUpdate();
+
+            if (!Machine.working)
+                return;
+
+            // The first update after starting only records the clock, so time spent idle is never
+            // counted as drying time.
+            if (lastTime == 0)
+            {
+                lastTime = runningTime = (Module<TimeManager>.Self.DateTime - new Fenbemex.GameDateTime()).TotalMinutes;
+                return;
+            }
+
+            // Delta is in game minutes, e.g. 30 minutes of game time removes 30 from every item's
+            // remaining time.
+            runningTime = (Module<TimeManager>.Self.DateTime - new Fenbemex.GameDateTime()).TotalMinutes;
+
+            if (Machine.Power == FarmMachineData.PowerType.Fuel)
+                UpdateMats((float)(runningTime - lastTime));
+            lastTime = runningTime;
+        }
+
+        public override void AddMat(int id)
+        {
+            // Each insert adds a flat 10 minutes per item, e.g. three of the same item queue 30
+            // minutes.
+            Debug.Log("Dry Machine Add Mat " + id + "\t 暂时写死10秒");
+            
+            // Resetting lastTime makes the next update start a fresh baseline instead of applying
+            // a large gap.
+            if (dryedMats.Count == 0)
+                lastTime = 0;
+            if (dryingMats.ContainsKey(id))
+                dryingMats[id] += 10;
+            else
+                dryingMats[id] = 10;
+         
+            if (CheckHasNeedDryingMats()) Machine.working = true;
+        }
+
+        private void UpdateMats(float deltaTime)
+        {
+            bool stop = false;
+
+            // Rebuilds the key snapshot whenever the number of drying entries changes.
+            if (keys.Length != dryingMats.Count)
+                keys = dryingMats.Keys.ToArray();
+
+            foreach (var k in keys)
+            {
+                // A value that is not a multiple of 10 means an item is part way through its
+                // 10-minute cycle.
+                bool lastReadly = dryingMats[k] % 10 != 0;
+
+                Debug.Log(dryingMats[k] + "/" + deltaTime);
+                dryingMats[k] = Mathf.Clamp(dryingMats[k] - deltaTime, 0, float.MaxValue);
+
+                // Crossing back onto a multiple of 10, e.g. 15 to 10 or 5 to 0, marks one item
+                // finished.
+                var readly = dryingMats[k] % 10 == 0;
+                if (lastReadly && readly)
+                {
+                    Debug.LogError("晾干完成 " + k);
+                    if (dryedMats.ContainsKey(k))
+                        dryedMats[k]++;
+                    else
+                        dryedMats.Add(k, 1);
+
+                    // Entries are removed only once fully drained, so remaining queued items keep
+                    // drying.
+                    if (dryingMats[k] <= 0)
+                        dryingMats.Remove(k);
+
+                    if (OnNeedFresh != null)
+                        OnNeedFresh();
+
+                    stop = true;
+                }
+            }
+
+            // Stops only after something finished this tick and nothing is left to dry.
+            if (stop && !CheckHasNeedDryingMats())
+                Machine.working = false;
+        }
+        #endregion
+
+        #region Machine Management
+        public bool CheckHasNeedDryingMats()
+        {
+            return dryingMats.Count > 0;
+        }
+
+        public bool CheckHasDryedMats()
+        {
+            return dryedMats.Count > 0;
+        }
+
+        /// <summary>
+        /// Moves every finished item into the player's bag, then empties the finished list.
+        /// </summary>
+        public void ClearDriedMats()
+        {
+            foreach (var d in dryedMats)
+                Module<Player>.Self.bag.AddItem(d.Key, d.Value, true, AddItemMode.Default);
+            dryedMats.Clear();
+        }
+        #endregion
+    }
+}

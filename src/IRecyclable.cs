@@ -1,0 +1,7 @@
+public interface IRecyclable
+{
+    /// <summary>
+    /// Hook for an object being returned for reuse.
+    /// </summary>
+    void OnRecycle();
+}
