@@ -35,6 +35,12 @@ public class Config
     }
 
 
+    static public string RedmineHost
+    {
+        // Issue tracker for crash reports; REDMINE_HOST names it, else the stand-in on this machine.
+        get { return System.Environment.GetEnvironmentVariable("REDMINE_HOST") ?? "http://127.0.0.1:3000/redmine"; }
+    }
+
     static private string UserDocPath
     {
         get { return System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyDocuments); }

@@ -53,7 +53,7 @@ public class SearchProjectIdFromHostedRedmine : MonoBehaviour
 
     string Get(int offset, int limit)
     {
-        string url = string.Format("http://www.hostedredmine.com/projects.xml?offset={0}&limit={1}", offset, limit);
+        string url = string.Format(Config.RedmineHost + "/projects.xml?offset={0}&limit={1}", offset, limit);
         Debug.Log(url);
         Uri baseUri = new Uri(url);
 

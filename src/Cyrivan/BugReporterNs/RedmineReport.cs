@@ -15,7 +15,7 @@ namespace Cyrivan.BugReporterNs
     // https://github.com/zapadi/redmine-net-api/wiki/Create
     public class RedmineReport
     {
-        private const string Host = "http://203.0.113.10/redmine";
+        private static string Host { get { return Config.RedmineHost; } }
         private const string ApiKey = "YOUR_REDMINE_API_KEY";
         private const int ProjectId = 1;
         private const int AssignedToId = 6;
