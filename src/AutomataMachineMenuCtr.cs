@@ -16,7 +16,7 @@ using Cyrivan.MessageSystem;
 using Cyrivan.CompoundSystem;
 using Cyrivan.HomeNs;
 using Cyrivan.UISystemNs.Grid;
-using Tweener;
+using TweenerLib;
 
 /// <summary>
 /// Menu controller for one automata machine: lists craftable recipes for the machine's plug type,

@@ -7,6 +7,7 @@ using Cyrivan.OptionNs;
 using UnityEngine;
 using UnityEngine.Audio;
 using WhiteCat.Tween;
+using Tweener = TweenerLib;
 
 namespace Cyrivan.AudioNs
 {

@@ -8,6 +8,7 @@ using Cyrivan.ModuleNs;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
+using Tweener = TweenerLib;
 
 namespace Cyrivan.UISystemNs
 {

@@ -13,7 +13,7 @@ using TMPro;
 using Cyrivan.ItemDropNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.InputSolutionNs;
-using Tweener;
+using Tweener = TweenerLib;
 using Cyrivan.MessageSystem;
 
 namespace Cyrivan.UISystemNs
