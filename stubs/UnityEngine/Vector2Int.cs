@@ -1,0 +1,32 @@
+// Stand-in for Unity's Vector2Int: a 2D integer vector.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public partial struct Vector2Int : IEquatable<Vector2Int>
+    {
+        public int x;
+        public int y;
+
+        public Vector2Int(int x, int y)
+        {
+            this.x = x;
+            this.y = y;
+        }
+
+        public static Vector2Int zero { get { return new Vector2Int(0, 0); } }
+        public static Vector2Int one { get { return new Vector2Int(1, 1); } }
+
+        public static Vector2Int operator +(Vector2Int a, Vector2Int b) { return new Vector2Int(a.x + b.x, a.y + b.y); }
+        public static Vector2Int operator -(Vector2Int a, Vector2Int b) { return new Vector2Int(a.x - b.x, a.y - b.y); }
+        public static bool operator ==(Vector2Int a, Vector2Int b) { return a.x == b.x && a.y == b.y; }
+        public static bool operator !=(Vector2Int a, Vector2Int b) { return !(a == b); }
+        public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
+
+        public bool Equals(Vector2Int other) { return this == other; }
+        public override bool Equals(object other) { return other is Vector2Int && Equals((Vector2Int)other); }
+        public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+        public override string ToString() { return "(" + x + ", " + y + ")"; }
+    }
+}
