@@ -1,0 +1,31 @@
+// Stand-in for Unity's UnityEngine.EventSystems.EventSystem: no pointer or navigation input
+// reaches it; it keeps the selected object. The enabled one is EventSystem.current.
+namespace UnityEngine.EventSystems
+{
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+
+        public GameObject firstSelectedGameObject { get; set; }
+
+        public GameObject currentSelectedGameObject { get; private set; }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            currentSelectedGameObject = selected;
+        }
+
+        protected virtual void OnEnable()
+        {
+            current = this;
+        }
+
+        protected virtual void OnDisable()
+        {
+            if (current == this)
+            {
+                current = null;
+            }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for Unity's UnityEngine.Serialization.FormerlySerializedAs: an inspector rename marker
+// with no effect here.
+using System;
+
+namespace UnityEngine.Serialization
+{
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class FormerlySerializedAsAttribute : Attribute
+    {
+        public FormerlySerializedAsAttribute(string oldName)
+        {
+            this.oldName = oldName;
+        }
+
+        public string oldName { get; private set; }
+    }
+}

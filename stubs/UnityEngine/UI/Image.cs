@@ -1,0 +1,16 @@
+// Stand-in for Unity's UnityEngine.UI.Image: keeps its sprite; nothing is drawn.
+namespace UnityEngine.UI
+{
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+
+        public void SetNativeSize()
+        {
+            if (sprite != null && rectTransform != null)
+            {
+                rectTransform.sizeDelta = sprite.rect.size;
+            }
+        }
+    }
+}

@@ -1,0 +1,28 @@
+// Stand-in for Unity's UnityEngine.UI.Selectable and its Navigation: keeps whether it is
+// interactable and its navigation links; no input reaches it.
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public struct Navigation
+    {
+        public enum Mode
+        {
+            None = 0,
+            Horizontal = 1,
+            Vertical = 2,
+            Automatic = 3,
+            Explicit = 4
+        }
+
+        public Mode mode;
+        public Selectable selectOnLeft;
+        public Selectable selectOnRight;
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+        public Navigation navigation = new Navigation { mode = Navigation.Mode.Automatic };
+    }
+}
