@@ -11,7 +11,7 @@ namespace Redmine.Net.Api
         private readonly string host;
         private readonly string apiKey;
 
-        public RedmineManager(string host, string apiKey, MimeFormat mimeFormat = MimeFormat.Xml)
+        public RedmineManager(string host, string apiKey)
         {
             this.host = host.TrimEnd('/');
             this.apiKey = apiKey;
