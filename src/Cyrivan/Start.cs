@@ -1,0 +1,26 @@
+using Cyrivan.ModuleNs;
+using Cyrivan.ScenarioNs;
+using UnityEngine;
+
+namespace Cyrivan
+{
+    /// <summary>
+    /// The object of the first scene that sets the game going: the singleton runner, the local
+    /// database, then every module registered (require check and order), loaded and inited.
+    /// </summary>
+    public class Start : MonoBehaviour
+    {
+        void Awake()
+        {
+            SingletonRunner.Launch();
+            gameObject.AddComponent<LoadLocalDb>();
+            ModuleMgr.Instance.Register(new IModule[]
+            {
+                new TimeManager(),
+                new ScenarioModule(),
+            });
+            ModuleMgr.Instance.Load();
+            ModuleMgr.Instance.Init();
+        }
+    }
+}
