@@ -24,7 +24,7 @@ namespace UnityEngine
             this.name = name;
             tag = "Untagged";
             m_IsAsset = EngineLoop.s_AssetScope > 0;
-            m_Transform = (Transform)CreateInstance(typeof(Transform));
+            m_Transform = (Transform)NewInstance(typeof(Transform));
             m_Transform.m_GameObject = this;
             m_Components.Add(m_Transform);
             EngineLoop.Register(this);
@@ -205,7 +205,7 @@ namespace UnityEngine
         internal void ReplaceTransform(Type type)
         {
             Transform old = m_Transform;
-            Transform t = (Transform)CreateInstance(type);
+            Transform t = (Transform)NewInstance(type);
             t.m_GameObject = this;
             t.TakeOver(old);
             m_Components[0] = t;
@@ -238,7 +238,7 @@ namespace UnityEngine
                     }
                 }
             }
-            Component c = (Component)CreateInstance(componentType);
+            Component c = (Component)NewInstance(componentType);
             c.m_GameObject = this;
             m_Components.Add(c);
             EngineLoop.Register(c);
@@ -259,6 +259,19 @@ namespace UnityEngine
             foreach (Component c in m_Components)
             {
                 if (type.IsInstanceOfType(c))
+                {
+                    return c;
+                }
+            }
+            return null;
+        }
+
+        // Finds a component by its class name (without namespace), as Unity's string overload does.
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in m_Components)
+            {
+                if (c.GetType().Name == type)
                 {
                     return c;
                 }

@@ -270,7 +270,7 @@ namespace UnityEngine
             }
             if (sourceGo == null)
             {
-                Object copy = (Object)CreateInstance(original.GetType());
+                Object copy = (Object)NewInstance(original.GetType());
                 Dictionary<object, object> none = new Dictionary<object, object>(ReferenceComparer.Instance);
                 none[original] = copy;
                 CopyFields(original, copy, none, 0);
@@ -327,7 +327,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    cc = (Component)CreateInstance(c.GetType());
+                    cc = (Component)NewInstance(c.GetType());
                     cc.m_GameObject = copy;
                     copy.m_Components.Add(cc);
                     Behaviour b = c as Behaviour;
@@ -347,7 +347,7 @@ namespace UnityEngine
             return copy;
         }
 
-        internal static object CreateInstance(Type type)
+        internal static object NewInstance(Type type)
         {
             try
             {
@@ -487,7 +487,7 @@ namespace UnityEngine
             IDictionary dict = value as IDictionary;
             if (dict != null)
             {
-                IDictionary copy = (IDictionary)CreateInstance(t);
+                IDictionary copy = (IDictionary)NewInstance(t);
                 map[value] = copy;
                 foreach (DictionaryEntry e in dict)
                 {
@@ -498,7 +498,7 @@ namespace UnityEngine
             IList list = value as IList;
             if (list != null && t.IsGenericType)
             {
-                IList copy = (IList)CreateInstance(t);
+                IList copy = (IList)NewInstance(t);
                 map[value] = copy;
                 foreach (object item in list)
                 {
@@ -510,7 +510,7 @@ namespace UnityEngine
             {
                 return value;
             }
-            object obj = CreateInstance(t);
+            object obj = NewInstance(t);
             map[value] = obj;
             CopyFields(value, obj, map, depth);
             return obj;

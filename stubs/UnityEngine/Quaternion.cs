@@ -82,11 +82,6 @@ namespace UnityEngine
             this = LookRotation(view, up);
         }
 
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            this = FromToRotation(fromDirection, toDirection);
-        }
-
         public void ToAngleAxis(out float angle, out Vector3 axis)
         {
             Quaternion q = Normalize(this);
@@ -170,7 +165,7 @@ namespace UnityEngine
 
         static float Wrap(float angle)
         {
-            angle %= 360f;
+            angle = angle % 360f + 0f;
             if (angle < 0f)
             {
                 angle += 360f;

@@ -57,6 +57,21 @@ namespace UnityEngine
             return (int)(minInclusive - NextUInt() % (uint)((long)minInclusive - maxExclusive));
         }
 
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                while (true)
+                {
+                    Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
+                    if (v.sqrMagnitude <= 1f)
+                    {
+                        return v;
+                    }
+                }
+            }
+        }
+
         public static Vector3 insideUnitSphere
         {
             get

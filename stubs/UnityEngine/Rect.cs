@@ -87,11 +87,6 @@ namespace UnityEngine
             return Contains((Vector2)point);
         }
 
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
         public static bool operator ==(Rect lhs, Rect rhs) { return lhs.Equals(rhs); }
         public static bool operator !=(Rect lhs, Rect rhs) { return !lhs.Equals(rhs); }
 

@@ -71,7 +71,7 @@ namespace UnityEngine
                     EngineLoop.s_AssetScope--;
                 }
             }
-            Object obj = (Object)Object.CreateInstance(type);
+            Object obj = (Object)Object.NewInstance(type);
             obj.name = name;
             return obj;
         }

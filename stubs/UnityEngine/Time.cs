@@ -11,7 +11,6 @@ namespace UnityEngine
         internal static float s_UnscaledTime;
         internal static float s_FixedTime;
         internal static float s_SmoothDeltaTime;
-        internal static float s_LevelLoadTime;
         internal static int s_FrameCount;
         internal static bool s_InFixedStep;
 
@@ -22,7 +21,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
         public static float fixedTime { get { return s_FixedTime; } }
         public static float smoothDeltaTime { get { return s_SmoothDeltaTime; } }
-        public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
