@@ -1,5 +1,5 @@
 using Placeable;
-using Cyrivan.DbReader;
+using static Cyrivan.DbReader;
 
 public class PlaceItemData
 {

@@ -1,0 +1,104 @@
+-- The game's local database (Config.CccDataPath/LocalDb.bytes), as SQL. The build runs this file
+-- through sqlite3 into LocalDb.bytes. Every table and column the code reads, each headed by its
+-- reader; lists are text split on the separator the reader names. Rows are the plainest that let
+-- the jobs reading them run; a job that needs more adds its rows here.
+
+-- TextMgr.GetStr: text by id.
+CREATE TABLE Text (id INTEGER PRIMARY KEY, text TEXT);
+INSERT INTO Text VALUES (1001, 'You fell asleep.');
+INSERT INTO Text VALUES (100050, 'Confirm');
+INSERT INTO Text VALUES (100051, 'Cancel');
+INSERT INTO Text VALUES (102987, 'Swing together!');
+INSERT INTO Text VALUES (103078, 'Round {0}');
+
+-- WeatherData.GetWeather (WeatherModule): ID is the season (0 spring .. 3 winter); each week is
+-- "type_weight" entries split on ','; an entry's position is the WeatherState it stands for.
+CREATE TABLE Weather (ID INTEGER, Week1 TEXT, Week2 TEXT, Week3 TEXT, Week4 TEXT);
+INSERT INTO Weather VALUES (0, '0_6,1_2,2_2', '0_6,1_2,2_2', '0_6,1_2,2_2', '0_6,1_2,2_2');
+INSERT INTO Weather VALUES (1, '0_7,1_1,2_2', '0_7,1_1,2_2', '0_7,1_1,2_2', '0_7,1_1,2_2');
+INSERT INTO Weather VALUES (2, '0_5,1_2,2_2,3_1', '0_5,1_2,2_2,3_1', '0_5,1_2,2_2,3_1', '0_5,1_2,2_2,3_1');
+INSERT INTO Weather VALUES (3, '0_4,1_2,2_0,3_1,4_2,5_1', '0_4,1_2,2_0,3_1,4_2,5_1', '0_4,1_2,2_0,3_1,4_2,5_1', '0_4,1_2,2_0,3_1,4_2,5_1');
+
+-- SwingGameData.GetDrawLinePatternById (SwingGameRunner): bubble and dialog ids split on ','.
+CREATE TABLE SwingGame (SwingGame_ID INTEGER, BubbleBegin TEXT, BubbleSecondRound TEXT, DialogEndHappy TEXT, DialogEndUnHappy TEXT,
+    ForceMin REAL, ForceMax REAL, FlyAngle REAL, MatchAngleDelta REAL, MatchTime REAL, GameTime REAL);
+INSERT INTO SwingGame VALUES (1, '1', '2', '3', '4', 10, 50, 75, 7, 5, 120);
+
+-- Place-item data (PlaceItemData; its loader PlaceItemDataMgr, which also looks rows up by name
+-- and group, is not in src yet).
+CREATE TABLE Place_Item (Prefab_Path TEXT, drop_Type INTEGER, Defence REAL, HP_Max REAL, Drop_ID INTEGER, Extra_Type INTEGER,
+    Extra_ID INTEGER, Extra_Rate REAL, Boom_Effect TEXT, Faction_ID INTEGER, Hit_Audio INTEGER, Boom_Audio INTEGER,
+    Extra_DropRate REAL, Extra_DropID INTEGER);
+
+-- FavorConfCreator (FavorManagerConfInfo): tag ids split on ';'; "0" is no dialog or value;
+-- a favor value is "default|tag_gain$tag_gain"; birthday and festival dialogs are five '$' parts.
+CREATE TABLE Gift (Gift_ID INTEGER, TagID_Excellent TEXT, TagID_Like TEXT, TagID_Dislike TEXT, TagID_Hate TEXT,
+    Dialogs_Excellent TEXT, Dialogs_Like TEXT, Dialogs_Dislike TEXT, Dialogs_Hate TEXT, Dialogs_Neutral TEXT,
+    Favor_Excellent TEXT, Favor_Like TEXT, Favor_Dislike TEXT, Favor_Hate TEXT, Favor_Neutral TEXT,
+    Dialogs_Refuse TEXT, Dialogs_Birthday TEXT, Dialogs_Festival TEXT, MaxGiveGift INTEGER, Type INTEGER, CanGift INTEGER);
+INSERT INTO Gift VALUES (1, '0', '0', '0', '0', '0', '0', '0', '0', '0', '10|', '5|', '-2|', '-5|', '1|', '0', '0', '0', 2, 0, 1);
+
+-- NpcInstanceModule (NpcInstanceData): Coordinate and Rotation are "x,y,z". NPC rows come with
+-- the NPC job.
+CREATE TABLE Npc_resource_table (Id INTEGER, Scene_name TEXT, Coordinate TEXT, Rotation TEXT);
+
+-- TrialRandomDungeonRuleData.LoadDataBase (GetOrdinal).
+CREATE TABLE Trial_Dungeon (id INTEGER, description INTEGER, game_rules INTEGER, max_layer TEXT, max_room TEXT, boss_room TEXT,
+    little_monsterId TEXT, boss_Id TEXT, common_chestId INTEGER, best_chestId INTEGER, spend_time INTEGER, reward TEXT,
+    grade TEXT, picture TEXT, life INTEGER);
+INSERT INTO Trial_Dungeon VALUES (1, 0, 0, '1_3', '3_5', 'TrialRandomDungeon/OtherRooms/roomcenter', '1_1', '1_1', 1, 1, 600,
+    '1500000_1', '1_1', '', 3);
+
+-- OrderDishedGameDataLoader (DishesTagDialog, NpcOrderDishesGameInfo): Food_GameMode is
+-- "mode,chance" entries split on ';'.
+CREATE TABLE Food_Dialog (FoodTag_ID INTEGER, FoodTag_Name INTEGER);
+INSERT INTO Food_Dialog VALUES (1, 0);
+INSERT INTO Food_Dialog VALUES (2, 0);
+CREATE TABLE Food_Group (Food_GroupID INTEGER, Food_GameMode TEXT, LikeFood_Tag TEXT, DislikeFood_Tag TEXT, Food_Maximum INTEGER,
+    Food_Minimum INTEGER);
+INSERT INTO Food_Group VALUES (1, '1,1', '1', '2', 3, 1);
+
+-- FarmMachineData.GetMachineData (power, buff and drying machines): Type 1 power, 2 buff;
+-- Time_Max above 0 fuel, 0 wind, -1 grid, below -1 hybrid.
+CREATE TABLE Farm_Machine (ID INTEGER, Type INTEGER, Effect_Working INTEGER, Audio INTEGER, Name INTEGER, Time_Max INTEGER,
+    Load_Number INTEGER, Buff_Coef REAL);
+INSERT INTO Farm_Machine VALUES (1, 1, 0, 0, 0, 0, 1, 1);
+INSERT INTO Farm_Machine VALUES (2, 2, 0, 0, 0, -1, 1, 1.5);
+
+-- FishBowl (FishBowlData), FishFeedItem, FishInFishBowl (FishData): Scale split on ','.
+CREATE TABLE Fish_Jar (ItemId INTEGER, FishAmount REAL, FishAmount_Max REAL);
+INSERT INTO Fish_Jar VALUES (1, 2, 4);
+CREATE TABLE Fish_Food (ItemId INTEGER, HpMax REAL);
+INSERT INTO Fish_Food VALUES (2, 10);
+CREATE TABLE Fish_Att (ItemId INTEGER, HpMax REAL, SurvivalDays REAL, ProductionCycle INTEGER, PrefabPath TEXT, Scale TEXT);
+INSERT INTO Fish_Att VALUES (3, 10, 7, 3, '', '1,1');
+
+-- NpcOrderData, OrganizationOrderData, RequirementData, RequirementGroupData (LoadDataBase,
+-- GetOrdinal): "-1" is no personal requirement; ranges are "min-max"; itemReq is "id_min-max";
+-- level is "level[_rank]"; season and weather are ',' lists or "-1" for any.
+CREATE TABLE order_deliver_npc (deliver_npc INTEGER, orgId INTEGER, Req_Des_Dial TEXT, paper TEXT);
+INSERT INTO order_deliver_npc VALUES (1, 1, '-1', '');
+CREATE TABLE order_deliver_org (orgId INTEGER, orgName INTEGER, Req_Des_NpcDial TEXT, paper TEXT);
+INSERT INTO order_deliver_org VALUES (1, 0, '-1', '');
+CREATE TABLE order_rewards (orderId INTEGER, itemReq TEXT, gold TEXT, exp TEXT, relationship TEXT, workshoppt TEXT, level TEXT,
+    weight INTEGER, deadline INTEGER, season TEXT, weather TEXT);
+INSERT INTO order_rewards VALUES (1, '1500000_1-3', '100-200', '10-20', '1-2', '1-2', '1', 1, 3, '-1', '-1');
+CREATE TABLE req_type (typeId INTEGER, order_Rewards TEXT);
+INSERT INTO req_type VALUES (1, '1');
+
+-- ResearchChoice, ResearchItem (BlueprintResearchManager, GetOrdinal): creation_list is "id_count"
+-- split on ','; require_item "0" or "chance_progress"; item_list "id_count" split on ';'.
+CREATE TABLE research_choice (id INTEGER, cd_count INTEGER, creation_list TEXT);
+INSERT INTO research_choice VALUES (1, 1, '1_1');
+CREATE TABLE research_list (id INTEGER, research_speed TEXT, require_item TEXT, item_list TEXT, start_mail INTEGER, end_mail INTEGER);
+INSERT INTO research_list VALUES (1, '1', '0', '1500000_1', 0, 0);
+
+-- CatchCowRewardMgr (CatchCowRewardData): the row's position is the catch count; each column is
+-- "id,count" entries split on ';'.
+CREATE TABLE GameRewards_CatchCow (Cow TEXT, SmallCow TEXT, Horse TEXT, Sheep TEXT, Common TEXT);
+INSERT INTO GameRewards_CatchCow VALUES ('', '', '', '', '');
+INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', '1500000,1', '1500000,1');
+
+-- VoxelTarget (VoxelTypeInfo).
+CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
+INSERT INTO Voxel_Material VALUES (1, 0, 0, 1, 0);

@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// The game's texts by id, from the "Text" table (id, text), read whole on the first lookup. An
+/// id without a row gives "#" and the id, the form designers write a text id in.
+/// </summary>
+public class TextMgr
+{
+    private static Dictionary<int, string> texts;
+
+    public static string GetStr(int id)
+    {
+        if (texts == null)
+        {
+            texts = new Dictionary<int, string>();
+            SqliteDataReader reader = LocalDb.cur.ReadFullTable("Text");
+            while (reader.Read())
+            {
+                texts[reader.GetInt32(reader.GetOrdinal("id"))] = reader.GetString(reader.GetOrdinal("text"));
+            }
+        }
+        string text;
+        return texts.TryGetValue(id, out text) ? text : "#" + id;
+    }
+}
