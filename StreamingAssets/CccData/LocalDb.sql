@@ -10,6 +10,8 @@ INSERT INTO Text VALUES (100050, 'Confirm');
 INSERT INTO Text VALUES (100051, 'Cancel');
 INSERT INTO Text VALUES (102987, 'Swing together!');
 INSERT INTO Text VALUES (103078, 'Round {0}');
+INSERT INTO Text VALUES (100567, '{0} day');
+INSERT INTO Text VALUES (100568, '{0} days');
 
 -- WeatherData.GetWeather (WeatherModule): ID is the season (0 spring .. 3 winter); each week is
 -- "type_weight" entries split on ','; an entry's position is the WeatherState it stands for.
