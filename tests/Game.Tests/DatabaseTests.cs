@@ -16,7 +16,8 @@ public class DatabaseTests
             dir = Path.GetDirectoryName(dir);
         }
         Application.streamingAssetsPath = Path.Combine(dir, "StreamingAssets");
-        LocalDb.Load();
+        // Opened as the start does it: LoadLocalDb's Awake runs LocalDb.Load().
+        new GameObject("LocalDb").AddComponent<LoadLocalDb>();
     }
 
     [Fact]
