@@ -1,0 +1,9 @@
+namespace Cyrivan.NminiGamesNs
+{
+    /// <summary>
+    /// The result of the current darts round (IdartRule.CurResult).
+    /// </summary>
+    public class DartResult
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Cyrivan.RegionNs
+{
+    /// <summary>
+    /// The region a caster is in (ISkillCastable.SetRegion).
+    /// </summary>
+    public class Region
+    {
+    }
+}
