@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using Object = System.Object;
 
 namespace Fenbemex
 {
@@ -248,9 +249,9 @@ namespace Fenbemex
 				throw new ArgumentOutOfRangeException ("months", "ArgumentOutOfRange_GameDateTimeBadMonths");
 			}
 
-			int year = this.GetDatePart (TimePart.Year, InternalTicks);
-			int month = this.GetDatePart (TimePart.Month, InternalTicks);
-			int day = this.GetDatePart (TimePart.Day, InternalTicks);
+			int year = GetDatePart (TimePart.Year, InternalTicks);
+			int month = GetDatePart (TimePart.Month, InternalTicks);
+			int day = GetDatePart (TimePart.Day, InternalTicks);
 
 			// Works in zero-based months so that the modulo and division give the year carry
 			// directly.
