@@ -1,6 +1,7 @@
 // Stand-in for Unity's Application: the data and save paths (set by the host; by default under the
 // working directory), the player's state, log events, and Quit (which the host's loop watches
 // through EngineLoop.QuitRequested).
+using System;
 using System.IO;
 
 namespace UnityEngine
@@ -86,12 +87,12 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; } = -1;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        internal static void RaiseLog(string condition, LogType type)
         {
             LogCallback handler = logMessageReceived;
             if (handler != null)
             {
-                handler(condition, stackTrace, type);
+                handler(condition, Environment.StackTrace, type);
             }
         }
 

@@ -1,7 +1,7 @@
 // Stand-in for Unity's coroutines: Coroutine, YieldInstruction and the yield instructions
-// (WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil,
-// WaitWhile, CustomYieldInstruction). A coroutine runs to its first yield at once; EngineLoop
-// resumes it when what it yielded is over (null: next frame).
+// (WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame, WaitUntil, CustomYieldInstruction).
+// A coroutine runs to its first yield at once; EngineLoop resumes it when what it yielded is over
+// (null: next frame).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -22,7 +22,6 @@ namespace UnityEngine
         internal enum Phase
         {
             Frame,
-            Fixed,
             EndOfFrame,
             Other
         }
@@ -113,10 +112,6 @@ namespace UnityEngine
             {
                 m_ResumeTime = Time.time + ((WaitForSeconds)instruction).m_Seconds;
             }
-            else if (instruction is WaitForFixedUpdate)
-            {
-                m_Phase = Phase.Fixed;
-            }
             else if (instruction is WaitForEndOfFrame)
             {
                 m_Phase = Phase.EndOfFrame;
@@ -170,10 +165,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -205,21 +196,6 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !m_Predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_Predicate(); }
         }
     }
 

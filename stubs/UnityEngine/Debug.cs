@@ -16,11 +16,6 @@ namespace UnityEngine
 
     public static partial class Debug
     {
-        public static bool isDebugBuild
-        {
-            get { return true; }
-        }
-
         internal static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
@@ -32,7 +27,7 @@ namespace UnityEngine
             {
                 Console.Error.WriteLine(text);
             }
-            Application.RaiseLog(text, Environment.StackTrace, type);
+            Application.RaiseLog(text, type);
         }
 
         public static void Log(object message) { Write(LogType.Log, message); }
@@ -47,22 +42,6 @@ namespace UnityEngine
         public static void LogErrorFormat(Object context, string format, params object[] args) { Write(LogType.Error, string.Format(format, args)); }
         public static void LogException(Exception exception) { Write(LogType.Exception, exception); }
         public static void LogException(Exception exception, Object context) { Write(LogType.Exception, exception); }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, "Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, message);
-            }
-        }
 
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
         {

@@ -1,7 +1,7 @@
 // The stand-in's frame loop (not Unity API): the host calls EngineLoop.Tick(deltaTime) once per
 // frame. A frame runs as Unity's player runs one: advance Time; Start for scripts not yet started;
-// FixedUpdate steps (and WaitForFixedUpdate coroutines); Update; due Invokes; coroutines waiting
-// for a frame or for seconds; LateUpdate; objects whose Destroy is due; end-of-frame coroutines.
+// FixedUpdate steps; Update; due Invokes; coroutines waiting for a frame or for seconds;
+// LateUpdate; objects whose Destroy is due; end-of-frame coroutines.
 using System;
 using System.Collections.Generic;
 
@@ -39,9 +39,6 @@ namespace UnityEngine
 
         // While above zero, new GameObjects are assets (prefabs): outside the scene, no messages.
         internal static int s_AssetScope;
-
-        // Physics or other engine parts may step here, once per fixed step before FixedUpdate.
-        internal static event Action FixedStep;
 
         // Set by Application.Quit; the host stops its loop when it is true.
         public static bool QuitRequested { get; internal set; }
@@ -138,12 +135,7 @@ namespace UnityEngine
                 Time.s_InFixedStep = true;
                 try
                 {
-                    if (FixedStep != null)
-                    {
-                        FixedStep();
-                    }
                     Send("FixedUpdate");
-                    ResumeCoroutines(Coroutine.Phase.Fixed);
                 }
                 finally
                 {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's small core enums: Space, SendMessageOptions, HideFlags, PrimitiveType.
+// Stand-in for Unity's small core enums: Space, HideFlags, PrimitiveType.
 using System;
 
 namespace UnityEngine
@@ -7,12 +7,6 @@ namespace UnityEngine
     {
         World,
         Self
-    }
-
-    public enum SendMessageOptions
-    {
-        RequireReceiver,
-        DontRequireReceiver
     }
 
     [Flags]

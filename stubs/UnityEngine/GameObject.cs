@@ -418,108 +418,6 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>()
-        {
-            return GetComponentsInParent<T>(false);
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            List<T> list = new List<T>();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (includeInactive || t.gameObject.activeInHierarchy)
-                {
-                    list.AddRange(t.gameObject.GetComponents<T>());
-                }
-            }
-            return list.ToArray();
-        }
-
-        public void SendMessage(string methodName)
-        {
-            SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessage(string methodName, SendMessageOptions options)
-        {
-            SendMessage(methodName, null, options);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            bool received = activeInHierarchy && Deliver(methodName, value);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool received = false;
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                if (t.gameObject.activeInHierarchy)
-                {
-                    received |= t.gameObject.Deliver(methodName, value);
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = false;
-            List<GameObject> tree = new List<GameObject>();
-            Collect(tree, false);
-            foreach (GameObject go in tree)
-            {
-                received |= go.Deliver(methodName, parameter);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        bool Deliver(string methodName, object value)
-        {
-            bool received = false;
-            foreach (Component c in m_Components.ToArray())
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && !mb.m_Destroyed)
-                {
-                    received |= mb.ReceiveMessage(methodName, value);
-                }
-            }
-            return received;
-        }
-
         public static GameObject Find(string name)
         {
             bool rooted = name.StartsWith("/");
@@ -543,11 +441,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
         }
 
         public static GameObject FindGameObjectWithTag(string tag)

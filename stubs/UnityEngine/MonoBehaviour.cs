@@ -65,36 +65,6 @@ namespace UnityEngine
             }
         }
 
-        internal bool ReceiveMessage(string name, object value)
-        {
-            for (Type t = GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (m.Name != name || m.ContainsGenericParameters)
-                    {
-                        continue;
-                    }
-                    ParameterInfo[] ps = m.GetParameters();
-                    if (ps.Length > 1 || ps.Length == 1 && value != null && !ps[0].ParameterType.IsInstanceOfType(value))
-                    {
-                        continue;
-                    }
-                    object[] args = ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
-                    try
-                    {
-                        m.Invoke(this, args);
-                    }
-                    catch (TargetInvocationException e)
-                    {
-                        Debug.LogException(e.InnerException ?? e, this);
-                    }
-                    return true;
-                }
-            }
-            return false;
-        }
-
         internal override void OnGameObjectActivated()
         {
             if (!m_Awoken)
@@ -261,16 +231,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             EngineLoop.s_Invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineLoop.s_Invokes.Exists(i => i.owner == this);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.s_Invokes.Exists(i => i.owner == this && i.method == methodName);
         }
 
         public static void print(object message)

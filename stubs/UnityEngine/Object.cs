@@ -162,50 +162,6 @@ namespace UnityEngine
             }
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            return (T)FindObjectOfType(typeof(T));
-        }
-
-        public static Object FindObjectOfType(Type type)
-        {
-            Object[] found = FindObjectsOfType(type);
-            return found.Length > 0 ? found[0] : null;
-        }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            Object[] found = FindObjectsOfType(typeof(T));
-            T[] result = new T[found.Length];
-            Array.Copy(found, result, found.Length);
-            return result;
-        }
-
-        // Objects of the type on active GameObjects in the scene (components, or the GameObjects).
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            List<Object> found = new List<Object>();
-            foreach (GameObject go in EngineLoop.SceneObjects())
-            {
-                if (!go.activeInHierarchy)
-                {
-                    continue;
-                }
-                if (type.IsInstanceOfType(go))
-                {
-                    found.Add(go);
-                }
-                foreach (Component c in go.m_Components)
-                {
-                    if (type.IsInstanceOfType(c))
-                    {
-                        found.Add(c);
-                    }
-                }
-            }
-            return found.ToArray();
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Clone(original, null, false, false, Vector3.zero, Quaternion.identity);

@@ -17,9 +17,7 @@ namespace UnityEngine
         public static float deltaTime { get { return s_InFixedStep ? fixedDeltaTime : s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float time { get { return s_InFixedStep ? s_FixedTime : s_Time; } }
-        public static float unscaledTime { get { return s_UnscaledTime; } }
         public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-        public static float fixedTime { get { return s_FixedTime; } }
         public static float smoothDeltaTime { get { return s_SmoothDeltaTime; } }
         public static int frameCount { get { return s_FrameCount; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;

@@ -18,8 +18,6 @@ namespace UnityEngine
         {
         }
 
-        public bool hasChanged { get; set; }
-
         public Transform parent
         {
             get { return m_Parent; }
@@ -44,19 +42,19 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }
-            set { m_LocalPosition = value; hasChanged = true; }
+            set { m_LocalPosition = value; }
         }
 
         public Quaternion localRotation
         {
             get { return m_LocalRotation; }
-            set { m_LocalRotation = value.normalized; hasChanged = true; }
+            set { m_LocalRotation = value.normalized; }
         }
 
         public Vector3 localScale
         {
             get { return m_LocalScale; }
-            set { m_LocalScale = value; hasChanged = true; }
+            set { m_LocalScale = value; }
         }
 
         public Vector3 position
@@ -191,7 +189,6 @@ namespace UnityEngine
                 Vector3 ps = m_Parent == null ? Vector3.one : m_Parent.lossyScale;
                 localScale = new Vector3(ps.x != 0f ? scale.x / ps.x : scale.x, ps.y != 0f ? scale.y / ps.y : scale.y, ps.z != 0f ? scale.z / ps.z : scale.z);
             }
-            hasChanged = true;
         }
 
         public Transform GetChild(int index)
@@ -235,14 +232,6 @@ namespace UnityEngine
                 }
             }
             return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in m_Children.ToArray())
-            {
-                child.SetParent(null, true);
-            }
         }
 
         // Finds a descendant by name, or by a path of names separated by '/'.
@@ -318,11 +307,6 @@ namespace UnityEngine
         public Vector3 InverseTransformDirection(float x, float y, float z)
         {
             return InverseTransformDirection(new Vector3(x, y, z));
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            return TransformPoint(vector) - TransformPoint(Vector3.zero);
         }
 
         public Vector3 InverseTransformVector(Vector3 vector)

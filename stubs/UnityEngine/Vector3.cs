@@ -141,25 +141,6 @@ namespace UnityEngine
             return current + d / dist * maxDistanceDelta;
         }
 
-        public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta)
-        {
-            float mc = current.magnitude;
-            float mt = target.magnitude;
-            float mag = Mathf.MoveTowards(mc, mt, maxMagnitudeDelta);
-            if (mc < kEpsilon || mt < kEpsilon)
-            {
-                return MoveTowards(current, target, maxMagnitudeDelta);
-            }
-            float angle = Angle(current, target) * Mathf.Deg2Rad;
-            float step = Math.Min(angle, maxRadiansDelta);
-            Vector3 axis = Cross(current, target);
-            if (axis.sqrMagnitude < kEpsilonNormalSqrt)
-            {
-                axis = Cross(current, Math.Abs(current.x) < 0.9f * mc ? right : up);
-            }
-            return Quaternion.AngleAxis(step * Mathf.Rad2Deg, axis) * (current / mc) * mag;
-        }
-
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime)
         {
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, Mathf.Infinity, Time.deltaTime);
@@ -201,12 +182,6 @@ namespace UnityEngine
             return (float)Math.Acos(dot) * Mathf.Rad2Deg;
         }
 
-        public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis)
-        {
-            float angle = Angle(from, to);
-            return Dot(axis, Cross(from, to)) < 0f ? -angle : angle;
-        }
-
         public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
         {
             float sqr = vector.sqrMagnitude;
@@ -230,11 +205,6 @@ namespace UnityEngine
         public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal)
         {
             return vector - Project(vector, planeNormal);
-        }
-
-        public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal)
-        {
-            return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }

@@ -29,7 +29,7 @@ namespace Game.Tests
             Singleton<UpdateMgr>.Instance.Register(hooks);
             Singleton<DestroyMgr>.Instance.Register(hooks);
             SingletonRunner.Launch();
-            SingletonRunner runner = Object.FindObjectOfType<SingletonRunner>();
+            GameObject runner = GameObject.Find("SingletonRunner");
 
             EngineLoop.Tick(0.02f);
             EngineLoop.Tick(0.02f);
