@@ -286,6 +286,7 @@ namespace UnityEngine
                     cc = (Component)NewInstance(c.GetType());
                     cc.m_GameObject = copy;
                     copy.m_Components.Add(cc);
+                    EngineLoop.Register(cc);
                     Behaviour b = c as Behaviour;
                     if (b != null)
                     {
