@@ -1,9 +1,0 @@
-namespace Cyrivan.OverrideDunGenPackage
-{
-    /// <summary>
-    /// A room placed by the dungeon generator.
-    /// </summary>
-    public class OverrideDunGen_Room
-    {
-    }
-}
