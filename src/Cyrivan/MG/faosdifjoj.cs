@@ -153,15 +153,6 @@ namespace Cyrivan.MapNs
 		MAX = 55,
 	}
 }
-namespace Cyrivan.MessageSystem
-{
-	public enum DispatchType
-	{
-		IMME = 0,
-		TIMER = 1,
-		MANUAL = 2,
-	}
-}
 namespace Cyrivan.MiniGameNs
 {
 	public enum QTECode
@@ -322,29 +313,6 @@ namespace Cyrivan.Missions
 	public enum TempRuleType
 	{
 		GiftResult,
-	}
-}
-namespace Cyrivan.ModuleNs
-{
-	public interface IAsyncLoad
-	{
-		float LoadTime();
-
-		void Load();
-	}
-	/// <summary>
-	/// A module first loads through IAsyncLoad, then goes through Init, CustomEvent, Terminate and
-	/// Release.
-	/// </summary>
-	public interface IModule : IAsyncLoad
-	{
-		void Init();
-
-		void CustomEvent(object param);
-
-		void Terminate();
-
-		void Release();
 	}
 }
 namespace Cyrivan.NminiGamesNs
@@ -751,17 +719,6 @@ namespace Cyrivan.ScenarioInfo
 		Pingpong = 1,
 		Loop = 2,
 		Reverse = 3,
-	}
-}
-namespace Cyrivan.ScenarioNs
-{
-	public interface IScenarioObject
-	{
-		void OnScenarioNameChanged(string sceneName);
-
-		void OnPos(Vector3 pos);
-
-		void OnScenarioActivate(bool active);
 	}
 }
 namespace Cyrivan.ScreenMaskNs
