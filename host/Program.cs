@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Concurrent;
-using System.Diagnostics;
+using Stopwatch = System.Diagnostics.Stopwatch;
 using System.IO;
 using System.Threading;
 using UnityEngine;
 
 // The host plays Unity's player: it points the game at the repository's data and a save folder,
 // creates the start object as the first scene would, runs frames in real time and hands every
-// line typed on standard input to the game's debug console. It ends when the input ends.
+// line typed on standard input to the game's debug console. It ends when the input ends or the
+// game quits.
 static class Program
 {
     const float FrameTime = 1f / 30f;
@@ -52,7 +53,7 @@ static class Program
                 Thread.Sleep(wait);
             }
         }
-        while (!lines.IsCompleted);
+        while (!lines.IsCompleted && !EngineLoop.QuitRequested);
     }
 
     static void Command(string line)

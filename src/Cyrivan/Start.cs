@@ -1,5 +1,8 @@
+using Cyrivan.BusNs;
+using Cyrivan.HotAreaNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
+using RensaTia;
 using UnityEngine;
 
 namespace Cyrivan
@@ -18,6 +21,10 @@ namespace Cyrivan
             {
                 new TimeManager(),
                 new ScenarioModule(),
+                new HotAreaModule(),
+                new FavorConfCreator(),
+                new BusMgr(),
+                new CCScriptAssistantMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 
 namespace Cyrivan.ModuleNs
 {
@@ -19,18 +20,16 @@ namespace Cyrivan.ModuleNs
         }
 
         /// <summary>
-        /// Reads the requires of every class in baseType's assembly that implements it. Fails on
-        /// a require cycle.
+        /// Reads the requires of every class that implements baseType, in its assembly and those
+        /// referencing it. Fails on a require cycle.
         /// </summary>
         public bool Init(Type baseType)
         {
             requiredBy.Clear();
             depths.Clear();
             List<Type> types = new List<Type>();
-            foreach (Type t in baseType.Assembly.GetTypes())
+            foreach (Type t in Implementations(baseType))
             {
-                if (!t.IsClass || t.IsAbstract || !baseType.IsAssignableFrom(t))
-                    continue;
                 types.Add(t);
                 Type[] requires = GetRequires(t);
                 if (requires == null)
@@ -54,6 +53,21 @@ namespace Cyrivan.ModuleNs
                     return false;
             }
             return true;
+        }
+
+        private static IEnumerable<Type> Implementations(Type baseType)
+        {
+            string home = baseType.Assembly.FullName;
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.FullName != home && !Array.Exists(assembly.GetReferencedAssemblies(), a => a.FullName == home))
+                    continue;
+                foreach (Type t in assembly.GetTypes())
+                {
+                    if (t.IsClass && !t.IsAbstract && baseType.IsAssignableFrom(t))
+                        yield return t;
+                }
+            }
         }
 
         public int GetDepth(Type type)

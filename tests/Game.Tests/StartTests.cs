@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Cyrivan;
+using Cyrivan.ModuleNs;
+using Fenbemex;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // The game started as the host starts it: the start object of the first scene, then frames.
+    public class StartedGame : IDisposable
+    {
+        public readonly GameObject start;
+
+        public StartedGame()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (!File.Exists(Path.Combine(dir, "Game.csproj")))
+            {
+                dir = Path.GetDirectoryName(dir);
+            }
+            Application.streamingAssetsPath = Path.Combine(dir, "StreamingAssets");
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            start = new GameObject("Start");
+            start.AddComponent<Start>();
+        }
+
+        public void Dispose()
+        {
+            ModuleMgr.Instance.Terminate();
+            ModuleMgr.Instance.Release();
+            SingletonRunner.Terminate();
+            Object.Destroy(start);
+            EngineLoop.Tick(0f);
+            if (Directory.Exists(Application.persistentDataPath))
+            {
+                Directory.Delete(Application.persistentDataPath, true);
+            }
+        }
+
+        public static List<IModule> Registered()
+        {
+            FieldInfo field = typeof(ModuleMgr).GetField("modules", BindingFlags.NonPublic | BindingFlags.Instance);
+            return (List<IModule>)field.GetValue(ModuleMgr.Instance);
+        }
+    }
+
+    public class StartTests
+    {
+        [ModuleRequire(typeof(Middle))]
+        class Top : Module<Top>
+        {
+            protected override void OnLoad() { loads.Add(GetType()); }
+        }
+
+        [ModuleRequire(typeof(Bottom))]
+        class Middle : Module<Middle>
+        {
+            protected override void OnLoad() { loads.Add(GetType()); }
+        }
+
+        class Bottom : Module<Bottom>
+        {
+            protected override void OnLoad() { loads.Add(GetType()); }
+        }
+
+        static List<Type> loads = new List<Type>();
+
+        [Fact]
+        public void StartRegistersEveryModuleOfTheBuildAfterWhatItRequiresAndInitsTheClock()
+        {
+            using (new StartedGame())
+            {
+                List<IModule> modules = StartedGame.Registered();
+                List<Type> types = modules.ConvertAll(m => m.GetType());
+                foreach (Type t in typeof(IModule).Assembly.GetTypes())
+                {
+                    if (t.IsClass && !t.IsAbstract && typeof(IModule).IsAssignableFrom(t))
+                    {
+                        Assert.Contains(t, types);
+                    }
+                }
+                for (int i = 0; i < types.Count; i++)
+                {
+                    foreach (Type required in RequireTree.GetRequires(types[i]) ?? new Type[0])
+                    {
+                        Assert.InRange(types.IndexOf(required), 0, i - 1);
+                    }
+                }
+                Assert.Equal(new GameDateTime(1, 1, 1, 7, 0, 0), TimeManager.Self.DateTime);
+            }
+        }
+
+        [Fact]
+        public void RegisterRefusesAMissingRequireAndLoadsDeepestFirst()
+        {
+            Assert.False(new ModuleMgr().Register(new IModule[] { new Top(), new Middle() }));
+
+            ModuleMgr mgr = new ModuleMgr();
+            Assert.True(mgr.Register(new IModule[] { new Top(), new Middle(), new Bottom() }));
+            loads.Clear();
+            mgr.Load();
+            Assert.Equal(new[] { typeof(Bottom), typeof(Middle), typeof(Top) }, loads);
+        }
+
+        [Fact]
+        public void ClockFlowsWithFramesUnlessStoppedAndForcesSleepAtThree()
+        {
+            using (new StartedGame())
+            {
+                TimeManager clock = TimeManager.Self;
+                int hours = 0;
+                int sleeps = 0;
+                clock.HourChangedEvent += () => hours++;
+                clock.PlayerForceSleepEvent += () => sleeps++;
+
+                // One real second is one game minute.
+                for (int i = 0; i < 90; i++)
+                {
+                    EngineLoop.Tick(1f);
+                }
+                Assert.Equal(new GameDateTime(1, 1, 1, 8, 30, 0), clock.DateTime);
+                Assert.Equal(1, hours);
+
+                BoolTrue pause = new BoolTrue();
+                clock.AddTimeStop(pause);
+                EngineLoop.Tick(1f);
+                Assert.Equal(new GameDateTime(1, 1, 1, 8, 30, 0), clock.DateTime);
+                clock.RemoveTimeStop(pause);
+
+                clock.SetDateTime(new GameDateTime(1, 1, 2, 2, 59, 30), false, TimeManager.JumpingType.Test);
+                Assert.Equal(0, sleeps);
+                EngineLoop.Tick(1f);
+                Assert.Equal(1, sleeps);
+                Assert.Equal(2, hours);
+            }
+        }
+    }
+}
