@@ -39,7 +39,7 @@ namespace UnityEngine
                 return default(T);
             }
             object target = SerializedFields.Create(typeof(T));
-            SerializedFields.Read(target, (Dictionary<string, object>)MiniJson.Parse(json), null);
+            SerializedFields.Read(target, (Dictionary<string, object>)MiniJson.Parse(json), null, false);
             return (T)target;
         }
     }
@@ -196,21 +196,20 @@ namespace UnityEngine
 
         /// <summary>
         /// Sets the serialized fields of target named in json. Fields of Object type take a string
-        /// that resolve turns into the reference; without resolve they are left as they are.
+        /// that resolve turns into the reference; without resolve they are left as they are. With
+        /// fill, a string, array, list or nested class still null is made empty, as Unity's
+        /// serializer leaves none of them null.
         /// </summary>
-        public static void Read(object target, Dictionary<string, object> json, Func<string, Type, Object> resolve)
+        public static void Read(object target, Dictionary<string, object> json, Func<string, Type, Object> resolve, bool fill)
         {
-            foreach (var f in Of(target.GetType()))
+            depth++;
+            try
             {
-                object value;
-                if (json.TryGetValue(f.Name, out value))
-                {
-                    var t = ElementOf(f.FieldType) ?? f.FieldType;
-                    if (!typeof(Object).IsAssignableFrom(t) || resolve != null)
-                    {
-                        f.SetValue(target, ToField(value, f.FieldType, resolve));
-                    }
-                }
+                ReadFields(target, json, resolve, fill && depth <= 7);
+            }
+            finally
+            {
+                depth--;
             }
             var receiver = target as ISerializationCallbackReceiver;
             if (receiver != null)
@@ -219,7 +218,30 @@ namespace UnityEngine
             }
         }
 
-        static object ToField(object value, Type type, Func<string, Type, Object> resolve)
+        [ThreadStatic]
+        static int depth;
+
+        static void ReadFields(object target, Dictionary<string, object> json, Func<string, Type, Object> resolve, bool fill)
+        {
+            foreach (var f in Of(target.GetType()))
+            {
+                object value;
+                var t = ElementOf(f.FieldType) ?? f.FieldType;
+                if (json.TryGetValue(f.Name, out value))
+                {
+                    if (!typeof(Object).IsAssignableFrom(t) || resolve != null)
+                    {
+                        f.SetValue(target, ToField(value, f.FieldType, resolve, fill));
+                    }
+                }
+                else if (fill && f.GetValue(target) == null && (t != f.FieldType || !typeof(Object).IsAssignableFrom(t)))
+                {
+                    f.SetValue(target, ToField(null, f.FieldType, resolve, fill));
+                }
+            }
+        }
+
+        static object ToField(object value, Type type, Func<string, Type, Object> resolve, bool fill)
         {
             var element = ElementOf(type);
             if (element != null)
@@ -228,7 +250,7 @@ namespace UnityEngine
                 var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(element));
                 foreach (var item in items)
                 {
-                    list.Add(ToField(item, element, resolve));
+                    list.Add(ToField(item, element, resolve, fill));
                 }
                 if (type.IsArray)
                 {
@@ -265,9 +287,9 @@ namespace UnityEngine
             }
             var obj = Create(type);
             var fields = value as Dictionary<string, object>;
-            if (fields != null)
+            if (fields != null || fill)
             {
-                Read(obj, fields, resolve);
+                Read(obj, fields ?? new Dictionary<string, object>(), resolve, fill);
             }
             return obj;
         }

@@ -366,6 +366,32 @@ namespace UnityEngine
         }
     }
 
+    public sealed partial class GameObject
+    {
+        // A primitive gets a blank mesh, a renderer and the collider Unity gives it.
+        static partial void AddPrimitiveParts(GameObject go, PrimitiveType type)
+        {
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            go.AddComponent<MeshRenderer>();
+            switch (type)
+            {
+                case PrimitiveType.Sphere:
+                    go.AddComponent<SphereCollider>();
+                    break;
+                case PrimitiveType.Capsule:
+                case PrimitiveType.Cylinder:
+                    go.AddComponent<CapsuleCollider>();
+                    break;
+                case PrimitiveType.Cube:
+                    go.AddComponent<BoxCollider>();
+                    break;
+                default:
+                    go.AddComponent<MeshCollider>();
+                    break;
+            }
+        }
+    }
+
     public class Renderer : Component
     {
         public bool enabled = true;

@@ -4,6 +4,18 @@
 using System.Collections.Generic;
 using UnityEngine.Events;
 
+namespace UnityEngine
+{
+    public sealed partial class GameObject
+    {
+        /// <summary>Every object lies in the active scene (there is one).</summary>
+        public SceneManagement.Scene scene
+        {
+            get { return SceneManagement.SceneManager.GetActiveScene(); }
+        }
+    }
+}
+
 namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
