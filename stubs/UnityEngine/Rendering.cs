@@ -561,7 +561,7 @@ namespace UnityEngine
     public class Projector : Behaviour
     {
         public Material material;
-        public float orthographicSize = 10f;
+        public float orthographicSize { get; set; } = 10f;
     }
 
     public class Sprite : Object
