@@ -30,7 +30,7 @@ namespace UnityEngine
 {
     public class TextAsset : Object
     {
-        public string text { get; internal set; }
+        public string text { get; internal set; } = "";
     }
 
     public class AsyncOperation : YieldInstruction

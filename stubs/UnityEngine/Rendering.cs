@@ -168,6 +168,11 @@ namespace UnityEngine
 
         public Shader shader;
 
+        // A blank material, as Resources hands out for a path with no file.
+        Material()
+        {
+        }
+
         public Material(Shader shader)
         {
             this.shader = shader;
