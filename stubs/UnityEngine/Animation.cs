@@ -1,30 +1,25 @@
 // Stand-in for Unity's animation (Animator, legacy Animation, clips, state machine behaviours):
-// plain objects that keep what is set on them; nothing is played or blended. Animator keeps its
-// parameters by name and the last state asked to play. AnimationCurve evaluates for real
+// plain objects that keep what is set on them; nothing is played or blended, so Play and the
+// parameter setters change nothing. AnimationCurve evaluates for real
 // (Hermite segments between keys with their tangents, clamped outside the keys, as Unity's).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum AvatarIKGoal
     {
-        LeftFoot, RightFoot, LeftHand, RightHand
+        LeftHand = 2,
+        RightHand = 3
     }
 
     public enum AnimatorCullingMode
     {
-        AlwaysAnimate, CullUpdateTransforms, CullCompletely
+        AlwaysAnimate = 0
     }
 
     public enum AnimatorUpdateMode
     {
-        Normal, AnimatePhysics, UnscaledTime
-    }
-
-    public enum AnimatorControllerParameterType
-    {
-        Float = 1, Int = 3, Bool = 4, Trigger = 9
+        UnscaledTime = 2
     }
 
     public class Avatar : Object
@@ -42,8 +37,6 @@ namespace UnityEngine
 
     public class AnimatorControllerParameter
     {
-        public string name;
-        public AnimatorControllerParameterType type;
     }
 
     public struct AnimatorStateInfo
@@ -58,41 +51,17 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
-        readonly Dictionary<string, object> values = new Dictionary<string, object>();
-
         public Avatar avatar;
         public RuntimeAnimatorController runtimeAnimatorController;
         public bool applyRootMotion;
         public AnimatorCullingMode cullingMode;
         public AnimatorUpdateMode updateMode;
 
-        /// <summary>The state last asked to play (the stand-in plays nothing).</summary>
-        public string playing { get; private set; }
-
-        T Get<T>(string name)
-        {
-            object v;
-            return values.TryGetValue(name, out v) && v is T ? (T)v : default(T);
-        }
-
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            playing = stateName;
-        }
-
-        public void SetBool(string name, bool value) { values[name] = value; }
-        public bool GetBool(string name) { return Get<bool>(name); }
-        public void SetFloat(string name, float value) { values[name] = value; }
-        public float GetFloat(string name) { return Get<float>(name); }
-        public void SetInteger(string name, int value) { values[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
-        public void SetTrigger(string name) { values[name] = true; }
-        public void ResetTrigger(string name) { values.Remove(name); }
-
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            return new AnimatorStateInfo();
-        }
+        public void Play(string stateName) { }
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(string name, float value) { }
+        public void SetInteger(string name, int value) { }
+        public void SetTrigger(string name) { }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
@@ -123,7 +92,6 @@ namespace UnityEngine
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     [Serializable]
@@ -180,11 +148,6 @@ namespace UnityEngine
         public int length
         {
             get { return m_Curve.Length; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Curve[index]; }
         }
 
         public float Evaluate(float time)

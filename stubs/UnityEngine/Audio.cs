@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio (AudioSource, AudioClip, AudioListener, UnityEngine.Audio's mixer):
+// Stand-in for Unity's audio (AudioSource, AudioClip, UnityEngine.Audio's mixer):
 // plain objects that keep what is set on them; nothing is heard. A source counts as playing from
 // Play until Stop while its clip has length or loops (a blank clip has none, so it ends at once).
 using UnityEngine.Audio;
@@ -8,10 +8,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length;
-    }
-
-    public class AudioListener : Behaviour
-    {
     }
 
     public class AudioSource : Behaviour

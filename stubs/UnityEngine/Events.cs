@@ -8,8 +8,6 @@ namespace UnityEngine.Events
 
     public delegate void UnityAction<T0>(T0 arg0);
 
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-
     [System.Serializable]
     public class UnityEvent
     {
@@ -18,11 +16,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call)
         {
             calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction call)
-        {
-            calls.Remove(call);
         }
 
         public void RemoveAllListeners()
@@ -47,16 +40,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             calls.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            calls.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            calls.Clear();
         }
 
         public void Invoke(T0 arg0)

@@ -9,23 +9,19 @@ namespace UnityEngine
     {
         Force = 0,
         Acceleration = 5,
-        Impulse = 1,
         VelocityChange = 2
     }
 
     public enum QueryTriggerInteraction
     {
         UseGlobal = 0,
-        Ignore = 1,
-        Collide = 2
+        Ignore = 1
     }
 
     [Flags]
     public enum CollisionFlags
     {
         None = 0,
-        Sides = 1,
-        Above = 2,
         Below = 4
     }
 
@@ -65,7 +61,6 @@ namespace UnityEngine
     public class CapsuleCollider : Collider
     {
         public Vector3 center;
-        public float radius = 0.5f;
         public float height = 2f;
     }
 
@@ -161,7 +156,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
 
@@ -203,7 +197,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
+        const int DefaultRaycastLayers = -5;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 

@@ -10,40 +10,30 @@ namespace UnityEngine
     {
         Skybox = 1,
         SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
+        Depth = 3
     }
 
     [Flags]
     public enum DepthTextureMode
     {
         None = 0,
-        Depth = 1,
-        DepthNormals = 2,
-        MotionVectors = 4
+        Depth = 1
     }
 
     public enum RenderingPath
     {
         UsePlayerSettings = -1,
-        VertexLit = 0,
         Forward = 1,
-        DeferredLighting = 2,
         DeferredShading = 3
     }
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
         ARGB32 = 5
     }
 
     public enum RenderTextureFormat
     {
-        ARGB32 = 0,
-        Depth = 1,
         Default = 7
     }
 
@@ -133,7 +123,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         static readonly Dictionary<string, int> ids = new Dictionary<string, int>();
-        static readonly Dictionary<string, object> globals = new Dictionary<string, object>();
 
         public static Shader Find(string name)
         {
@@ -153,12 +142,10 @@ namespace UnityEngine
 
         public static void SetGlobalFloat(string name, float value)
         {
-            globals[name] = value;
         }
 
         public static void SetGlobalTexture(string name, Texture value)
         {
-            globals[name] = value;
         }
     }
 
@@ -202,7 +189,6 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { props[name] = value; }
-        public void SetFloat(int nameID, float value) { props[NameOf(nameID)] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
         public void SetColor(string name, Color value) { props[name] = value; }
         public void SetColor(int nameID, Color value) { props[NameOf(nameID)] = value; }
@@ -231,7 +217,7 @@ namespace UnityEngine
     {
         Color[] pixels;
 
-        public Texture2D(int width, int height, TextureFormat textureFormat = TextureFormat.RGBA32, bool mipChain = true)
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
         {
             this.width = width;
             this.height = height;
@@ -270,13 +256,11 @@ namespace UnityEngine
         public static RenderTexture active;
 
         public RenderTextureFormat format;
-        public int depth;
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
             this.format = format;
         }
 
@@ -296,10 +280,6 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        public static void Blit(Texture source, RenderTexture dest)
-        {
-        }
-
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
         {
         }
@@ -459,12 +439,12 @@ namespace UnityEngine
 
     public enum TextAnchor
     {
-        UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight
+        MiddleCenter = 4
     }
 
     public enum TextAlignment
     {
-        Left, Center, Right
+        Center = 1
     }
 
     public class TextMesh : Component
@@ -481,8 +461,6 @@ namespace UnityEngine
         float duration = 5f;
         float simulationSpeed = 1f;
         MinMaxCurve rateOverTime = 10f;
-
-        public bool isPlaying { get; private set; }
 
         public struct MinMaxCurve
         {
@@ -532,14 +510,8 @@ namespace UnityEngine
             get { return new EmissionModule { system = this }; }
         }
 
-        public void Play(bool withChildren = true)
+        public void Play()
         {
-            isPlaying = true;
-        }
-
-        public void Stop(bool withChildren = true)
-        {
-            isPlaying = false;
         }
     }
 

@@ -1,8 +1,6 @@
 // Stand-in for Unity's UnityEngine.SceneManagement: there are no scene files, so the one scene is
-// the loaded, active "Main" scene the host starts in. Loading by name makes that name the active
-// scene and raises sceneLoaded; GetSceneByName finds only loaded scenes.
-using System.Collections.Generic;
-using UnityEngine.Events;
+// the loaded, active "Main" scene the host starts in, and every object lies in it; GetSceneByName
+// finds no other.
 
 namespace UnityEngine
 {
@@ -18,11 +16,6 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode
-    {
-        Single, Additive
-    }
-
     public struct Scene
     {
         readonly string sceneName;
@@ -39,7 +32,7 @@ namespace UnityEngine.SceneManagement
 
         public bool isLoaded
         {
-            get { return sceneName != null && SceneManager.loaded.Contains(sceneName); }
+            get { return sceneName != null; }
         }
 
         public bool IsValid()
@@ -70,37 +63,16 @@ namespace UnityEngine.SceneManagement
 
     public static class SceneManager
     {
-        internal static readonly List<string> loaded = new List<string> { "Main" };
-        static string active = "Main";
-
-        public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        const string Main = "Main";
 
         public static Scene GetActiveScene()
         {
-            return new Scene(active);
+            return new Scene(Main);
         }
 
         public static Scene GetSceneByName(string name)
         {
-            return loaded.Contains(name) ? new Scene(name) : new Scene();
-        }
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            if (mode == LoadSceneMode.Single)
-            {
-                loaded.Clear();
-            }
-            loaded.Remove(sceneName);
-            loaded.Add(sceneName);
-            if (mode == LoadSceneMode.Single)
-            {
-                active = sceneName;
-            }
-            if (sceneLoaded != null)
-            {
-                sceneLoaded(new Scene(sceneName), mode);
-            }
+            return name == Main ? new Scene(Main) : new Scene();
         }
 
         public static void MoveGameObjectToScene(GameObject go, Scene scene)

@@ -5,14 +5,9 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            return (ScriptableObject)Activator.CreateInstance(type, true);
-        }
-
         public static T CreateInstance<T>() where T : ScriptableObject
         {
-            return (T)CreateInstance(typeof(T));
+            return (T)Activator.CreateInstance(typeof(T), true);
         }
     }
 }

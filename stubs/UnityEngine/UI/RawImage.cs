@@ -1,8 +1,7 @@
-// Stand-in for Unity's UnityEngine.UI.RawImage: keeps its texture; nothing is drawn.
+// Stand-in for Unity's UnityEngine.UI.RawImage: nothing is drawn.
 namespace UnityEngine.UI
 {
     public class RawImage : Graphic
     {
-        public Texture texture;
     }
 }

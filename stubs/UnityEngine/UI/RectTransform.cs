@@ -19,8 +19,6 @@ namespace UnityEngine
     {
         public int left;
         public int right;
-        public int top;
-        public int bottom;
     }
 
     public class Canvas : Behaviour

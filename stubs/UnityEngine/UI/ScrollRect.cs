@@ -1,12 +1,10 @@
-// Stand-in for Unity's UnityEngine.UI.ScrollRect: keeps its content and scrollbar; nothing
-// scrolls.
+// Stand-in for Unity's UnityEngine.UI.ScrollRect: keeps its scrollbar; nothing scrolls.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content;
         public Scrollbar verticalScrollbar;
     }
 }
