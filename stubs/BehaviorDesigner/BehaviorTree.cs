@@ -1,5 +1,5 @@
 // Stand-in for Behavior Designer's BehaviorTree (BehaviorDesigner.Runtime): keeps its external
-// tree, its variables and whether it runs; no tasks are run.
+// tree, its variables and whether it runs; it has no tasks to run or send events to.
 using UnityEngine;
 
 namespace BehaviorDesigner.Runtime
@@ -47,6 +47,25 @@ namespace BehaviorDesigner.Runtime
         {
             running = false;
             paused = pause;
+        }
+
+        /// <summary>
+        /// Sends an event to the tree's tasks; the stand-in has no tasks to receive it.
+        /// </summary>
+        public void SendEvent(string name)
+        {
+        }
+
+        public void SendEvent<T>(string name, T arg1)
+        {
+        }
+
+        public void SendEvent<T, U>(string name, T arg1, U arg2)
+        {
+        }
+
+        public void SendEvent<T, U, V>(string name, T arg1, U arg2, V arg3)
+        {
         }
 
         public SharedVariable GetVariable(string name)
