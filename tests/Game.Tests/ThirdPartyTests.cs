@@ -4,9 +4,11 @@ using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
 using Cyrivan.BugReporterNs;
+using Cyrivan.ModelGenerator;
 using Cyrivan.UISystemNs;
 using RedmineStandIn;
 using UnityEngine;
+using WhiteCat.Paths;
 using WhiteCat.Tween;
 using Xunit;
 
@@ -45,6 +47,31 @@ namespace Game.Tests
             }
             Assert.Equal(8f, go.transform.position.x, 3);
             Assert.False(final.enabled);
+        }
+
+        [Fact]
+        public void PathStripIsSampledByLengthAlongTheBezierPath()
+        {
+            // A straight path whose handles crowd its start, so equal lengths are not equal times.
+            GameObject road = new GameObject("road");
+            road.SetActive(false);
+            BezierPath path = road.AddComponent<BezierPath>();
+            path.points = new[] { Vector3.zero, new Vector3(0f, 0f, 1f), new Vector3(0f, 0f, 2f), new Vector3(0f, 0f, 10f) };
+            PathGenerator generator = road.AddComponent<PathGenerator>();
+            generator.path = path;
+            generator.width = 2f;
+            generator.maxSegementLength = 5f;
+            generator.range = new Vector2(0f, 10f);
+            road.SetActive(true);
+
+            Vector3[] vertices = generator.Generate().GetComponent<MeshFilter>().mesh.vertices;
+            Assert.Equal(6, vertices.Length);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(5f * i, vertices[2 * i].z, 2);
+                Assert.Equal(-1f, vertices[2 * i].x, 3);
+                Assert.Equal(1f, vertices[2 * i + 1].x, 3);
+            }
         }
 
         [Fact]
