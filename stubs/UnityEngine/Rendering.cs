@@ -168,6 +168,11 @@ namespace UnityEngine
 
         public Shader shader;
 
+        // A blank material, as Resources hands out for a path with no file.
+        Material()
+        {
+        }
+
         public Material(Shader shader)
         {
             this.shader = shader;
@@ -366,6 +371,32 @@ namespace UnityEngine
         }
     }
 
+    public sealed partial class GameObject
+    {
+        // A primitive gets a blank mesh, a renderer and the collider Unity gives it.
+        static partial void AddPrimitiveParts(GameObject go, PrimitiveType type)
+        {
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            go.AddComponent<MeshRenderer>();
+            switch (type)
+            {
+                case PrimitiveType.Sphere:
+                    go.AddComponent<SphereCollider>();
+                    break;
+                case PrimitiveType.Capsule:
+                case PrimitiveType.Cylinder:
+                    go.AddComponent<CapsuleCollider>();
+                    break;
+                case PrimitiveType.Cube:
+                    go.AddComponent<BoxCollider>();
+                    break;
+                default:
+                    go.AddComponent<MeshCollider>();
+                    break;
+            }
+        }
+    }
+
     public class Renderer : Component
     {
         public bool enabled = true;
@@ -535,7 +566,7 @@ namespace UnityEngine
     public class Projector : Behaviour
     {
         public Material material;
-        public float orthographicSize = 10f;
+        public float orthographicSize { get; set; } = 10f;
     }
 
     public class Sprite : Object
