@@ -50,6 +50,7 @@ namespace UnityEngine
     public static partial class Resources
     {
         static readonly string[] TextExtensions = { ".txt", ".json", ".xml", ".csv", ".bytes" };
+        static readonly Dictionary<string, GameObject> s_Prefabs = new Dictionary<string, GameObject>();
 
         static string Folder
         {
@@ -77,21 +78,21 @@ namespace UnityEngine
             if ((type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
                 && File.Exists(file + ".prefab"))
             {
-                GameObject prefab = (GameObject)Load(path + ".prefab", typeof(GameObject));
-                result = type == typeof(Component) || !typeof(Component).IsAssignableFrom(type) ? (Object)prefab : prefab.GetComponent(type);
-                return;
-            }
-            if (path.EndsWith(".prefab") && File.Exists(file))
-            {
-                EngineLoop.s_AssetScope++;
-                try
+                GameObject prefab;
+                if (!s_Prefabs.TryGetValue(path, out prefab) || prefab == null)
                 {
-                    result = ReadPrefab(File.ReadAllLines(file), file);
+                    EngineLoop.s_AssetScope++;
+                    try
+                    {
+                        prefab = ReadPrefab(File.ReadAllLines(file + ".prefab"), file + ".prefab");
+                    }
+                    finally
+                    {
+                        EngineLoop.s_AssetScope--;
+                    }
+                    s_Prefabs[path] = prefab;
                 }
-                finally
-                {
-                    EngineLoop.s_AssetScope--;
-                }
+                result = typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : (Object)prefab;
                 return;
             }
             if (type.IsAssignableFrom(typeof(TextAsset)))
