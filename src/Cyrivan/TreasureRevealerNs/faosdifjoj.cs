@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+namespace Cyrivan.TreasureRevealerNs
+{
+	public interface ITreasureRevealerUI
+	{
+		Action<TreasureRevealer.ItemMetaData> OnGetTargetCB { get; set; }
+
+		void OnAim(List<TreasureRevealer.ItemMetaData> target);
+	}
+	public enum LightPointType
+	{
+		Treasure = 0,
+		PortalEnter = 1,
+		Max = 2,
+	}
+	public struct TargetItemInfo
+	{
+		public float Distance;
+
+		public string Name;
+	}
+}
