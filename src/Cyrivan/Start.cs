@@ -1,6 +1,7 @@
 using Cyrivan.BusNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using RensaTia;
 using UnityEngine;
@@ -25,6 +26,7 @@ namespace Cyrivan
                 new FavorConfCreator(),
                 new BusMgr(),
                 new CCScriptAssistantMgr(),
+                new PortalModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
