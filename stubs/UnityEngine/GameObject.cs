@@ -239,6 +239,11 @@ namespace UnityEngine
                 }
             }
             Component c = (Component)NewInstance(componentType);
+            if (c is MonoBehaviour)
+            {
+                // As Unity's serializer, a script's serialized strings, lists and classes start empty, not null.
+                SerializedFields.Read(c, new Dictionary<string, object>(), null, true);
+            }
             c.m_GameObject = this;
             m_Components.Add(c);
             EngineLoop.Register(c);
