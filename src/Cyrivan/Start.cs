@@ -1,5 +1,6 @@
 using Cyrivan.BusNs;
 using Cyrivan.HotAreaNs;
+using Cyrivan.HouseSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -27,6 +28,7 @@ namespace Cyrivan
                 new BusMgr(),
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
+                new HouseManager(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
