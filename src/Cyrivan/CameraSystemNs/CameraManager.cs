@@ -10,7 +10,7 @@ namespace Cyrivan.CameraSystemNs
     /// Each frame (LateUpdate) the components' pre hooks, the controller and the post hooks write
     /// one CameraAgent, which then goes to the camera.
     /// </summary>
-    public class CameraManager : MonoBehaviour
+    public partial class CameraManager : MonoBehaviour
     {
         private const float DefaultLerpMultiple = 3f;
 
@@ -58,8 +58,6 @@ namespace Cyrivan.CameraSystemNs
         {
             get { return CurrentController == null ? null : CurrentController.Name; }
         }
-
-        public bool IsCameraInFirstPosition { get; private set; }
 
         public bool IsFocusNPCCameraWillMove
         {
@@ -267,31 +265,6 @@ namespace Cyrivan.CameraSystemNs
             bool was = IsPaused;
             mPauseLogic.Remove(value);
             NotifyPause(was);
-        }
-
-        /// <summary>
-        /// Turns the camera to the one the player talks to, unless it already is.
-        /// </summary>
-        public void TrySetFirstPosition(Transform target)
-        {
-            if (IsCameraInFirstPosition || target == null || FindComponent("FocusNPC") == null)
-            {
-                return;
-            }
-
-            SendArgumentsToComponent("FocusNPC", new CameraFocusCharacterArg { Enable = true, SelfTransform = mFocusTransform, FocusTargetTransform = target });
-            IsCameraInFirstPosition = true;
-        }
-
-        public void EndFirstPosition(Transform target)
-        {
-            if (!IsCameraInFirstPosition)
-            {
-                return;
-            }
-
-            SendArgumentsToComponent("FocusNPC", new CameraFocusCharacterArg { Enable = false, SelfTransform = mFocusTransform, FocusTargetTransform = target });
-            IsCameraInFirstPosition = false;
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ namespace Cyrivan.CameraSystemNs
 			{
 				// Entry starts focusing on the point's position and rotation. This box is passed
 				// with the config.
-				CameraManager.Instance.SendArgumentsToComponent("StartFocus", new CameraStartFocusArg().StartFocusConf(UseCamera: true, point.position, point.rotation, this));
+				CameraManager.Instance.SendArgumentsToComponent("StartFocus", new CameraStartFocusArg().StartFocusConf(true, point.position, point.rotation, this));
 			}
 		}
 
@@ -23,7 +23,7 @@ namespace Cyrivan.CameraSystemNs
 			if (other.gameObject.CompareTag(compareTag))
 			{
 				// Exit sends a stop config that carries the same box.
-				CameraManager.Instance.SendArgumentsToComponent("StartFocus", new CameraStartFocusArg().StopFocusConf(UseCamera: true, this));
+				CameraManager.Instance.SendArgumentsToComponent("StartFocus", new CameraStartFocusArg().StopFocusConf(true, this));
 			}
 		}
 	}
