@@ -1,9 +1,8 @@
-using Cyrivan.OptionNs;
 using UnityEngine;
 
 namespace Cyrivan.CameraSystemNs
 {
-    public static class CameraUtility
+    public static partial class CameraUtility
     {
         /// <summary>
         /// The first argument of type T, or null when none is there (args may be null).
@@ -71,14 +70,6 @@ namespace Cyrivan.CameraSystemNs
         public static float CameraAngleSmoothing(float current, float target, float k)
         {
             return Mathf.LerpAngle(current, target, Mathf.Clamp01(k * Time.deltaTime));
-        }
-
-        /// <summary>
-        /// Whether the player turned camera inertia on in the options.
-        /// </summary>
-        public static bool GetCamerainertance()
-        {
-            return OptionsMgr.Instance.CamInertance;
         }
 
         /// <summary>
