@@ -1,6 +1,7 @@
 using Cyrivan.BusNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -29,6 +30,7 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new InputSolutionModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

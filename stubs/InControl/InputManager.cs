@@ -39,7 +39,7 @@ namespace InControl
     /// <summary>
     /// A source an action is bound to (a key, a button), named by the game's listener interface.
     /// </summary>
-    public abstract class BindingSource
+    public abstract partial class BindingSource
     {
     }
 

@@ -29,6 +29,7 @@ namespace Cyrivan.InputSolutionNs
         /// CamCapture is placed after the gameplay actions.
         /// </summary>
         CamCapture,
-        Max
+        Max,
+        ActionCount = Max
     }
 }

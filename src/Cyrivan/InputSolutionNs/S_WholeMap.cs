@@ -52,7 +52,7 @@ namespace Cyrivan.InputSolutionNs
 
             // On a gamepad the zoom axis is scaled down to 0.01 of its value, so a full stick
             // deflection of 1 becomes a zoom step of 0.01.
-            var zoomScale = Singleton<InputDeviceDetector>.Instance.CurDevice == GamepadType.PC ? 1f : 0.01f;
+            var zoomScale = Singleton<InputDeviceDetector>.Instance.CurDevice == InputDevice.MouseKeyboard ? 1f : 0.01f;
             var zoomValue = wholeMapInput.mapZoom.Value * zoomScale;
             MessageManager.Instance.Dispatch("UIOtherMapZoom", new object[] { zoomValue });
 
@@ -128,7 +128,7 @@ namespace Cyrivan.InputSolutionNs
 
             // Gamepad zoom scale here is 0.1, ten times the main map version, so a full deflection
             // of 1 becomes a zoom step of 0.1.
-            var zoomScale = Singleton<InputDeviceDetector>.Instance.CurDevice == GamepadType.PC ? 1f : 0.1f;
+            var zoomScale = Singleton<InputDeviceDetector>.Instance.CurDevice == InputDevice.MouseKeyboard ? 1f : 0.1f;
             var zoomValue = wholeMapInput.mapZoom.Value * zoomScale;
             MessageManager.Instance.Dispatch("UIOtherMapZoom", new object[] { zoomValue });
 

@@ -1,0 +1,280 @@
+// Stand-in for InControl's player actions (PlayerActionSet, PlayerAction, one- and two-axis
+// actions, key and mouse bindings): actions keep their bindings, listen for a new one, save and
+// load them as text; with no device attached no action is ever pressed and axes rest at 0.
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Text;
+
+namespace InControl
+{
+    public enum Key
+    {
+        None,
+        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Key1, Key2, Key3, Key4, Key5, Key6, Key7, Key8, Key9, Key0,
+        Escape, Space, Return, Tab, Backspace, LeftShift, LeftControl, LeftAlt,
+        UpArrow, DownArrow, LeftArrow, RightArrow, F1, F5,
+    }
+
+    public enum Mouse
+    {
+        None,
+        LeftButton,
+        RightButton,
+        MiddleButton,
+        PositiveScrollWheel,
+        NegativeScrollWheel,
+    }
+
+    public class KeyBindingSource : BindingSource
+    {
+        public readonly Key Control;
+
+        public KeyBindingSource(Key key)
+        {
+            Control = key;
+        }
+
+        public override string Name
+        {
+            get { return Control.ToString(); }
+        }
+    }
+
+    public class MouseBindingSource : BindingSource
+    {
+        public readonly Mouse Control;
+
+        public MouseBindingSource(Mouse mouse)
+        {
+            Control = mouse;
+        }
+
+        public override string Name
+        {
+            get { return Control.ToString(); }
+        }
+    }
+
+    public abstract partial class BindingSource
+    {
+        public virtual string Name
+        {
+            get { return ""; }
+        }
+
+        /// <summary>
+        /// A binding from its name as Save writes it (a Key or a Mouse member), or null.
+        /// </summary>
+        public static BindingSource Parse(string name)
+        {
+            Key key;
+            if (Enum.TryParse(name, out key))
+            {
+                return new KeyBindingSource(key);
+            }
+            Mouse mouse;
+            if (Enum.TryParse(name, out mouse))
+            {
+                return new MouseBindingSource(mouse);
+            }
+            return null;
+        }
+    }
+
+    public class PlayerAction
+    {
+        private readonly List<BindingSource> defaults = new List<BindingSource>();
+        private readonly List<BindingSource> bindings = new List<BindingSource>();
+
+        public PlayerAction(string name, PlayerActionSet owner)
+        {
+            Name = name;
+            Owner = owner;
+            owner.Add(this);
+        }
+
+        public string Name { get; private set; }
+        public PlayerActionSet Owner { get; private set; }
+
+        public bool IsPressed { get { return false; } }
+        public bool WasPressed { get { return false; } }
+        public bool WasReleased { get { return false; } }
+        public float Value { get { return 0f; } }
+
+        public bool IsListeningForBinding { get; private set; }
+
+        public ReadOnlyCollection<BindingSource> Bindings
+        {
+            get { return bindings.AsReadOnly(); }
+        }
+
+        public void AddDefaultBinding(Key key)
+        {
+            AddDefaultBinding(new KeyBindingSource(key));
+        }
+
+        public void AddDefaultBinding(Mouse mouse)
+        {
+            AddDefaultBinding(new MouseBindingSource(mouse));
+        }
+
+        private void AddDefaultBinding(BindingSource binding)
+        {
+            defaults.Add(binding);
+            bindings.Add(binding);
+        }
+
+        public void ClearBindings()
+        {
+            bindings.Clear();
+        }
+
+        public void AddBinding(BindingSource binding)
+        {
+            bindings.Add(binding);
+        }
+
+        public void ResetBindings()
+        {
+            bindings.Clear();
+            bindings.AddRange(defaults);
+        }
+
+        /// <summary>
+        /// Waits for the next key or button to become this action's binding; with no device none
+        /// comes, so the action stays listening until StopListeningForBinding.
+        /// </summary>
+        public void ListenForBinding()
+        {
+            IsListeningForBinding = true;
+        }
+
+        public void StopListeningForBinding()
+        {
+            IsListeningForBinding = false;
+        }
+    }
+
+    public class PlayerOneAxisAction
+    {
+        public PlayerOneAxisAction(PlayerAction negative, PlayerAction positive)
+        {
+            Negative = negative;
+            Positive = positive;
+        }
+
+        public PlayerAction Negative { get; private set; }
+        public PlayerAction Positive { get; private set; }
+        public float Value { get { return Positive.Value - Negative.Value; } }
+    }
+
+    public class PlayerTwoAxisAction
+    {
+        private readonly PlayerOneAxisAction x;
+        private readonly PlayerOneAxisAction y;
+
+        public PlayerTwoAxisAction(PlayerAction negativeX, PlayerAction positiveX, PlayerAction negativeY, PlayerAction positiveY)
+        {
+            x = new PlayerOneAxisAction(negativeX, positiveX);
+            y = new PlayerOneAxisAction(negativeY, positiveY);
+        }
+
+        public float X { get { return x.Value; } }
+        public float Y { get { return y.Value; } }
+    }
+
+    public abstract class PlayerActionSet
+    {
+        private readonly List<PlayerAction> actions = new List<PlayerAction>();
+
+        public bool Enabled { get; set; } = true;
+
+        public ReadOnlyCollection<PlayerAction> Actions
+        {
+            get { return actions.AsReadOnly(); }
+        }
+
+        internal void Add(PlayerAction action)
+        {
+            actions.Add(action);
+        }
+
+        protected PlayerAction CreatePlayerAction(string name)
+        {
+            return new PlayerAction(name, this);
+        }
+
+        protected PlayerOneAxisAction CreateOneAxisPlayerAction(PlayerAction negative, PlayerAction positive)
+        {
+            return new PlayerOneAxisAction(negative, positive);
+        }
+
+        protected PlayerTwoAxisAction CreateTwoAxisPlayerAction(PlayerAction negativeX, PlayerAction positiveX, PlayerAction negativeY, PlayerAction positiveY)
+        {
+            return new PlayerTwoAxisAction(negativeX, positiveX, negativeY, positiveY);
+        }
+
+        public PlayerAction GetPlayerActionByName(string name)
+        {
+            return actions.Find(a => a.Name == name);
+        }
+
+        public void Reset()
+        {
+            foreach (PlayerAction action in actions)
+            {
+                action.ResetBindings();
+            }
+        }
+
+        public void Destroy()
+        {
+            Enabled = false;
+        }
+
+        /// <summary>
+        /// The bindings as text: a line "action=binding,binding" per action.
+        /// </summary>
+        public string Save()
+        {
+            StringBuilder text = new StringBuilder();
+            foreach (PlayerAction action in actions)
+            {
+                text.Append(action.Name).Append('=');
+                for (int i = 0; i < action.Bindings.Count; i++)
+                {
+                    text.Append(i == 0 ? "" : ",").Append(action.Bindings[i].Name);
+                }
+                text.Append('\n');
+            }
+            return text.ToString();
+        }
+
+        /// <summary>
+        /// Puts back the bindings Save wrote; actions it does not name keep theirs.
+        /// </summary>
+        public void Load(string data)
+        {
+            foreach (string line in data.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = line.IndexOf('=');
+                PlayerAction action = eq < 0 ? null : GetPlayerActionByName(line.Substring(0, eq));
+                if (action == null)
+                {
+                    continue;
+                }
+                action.ClearBindings();
+                foreach (string name in line.Substring(eq + 1).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    BindingSource binding = BindingSource.Parse(name);
+                    if (binding != null)
+                    {
+                        action.AddBinding(binding);
+                    }
+                }
+            }
+        }
+    }
+}
