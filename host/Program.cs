@@ -58,9 +58,8 @@ static class Program
 
     static void Command(string line)
     {
-        // The game's debug console (Commonder.Cmd, which CCC_Cmd registers its commands with)
-        // takes the line here once it is in the build.
-        Debug.LogWarning("no debug console in the build: " + line);
+        // The game's debug console: Commonder.Cmd, which CCC_Cmd registers its commands with.
+        Commonder.Cmd.Self.Execute(line);
     }
 
     // The repository root: the first folder up from here that holds Game.csproj.
