@@ -5,7 +5,7 @@ using UnityEngine;
 /// ProjectOntoPlane and ConstantSlerp came in with the Locomotion System's motor
 /// (NormalCharacterMotor).
 /// </summary>
-public static class Util
+public static partial class Util
 {
     /// <summary>
     /// The part of v that lies in the plane with the given normal.

@@ -5,6 +5,12 @@ namespace MiraFen
 {
     public abstract class EventProxy
     {
+        public enum EMode
+        {
+            Single,
+            Multi,
+        }
+
         /// <summary>
         /// Created on the first Add. Count treats null as empty.
         /// </summary>
