@@ -29,6 +29,7 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new StopWatchMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

@@ -69,3 +69,105 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    using System.Xml;
+    using MiraFen;
+    using RensaTia;
+
+    // The game's script factory with its scripts given here instead of read from the data folder.
+    class ScriptsHere : CCFactory
+    {
+        readonly Dictionary<int, string> scripts;
+
+        public ScriptsHere(Dictionary<int, string> scripts)
+        {
+            this.scripts = scripts;
+        }
+
+        public override XmlNode LoadScript(int id)
+        {
+            string text;
+            if (!scripts.TryGetValue(id, out text))
+            {
+                return null;
+            }
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(text);
+            return doc.DocumentElement;
+        }
+    }
+
+    public class ScriptTests
+    {
+        static readonly Dictionary<int, string> Scripts = new Dictionary<int, string>
+        {
+            { 1, @"<Script><Trigger name='start'><Action>
+                     <SetVar name='runs' scope='Global' value='0'/>
+                     <LoadScript missionId='2'/><LoadScript missionId='3'/>
+                   </Action></Trigger></Script>" },
+            { 2, @"<Script>
+                     <Trigger name='wait' repeat='true'>
+                       <Event><ScriptEnd missionId='3' result='Accomplished'/></Event>
+                       <Condition><And/></Condition>
+                       <Action><SetVar name='runs' scope='Global' set='+' value='$step'/></Action>
+                     </Trigger>
+                     <Trigger name='blocked'><Condition/><Action><SetVar name='never' scope='Global' value='1'/></Action></Trigger>
+                     <Trigger name='init'><Action><SetVar name='step' scope='Script' value='2'/></Action></Trigger>
+                   </Script>" },
+            { 3, @"<Script><Trigger><Action><EndScript missionId='0' result='Accomplished'/></Action></Trigger></Script>" },
+        };
+
+        [Fact]
+        public void ScriptsLoadEachOtherWaitForAnEndAndKeepTheirStateThroughASave()
+        {
+            List<string> ended = new List<string>();
+            Action<PsScript> onEnd = s => ended.Add(s.Id + ":" + s.Result);
+            InternalEvent.Instance.eventScriptEnd += onEnd;
+            PsScriptMgr mgr = PsScriptMgr.Create(new ScriptsHere(Scripts));
+            PsScriptMgr loaded = null;
+            try
+            {
+                mgr.AddToLoadList(1);
+                for (int i = 0; i < 3; i++)
+                {
+                    mgr.Tick();
+                }
+                Assert.Equal(new[] { "1:Max", "3:Accomplished" }, ended);
+                Assert.Equal(2, (int)mgr.Vars["runs"].Value);
+                Assert.False(mgr.Vars.ContainsKey("never"));
+                Assert.Equal(new[] { 2 }, mgr.CurScript.ConvertAll(s => s.Id));
+
+                byte[] saved = PsScriptMgr.Serialize(mgr);
+                mgr._EventProxyMgr.UnsubscribeAll();
+                mgr.Clear();
+                loaded = PsScriptMgr.Deserialize(new ScriptsHere(Scripts), saved);
+                loaded.AddToLoadList(3);
+                loaded.Tick();
+                loaded.Tick();
+                Assert.Equal(4, (int)loaded.Vars["runs"].Value);
+
+                // A script ended from outside tells its listeners how; a Failed end does not count.
+                loaded.AddToLoadList(3);
+                loaded.CloseScript(3, PsScript.EResult.Failed);
+                loaded.AddToLoadList(4);
+                loaded.Tick();
+                loaded.CloseScript(2, PsScript.EResult.Failed);
+                loaded.Tick();
+                Assert.Equal("2:Failed", ended[ended.Count - 1]);
+                Assert.Empty(loaded.CurScript);
+                Assert.Equal(4, (int)loaded.Vars["runs"].Value);
+            }
+            finally
+            {
+                InternalEvent.Instance.eventScriptEnd -= onEnd;
+                mgr._EventProxyMgr.UnsubscribeAll();
+                if (loaded != null)
+                {
+                    loaded._EventProxyMgr.UnsubscribeAll();
+                }
+            }
+        }
+    }
+}
