@@ -104,3 +104,8 @@ INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', 
 -- VoxelTarget (VoxelTypeInfo).
 CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
 INSERT INTO Voxel_Material VALUES (1, 0, 0, 1, 0);
+
+-- fx
+-- EffectMgr (EffectData): effect prefab by id.
+CREATE TABLE Effect (id INTEGER, path TEXT);
+INSERT INTO Effect VALUES (1000017, 'Effect/1000017');

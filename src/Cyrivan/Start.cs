@@ -1,4 +1,5 @@
 using Cyrivan.BusNs;
+using Cyrivan.EffectNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.ModuleNs;
@@ -29,6 +30,7 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new EffectMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
