@@ -33,38 +33,6 @@ namespace Cyrivan.Conversations
         Fetch, //代领礼物
         ResetAbility //重新分配天赋
     }
-    /// <summary>
-    /// Free starts at 0 because None is -1.
-    /// </summary>
-    public enum ConvDialogType
-    {
-        None = -1,
-        Free, //自由对话
-        Specified, //指定对话
-        Store,
-        MissionStart,
-        MissionSubmit,
-        Leave,
-        Engagement,
-        GiveGift,
-        MessageTalk,	//留言前的寒暄
-        Gobang,
-        SynthesisUpgrade,
-        PK,
-        Research,
-        EngagementStart,
-        EngagementEnd,
-        Play,
-        PlayeStart,
-        PlayEnd,
-        Confession, //表白
-        Marriage,	//结婚
-        CaiQuan,    //猜拳
-        SnowBallFight,
-        BreakUp,
-        Fetch, //代领礼物
-        ResetAbility
-    }
     public enum ConvBaseType
     {
         Sentence = 0,

@@ -12,6 +12,7 @@ namespace Cyrivan.FavorSystemNs
         Companion = 4,//同事
         Friend = 5,//友好
         GoodFriend = 6,//好友
+        DearFriend = GoodFriend,
         IntimateFriend = 7, //密友
         Confidant = 8,//知己
         SoulMate = 9,//灵犀
