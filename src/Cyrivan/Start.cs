@@ -1,5 +1,6 @@
 using Cyrivan.BusNs;
 using Cyrivan.EffectNs;
+using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.ModuleNs;
@@ -31,6 +32,8 @@ namespace Cyrivan
                 new PortalModule(),
                 new HouseManager(),
                 new EffectMgr(),
+                new MachineMgr(),
+                new FeatureModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
