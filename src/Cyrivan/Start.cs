@@ -1,4 +1,6 @@
 using Cyrivan.BusNs;
+using Cyrivan.EffectNs;
+using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.ModuleNs;
@@ -30,6 +32,9 @@ namespace Cyrivan
                 new PortalModule(),
                 new HouseManager(),
                 new StopWatchMgr(),
+                new EffectMgr(),
+                new MachineMgr(),
+                new FeatureModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
