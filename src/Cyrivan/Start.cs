@@ -1,6 +1,8 @@
 using Cyrivan.BusNs;
+using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
+using Cyrivan.ItemSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -29,6 +31,9 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new ItemDataMgr(),
+                new MachineMgr(),
+                new FeatureModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

@@ -1,0 +1,118 @@
+namespace Cyrivan.ItemSystem
+{
+    /// <summary>
+    /// The item's data as the rest of the game reads it: the base row plus trade, gift, hold and
+    /// equipment columns. Flags are 0 or 1.
+    /// </summary>
+    public class ItemCommon : ItemBaseConfData
+    {
+        /// <summary>
+        /// "money_count": selling count items brings money.
+        /// </summary>
+        [DbReader.DbField("sell_price", ',')]
+        string sellPrice = "0_1";
+
+        [DbReader.DbField("buy_price", ',')]
+        public int BuyPrice;
+
+        [DbReader.DbField("can_sell", ',')]
+        int canSell;
+
+        [DbReader.DbField("can_discard", ',')]
+        int canDiscard;
+
+        [DbReader.DbField("recycle_tag", ',')]
+        public int RecycleTag;
+
+        [DbReader.DbField("is_gift", ',')]
+        public int IsGift;
+
+        [DbReader.DbField("gift_model", ',')]
+        public string GiftModelPath;
+
+        /// <summary>
+        /// Fuel value for machines.
+        /// </summary>
+        [DbReader.DbField("energy", ',')]
+        public int Energy;
+
+        [DbReader.DbField("both_hands", ',')]
+        int bothHands;
+
+        [DbReader.DbField("always_on_hand", ',')]
+        int alwaysOnHand;
+
+        [DbReader.DbField("intend", ',')]
+        public int IntendType;
+
+        [DbReader.DbField("skills", ',')]
+        public int[] SkillIds = new int[0];
+
+        /// <summary>
+        /// "resPath:boneName" entries split on ';': the first is the held model, the rest extra
+        /// models.
+        /// </summary>
+        [DbReader.DbField("mount", ',')]
+        string mount;
+
+        [DbReader.DbField("equip_type", ',')]
+        int equipType;
+
+        [DbReader.DbField("durability", ',')]
+        public float durability;
+
+        [DbReader.DbField("rate", ',')]
+        public float rate = 1f;
+
+        [DbReader.DbField("dig_grid", ',')]
+        public int digGridCount = 3;
+
+        [DbReader.DbField("dig_intensity", ',')]
+        public float digIntensity = 50f;
+
+        [DbReader.DbField("equip_man", ',')]
+        public string equipmentPathMan;
+
+        [DbReader.DbField("equip_woman", ',')]
+        public string equipmentPathWoman;
+
+        DoubleInt sellPriceValue;
+
+        public DoubleInt SellPrice
+        {
+            get
+            {
+                if (sellPriceValue == null)
+                    sellPriceValue = DoubleInt.ParseDoubleId(sellPrice);
+                return sellPriceValue;
+            }
+        }
+
+        public bool CanSell { get { return canSell != 0; } }
+
+        public bool CanDiscard { get { return canDiscard != 0; } }
+
+        public bool HoldInBothHands { get { return bothHands != 0; } }
+
+        public bool AlwaysOnHand { get { return alwaysOnHand != 0; } }
+
+        public ItemEquipType EquipType { get { return (ItemEquipType)equipType; } }
+
+        /// <summary>
+        /// Null when the item has no model to hold.
+        /// </summary>
+        public MountData GetMountData()
+        {
+            if (string.IsNullOrEmpty(mount))
+                return null;
+            string[] entries = mount.Split(';');
+            MountData main = MountData.Parse(entries[0]);
+            main.dataItems = new MountData[entries.Length - 1];
+            for (int i = 1; i < entries.Length; i++)
+            {
+                main.dataItems[i - 1] = MountData.Parse(entries[i]);
+            }
+            return main;
+        }
+    }
+}
