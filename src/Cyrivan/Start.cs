@@ -3,6 +3,7 @@ using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
+using Cyrivan.ItemSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -33,6 +34,7 @@ namespace Cyrivan
                 new HouseManager(),
                 new StopWatchMgr(),
                 new EffectMgr(),
+                new ItemDataMgr(),
                 new MachineMgr(),
                 new FeatureModule(),
             });
