@@ -108,6 +108,7 @@ namespace Cyrivan.Missions
 		/// </summary>
 		Failed = -1,
 		Running = 0,
+		Listening = Running,
 		Accomplished = 1,
 		/// <summary>
 		/// Max is 2, which counts only Running and Accomplished because Failed is -1. An array

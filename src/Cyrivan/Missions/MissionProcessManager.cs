@@ -1,0 +1,58 @@
+using Cyrivan.Conversations;
+using Cyrivan.ModuleNs;
+
+namespace Cyrivan.Missions
+{
+	/// <summary>
+	/// Which way a mission runs: a story script drives a script mission (its base info came from
+	/// a script); a commission order is run by OrderMissionManager; the rest are under this
+	/// process's control, handed in from the villager's choice menu.
+	/// </summary>
+	[ModuleRequire(typeof(MissionManager))]
+	public class MissionProcessManager : Module<MissionProcessManager>
+	{
+		public bool IsOrderMission(int instanceId)
+		{
+			return Module<MissionManager>.Self.GetOrderMission(instanceId) != null;
+		}
+
+		public bool IsScriptMission(int instanceId)
+		{
+			MissionBaseInfo mbi = Module<MissionManager>.Self.GetmissionBaseInfo(instanceId);
+			return mbi != null && !mbi.IsOrder;
+		}
+
+		public bool UnderProcessControl(int instanceId)
+		{
+			return !IsScriptMission(instanceId);
+		}
+
+		public void StartOrderMission(Mission mission)
+		{
+			Module<OrderMissionManager>.Self.RunOrder(mission.InstanceID);
+		}
+
+		public void EndOrderMission(int instanceId, MissionEndResult result)
+		{
+			Module<OrderMissionManager>.Self.EndOrder(instanceId, result);
+		}
+
+		public bool SubmitMission(int instanceId)
+		{
+			return Module<MissionManager>.Self.SubmitMission(instanceId);
+		}
+
+		/// <summary>
+		/// An order's own submit dialog, else the mission's (Mission_Talk); null for none.
+		/// </summary>
+		public DialogOne GetSubmitTalk(int instanceId)
+		{
+			OrderMission order = Module<MissionManager>.Self.GetOrderMission(instanceId);
+			if (order != null)
+			{
+				return DialogUnit.GetDialogOneFromUnitStr(order.submitDialog);
+			}
+			return MissionTalk.GetSubmitTalk(instanceId);
+		}
+	}
+}
