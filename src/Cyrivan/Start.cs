@@ -1,6 +1,7 @@
 using Cyrivan.BusNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
+using Cyrivan.IndicatorNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -29,6 +30,7 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new IndicatorMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

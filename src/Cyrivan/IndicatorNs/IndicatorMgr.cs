@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using Cyrivan.ModuleNs;
+
+namespace Cyrivan.IndicatorNs
+{
+    /// <summary>
+    /// Keeps the things that show an overhead indicator (actors, breakable items), in the order
+    /// they were added, and tells listeners of each one added or removed.
+    /// </summary>
+    public class IndicatorMgr : Module<IndicatorMgr>
+    {
+        public class Arg
+        {
+            public bool isAdd;
+            public IIndicator indicator;
+        }
+
+        public event Action<Arg> eventor;
+
+        private readonly List<IIndicator> indicators = new List<IIndicator>();
+
+        public int count
+        {
+            get { return indicators.Count; }
+        }
+
+        public IIndicator Get(int index)
+        {
+            return indicators[index];
+        }
+
+        /// <summary>
+        /// Adding one already kept does nothing.
+        /// </summary>
+        public void Add(IIndicator indicator)
+        {
+            if (indicators.Contains(indicator))
+            {
+                return;
+            }
+            indicators.Add(indicator);
+            Raise(true, indicator);
+        }
+
+        public void Remove(IIndicator indicator)
+        {
+            if (indicators.Remove(indicator))
+            {
+                Raise(false, indicator);
+            }
+        }
+
+        private void Raise(bool isAdd, IIndicator indicator)
+        {
+            if (eventor != null)
+            {
+                eventor(new Arg { isAdd = isAdd, indicator = indicator });
+            }
+        }
+    }
+}
