@@ -3,6 +3,7 @@ using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.ItemSystem;
+using Cyrivan.IndicatorNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -34,6 +35,7 @@ namespace Cyrivan
                 new ItemDataMgr(),
                 new MachineMgr(),
                 new FeatureModule(),
+                new IndicatorMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
