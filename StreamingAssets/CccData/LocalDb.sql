@@ -122,3 +122,8 @@ INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', 
     0, '', 0, 0, 0, 2, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
     0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+
+-- fx
+-- EffectMgr (EffectData): effect prefab by id.
+CREATE TABLE Effect (id INTEGER, path TEXT);
+INSERT INTO Effect VALUES (1000017, 'Effect/1000017');

@@ -1,4 +1,5 @@
 using Cyrivan.BusNs;
+using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
@@ -36,6 +37,7 @@ namespace Cyrivan
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
+                new EffectMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
