@@ -4,6 +4,7 @@ using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.ItemSystem;
+using Cyrivan.IndicatorNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -37,6 +38,8 @@ namespace Cyrivan
                 new ItemDataMgr(),
                 new MachineMgr(),
                 new FeatureModule(),
+                new IndicatorMgr(),
+                new EffectMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
