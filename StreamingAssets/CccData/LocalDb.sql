@@ -104,3 +104,39 @@ INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', 
 -- VoxelTarget (VoxelTypeInfo).
 CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
 INSERT INTO Voxel_Material VALUES (1, 0, 0, 1, 0);
+
+-- ui
+-- MailFactory.Create (MailManager, the mailbox): a letter by id; type is a MailType (0 common,
+-- 1 gift, 2 mission, 3 newspaper, 4 notification, 5 learn creation, 6 date message); title,
+-- content and sender are Text ids (a notification's content holds {0} for its days); icon is a
+-- sprite path. The AddMail command sends ids 1 to 24.
+CREATE TABLE Mail (id INTEGER PRIMARY KEY, type INTEGER, title INTEGER, content INTEGER, sender INTEGER, icon TEXT);
+INSERT INTO Mail VALUES
+(1, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(2, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(3, 4, 900001, 900003, 900004, 'Mail/Mail1_1'),
+(4, 1, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(5, 2, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(6, 3, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(7, 5, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(8, 6, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(9, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(10, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(11, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(12, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(13, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(14, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(15, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(16, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(17, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(18, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(19, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(20, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(21, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(22, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(23, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(24, 0, 900001, 900002, 900004, 'Mail/Mail1_1');
+INSERT INTO Text VALUES (900001, 'A letter');
+INSERT INTO Text VALUES (900002, 'Hello from the village.');
+INSERT INTO Text VALUES (900003, 'Your research will be done in {0}.');
+INSERT INTO Text VALUES (900004, 'The mayor');

@@ -2,6 +2,7 @@ using Cyrivan.BusNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.IndicatorNs;
+using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -31,6 +32,7 @@ namespace Cyrivan
                 new PortalModule(),
                 new HouseManager(),
                 new IndicatorMgr(),
+                new MailManager(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

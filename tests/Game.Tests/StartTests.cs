@@ -23,6 +23,7 @@ namespace Game.Tests
             {
                 dir = Path.GetDirectoryName(dir);
             }
+            Application.dataPath = dir;
             Application.streamingAssetsPath = Path.Combine(dir, "StreamingAssets");
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             start = new GameObject("Start");
