@@ -5,6 +5,7 @@ using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
+using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -40,6 +41,7 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new EffectMgr(),
+                new MailManager(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
