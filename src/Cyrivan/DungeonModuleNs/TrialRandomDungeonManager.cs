@@ -16,8 +16,6 @@ namespace Cyrivan.DungeonModuleNs
 
 	using Fenbemex;
 
-	using RuntimeLevelData = TrialRandomDungeonRuleData.RuntimeLevelData;
-
 	/// <summary>
 	/// Module that drives one trial dungeon run: it rolls the floor count, tracks monsters, kills
 	/// and treasure chests on the current floor, and persists which difficulties are unlocked and
