@@ -40,7 +40,6 @@ namespace Cyrivan
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
-                new EffectMgr(),
                 new MailManager(),
             });
             ModuleMgr.Instance.Load();
