@@ -1,6 +1,9 @@
 using Cyrivan.BusNs;
+using Cyrivan.EffectNs;
+using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
+using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
@@ -31,8 +34,12 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new ItemDataMgr(),
+                new MachineMgr(),
+                new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
+                new EffectMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
