@@ -34,12 +34,13 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new StopWatchMgr(),
+                new EffectMgr(),
                 new ItemDataMgr(),
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
-                new EffectMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
