@@ -122,3 +122,17 @@ INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', 
     0, '', 0, 0, 0, 2, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
     0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+-- ItemDropManager (drop lists): items are "itemId_count_chance" entries split on ',', chance in
+-- percent, 100 when left out.
+CREATE TABLE Item_Drop (id INTEGER, items TEXT);
+INSERT INTO Item_Drop VALUES (1, '1500000_2,2000001_1_50');
+-- CompoundManager (CompoundItem): type is the EnumCompound, plug_type 0 the workbench; require is up
+-- to three "id_count" split on ';'; extra an optional bonus "id_count".
+CREATE TABLE Compound (book_id INTEGER, item_id INTEGER, type INTEGER, plug_type INTEGER, unlock_lv INTEGER,
+    plug_time INTEGER, unlock_cost INTEGER, game_level INTEGER, require TEXT, extra TEXT);
+INSERT INTO Compound VALUES (4000001, 1004001, 0, 0, 0, 0, 100, 1, '2000001_2;1500000_1', '');
+INSERT INTO Compound VALUES (4000002, 1500000, 2, 1, 0, 30, 50, 1, '2000001_1', '1500000_1');
+INSERT INTO Item VALUES (4000001, 0, 0, 'Sprites/Item/4000001', '4', 1, '', '', '10_1', 20, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (4000002, 0, 0, 'Sprites/Item/4000002', '4', 1, '', '', '10_1', 20, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
