@@ -53,7 +53,7 @@ namespace ShaderNs
 			}
 			
 			// With from 0, to 1 and delay 2, one second in gives 0.5.
-			float t = (to - from) * time / delay;
+			float t = from + (to - from) * time / delay;
 			
 			foreach (var r in renders) {
 				if (r != null) {

@@ -1,0 +1,213 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Cyrivan;
+using Cyrivan.BugReporterNs;
+using Cyrivan.EffectNs;
+using Cyrivan.ScenarioNs;
+using Cyrivan.ScreenMaskNs;
+using Cyrivan.UISystemNs;
+using ShaderNs;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class FxTests
+    {
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        class Thrower : MonoBehaviour
+        {
+            void Update()
+            {
+                throw new InvalidOperationException("broken frame");
+            }
+        }
+
+        [Fact]
+        public void FirstExceptionOpensTheErrorPopupAndAnErrorLogDoesNot()
+        {
+            GameObject go = new GameObject("GameLog");
+            GameLogView view = go.AddComponent<GameLogView>();
+            view.enabled = false;
+            GameLog log = go.AddComponent<GameLog>();
+
+            Debug.LogError("NullReferenceException mentioned in an error");
+            Assert.False(view.enabled);
+
+            GameObject thrower = new GameObject("thrower");
+            thrower.AddComponent<Thrower>();
+            EngineLoop.Tick(0.02f);
+            Assert.True(view.enabled);
+            Assert.False(log.enabled);
+
+            Object.Destroy(thrower);
+            Object.Destroy(go);
+            EngineLoop.Tick(0f);
+        }
+
+        [Fact]
+        public void MaskFadesInHoldsAndFadesOutByItselfAnnouncingEachState()
+        {
+            SingletonRunner.Launch();
+            GameObject ui = new GameObject("DelayMask");
+            ui.AddComponent<TMPro.TextMeshProUGUI>();
+            CanvasGroup group = ui.AddComponent<CanvasGroup>();
+            ui.AddComponent<DelayMaskCtr>();
+            EngineLoop.Tick(0f);
+
+            List<FadeState> states = new List<FadeState>();
+            Action<FadeState> record = s => states.Add(s);
+            FadeMask.Instance.StateChangedEvent += record;
+            object mine = new object();
+            FadeMask.Instance.FadeIn(0f, 1f, "tips", true, -1, mine);
+            for (int i = 0; i < 3; i++)
+            {
+                EngineLoop.Tick(0.5f);
+            }
+            Assert.Equal(new[] { FadeState.WaitFadeIn, FadeState.FadeIn, FadeState.FadeKeep, FadeState.WaitFadeOut }, states);
+            Assert.Equal(1f, group.alpha);
+            Assert.Same(mine, FadeMask.Instance.UserData);
+
+            for (int i = 0; i < 4; i++)
+            {
+                EngineLoop.Tick(0.5f);
+            }
+            Assert.Equal(FadeState.Max, states.Last());
+            Assert.Equal(FadeState.Max, FadeMask.Instance.CurState);
+            Assert.False(group.gameObject.activeSelf);
+
+            FadeMask.Instance.StateChangedEvent -= record;
+            SingletonRunner.Terminate();
+            Object.Destroy(ui);
+            EngineLoop.Tick(0f);
+        }
+
+        [Fact]
+        public void EffectsAreMadeByTheirTableIdAndAnUnknownIdMakesNone()
+        {
+            using (new StartedGame())
+            {
+                GameObject effect = EffectMgr.Self.Create(new Vector3(1f, 2f, 3f), 1000017);
+                Assert.Equal("1000017", effect.name);
+                Assert.Equal(new Vector3(1f, 2f, 3f), effect.transform.position);
+
+                Transform model = new GameObject("model").transform;
+                Assert.Same(model, EffectMgr.Self.Create(model, 1000017, 0f, true).transform.parent);
+
+                Assert.Null(EffectMgr.Self.Create(Vector3.zero, 42));
+            }
+        }
+
+        [Fact]
+        public void MainSceneEffectsShowOnlyWhileTheMainScenarioIsLoaded()
+        {
+            using (new StartedGame())
+            {
+                GameObject fx = new GameObject("fx");
+                EffectCtr ctr = new GameObject("effects").AddComponent<EffectCtr>();
+                SetField(ctr, "mainSceneFx", new[] { fx });
+                EngineLoop.Tick(0.02f);
+
+                ScenarioModule.Self.LoadScenario("Dungeon");
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.False(fx.activeSelf);
+
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.True(fx.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void MaskValueRunsFromItsStartToItsEndOverTheDelay()
+        {
+            GameObject go = new GameObject("masked");
+            MeshRenderer renderer = go.AddComponent<MeshRenderer>();
+            renderer.material = new Material((Shader)null);
+            MaskValue mask = go.AddComponent<MaskValue>();
+            mask.SetMaskValue("_Mask", 1f, 0f, 2f);
+            EngineLoop.Tick(1f);
+            Assert.Equal(0.5f, renderer.material.GetFloat("_Mask"), 3);
+            Assert.Equal(0f, renderer.material.GetFloat("_UseAO"));
+            Object.Destroy(go);
+        }
+
+        [Fact]
+        public void FocusedButtonBrightensOthersDimAndTheFocusMarkerGlidesToIt()
+        {
+            GameObject menu = new GameObject("menu");
+            InterfaceMovement.ButtonManager manager = menu.AddComponent<InterfaceMovement.ButtonManager>();
+            InterfaceMovement.Button[] buttons = new InterfaceMovement.Button[2];
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject b = new GameObject("button" + i);
+                b.transform.SetParent(menu.transform);
+                b.transform.position = new Vector3(4f * i, 0f, 0f);
+                b.AddComponent<MeshRenderer>().material = new Material((Shader)null) { color = new Color(1f, 1f, 1f, 0.75f) };
+                buttons[i] = b.AddComponent<InterfaceMovement.Button>();
+            }
+            GameObject marker = new GameObject("focus");
+            marker.transform.SetParent(menu.transform);
+            marker.AddComponent<InterfaceMovement.ButtonFocus>();
+            manager.focusedButton = buttons[1];
+
+            EngineLoop.Tick(0.1f);
+            EngineLoop.Tick(0.1f);
+            Assert.Equal(2f, marker.transform.position.x, 3);
+            Assert.Equal(1f, buttons[1].GetComponent<Renderer>().material.color.a, 3);
+            Assert.Equal(0.5f, buttons[0].GetComponent<Renderer>().material.color.a, 3);
+            Object.Destroy(menu);
+        }
+
+        [Fact]
+        public void TestRotationTurnsTowardsItsTargetAndStopsOnceFacingIt()
+        {
+            GameObject go = new GameObject("turner");
+            TestRotation turner = go.AddComponent<TestRotation>();
+            GameObject target = new GameObject("target");
+            target.transform.position = new Vector3(10f, 0f, 0f);
+            SetField(turner, "target", target.transform);
+            SetField(turner, "sencitivity", 2f);
+
+            for (int i = 0; i < 60 && turner.enabled; i++)
+            {
+                EngineLoop.Tick(0.1f);
+            }
+            Assert.False(turner.enabled);
+            Assert.True(Vector3.Distance(Vector3.right, go.transform.forward) < 0.05f);
+            Object.Destroy(go);
+            Object.Destroy(target);
+        }
+
+        [Fact]
+        public void WeightedDistinctPickNeverTakesAZeroWeight()
+        {
+            System.Random rand = new System.Random(7);
+            for (int i = 0; i < 20; i++)
+            {
+                List<string> picked = MathUtils.RandomWeightDistinctPick(new[] { "never", "a", "b" }, new List<int> { 0, 1, 5 }, 2, rand).ToList();
+                Assert.Equal(new[] { "a", "b" }, picked.OrderBy(s => s));
+            }
+            Assert.Null(MathUtils.RandomWeightDistinctPick(new[] { "a", "b" }, new List<int> { 1 }, 1, rand));
+        }
+
+        [Fact]
+        public void SaveBlobsRoundTripThroughGZipAndCrc64IsTheWeVariant()
+        {
+            byte[] data = Encoding.ASCII.GetBytes("123456789");
+            Assert.Equal(data, GZip.Decompress(GZip.Compress(data)));
+            Assert.Equal(0x62EC59E3F1A4F00AUL, CRC64.Compute(data));
+            Assert.Equal(CRC64.Compute(data), CRC64.Compute(Encoding.ASCII.GetBytes("1234567890"), 9));
+        }
+    }
+}
