@@ -105,6 +105,42 @@ INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', 
 CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
 INSERT INTO Voxel_Material VALUES (1, 0, 0, 1, 0);
 
+-- ui
+-- MailFactory.Create (MailManager, the mailbox): a letter by id; type is a MailType (0 common,
+-- 1 gift, 2 mission, 3 newspaper, 4 notification, 5 learn creation, 6 date message); title,
+-- content and sender are Text ids (a notification's content holds {0} for its days); icon is a
+-- sprite path. The AddMail command sends ids 1 to 24.
+CREATE TABLE Mail (id INTEGER PRIMARY KEY, type INTEGER, title INTEGER, content INTEGER, sender INTEGER, icon TEXT);
+INSERT INTO Mail VALUES
+(1, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(2, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(3, 4, 900001, 900003, 900004, 'Mail/Mail1_1'),
+(4, 1, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(5, 2, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(6, 3, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(7, 5, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(8, 6, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(9, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(10, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(11, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(12, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(13, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(14, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(15, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(16, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(17, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(18, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(19, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(20, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(21, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(22, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(23, 0, 900001, 900002, 900004, 'Mail/Mail1_1'),
+(24, 0, 900001, 900002, 900004, 'Mail/Mail1_1');
+INSERT INTO Text VALUES (900001, 'A letter');
+INSERT INTO Text VALUES (900002, 'Hello from the village.');
+INSERT INTO Text VALUES (900003, 'Your research will be done in {0}.');
+INSERT INTO Text VALUES (900004, 'The mayor');
+
 -- items
 -- ItemDataMgr (ItemCommon and ItemBaseConfData through DbReader): type, tags, gift_tags and skills
 -- are ',' lists; sell_price is "money_count"; flags are 0 or 1; mount is "resPath:boneName"
@@ -136,3 +172,8 @@ INSERT INTO Item VALUES (4000001, 0, 0, 'Sprites/Item/4000001', '4', 1, '', '', 
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (4000002, 0, 0, 'Sprites/Item/4000002', '4', 1, '', '', '10_1', 20, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+
+-- fx
+-- EffectMgr (EffectData): effect prefab by id.
+CREATE TABLE Effect (id INTEGER, path TEXT);
+INSERT INTO Effect VALUES (1000017, 'Effect/1000017');

@@ -1,8 +1,11 @@
 using Cyrivan.BusNs;
+using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.ItemSystem;
+using Cyrivan.IndicatorNs;
+using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -31,9 +34,13 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new StopWatchMgr(),
+                new EffectMgr(),
                 new ItemDataMgr(),
                 new MachineMgr(),
                 new FeatureModule(),
+                new IndicatorMgr(),
+                new MailManager(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
