@@ -127,3 +127,105 @@ INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '',
 -- EffectMgr (EffectData): effect prefab by id.
 CREATE TABLE Effect (id INTEGER, path TEXT);
 INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
+
+-- social
+-- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, ...); Birthday
+-- "M/D"; Date_Time "hh:mm:ss-hh:mm:ss" windows split on ';'; FestivalTag, SayHi and SayBye ',' lists.
+CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Identity INTEGER, Gender INTEGER,
+    Talk_ID INTEGER, Store_ID INTEGER, VoiceLine_ID INTEGER, Faction_ID INTEGER, Gift_ID INTEGER, Inital_Favor INTEGER,
+    Favor_Combat INTEGER, AddLike INTEGER, Food_GroupID INTEGER, Date_GrpID INTEGER, Date_Time TEXT, TeeterGame_ID INTEGER,
+    SwingGame_ID INTEGER, ConstellationGame_ID INTEGER, AudioLip TEXT, FestivalTag TEXT, Interact INTEGER, Birthday TEXT,
+    SayHi TEXT, SayBye TEXT);
+INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1,
+    '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 3, '3/15', '', '');
+-- NpcTalkData (NpcRepository, by Talk_ID): dialog units for confessing, proposing, breaking up;
+-- base ids picked at random for each turn of a date or play meeting, ',' lists.
+CREATE TABLE Date_Dialog (Talk_ID INTEGER, Confess_Accept TEXT, Confess_Refuse TEXT, Confess_LackItem TEXT,
+    Propose_Accept TEXT, Propose_Refuse TEXT, Propose_LackItem TEXT, BreakUp TEXT, Date_Start TEXT, Play_Start TEXT,
+    Date_MissedContract TEXT, Play_MissedContract TEXT, Date_GiveUpHappy TEXT, Play_GiveUpHappy TEXT,
+    Date_GiveUpUnHappy TEXT, Play_GiveUpUnHappy TEXT, Date_ActionValueHappy TEXT, Play_ActionValueHappy TEXT,
+    Date_ActionValueUnHappy TEXT, Play_ActionValueUnHappy TEXT, Date_TimeOutHappy TEXT, Play_TimeOutHappy TEXT,
+    Date_TimeOutUnHappy TEXT, Play_TimeOutUnHappy TEXT, Date_MoodValue TEXT, Play_MoodValue TEXT,
+    Date_Interrupt TEXT, Play_Interrupt TEXT, Date_Jealous TEXT, Play_Jealous TEXT);
+INSERT INTO Date_Dialog VALUES (1, '103', '104', '104', '103', '104', '104', '104', '101', '101', '104', '104', '103', '103',
+    '104', '104', '103', '103', '104', '104', '103', '103', '104', '104', '103', '103', '104', '104', '104', '104');
+-- FavorRelationshipData: the tier (FavorRelationshipId) and its favor band [Min_Value, Max_Value);
+-- Up_ID and Down_ID the tier a value past the band moves to, -1 none; Type 1 friend, 2 lover,
+-- 3 couple; chances "low,high" across the band.
+CREATE TABLE Favor_Relationship (ID INTEGER, Name_ID INTEGER, Type INTEGER, Min_Value INTEGER, Max_Value INTEGER,
+    Up_ID INTEGER, Down_ID INTEGER, Can_Express INTEGER, Express_Chance TEXT, Can_Propose INTEGER, Propose_Chance TEXT,
+    Upgrade_Tips INTEGER, Downgrade_Tips INTEGER);
+INSERT INTO Favor_Relationship VALUES (1, 101001, 1, -51, -30, 2, -1, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (2, 101002, 1, -30, 0, 3, 1, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (3, 101003, 1, 0, 50, 4, 2, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (4, 101004, 1, 50, 150, 5, 3, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (5, 101005, 1, 150, 300, 6, 4, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (6, 101006, 1, 300, 450, 7, 5, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (7, 101007, 1, 450, 600, 8, 6, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (8, 101008, 1, 600, 800, 9, 7, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (9, 101009, 1, 800, 1001, -1, 8, 1, '0.3,0.9', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (10, 101010, 2, 0, 300, 11, -1, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (11, 101010, 2, 300, 600, 12, 10, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (12, 101010, 2, 600, 900, 13, 11, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (13, 101010, 2, 900, 1001, -1, 12, 0, '', 1, '0.5,1', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (14, 101014, 3, 0, 800, 15, 16, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (15, 101014, 3, 800, 1001, -1, 14, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (16, 101016, 3, -51, 0, 14, -1, 0, '', 0, '', 100548, 100547);
+-- FavorInfluenceManager (FavorRelationInfluenceData): "tier:modifier$modifier" split on ';', tiers
+-- ascending; a modifier is FeatureModule's "Type_param".
+CREATE TABLE Favor_Influence (Npc_ID INTEGER, Params TEXT);
+INSERT INTO Favor_Influence VALUES (4000001, '5:TalkFavor_0.1;10:TalkFavor_0.2$GiftFavor_0.2');
+-- Conversations (ConvBase, ConvSegment, ConvTalk): a base is a sentence (Type 0) or an option
+-- (Type 1) with its text; a segment's Bases are lines "sentence&option&option=branch_branch" split
+-- on ';'; Speaker and SpeakTo -1 the villager talked to, -2 the player; a talk's Segments in order.
+CREATE TABLE Conv_Base (ID INTEGER, Type INTEGER, Trans_ID INTEGER, Animation TEXT, Expression TEXT);
+INSERT INTO Conv_Base VALUES (101, 0, 102101, '', '');
+INSERT INTO Conv_Base VALUES (102, 0, 102102, '', '');
+INSERT INTO Conv_Base VALUES (103, 0, 102103, '', '');
+INSERT INTO Conv_Base VALUES (104, 0, 102104, '', '');
+INSERT INTO Conv_Base VALUES (105, 1, 102105, '', '');
+INSERT INTO Conv_Base VALUES (106, 1, 102106, '', '');
+CREATE TABLE Conv_Segment (ID INTEGER, Speaker INTEGER, SpeakTo INTEGER, Bases TEXT);
+INSERT INTO Conv_Segment VALUES (1, -1, -2, '101;102&105&106=2_3');
+INSERT INTO Conv_Segment VALUES (2, -1, -2, '103');
+INSERT INTO Conv_Segment VALUES (3, -1, -2, '104');
+CREATE TABLE Conv_Talk (ID INTEGER, Segments TEXT);
+INSERT INTO Conv_Talk VALUES (1, '1,2,3');
+-- FreeTalk: Type 0 first meeting, 1 everyday (one a day), 2 in the scene named by Condition,
+-- 3 jealous, 4 while mission Condition runs, 5 once after mission Condition is done; Dialog a unit.
+CREATE TABLE Free_Talk (NPC_ID INTEGER, Type INTEGER, Condition TEXT, Dialog TEXT);
+INSERT INTO Free_Talk VALUES (4000001, 0, '', '101');
+INSERT INTO Free_Talk VALUES (4000001, 1, '', '102');
+INSERT INTO Free_Talk VALUES (4000001, 1, '', '103');
+-- MissionTalk, MissionProcessManager.GetSubmitTalk: dialog units a mission starts and ends with.
+CREATE TABLE Mission_Talk (Mission_ID INTEGER, Start_Talk TEXT, Submit_Talk TEXT);
+INSERT INTO Mission_Talk VALUES (1, '1_2', '104');
+-- StoreTalk: what a shopkeeper says before the shop opens.
+CREATE TABLE Store_Talk (Store_ID INTEGER, Dialog TEXT);
+INSERT INTO Store_Talk VALUES (1, '102');
+-- MissionRewards: Items and Favor "id_count" split on ',' (Favor's id a villager).
+CREATE TABLE Mission_Rewards (Mission_ID INTEGER, Money INTEGER, Exp INTEGER, Reputation INTEGER, Items TEXT, Favor TEXT);
+INSERT INTO Mission_Rewards VALUES (1, 100, 10, 0, '1500000_1', '4000001_5');
+-- Texts of the rows above.
+INSERT INTO Text VALUES (100547, '{0} is no longer your {1}, now {2}.');
+INSERT INTO Text VALUES (100548, '{0} is now your {1}.');
+INSERT INTO Text VALUES (101001, 'enemy');
+INSERT INTO Text VALUES (101002, 'cold acquaintance');
+INSERT INTO Text VALUES (101003, 'stranger');
+INSERT INTO Text VALUES (101004, 'companion');
+INSERT INTO Text VALUES (101005, 'friend');
+INSERT INTO Text VALUES (101006, 'good friend');
+INSERT INTO Text VALUES (101007, 'close friend');
+INSERT INTO Text VALUES (101008, 'confidant');
+INSERT INTO Text VALUES (101009, 'soul mate');
+INSERT INTO Text VALUES (101010, 'girlfriend/boyfriend');
+INSERT INTO Text VALUES (101014, 'wife/husband');
+INSERT INTO Text VALUES (101016, 'estranged wife/estranged husband');
+INSERT INTO Text VALUES (102001, 'Emily');
+INSERT INTO Text VALUES (102002, 'Farmer');
+INSERT INTO Text VALUES (102101, 'Hello there.');
+INSERT INTO Text VALUES (102102, 'Nice weather today, is it not?');
+INSERT INTO Text VALUES (102103, 'I think so too.');
+INSERT INTO Text VALUES (102104, 'Maybe later.');
+INSERT INTO Text VALUES (102105, 'Yes.');
+INSERT INTO Text VALUES (102106, 'No.');

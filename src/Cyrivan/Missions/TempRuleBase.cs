@@ -1,6 +1,5 @@
 using Cyrivan.ModuleNs;
 using UnityEngine;
-using FAVORABILITY_RECORD = Cyrivan.FavorSystemNs.FavorManager.FAVORABILITY_RECORD;
 
 namespace Cyrivan.Missions
 {

@@ -1,0 +1,34 @@
+using Cyrivan.FeatureNs;
+using Cyrivan.ModuleNs;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class SocialTests
+    {
+        // J15: the feature modifiers that favor tiers (and abilities, items) grant, from the start.
+        [Fact]
+        public void FeatureModifiersAddUpAsRatioAndFlatAmountAndGoAwayWhenRemoved()
+        {
+            using (new StartedGame())
+            {
+                FeatureModule features = Module<FeatureModule>.Self;
+                int ratio = features.AddModifier("TalkFavor_0.5");
+                int plus = features.AddModifier("TalkFavor_(+)3");
+                Assert.Equal(8f, features.ModifyFloat(FeatureType.TalkFavor, 10f), 3);
+                features.RemoveModifier(ratio);
+                Assert.Equal(3f, features.ModifyFloat(FeatureType.TalkFavor, 10f), 3);
+                Assert.Equal(0f, features.ModifyFloat(FeatureType.GiftFavor, 10f), 3);
+            }
+        }
+
+        [Fact]
+        public void AModifierWithoutATypeIsRefused()
+        {
+            using (new StartedGame())
+            {
+                Assert.Equal(-1, Module<FeatureModule>.Self.AddModifier("TalkFavor"));
+            }
+        }
+    }
+}
