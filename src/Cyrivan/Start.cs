@@ -6,6 +6,7 @@ using Cyrivan.HouseSystem;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -41,6 +42,7 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
+                new InputSolutionModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
