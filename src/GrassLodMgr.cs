@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using Cyrivan;
 #if UNITY_EDITOR
 using UnityEditor;
 #endif

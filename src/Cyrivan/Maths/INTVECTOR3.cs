@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Cyrivan.Maths
 {
     /// <summary>
@@ -14,6 +16,11 @@ namespace Cyrivan.Maths
             this.x = x;
             this.y = y;
             this.z = z;
+        }
+
+        public static implicit operator Vector3(INTVECTOR3 v)
+        {
+            return new Vector3(v.x, v.y, v.z);
         }
     }
 }

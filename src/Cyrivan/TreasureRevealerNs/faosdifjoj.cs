@@ -4,12 +4,6 @@ using System.IO;
 using UnityEngine;
 namespace Cyrivan.TreasureRevealerNs
 {
-	public interface ITreasureRevealerUI
-	{
-		Action<TreasureRevealer.ItemMetaData> OnGetTargetCB { get; set; }
-
-		void OnAim(List<TreasureRevealer.ItemMetaData> target);
-	}
 	public enum LightPointType
 	{
 		Treasure = 0,
