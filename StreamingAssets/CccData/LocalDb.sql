@@ -279,3 +279,13 @@ INSERT INTO Text VALUES (102103, 'I think so too.');
 INSERT INTO Text VALUES (102104, 'Maybe later.');
 INSERT INTO Text VALUES (102105, 'Yes.');
 INSERT INTO Text VALUES (102106, 'No.');
+INSERT INTO Text VALUES (900010, 'Level up! Lv {0}');
+INSERT INTO Text VALUES (900011, 'Reputation {0}');
+-- GuildRankingManager: the player's workshop level starts at reputation (the first row at 0);
+-- order_count is how many orders that level may take a day (0: none).
+CREATE TABLE GuildRanking_Level (level INTEGER, reputation INTEGER, order_count INTEGER);
+INSERT INTO GuildRanking_Level VALUES (1, 0, 1), (2, 100, 2), (3, 300, 3);
+-- GuildRankingManager: the rival workshops (WorkshopType.Competitor), by name (Text id) and
+-- reputation.
+CREATE TABLE GuildRanking_Workshop (id INTEGER, name INTEGER, reputation INTEGER);
+INSERT INTO GuildRanking_Workshop VALUES (1, 0, 50), (2, 0, 200);

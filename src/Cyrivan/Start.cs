@@ -1,6 +1,7 @@
 using Cyrivan.BusNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.GuildRanking;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
@@ -43,6 +44,7 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
+                new GuildRankingManager(),
                 new InputSolutionModule(),
             });
             ModuleMgr.Instance.Load();

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Cyrivan.UISystemNs
+{
+    /// <summary>
+    /// The festival notice of the HUD.
+    /// </summary>
+    public class FestivalTipMgr : MonoBehaviour
+    {
+    }
+}
