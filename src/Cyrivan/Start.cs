@@ -1,7 +1,12 @@
 using Cyrivan.BusNs;
+using Cyrivan.EffectNs;
+using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.ItemSystem;
+using Cyrivan.IndicatorNs;
+using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
@@ -31,6 +36,13 @@ namespace Cyrivan
                 new PortalModule(),
                 new HouseManager(),
                 new InputSolutionModule(),
+                new StopWatchMgr(),
+                new EffectMgr(),
+                new ItemDataMgr(),
+                new MachineMgr(),
+                new FeatureModule(),
+                new IndicatorMgr(),
+                new MailManager(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
