@@ -43,6 +43,7 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
+                new InputSolutionModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
