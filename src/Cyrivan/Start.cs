@@ -43,7 +43,6 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
-                new InputSolutionModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
