@@ -283,6 +283,10 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
         {
         }
+
+        public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer)
+        {
+        }
     }
 
     public struct CombineInstance
