@@ -279,3 +279,31 @@ INSERT INTO Text VALUES (102103, 'I think so too.');
 INSERT INTO Text VALUES (102104, 'Maybe later.');
 INSERT INTO Text VALUES (102105, 'Yes.');
 INSERT INTO Text VALUES (102106, 'No.');
+-- world
+-- DungeonConfCreator: monsters a dungeon spawns (ActorID is the actor template, Faction its side),
+-- chests (model prefab, Item_Drop group, PlayAnim above 0 plays the opening), herb drops (Time in
+-- seconds, Radius and autoPickDistance in metres).
+CREATE TABLE Dungeon_Monster (ID INTEGER, ActorID INTEGER, Faction INTEGER);
+INSERT INTO Dungeon_Monster VALUES (1, 4000001, 2);
+CREATE TABLE Dungeon_Chest (ID INTEGER, Model_Path TEXT, Drop_Group INTEGER, PlayAnim INTEGER);
+INSERT INTO Dungeon_Chest VALUES (1, 'TrialRandomDungeon/Chest', 1, 1);
+CREATE TABLE Dungeon_Herbs (ID INTEGER, Time REAL, Radius REAL, Number INTEGER, Drop_Group INTEGER,
+    Drop_Model_Path TEXT, autoPickDistance REAL);
+INSERT INTO Dungeon_Herbs VALUES (1, 600, 5, 3, 1, 'TrialRandomDungeon/Herb', 1.5);
+-- TimeGuardManager: a scene's opening hours, BeginHour up to EndHour (an end before the begin runs
+-- over midnight); scenes without a row are open at all hours.
+CREATE TABLE Time_Guard (SceneName TEXT, BeginHour INTEGER, EndHour INTEGER);
+INSERT INTO Time_Guard VALUES ('food', 9, 18);
+-- SpawnModule: plants (Item_Drop group, model, lifetime in days) and animals (Season and Time are
+-- bit masks of Season and DayPhaseEnum values).
+CREATE TABLE Spawn_Plant (ID INTEGER, ItemId INTEGER, DropModelPath TEXT, Time REAL);
+INSERT INTO Spawn_Plant VALUES (1, 1, 'Spawn/Plant', 1.5);
+CREATE TABLE Spawn_Animal (ID INTEGER, Season INTEGER, Time INTEGER, Faction INTEGER);
+INSERT INTO Spawn_Animal VALUES (4000001, 15, 255, 3);
+-- TreesManager (TreeData): per tree prefab its hit points, shakes a day, the Item_Drop group of a
+-- shake, and the stump model under Terrain/Tree/Model/ (empty: nothing is left).
+CREATE TABLE TreeChop (PrefabName TEXT, Hp REAL, KickCount INTEGER, KickDropId INTEGER, RootPile TEXT);
+INSERT INTO TreeChop VALUES ('Tree01', 100, 3, 1, 'Stump01');
+-- WeatherConfig: weather fixed for a date (Year -1: every year), Weather a WeatherState value.
+CREATE TABLE Weather_Config (Year INTEGER, Month INTEGER, Day INTEGER, Weather INTEGER);
+INSERT INTO Weather_Config VALUES (-1, 4, 1, 4);

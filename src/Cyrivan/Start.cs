@@ -1,4 +1,5 @@
 using Cyrivan.BusNs;
+using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
@@ -10,6 +11,7 @@ using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.SpawnNs;
 using RensaTia;
 using UnityEngine;
 
@@ -25,6 +27,8 @@ namespace Cyrivan
         {
             SingletonRunner.Launch();
             gameObject.AddComponent<LoadLocalDb>();
+            // The scene's Root/PlayerInput, where the input modules put InControl and the player's input.
+            new GameObject("PlayerInput").transform.SetParent(new GameObject("Root").transform);
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
@@ -36,6 +40,7 @@ namespace Cyrivan
                 new PortalModule(),
                 new HouseManager(),
                 new InputSolutionModule(),
+                new PlayerActionModule(),
                 new StopWatchMgr(),
                 new EffectMgr(),
                 new ItemDataMgr(),
@@ -43,6 +48,9 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
+                new DungeonConfCreator(),
+                new TimeGuardManager(),
+                new SpawnModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Cyrivan.ArchiveNs;
+using Cyrivan.ModuleNs;
 using UnityEngine;
 
 namespace Cyrivan.ScenarioNs
@@ -9,8 +10,10 @@ namespace Cyrivan.ScenarioNs
     /// <summary>
     /// A module keeping objects that each belong to a scenario: an object is active while its
     /// scenario is the current one and no load is under way. The objects added with archive go
-    /// into the save, each after its scenario name.
+    /// into the save, each after its scenario name. It listens to ScenarioModule, so it requires it
+    /// (a subclass naming its own requires names ScenarioModule too).
     /// </summary>
+    [ModuleRequire(typeof(ScenarioModule))]
     public abstract class ListScenarioObjectArchivableModule<T, U> : ArchivableModule<T> where T : class where U : class, IScenarioObject
     {
         private class Entry
