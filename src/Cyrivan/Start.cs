@@ -25,6 +25,8 @@ namespace Cyrivan
         {
             SingletonRunner.Launch();
             gameObject.AddComponent<LoadLocalDb>();
+            // The scene's Root/PlayerInput, where the input modules put InControl and the player's input.
+            new GameObject("PlayerInput").transform.SetParent(new GameObject("Root").transform);
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
@@ -36,6 +38,7 @@ namespace Cyrivan
                 new PortalModule(),
                 new HouseManager(),
                 new InputSolutionModule(),
+                new PlayerActionModule(),
                 new StopWatchMgr(),
                 new EffectMgr(),
                 new ItemDataMgr(),
@@ -43,7 +46,6 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
-                new InputSolutionModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
