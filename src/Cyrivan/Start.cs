@@ -50,7 +50,6 @@ namespace Cyrivan
                 new IndicatorMgr(),
                 new MailManager(),
                 new GuildRankingManager(),
-                new InputSolutionModule(),
                 new DungeonConfCreator(),
                 new TimeGuardManager(),
                 new SpawnModule(),
