@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Cyrivan.ArchiveNs;
+using Cyrivan.ModuleNs;
 using UnityEngine;
 
 namespace Cyrivan.ScenarioNs
@@ -11,6 +12,7 @@ namespace Cyrivan.ScenarioNs
     /// scenario is the current one and no load is under way. The objects added with archive go
     /// into the save, each after its scenario name.
     /// </summary>
+    [ModuleRequire(typeof(ScenarioModule))]
     public abstract class ListScenarioObjectArchivableModule<T, U> : ArchivableModule<T> where T : class where U : class, IScenarioObject
     {
         private class Entry
