@@ -1,5 +1,7 @@
 using UnityEngine;
 using Cyrivan;
+using ModuleNs = Cyrivan.ModuleNs;
+using ScenarioNs = Cyrivan.ScenarioNs;
 
 public class TreeTest : MonoBehaviour 
 {

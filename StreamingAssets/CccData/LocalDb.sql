@@ -163,3 +163,11 @@ INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '',
 -- EffectMgr (EffectData): effect prefab by id.
 CREATE TABLE Effect (id INTEGER, path TEXT);
 INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
+-- AudioPlayer (AudioData): a sound's clip under Resources and the mixer group it plays through.
+CREATE TABLE Audio (id INTEGER, path TEXT, output TEXT);
+INSERT INTO Audio VALUES (1, 'Audio/UI/Open', 'UI');
+INSERT INTO Audio VALUES (65, 'Audio/UI/Switch', 'UI');
+INSERT INTO Audio VALUES (1002, 'Audio/Bgm/EditPlayer', 'Music');
+INSERT INTO Audio VALUES (12001, 'Audio/Bgm/Start', 'Music');
+INSERT INTO Audio VALUES (130003, 'Audio/Bgm/PK', 'Music');
+INSERT INTO Audio VALUES (2001, 'Audio/Voice/Hello', 'Voice');
