@@ -127,10 +127,6 @@ INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', 
 INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
     0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 
--- fx
--- EffectMgr (EffectData): effect prefab by id.
-CREATE TABLE Effect (id INTEGER, path TEXT);
-INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
 -- ui
 -- MailFactory.Create (MailManager, the mailbox): a letter by id; type is a MailType (0 common,
 -- 1 gift, 2 mission, 3 newspaper, 4 notification, 5 learn creation, 6 date message); title,

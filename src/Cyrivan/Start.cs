@@ -27,6 +27,7 @@ namespace Cyrivan
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
+                new GameConfigModule(),
                 new ScenarioModule(),
                 new HotAreaModule(),
                 new FavorConfCreator(),

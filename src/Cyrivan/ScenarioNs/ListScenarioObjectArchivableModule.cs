@@ -11,6 +11,7 @@ namespace Cyrivan.ScenarioNs
     /// scenario is the current one and no load is under way. The objects added with archive go
     /// into the save, each after its scenario name.
     /// </summary>
+    [ModuleNs.ModuleRequire(typeof(ScenarioModule))]
     public abstract class ListScenarioObjectArchivableModule<T, U> : ArchivableModule<T> where T : class where U : class, IScenarioObject
     {
         private class Entry

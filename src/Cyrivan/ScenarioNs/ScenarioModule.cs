@@ -51,6 +51,14 @@ namespace Cyrivan.ScenarioNs
             get { return Loading ? PortalData.toScenario : CurrentScenarioName; }
         }
 
+        /// <summary>
+        /// The configuration of the current scenario (null for one the game config lacks).
+        /// </summary>
+        public GameConfigNs.SceneConfig CurSceneCfg
+        {
+            get { return Module<GameConfigModule>.Self.GameConfig.GetScene(CurrentScenarioName); }
+        }
+
         public bool IsMainScene()
         {
             return CurrentScenarioName == Scenes.Main;
