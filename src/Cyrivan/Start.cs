@@ -3,6 +3,7 @@ using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
@@ -35,6 +36,7 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new InputSolutionModule(),
                 new StopWatchMgr(),
                 new EffectMgr(),
                 new ItemDataMgr(),
@@ -42,6 +44,7 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new MailManager(),
+                new InputSolutionModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
