@@ -133,10 +133,10 @@ INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
 -- "M/D"; Date_Time "hh:mm:ss-hh:mm:ss" windows split on ';'; FestivalTag, SayHi and SayBye ',' lists.
 CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Identity INTEGER, Gender INTEGER,
     Talk_ID INTEGER, Store_ID INTEGER, VoiceLine_ID INTEGER, Faction_ID INTEGER, Gift_ID INTEGER, Inital_Favor INTEGER,
-    Favor_Combat INTEGER, AddLike INTEGER, Food_GroupID INTEGER, Date_GrpID INTEGER, Date_Time TEXT, TeeterGame_ID INTEGER,
+    Favor_Combat INTEGER, AddLike INTEGER, PK_BaseID INTEGER, Food_GroupID INTEGER, Date_GrpID INTEGER, Date_Time TEXT, TeeterGame_ID INTEGER,
     SwingGame_ID INTEGER, ConstellationGame_ID INTEGER, AudioLip TEXT, FestivalTag TEXT, Interact INTEGER, Birthday TEXT,
     SayHi TEXT, SayBye TEXT);
-INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1,
+INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1, 1,
     '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 3, '3/15', '', '');
 -- NpcTalkData (NpcRepository, by Talk_ID): dialog units for confessing, proposing, breaking up;
 -- base ids picked at random for each turn of a date or play meeting, ',' lists.
@@ -229,3 +229,20 @@ INSERT INTO Text VALUES (102103, 'I think so too.');
 INSERT INTO Text VALUES (102104, 'Maybe later.');
 INSERT INTO Text VALUES (102105, 'Yes.');
 INSERT INTO Text VALUES (102106, 'No.');
+-- PK_BaseConfCreator, PK_MultiConfCreator, PK_DialogConfCreator (PKContext, PKCharacter): a villager's
+-- duel setup by NpcRepository.PK_BaseID; Times and MultiID split on '|' in step; MultiID ',' within a
+-- day, ';' between days; dialog ids 0 for none; PK_PlayerDropGold "min-max"; flags 0 or 1.
+CREATE TABLE PK_Base (PK_BaseID INTEGER, Times TEXT, MultiID TEXT);
+INSERT INTO PK_Base VALUES (1, 'Default', '1');
+CREATE TABLE PK_Multi (MultiID INTEGER, Is_NPC INTEGER, LinkID INTEGER, Is_Audience INTEGER, HpPercentage REAL,
+    Begin_Dialog INTEGER, Win_Dialog INTEGER, Fail_Dialog INTEGER, Defeated_Dialog INTEGER, Surrender_Dialog INTEGER,
+    PK_Drop INTEGER, PK_PlayerDropGold TEXT, Win_Favor INTEGER, Fail_Favor INTEGER, PK_CombatConf TEXT, PK_Surrender INTEGER);
+INSERT INTO PK_Multi VALUES (1, 1, 4000001, 0, 1, 1, 0, 0, 0, 0, 0, '10-30', 5, 1, 'PK/CombatArea', 1);
+CREATE TABLE PK_Dialog (DialogID INTEGER, Dialog TEXT);
+INSERT INTO PK_Dialog VALUES (1, '102101');
+-- OrderDishesDishesData (EngagementsNs.MiraFen, OrderDishedGameDataLoader.GetRandomDishes): Type 0
+-- starter, 1 main, 2 dessert, 3 drink; FoodTag a ',' list of Food_Dialog tags.
+CREATE TABLE Food_Dishes (ID INTEGER, Type INTEGER, Name_ID INTEGER, Price INTEGER, FoodTag TEXT);
+INSERT INTO Food_Dishes VALUES (1, 1, 0, 30, '1');
+INSERT INTO Food_Dishes VALUES (2, 1, 0, 25, '2');
+INSERT INTO Food_Dishes VALUES (3, 2, 0, 10, '1');

@@ -35,6 +35,8 @@ namespace Cyrivan
 		public int Favor_Combat;
 		[DbReader.DbField("AddLike", ',')]
 		public int addLike;
+		[DbReader.DbField("PK_BaseID", ',')]
+		public int pk_BaseID;
 		[DbReader.DbField("Food_GroupID", ',')]
 		public int Food_GroupID;
 		[DbReader.DbField("Date_GrpID", ',')]

@@ -6,6 +6,7 @@ using Cyrivan.HouseSystem;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using RensaTia;
@@ -38,6 +39,9 @@ namespace Cyrivan
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new EffectMgr(),
+                new PK_BaseConfCreator(),
+                new PK_MultiConfCreator(),
+                new PK_DialogConfCreator(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
