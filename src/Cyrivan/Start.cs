@@ -3,8 +3,10 @@ using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
+using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
@@ -34,14 +36,17 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new InputSolutionModule(),
+                new StopWatchMgr(),
+                new EffectMgr(),
                 new ItemDataMgr(),
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
-                new EffectMgr(),
                 new PK_BaseConfCreator(),
                 new PK_MultiConfCreator(),
                 new PK_DialogConfCreator(),
+                new MailManager(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
