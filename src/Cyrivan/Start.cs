@@ -8,6 +8,7 @@ using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using RensaTia;
@@ -43,8 +44,10 @@ namespace Cyrivan
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
+                new PK_BaseConfCreator(),
+                new PK_MultiConfCreator(),
+                new PK_DialogConfCreator(),
                 new MailManager(),
-                new InputSolutionModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
