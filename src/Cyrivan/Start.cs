@@ -3,10 +3,12 @@ using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using RensaTia;
@@ -27,6 +29,7 @@ namespace Cyrivan
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
+                new GameConfigModule(),
                 new ScenarioModule(),
                 new HotAreaModule(),
                 new FavorConfCreator(),
@@ -34,12 +37,16 @@ namespace Cyrivan
                 new CCScriptAssistantMgr(),
                 new PortalModule(),
                 new HouseManager(),
+                new InputSolutionModule(),
                 new StopWatchMgr(),
                 new EffectMgr(),
                 new ItemDataMgr(),
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
+                new PK_BaseConfCreator(),
+                new PK_MultiConfCreator(),
+                new PK_DialogConfCreator(),
                 new MailManager(),
             });
             ModuleMgr.Instance.Load();
