@@ -10,6 +10,7 @@ using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
@@ -33,6 +34,7 @@ namespace Cyrivan
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
+                new GameConfigModule(),
                 new ScenarioModule(),
                 new HotAreaModule(),
                 new FavorConfCreator(),
@@ -48,6 +50,9 @@ namespace Cyrivan
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
+                new PK_BaseConfCreator(),
+                new PK_MultiConfCreator(),
+                new PK_DialogConfCreator(),
                 new MailManager(),
                 new GuildRankingManager(),
                 new DungeonConfCreator(),
