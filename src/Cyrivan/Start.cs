@@ -1,3 +1,4 @@
+using Cyrivan.CameraSystemNs;
 using Cyrivan.BusNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
@@ -48,6 +49,7 @@ namespace Cyrivan
                 new PK_MultiConfCreator(),
                 new PK_DialogConfCreator(),
                 new MailManager(),
+                new CameraManagerLoader(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
