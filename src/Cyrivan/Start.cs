@@ -27,6 +27,8 @@ namespace Cyrivan
         {
             SingletonRunner.Launch();
             gameObject.AddComponent<LoadLocalDb>();
+            // The scene's Root/PlayerInput, where the input modules put InControl and the player's input.
+            new GameObject("PlayerInput").transform.SetParent(new GameObject("Root").transform);
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
@@ -39,6 +41,7 @@ namespace Cyrivan
                 new PortalModule(),
                 new HouseManager(),
                 new InputSolutionModule(),
+                new PlayerActionModule(),
                 new StopWatchMgr(),
                 new EffectMgr(),
                 new ItemDataMgr(),
