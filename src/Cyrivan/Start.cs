@@ -1,3 +1,4 @@
+using Cyrivan.CameraSystemNs;
 using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
@@ -58,6 +59,7 @@ namespace Cyrivan
                 new DungeonConfCreator(),
                 new TimeGuardManager(),
                 new SpawnModule(),
+                new CameraManagerLoader(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
