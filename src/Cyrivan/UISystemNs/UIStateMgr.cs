@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System;
 using StateNs;
 using StateNs.StackState;
+using StackState = StateNs.StackState;
 using Cyrivan;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.MessageSystem;

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace Cyrivan
+{
+    /// <summary>
+    /// GameUtils' child helpers as extension methods of the parent object.
+    /// </summary>
+    public static class GameObjectEx
+    {
+        public static GameObject AddChild(this GameObject parent, string childPath, bool disableWhenLoad = false)
+        {
+            return GameUtils.AddChild(parent, childPath, disableWhenLoad);
+        }
+
+        public static GameObject AddChild(this GameObject parent, GameObject prefab, bool dontActive = false)
+        {
+            return GameUtils.AddChild(parent, prefab, dontActive);
+        }
+
+        public static GameObject AddToChild(this GameObject parent, GameObject child, bool resetPos = true, bool resetRot = true)
+        {
+            return GameUtils.AddToChild(parent, child, resetPos, resetRot);
+        }
+    }
+}
