@@ -1,0 +1,35 @@
+using Cyrivan.EngagementsNs.GameNs;
+using UnityEngine;
+
+namespace Cyrivan.UISystemNs
+{
+    /// <summary>
+    /// The engagement mini-games' screen: one panel per game type (gameUIs, by
+    /// EngagementGameManager.GameType); the game shown gets its runner.
+    /// </summary>
+    public class EngagementGameUICtr : MonoBehaviour
+    {
+        [SerializeField]
+        EngagementGameUIBase[] gameUIs;
+
+        EngagementGameUIBase cur;
+
+        public void ShowGame(EngagementGameManager.GameType type, EngagementGameRunner runner)
+        {
+            for (int i = 0; i < gameUIs.Length; i++)
+            {
+                gameUIs[i].gameObject.SetActive(i == (int)type);
+            }
+            cur = gameUIs[(int)type];
+            cur.StartGame(runner);
+        }
+
+        /// <summary>
+        /// The game's panel decides whether to leave (it may ask first).
+        /// </summary>
+        public void TryExitGameUI()
+        {
+            cur.TryEndGameUI();
+        }
+    }
+}
