@@ -10,6 +10,7 @@ using Cyrivan.InputSolutionNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
+using Cyrivan.MapNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
@@ -56,6 +57,7 @@ namespace Cyrivan
                 new PK_DialogConfCreator(),
                 new MailManager(),
                 new GuildRankingManager(),
+                new MapModule(),
                 new DungeonConfCreator(),
                 new TimeGuardManager(),
                 new SpawnModule(),

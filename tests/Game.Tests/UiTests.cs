@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using Cyrivan;
 using Cyrivan.ArchiveNs;
+using Cyrivan.GuildRanking;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
+using Cyrivan.MapNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.TipsNs;
 using Cyrivan.UISystemNs;
@@ -68,6 +70,56 @@ namespace Game.Tests
                 Assert.True(line.gameObject.activeSelf);
                 EngineLoop.Tick(0.6f);
                 Assert.False(line.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void WorkshopReputationSetsItsLevelOrdersAndRankAndIsSaved()
+        {
+            using (new StartedGame())
+            {
+                GuildRankingManager guild = Module<GuildRankingManager>.Self;
+                object[] tip = null;
+                Singleton<TipsMgr>.Instance.TipsEvent += o => tip = o;
+                Assert.Equal(1, guild.GetPlayerWorkshopRepLevel());
+                Assert.Equal(1, guild.GetPlayerReceiveOrderCount());
+                Assert.Equal(3, guild.GetPlayerRanking());
+
+                guild.AddPlayerReputation(120, true);
+                Assert.Equal("Reputation +120", tip[0]);
+                Assert.Equal(2, guild.GetPlayerWorkshopRepLevel());
+                Assert.Equal(2, guild.GetPlayerReceiveOrderCount());
+                Assert.Equal(2, guild.GetPlayerRanking());
+                Singleton<Archive>.Instance.SaveCurPlayer();
+
+                guild.AddPlayerReputation(-500, false);
+                Assert.Equal(1, guild.GetPlayerWorkshopRepLevel());
+                Assert.Equal(3, guild.GetPlayerRanking());
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                Assert.Equal(2, guild.GetPlayerWorkshopRepLevel());
+            }
+        }
+
+        [Fact]
+        public void TheMapMarkShowsOnTheMapsAndIsSaved()
+        {
+            using (new StartedGame())
+            {
+                MapModule map = Module<MapModule>.Self;
+                MapMgr maps = Singleton<MapMgr>.Instance;
+                int shown = maps.count;
+                map.AddMark(new MarkIcon(new Vector3(1, 2, 3), "Main"));
+                map.AddMark(new MarkIcon(new Vector3(4, 5, 6), "Main"));
+                Assert.Equal(shown + 1, maps.count);
+                Singleton<Archive>.Instance.SaveCurPlayer();
+
+                map.RemoveMark(map.curMark);
+                Assert.Null(map.curMark);
+                Assert.Equal(shown, maps.count);
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                Assert.Equal(new Vector3(4, 5, 6), map.curMark.GetPos());
+                Assert.Equal(MapIcon.MARKICON, maps.Get(maps.count - 1).GetIcon());
+                map.RemoveMark(map.curMark);
             }
         }
 
