@@ -346,3 +346,23 @@ CREATE TABLE Food_Dishes (ID INTEGER, Type INTEGER, Name_ID INTEGER, Price INTEG
 INSERT INTO Food_Dishes VALUES (1, 1, 0, 30, '1');
 INSERT INTO Food_Dishes VALUES (2, 1, 0, 25, '2');
 INSERT INTO Food_Dishes VALUES (3, 2, 0, 10, '1');
+-- ui
+-- NewsstandContent: a newspaper article's title and body (Text ids) and its small and large
+-- picture; 8001 is the bought ad, 8002 the ad slot for sale.
+CREATE TABLE Newsstand_Content (id INTEGER, title INTEGER, body INTEGER, pic TEXT, pic_max TEXT);
+INSERT INTO Newsstand_Content VALUES (1, 900020, 900021, 'Newsstand/News1', 'Newsstand/News1_Max'),
+    (2, 900022, 900023, 'Newsstand/News2', 'Newsstand/News2_Max'),
+    (8001, 900024, 900025, 'Newsstand/Ad', 'Newsstand/Ad_Max'),
+    (8002, 900026, 900027, 'Newsstand/Lease', 'Newsstand/Lease_Max');
+-- NewsstandTime.GetNewsPaper: an article's month, year (0: every year) and the chance in percent
+-- that a month's issue carries it.
+CREATE TABLE Newsstand_Time (year INTEGER, month INTEGER, content_id INTEGER, chance INTEGER);
+INSERT INTO Newsstand_Time VALUES (0, 1, 1, 100), (0, 1, 2, 50), (2, 1, 2, 100), (0, 2, 2, 100);
+INSERT INTO Text VALUES (900020, 'Spring fair opens');
+INSERT INTO Text VALUES (900021, 'The square fills with stalls.');
+INSERT INTO Text VALUES (900022, 'New bus line');
+INSERT INTO Text VALUES (900023, 'The bus now stops at the farm.');
+INSERT INTO Text VALUES (900024, 'Your workshop');
+INSERT INTO Text VALUES (900025, 'Good work at fair prices.');
+INSERT INTO Text VALUES (900026, 'Ad space');
+INSERT INTO Text VALUES (900027, 'Rent this space.');

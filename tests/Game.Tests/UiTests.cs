@@ -6,6 +6,7 @@ using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.MapNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.Newsstand;
 using Cyrivan.TipsNs;
 using Cyrivan.UISystemNs;
 using TMPro;
@@ -120,6 +121,28 @@ namespace Game.Tests
                 Assert.Equal(new Vector3(4, 5, 6), map.curMark.GetPos());
                 Assert.Equal(MapIcon.MARKICON, maps.Get(maps.count - 1).GetIcon());
                 map.RemoveMark(map.curMark);
+            }
+        }
+
+        [Fact]
+        public void AMonthsNewspaperCarriesItsArticlesByChanceTheSameEachTime()
+        {
+            using (new StartedGame())
+            {
+                Assert.Contains(2, NewsstandTime.GetNewsPaper(2, 1, 7).ConvertAll(t => t.ContentID));
+                Assert.Equal(new[] { 2 }, NewsstandTime.GetNewsPaper(1, 2, 7).ConvertAll(t => t.ContentID));
+                int withSecond = 0;
+                for (int seed = 0; seed < 40; seed++)
+                {
+                    List<int> issue = NewsstandTime.GetNewsPaper(1, 1, seed).ConvertAll(t => t.ContentID);
+                    Assert.Equal(issue, NewsstandTime.GetNewsPaper(1, 1, seed).ConvertAll(t => t.ContentID));
+                    Assert.Equal(1, issue[0]);
+                    withSecond += issue.Count - 1;
+                }
+                Assert.InRange(withSecond, 1, 39);
+                NewsstandContent ad = NewsstandContent.GetNewsstandContentById(8001);
+                Assert.Equal("Your workshop", TextMgr.GetStr(ad.TitleID));
+                Assert.Null(NewsstandContent.GetNewsstandContentById(5));
             }
         }
 
