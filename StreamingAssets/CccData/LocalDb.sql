@@ -105,28 +105,6 @@ INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', 
 CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
 INSERT INTO Voxel_Material VALUES (1, 0, 0, 1, 0);
 
--- fx
--- EffectMgr (EffectData): effect prefab by id.
-CREATE TABLE Effect (id INTEGER, path TEXT);
-INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
--- items
--- ItemDataMgr (ItemCommon and ItemBaseConfData through DbReader): type, tags, gift_tags and skills
--- are ',' lists; sell_price is "money_count"; flags are 0 or 1; mount is "resPath:boneName"
--- entries split on ';' (held model first); durability 0 never wears.
-CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT, stack INTEGER, tags TEXT,
-    gift_tags TEXT, sell_price TEXT, buy_price INTEGER, can_sell INTEGER, can_discard INTEGER, recycle_tag INTEGER,
-    is_gift INTEGER, gift_model TEXT, energy INTEGER, both_hands INTEGER, always_on_hand INTEGER, intend INTEGER,
-    skills TEXT, mount TEXT, equip_type INTEGER, durability REAL, rate REAL, dig_grid INTEGER, dig_intensity REAL,
-    equip_man TEXT, equip_woman TEXT);
-INSERT INTO Item VALUES (1500000, 0, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
-    1, '', 30, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
-    0, '', 0, 0, 0, 1, '', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
-    0, '', 0, 0, 0, 2, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
-    0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-
 -- ui
 -- MailFactory.Create (MailManager, the mailbox): a letter by id; type is a MailType (0 common,
 -- 1 gift, 2 mission, 3 newspaper, 4 notification, 5 learn creation, 6 date message); title,
