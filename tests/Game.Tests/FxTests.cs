@@ -1,14 +1,19 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using Cyrivan;
 using Cyrivan.BugReporterNs;
+using Cyrivan.CccLodNs;
 using Cyrivan.EffectNs;
+using Cyrivan.OptionNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.ScreenMaskNs;
 using Cyrivan.UISystemNs;
+using RedmineStandIn;
 using ShaderNs;
 using UnityEngine;
 using Xunit;
@@ -208,6 +213,89 @@ namespace Game.Tests
             Assert.Equal(data, GZip.Decompress(GZip.Compress(data)));
             Assert.Equal(0x62EC59E3F1A4F00AUL, CRC64.Compute(data));
             Assert.Equal(CRC64.Compute(data), CRC64.Compute(Encoding.ASCII.GetBytes("1234567890"), 9));
+        }
+        [Fact]
+        public void OptionsStartFromDefaultsOnTheFirstRunAndComeBackFromPlayerPrefs()
+        {
+            WithSaves(() =>
+            {
+                OptionsMgr first = new OptionsMgr();
+                first.Init();
+                Assert.Equal(0.5f, (float)first.MusicVolume);
+                Assert.Equal(5, (int)first.GraphicQuality);
+                Assert.Equal(OptionsMgr.LockFrame, Application.targetFrameRate);
+                first.Sound_ApplySettings(1f, 0.2f, 0.3f, 0.4f, 0.6f);
+                first.FrameLock.SetValue(false);
+                first.SaveAllData();
+
+                OptionsMgr second = new OptionsMgr();
+                second.Init();
+                Assert.Equal(0.2f, (float)second.MusicVolume);
+                Assert.Equal(0.6f, (float)second.VoiceVolume);
+                Assert.Equal(-1, Application.targetFrameRate);
+            });
+        }
+
+        static void WithSaves(Action test)
+        {
+            string saves = Application.persistentDataPath;
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Application.persistentDataPath);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Directory.Delete(Application.persistentDataPath, true);
+                Application.persistentDataPath = saves;
+                QualitySettings.SetQualityLevel(3);
+            }
+        }
+
+        [Fact]
+        public void FastestModeCutsTheFarClipAndLodAndTellsItsListeners()
+        {
+            WithSaves(() =>
+            {
+                OptionsMgr options = new OptionsMgr();
+                options.Init();
+                bool? told = null;
+                options.Graphic_FastestModeChange += fast => told = fast;
+                QualitySettings.SetQualityLevel(3);
+
+                options.Graphic_ApplyFastestMode(true);
+                Assert.Equal(true, told);
+                Assert.Equal(300f, options.GetCameraFarclip(2000f));
+                Assert.Equal(OptionsMgr.FastestGraphicSetting.CustomLodLevelBias, CccLod.LevelBias);
+
+                options.Graphic_ApplyFastestMode(false);
+                Assert.Equal(false, told);
+                Assert.Equal(1456.25f, options.GetCameraFarclip(2000f), 2);
+                Assert.Equal(0, CccLod.LevelBias);
+                QualitySettings.SetQualityLevel(1);
+                Assert.Equal(500f, options.GetCameraFarclip(2000f));
+            });
+        }
+
+        [Fact]
+        public void ProjectSearchPagesThroughTheTrackerUntilItGivesUp()
+        {
+            using (RedmineServer server = new RedmineServer())
+            {
+                Environment.SetEnvironmentVariable("REDMINE_HOST", server.Host);
+                SearchProjectIdFromHostedRedmine search = new GameObject("search").AddComponent<SearchProjectIdFromHostedRedmine>();
+                MethodInfo begin = typeof(SearchProjectIdFromHostedRedmine).GetMethod("BeginSearch", BindingFlags.Instance | BindingFlags.NonPublic);
+                search.StartCoroutine((IEnumerator)begin.Invoke(search, null));
+                for (int i = 0; i < 40; i++)
+                {
+                    EngineLoop.Tick(0.02f);
+                }
+                FieldInfo field = typeof(SearchProjectIdFromHostedRedmine).GetField("result", BindingFlags.Instance | BindingFlags.NonPublic);
+                Assert.Equal("can not found", field.GetValue(search));
+                Assert.Equal(3300, typeof(SearchProjectIdFromHostedRedmine).GetField("offset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(search));
+                Object.Destroy(search.gameObject);
+            }
         }
     }
 }
