@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace RensaTia
+{
+    public class SceneItem : MonoBehaviour
+    {
+    }
+}
