@@ -4,7 +4,7 @@ using Cyrivan;
 using Cyrivan.MessageSystem;
 using Cyrivan.Missions;
 using Cyrivan.CameraSystemNs;
-using Cyrivan.PlayerTarget;
+using static Cyrivan.PlayerTarget;
 using Cyrivan.ModuleNs;
 using Pelnorex.OutLineNs;
 using Cyrivan.CustomCursorNs;
