@@ -1,3 +1,4 @@
+using Cyrivan.CameraSystemNs;
 using Cyrivan.BusNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
@@ -8,6 +9,7 @@ using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using RensaTia;
@@ -30,6 +32,7 @@ namespace Cyrivan
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
+                new GameConfigModule(),
                 new ScenarioModule(),
                 new HotAreaModule(),
                 new FavorConfCreator(),
@@ -45,7 +48,11 @@ namespace Cyrivan
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
+                new PK_BaseConfCreator(),
+                new PK_MultiConfCreator(),
+                new PK_DialogConfCreator(),
                 new MailManager(),
+                new CameraManagerLoader(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
