@@ -1,7 +1,9 @@
 using Cyrivan.CameraSystemNs;
 using Cyrivan.BusNs;
+using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.GuildRanking;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
@@ -12,6 +14,7 @@ using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.SpawnNs;
 using RensaTia;
 using UnityEngine;
 
@@ -52,6 +55,10 @@ namespace Cyrivan
                 new PK_MultiConfCreator(),
                 new PK_DialogConfCreator(),
                 new MailManager(),
+                new GuildRankingManager(),
+                new DungeonConfCreator(),
+                new TimeGuardManager(),
+                new SpawnModule(),
                 new CameraManagerLoader(),
             });
             ModuleMgr.Instance.Load();
