@@ -6,6 +6,7 @@ using Cyrivan.ACT;
 using Cyrivan.ClashDetectNs;
 using Cyrivan.ClashNs;
 using Cyrivan.ProjectileNs;
+using Cyrivan.RegionNs;
 using Cyrivan.UISystemNs;
 using RensaTia;
 namespace Cyrivan.SkillNs
