@@ -105,6 +105,28 @@ INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', 
 CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
 INSERT INTO Voxel_Material VALUES (1, 0, 0, 1, 0);
 
+-- fx
+-- EffectMgr (EffectData): effect prefab by id.
+CREATE TABLE Effect (id INTEGER, path TEXT);
+INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
+-- items
+-- ItemDataMgr (ItemCommon and ItemBaseConfData through DbReader): type, tags, gift_tags and skills
+-- are ',' lists; sell_price is "money_count"; flags are 0 or 1; mount is "resPath:boneName"
+-- entries split on ';' (held model first); durability 0 never wears.
+CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT, stack INTEGER, tags TEXT,
+    gift_tags TEXT, sell_price TEXT, buy_price INTEGER, can_sell INTEGER, can_discard INTEGER, recycle_tag INTEGER,
+    is_gift INTEGER, gift_model TEXT, energy INTEGER, both_hands INTEGER, always_on_hand INTEGER, intend INTEGER,
+    skills TEXT, mount TEXT, equip_type INTEGER, durability REAL, rate REAL, dig_grid INTEGER, dig_intensity REAL,
+    equip_man TEXT, equip_woman TEXT);
+INSERT INTO Item VALUES (1500000, 0, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
+    1, '', 30, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 1, '', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 2, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
+    0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+
 -- ui
 -- MailFactory.Create (MailManager, the mailbox): a letter by id; type is a MailType (0 common,
 -- 1 gift, 2 mission, 3 newspaper, 4 notification, 5 learn creation, 6 date message); title,
@@ -177,16 +199,24 @@ INSERT INTO Item VALUES (4000002, 0, 0, 'Sprites/Item/4000002', '4', 1, '', '', 
 -- EffectMgr (EffectData): effect prefab by id.
 CREATE TABLE Effect (id INTEGER, path TEXT);
 INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
+-- AudioPlayer (AudioData): a sound's clip under Resources and the mixer group it plays through.
+CREATE TABLE Audio (id INTEGER, path TEXT, output TEXT);
+INSERT INTO Audio VALUES (1, 'Audio/UI/Open', 'UI');
+INSERT INTO Audio VALUES (65, 'Audio/UI/Switch', 'UI');
+INSERT INTO Audio VALUES (1002, 'Audio/Bgm/EditPlayer', 'Music');
+INSERT INTO Audio VALUES (12001, 'Audio/Bgm/Start', 'Music');
+INSERT INTO Audio VALUES (130003, 'Audio/Bgm/PK', 'Music');
+INSERT INTO Audio VALUES (2001, 'Audio/Voice/Hello', 'Voice');
 
 -- social
 -- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, ...); Birthday
 -- "M/D"; Date_Time "hh:mm:ss-hh:mm:ss" windows split on ';'; FestivalTag, SayHi and SayBye ',' lists.
 CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Identity INTEGER, Gender INTEGER,
     Talk_ID INTEGER, Store_ID INTEGER, VoiceLine_ID INTEGER, Faction_ID INTEGER, Gift_ID INTEGER, Inital_Favor INTEGER,
-    Favor_Combat INTEGER, AddLike INTEGER, Food_GroupID INTEGER, Date_GrpID INTEGER, Date_Time TEXT, TeeterGame_ID INTEGER,
+    Favor_Combat INTEGER, AddLike INTEGER, PK_BaseID INTEGER, Food_GroupID INTEGER, Date_GrpID INTEGER, Date_Time TEXT, TeeterGame_ID INTEGER,
     SwingGame_ID INTEGER, ConstellationGame_ID INTEGER, AudioLip TEXT, FestivalTag TEXT, Interact INTEGER, Birthday TEXT,
     SayHi TEXT, SayBye TEXT);
-INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1,
+INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1, 1,
     '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 3, '3/15', '', '');
 -- NpcTalkData (NpcRepository, by Talk_ID): dialog units for confessing, proposing, breaking up;
 -- base ids picked at random for each turn of a date or play meeting, ',' lists.
@@ -279,6 +309,7 @@ INSERT INTO Text VALUES (102103, 'I think so too.');
 INSERT INTO Text VALUES (102104, 'Maybe later.');
 INSERT INTO Text VALUES (102105, 'Yes.');
 INSERT INTO Text VALUES (102106, 'No.');
+<<<<<<< HEAD
 -- world
 -- DungeonConfCreator: monsters a dungeon spawns (ActorID is the actor template, Faction its side),
 -- chests (model prefab, Item_Drop group, PlayAnim above 0 plays the opening), herb drops (Time in
@@ -307,3 +338,22 @@ INSERT INTO TreeChop VALUES ('Tree01', 100, 3, 1, 'Stump01');
 -- WeatherConfig: weather fixed for a date (Year -1: every year), Weather a WeatherState value.
 CREATE TABLE Weather_Config (Year INTEGER, Month INTEGER, Day INTEGER, Weather INTEGER);
 INSERT INTO Weather_Config VALUES (-1, 4, 1, 4);
+=======
+-- PK_BaseConfCreator, PK_MultiConfCreator, PK_DialogConfCreator (PKContext, PKCharacter): a villager's
+-- duel setup by NpcRepository.PK_BaseID; Times and MultiID split on '|' in step; MultiID ',' within a
+-- day, ';' between days; dialog ids 0 for none; PK_PlayerDropGold "min-max"; flags 0 or 1.
+CREATE TABLE PK_Base (PK_BaseID INTEGER, Times TEXT, MultiID TEXT);
+INSERT INTO PK_Base VALUES (1, 'Default', '1');
+CREATE TABLE PK_Multi (MultiID INTEGER, Is_NPC INTEGER, LinkID INTEGER, Is_Audience INTEGER, HpPercentage REAL,
+    Begin_Dialog INTEGER, Win_Dialog INTEGER, Fail_Dialog INTEGER, Defeated_Dialog INTEGER, Surrender_Dialog INTEGER,
+    PK_Drop INTEGER, PK_PlayerDropGold TEXT, Win_Favor INTEGER, Fail_Favor INTEGER, PK_CombatConf TEXT, PK_Surrender INTEGER);
+INSERT INTO PK_Multi VALUES (1, 1, 4000001, 0, 1, 1, 0, 0, 0, 0, 0, '10-30', 5, 1, 'PK/CombatArea', 1);
+CREATE TABLE PK_Dialog (DialogID INTEGER, Dialog TEXT);
+INSERT INTO PK_Dialog VALUES (1, '102101');
+-- OrderDishesDishesData (EngagementsNs.MiraFen, OrderDishedGameDataLoader.GetRandomDishes): Type 0
+-- starter, 1 main, 2 dessert, 3 drink; FoodTag a ',' list of Food_Dialog tags.
+CREATE TABLE Food_Dishes (ID INTEGER, Type INTEGER, Name_ID INTEGER, Price INTEGER, FoodTag TEXT);
+INSERT INTO Food_Dishes VALUES (1, 1, 0, 30, '1');
+INSERT INTO Food_Dishes VALUES (2, 1, 0, 25, '2');
+INSERT INTO Food_Dishes VALUES (3, 2, 0, 10, '1');
+>>>>>>> w2-fx

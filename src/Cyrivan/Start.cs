@@ -9,6 +9,7 @@ using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
@@ -32,6 +33,7 @@ namespace Cyrivan
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
+                new GameConfigModule(),
                 new ScenarioModule(),
                 new HotAreaModule(),
                 new FavorConfCreator(),
@@ -47,6 +49,9 @@ namespace Cyrivan
                 new MachineMgr(),
                 new FeatureModule(),
                 new IndicatorMgr(),
+                new PK_BaseConfCreator(),
+                new PK_MultiConfCreator(),
+                new PK_DialogConfCreator(),
                 new MailManager(),
                 new DungeonConfCreator(),
                 new TimeGuardManager(),
