@@ -325,6 +325,20 @@ INSERT INTO Text VALUES (102104, 'Maybe later.');
 INSERT INTO Text VALUES (102105, 'Yes.');
 INSERT INTO Text VALUES (102106, 'No.');
 <<<<<<< HEAD
+<<<<<<< HEAD
+=======
+INSERT INTO Text VALUES (900010, 'Level up! Lv {0}');
+INSERT INTO Text VALUES (900011, 'Reputation {0}');
+-- GuildRankingManager: the player's workshop level starts at reputation (the first row at 0);
+-- order_count is how many orders that level may take a day (0: none).
+CREATE TABLE GuildRanking_Level (level INTEGER, reputation INTEGER, order_count INTEGER);
+INSERT INTO GuildRanking_Level VALUES (1, 0, 1), (2, 100, 2), (3, 300, 3);
+-- GuildRankingManager: the rival workshops (WorkshopType.Competitor), by name (Text id) and
+-- reputation.
+CREATE TABLE GuildRanking_Workshop (id INTEGER, name INTEGER, reputation INTEGER);
+INSERT INTO GuildRanking_Workshop VALUES (1, 0, 50), (2, 0, 200);
+
+>>>>>>> w2-ui
 -- world
 -- DungeonConfCreator: monsters a dungeon spawns (ActorID is the actor template, Faction its side),
 -- chests (model prefab, Item_Drop group, PlayAnim above 0 plays the opening), herb drops (Time in
@@ -353,7 +367,11 @@ INSERT INTO TreeChop VALUES ('Tree01', 100, 3, 1, 'Stump01');
 -- WeatherConfig: weather fixed for a date (Year -1: every year), Weather a WeatherState value.
 CREATE TABLE Weather_Config (Year INTEGER, Month INTEGER, Day INTEGER, Weather INTEGER);
 INSERT INTO Weather_Config VALUES (-1, 4, 1, 4);
+<<<<<<< HEAD
 =======
+=======
+
+>>>>>>> w2-ui
 -- PK_BaseConfCreator, PK_MultiConfCreator, PK_DialogConfCreator (PKContext, PKCharacter): a villager's
 -- duel setup by NpcRepository.PK_BaseID; Times and MultiID split on '|' in step; MultiID ',' within a
 -- day, ';' between days; dialog ids 0 for none; PK_PlayerDropGold "min-max"; flags 0 or 1.
@@ -371,4 +389,7 @@ CREATE TABLE Food_Dishes (ID INTEGER, Type INTEGER, Name_ID INTEGER, Price INTEG
 INSERT INTO Food_Dishes VALUES (1, 1, 0, 30, '1');
 INSERT INTO Food_Dishes VALUES (2, 1, 0, 25, '2');
 INSERT INTO Food_Dishes VALUES (3, 2, 0, 10, '1');
+<<<<<<< HEAD
 >>>>>>> w2-fx
+=======
+>>>>>>> w2-ui

@@ -3,6 +3,7 @@ using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.GuildRanking;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
@@ -54,6 +55,7 @@ namespace Cyrivan
                 new PK_MultiConfCreator(),
                 new PK_DialogConfCreator(),
                 new MailManager(),
+                new GuildRankingManager(),
                 new DungeonConfCreator(),
                 new TimeGuardManager(),
                 new SpawnModule(),
