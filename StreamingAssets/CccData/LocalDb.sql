@@ -105,43 +105,6 @@ INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', 
 CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
 INSERT INTO Voxel_Material VALUES (1, 0, 0, 1, 0);
 
--- fx
--- EffectMgr (EffectData): effect prefab by id.
-CREATE TABLE Effect (id INTEGER, path TEXT);
-INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
-
--- items
--- ItemDataMgr (ItemCommon and ItemBaseConfData through DbReader): type, tags, gift_tags and skills
--- are ',' lists; sell_price is "money_count"; flags are 0 or 1; mount is "resPath:boneName"
--- entries split on ';' (held model first); durability 0 never wears.
-CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT, stack INTEGER, tags TEXT,
-    gift_tags TEXT, sell_price TEXT, buy_price INTEGER, can_sell INTEGER, can_discard INTEGER, recycle_tag INTEGER,
-    is_gift INTEGER, gift_model TEXT, energy INTEGER, both_hands INTEGER, always_on_hand INTEGER, intend INTEGER,
-    skills TEXT, mount TEXT, equip_type INTEGER, durability REAL, rate REAL, dig_grid INTEGER, dig_intensity REAL,
-    equip_man TEXT, equip_woman TEXT);
-INSERT INTO Item VALUES (1500000, 0, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
-    1, '', 30, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
-    0, '', 0, 0, 0, 1, '', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
-    0, '', 0, 0, 0, 2, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
-    0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
--- ItemDropManager (drop lists): items are "itemId_count_chance" entries split on ',', chance in
--- percent, 100 when left out.
-CREATE TABLE Item_Drop (id INTEGER, items TEXT);
-INSERT INTO Item_Drop VALUES (1, '1500000_2,2000001_1_50');
--- CompoundManager (CompoundItem): type is the EnumCompound, plug_type 0 the workbench; require is up
--- to three "id_count" split on ';'; extra an optional bonus "id_count".
-CREATE TABLE Compound (book_id INTEGER, item_id INTEGER, type INTEGER, plug_type INTEGER, unlock_lv INTEGER,
-    plug_time INTEGER, unlock_cost INTEGER, game_level INTEGER, require TEXT, extra TEXT);
-INSERT INTO Compound VALUES (4000001, 1004001, 0, 0, 0, 0, 100, 1, '2000001_2;1500000_1', '');
-INSERT INTO Compound VALUES (4000002, 1500000, 2, 1, 0, 30, 50, 1, '2000001_1', '1500000_1');
-INSERT INTO Item VALUES (4000001, 0, 0, 'Sprites/Item/4000001', '4', 1, '', '', '10_1', 20, 1, 1, 0,
-    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (4000002, 0, 0, 'Sprites/Item/4000002', '4', 1, '', '', '10_1', 20, 1, 1, 0,
-    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-
 -- ui
 -- MailFactory.Create (MailManager, the mailbox): a letter by id; type is a MailType (0 common,
 -- 1 gift, 2 mission, 3 newspaper, 4 notification, 5 learn creation, 6 date message); title,
@@ -324,9 +287,6 @@ INSERT INTO Text VALUES (102103, 'I think so too.');
 INSERT INTO Text VALUES (102104, 'Maybe later.');
 INSERT INTO Text VALUES (102105, 'Yes.');
 INSERT INTO Text VALUES (102106, 'No.');
-<<<<<<< HEAD
-<<<<<<< HEAD
-=======
 INSERT INTO Text VALUES (900010, 'Level up! Lv {0}');
 INSERT INTO Text VALUES (900011, 'Reputation {0}');
 -- GuildRankingManager: the player's workshop level starts at reputation (the first row at 0);
@@ -338,7 +298,6 @@ INSERT INTO GuildRanking_Level VALUES (1, 0, 1), (2, 100, 2), (3, 300, 3);
 CREATE TABLE GuildRanking_Workshop (id INTEGER, name INTEGER, reputation INTEGER);
 INSERT INTO GuildRanking_Workshop VALUES (1, 0, 50), (2, 0, 200);
 
->>>>>>> w2-ui
 -- world
 -- DungeonConfCreator: monsters a dungeon spawns (ActorID is the actor template, Faction its side),
 -- chests (model prefab, Item_Drop group, PlayAnim above 0 plays the opening), herb drops (Time in
@@ -367,11 +326,7 @@ INSERT INTO TreeChop VALUES ('Tree01', 100, 3, 1, 'Stump01');
 -- WeatherConfig: weather fixed for a date (Year -1: every year), Weather a WeatherState value.
 CREATE TABLE Weather_Config (Year INTEGER, Month INTEGER, Day INTEGER, Weather INTEGER);
 INSERT INTO Weather_Config VALUES (-1, 4, 1, 4);
-<<<<<<< HEAD
-=======
-=======
 
->>>>>>> w2-ui
 -- PK_BaseConfCreator, PK_MultiConfCreator, PK_DialogConfCreator (PKContext, PKCharacter): a villager's
 -- duel setup by NpcRepository.PK_BaseID; Times and MultiID split on '|' in step; MultiID ',' within a
 -- day, ';' between days; dialog ids 0 for none; PK_PlayerDropGold "min-max"; flags 0 or 1.
@@ -389,7 +344,3 @@ CREATE TABLE Food_Dishes (ID INTEGER, Type INTEGER, Name_ID INTEGER, Price INTEG
 INSERT INTO Food_Dishes VALUES (1, 1, 0, 30, '1');
 INSERT INTO Food_Dishes VALUES (2, 1, 0, 25, '2');
 INSERT INTO Food_Dishes VALUES (3, 2, 0, 10, '1');
-<<<<<<< HEAD
->>>>>>> w2-fx
-=======
->>>>>>> w2-ui
