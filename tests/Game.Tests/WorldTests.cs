@@ -365,5 +365,44 @@ namespace Game.Tests
                 Assert.True(night.IsNowBetween());
             }
         }
+
+        [Fact]
+        public void PortalOpensItsSceneUnlessLimitedOrOutsideTheScenesHours()
+        {
+            using (new StartedGame())
+            {
+                GameObject door = new GameObject("ShopDoor");
+                Portal portal = door.AddComponent<Portal>();
+                portal.sceneName = "food";
+                PortalAutoEnter enter = door.AddComponent<PortalAutoEnter>();
+                EngineLoop.Tick(0.1f);
+
+                Assert.True(portal.CanPortal());
+                Assert.False(portal.CanPortal(true));
+                TimeManager.Self.JumpToTime(new GameDateTime(1, 1, 1, 10, 0, 0), TimeManager.JumpingType.System);
+                Assert.True(portal.CanPortal(true));
+                portal.limitText = "Closed for repairs";
+                Assert.False(portal.CanPortal());
+
+                GameObject player = new GameObject("Player");
+                player.tag = "Player";
+                Collider body = player.AddComponent<BoxCollider>();
+                enter.OnTriggerEnter(body);
+                Assert.False(enter.enabled);
+                EngineLoop.Tick(0.1f);
+                Assert.NotEqual("food", Module<Cyrivan.ScenarioNs.ScenarioModule>.Self.CurrentScenarioName);
+
+                portal.limitText = null;
+                enter.enabled = true;
+                enter.OnTriggerEnter(body);
+                for (int i = 0; i < 5; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal("food", Module<Cyrivan.ScenarioNs.ScenarioModule>.Self.CurrentScenarioName);
+                Object.Destroy(door);
+                Object.Destroy(player);
+            }
+        }
     }
 }
