@@ -1,7 +1,9 @@
 using Cyrivan.CameraSystemNs;
 using Cyrivan.BusNs;
+using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.GuildRanking;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
@@ -12,6 +14,7 @@ using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.SpawnNs;
 using RensaTia;
 using UnityEngine;
 
@@ -27,6 +30,8 @@ namespace Cyrivan
         {
             SingletonRunner.Launch();
             gameObject.AddComponent<LoadLocalDb>();
+            // The scene's Root/PlayerInput, where the input modules put InControl and the player's input.
+            new GameObject("PlayerInput").transform.SetParent(new GameObject("Root").transform);
             ModuleMgr.Instance.Register(new IModule[]
             {
                 new TimeManager(),
@@ -39,6 +44,7 @@ namespace Cyrivan
                 new PortalModule(),
                 new HouseManager(),
                 new InputSolutionModule(),
+                new PlayerActionModule(),
                 new StopWatchMgr(),
                 new EffectMgr(),
                 new ItemDataMgr(),
@@ -49,6 +55,10 @@ namespace Cyrivan
                 new PK_MultiConfCreator(),
                 new PK_DialogConfCreator(),
                 new MailManager(),
+                new GuildRankingManager(),
+                new DungeonConfCreator(),
+                new TimeGuardManager(),
+                new SpawnModule(),
                 new CameraManagerLoader(),
             });
             ModuleMgr.Instance.Load();
