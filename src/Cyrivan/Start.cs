@@ -1,6 +1,9 @@
+using Cyrivan.CameraSystemNs;
 using Cyrivan.BusNs;
+using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.GuildRanking;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
@@ -11,6 +14,7 @@ using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.SpawnNs;
 using RensaTia;
 using UnityEngine;
 
@@ -51,6 +55,11 @@ namespace Cyrivan
                 new PK_MultiConfCreator(),
                 new PK_DialogConfCreator(),
                 new MailManager(),
+                new GuildRankingManager(),
+                new DungeonConfCreator(),
+                new TimeGuardManager(),
+                new SpawnModule(),
+                new CameraManagerLoader(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

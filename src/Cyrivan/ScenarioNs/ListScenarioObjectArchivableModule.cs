@@ -10,7 +10,8 @@ namespace Cyrivan.ScenarioNs
     /// <summary>
     /// A module keeping objects that each belong to a scenario: an object is active while its
     /// scenario is the current one and no load is under way. The objects added with archive go
-    /// into the save, each after its scenario name.
+    /// into the save, each after its scenario name. It listens to ScenarioModule, so it requires it
+    /// (a subclass naming its own requires names ScenarioModule too).
     /// </summary>
     [ModuleRequire(typeof(ScenarioModule))]
     public abstract class ListScenarioObjectArchivableModule<T, U> : ArchivableModule<T> where T : class where U : class, IScenarioObject
