@@ -141,7 +141,42 @@ INSERT INTO Text VALUES (900002, 'Hello from the village.');
 INSERT INTO Text VALUES (900003, 'Your research will be done in {0}.');
 INSERT INTO Text VALUES (900004, 'The mayor');
 
+-- items
+-- ItemDataMgr (ItemCommon and ItemBaseConfData through DbReader): type, tags, gift_tags and skills
+-- are ',' lists; sell_price is "money_count"; flags are 0 or 1; mount is "resPath:boneName"
+-- entries split on ';' (held model first); durability 0 never wears.
+CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT, stack INTEGER, tags TEXT,
+    gift_tags TEXT, sell_price TEXT, buy_price INTEGER, can_sell INTEGER, can_discard INTEGER, recycle_tag INTEGER,
+    is_gift INTEGER, gift_model TEXT, energy INTEGER, both_hands INTEGER, always_on_hand INTEGER, intend INTEGER,
+    skills TEXT, mount TEXT, equip_type INTEGER, durability REAL, rate REAL, dig_grid INTEGER, dig_intensity REAL,
+    equip_man TEXT, equip_woman TEXT);
+INSERT INTO Item VALUES (1500000, 0, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
+    1, '', 30, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 1, '', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 2, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
+    0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+-- ItemDropManager (drop lists): items are "itemId_count_chance" entries split on ',', chance in
+-- percent, 100 when left out.
+CREATE TABLE Item_Drop (id INTEGER, items TEXT);
+INSERT INTO Item_Drop VALUES (1, '1500000_2,2000001_1_50');
+-- CompoundManager (CompoundItem): type is the EnumCompound, plug_type 0 the workbench; require is up
+-- to three "id_count" split on ';'; extra an optional bonus "id_count".
+CREATE TABLE Compound (book_id INTEGER, item_id INTEGER, type INTEGER, plug_type INTEGER, unlock_lv INTEGER,
+    plug_time INTEGER, unlock_cost INTEGER, game_level INTEGER, require TEXT, extra TEXT);
+INSERT INTO Compound VALUES (4000001, 1004001, 0, 0, 0, 0, 100, 1, '2000001_2;1500000_1', '');
+INSERT INTO Compound VALUES (4000002, 1500000, 2, 1, 0, 30, 50, 1, '2000001_1', '1500000_1');
+INSERT INTO Item VALUES (4000001, 0, 0, 'Sprites/Item/4000001', '4', 1, '', '', '10_1', 20, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (4000002, 0, 0, 'Sprites/Item/4000002', '4', 1, '', '', '10_1', 20, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+
 -- fx
+-- EffectMgr (EffectData): effect prefab by id.
+CREATE TABLE Effect (id INTEGER, path TEXT);
+INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
 -- AudioPlayer (AudioData): a sound's clip under Resources and the mixer group it plays through.
 CREATE TABLE Audio (id INTEGER, path TEXT, output TEXT);
 INSERT INTO Audio VALUES (1, 'Audio/UI/Open', 'UI');

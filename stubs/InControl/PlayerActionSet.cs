@@ -51,9 +51,23 @@ namespace InControl
             Control = mouse;
         }
 
+        /// <summary>
+        /// The button's name as InControl shows it ("Left Mouse Button").
+        /// </summary>
         public override string Name
         {
-            get { return Control.ToString(); }
+            get
+            {
+                switch (Control)
+                {
+                    case Mouse.LeftButton: return "Left Mouse Button";
+                    case Mouse.RightButton: return "Right Mouse Button";
+                    case Mouse.MiddleButton: return "Middle Mouse Button";
+                    case Mouse.PositiveScrollWheel: return "Scroll Up";
+                    case Mouse.NegativeScrollWheel: return "Scroll Down";
+                    default: return "None";
+                }
+            }
         }
     }
 
@@ -65,7 +79,7 @@ namespace InControl
         }
 
         /// <summary>
-        /// A binding from its name as Save writes it (a Key or a Mouse member), or null.
+        /// A binding from its name as Save writes it (a key, or a mouse button's name), or null.
         /// </summary>
         public static BindingSource Parse(string name)
         {
@@ -74,10 +88,12 @@ namespace InControl
             {
                 return new KeyBindingSource(key);
             }
-            Mouse mouse;
-            if (Enum.TryParse(name, out mouse))
+            foreach (Mouse mouse in Enum.GetValues(typeof(Mouse)))
             {
-                return new MouseBindingSource(mouse);
+                if (new MouseBindingSource(mouse).Name == name)
+                {
+                    return new MouseBindingSource(mouse);
+                }
             }
             return null;
         }

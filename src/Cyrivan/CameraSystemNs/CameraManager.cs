@@ -136,10 +136,6 @@ namespace Cyrivan.CameraSystemNs
             mStack.Clear();
             PushStackActiveController("StandardThirdPersonCamera", new CameraFocusArg { FocusTransform = focus },
                 new BaseMouseInputCameraArg { InputSource = MouseInputSource.Instance });
-            for (int i = 0; i < componentList.Count; i++)
-            {
-                ((ICameraComponent)componentList[i]).OnReceiveArguments(new object[] { new CameraFocusArg { FocusTransform = focus } });
-            }
         }
 
         public void PushStackActiveController(string name, params object[] args)
