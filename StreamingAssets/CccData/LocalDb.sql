@@ -364,3 +364,6 @@ INSERT INTO Text VALUES (900024, 'Your workshop');
 INSERT INTO Text VALUES (900025, 'Good work at fair prices.');
 INSERT INTO Text VALUES (900026, 'Ad space');
 INSERT INTO Text VALUES (900027, 'Rent this space.');
+-- EmojiMngr (FocusUICtr.ShowEmoji): an emoji's prefab and how many seconds it stays.
+CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
+INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
