@@ -21,7 +21,7 @@ namespace UnityEngine.EventSystems
         void OnScroll(PointerEventData eventData);
     }
 
-    public class PointerEventData
+    public partial class PointerEventData
     {
         public Vector2 scrollDelta { get; set; }
     }

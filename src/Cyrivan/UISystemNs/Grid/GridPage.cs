@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Cyrivan.UISystemNs.Grid
+{
+    /// <summary>
+    /// A page of cells (the GridIcons under it, in order) over a longer list: cell i of page p
+    /// stands for entry p * count + i, and the page's events carry that entry's index.
+    /// </summary>
+    public class GridPage : MonoBehaviour
+    {
+        [NonSerialized]
+        public List<GridIcon> allIcons;
+
+        [NonSerialized]
+        public int curPage;
+
+        public event Action<int> OnSelectIcon;
+        public event Action<int> OnClick;
+        public event Action<int> OnRightClick;
+
+        void Awake()
+        {
+            allIcons = new List<GridIcon>(GetComponentsInChildren<GridIcon>(true));
+            for (int i = 0; i < allIcons.Count; i++)
+            {
+                int cell = i;
+                allIcons[i].index = i;
+                allIcons[i].onSelectBg += o => Raise(OnSelectIcon, cell);
+                allIcons[i].onClick += o => Raise(OnClick, cell);
+                allIcons[i].onRightClick += o => Raise(OnRightClick, cell);
+            }
+        }
+
+        public void ClearSelect()
+        {
+            foreach (GridIcon icon in allIcons)
+            {
+                icon.SelectBg(false);
+            }
+        }
+
+        void Raise(Action<int> e, int cell)
+        {
+            if (e != null)
+            {
+                e(curPage * allIcons.Count + cell);
+            }
+        }
+    }
+}
