@@ -1,0 +1,40 @@
+using System;
+using Cyrivan.ArchiveNs;
+using UnityEngine;
+
+namespace Cyrivan.UISystemNs
+{
+    /// <summary>
+    /// The save panel: saves the game, loads the save, or closes (back to the menu it was opened
+    /// from, preMenu).
+    /// </summary>
+    public class ArchiveUICtr : MonoBehaviour
+    {
+        [NonSerialized]
+        public GameObject preMenu;
+
+        public event Action onClose;
+
+        public void Save()
+        {
+            Singleton<Archive>.Instance.SaveCurPlayer();
+        }
+
+        /// <summary>
+        /// False when there is no save.
+        /// </summary>
+        public bool Load()
+        {
+            return Singleton<Archive>.Instance.LoadCurPlayer();
+        }
+
+        public void Close()
+        {
+            Destroy(gameObject);
+            if (onClose != null)
+            {
+                onClose();
+            }
+        }
+    }
+}
