@@ -344,3 +344,16 @@ CREATE TABLE Food_Dishes (ID INTEGER, Type INTEGER, Name_ID INTEGER, Price INTEG
 INSERT INTO Food_Dishes VALUES (1, 1, 0, 30, '1');
 INSERT INTO Food_Dishes VALUES (2, 1, 0, 25, '2');
 INSERT INTO Food_Dishes VALUES (3, 2, 0, 10, '1');
+
+-- story
+-- CreationRefData (SceneItemManager, creation sites and boards): finish_type 0 picks the thing up
+-- as item_id, 1 publishes it; part_items are the item ids the parts take, split on ','.
+CREATE TABLE Creation_Ref (id INTEGER, name INTEGER, line_draft TEXT, blueprint_id INTEGER, blueprint_prefab TEXT,
+    prefab_path TEXT, finish_type INTEGER, item_id INTEGER, part_items TEXT);
+INSERT INTO Creation_Ref VALUES (100, 0, 'Sprites/Creation/100', 2000001, 'Mission/Blueprint/100', 'Mission/Creation/100', 0, 1500000, '1500000,2000001');
+-- SceneItemBookItem: the item each book of a scene is.
+CREATE TABLE Book_Item (id INTEGER, item_id INTEGER);
+INSERT INTO Book_Item VALUES (1, 2000001);
+-- SceneItemBrokenStuff: by the broken thing's id, the items its repair takes (split on ',').
+CREATE TABLE Broken_Stuff (id INTEGER, repair_items TEXT);
+INSERT INTO Broken_Stuff VALUES (1, '1500000,2000001');
