@@ -171,3 +171,51 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    using Cyrivan;
+    using Cyrivan.ModuleNs;
+    using Cyrivan.ScenarioNs;
+    using RensaTia;
+
+    public class StoryModuleTests
+    {
+        [Fact]
+        public void OneUniqueStoryActionRunsPerUpdate()
+        {
+            using (new StartedGame())
+            {
+                CCScriptAssistantMgr gate = Module<CCScriptAssistantMgr>.Self;
+                List<string> ran = new List<string>();
+                gate.Subscribe(ran.Add);
+                Assert.True(gate.CheckCanRunUniqueAction());
+                gate.RunUniqueAction("npc 1");
+                Assert.False(gate.CheckCanRunUniqueAction());
+                EngineLoop.Tick(0.1f);
+                Assert.True(gate.CheckCanRunUniqueAction());
+                Assert.Equal(new[] { "npc 1" }, ran);
+            }
+        }
+
+        [Fact]
+        public void TheCurrentSceneConfigFollowsTheScenarioLoaded()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule scenario = Module<ScenarioModule>.Self;
+                scenario.LoadScenario(Scenes.Voxeldungeon);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(Scenes.Voxeldungeon, scenario.CurSceneCfg.sceneName);
+                Assert.False(scenario.CurSceneCfg.isMainScene);
+                Assert.Equal(new Vector3(193.47f, 64.39f, -18.82f), scenario.CurSceneCfg.PortalOut[0].pos);
+
+                scenario.LoadScenario("NoSuchScene");
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.Null(scenario.CurSceneCfg);
+            }
+        }
+    }
+}
