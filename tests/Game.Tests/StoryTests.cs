@@ -219,3 +219,34 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    using Cyrivan;
+    using Cyrivan.GameFlagNs;
+
+    public class GameFlagTests
+    {
+        [Fact]
+        public void AFlagStaysOnWhileAnyHolderKeepsItAndStopsTheGameMeanwhile()
+        {
+            GameFlag flags = new GameFlag();
+            List<Flag> changed = new List<Flag>();
+            flags.Eventor += changed.Add;
+            BoolTrue sleep = new BoolTrue();
+            BoolTrue cutscene = new BoolTrue();
+
+            flags.Add(Flag.Invincible, sleep);
+            Assert.True(flags.Gaming);
+            flags.Add(Flag.CutScene, sleep);
+            flags.Add(Flag.CutScene, cutscene);
+            flags.Remove(Flag.CutScene, sleep);
+            Assert.True(flags.HasFlag(Flag.CutScene));
+            Assert.False(flags.Gaming);
+            flags.Remove(Flag.CutScene, cutscene);
+            flags.Remove(Flag.CutScene, cutscene);
+            Assert.True(flags.Gaming);
+            Assert.Equal(5, changed.Count);
+        }
+    }
+}
