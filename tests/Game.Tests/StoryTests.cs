@@ -250,3 +250,43 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    using Cyrivan.PKSystemNs;
+
+    public class AreaShapeTests
+    {
+        [Fact]
+        public void AnAudienceAreaHoldsWhatIsInsideItsConcaveOutlineAndHeight()
+        {
+            // An L: the square 0..4 x 0..4 less its corner 2..4 x 2..4.
+            float[,] corners = { { 0, 0 }, { 4, 0 }, { 4, 2 }, { 2, 2 }, { 2, 4 }, { 0, 4 } };
+            GameObject root = new GameObject("Area");
+            AudienceArea area = root.AddComponent<AudienceArea>();
+            area.pointsArray = new Transform[corners.GetLength(0)];
+            for (int i = 0; i < area.pointsArray.Length; i++)
+            {
+                area.pointsArray[i] = new GameObject("p" + i).transform;
+                area.pointsArray[i].position = new Vector3(corners[i, 0], 0, corners[i, 1]);
+            }
+            Transform who = new GameObject("who").transform;
+            try
+            {
+                who.position = new Vector3(1, 0, 3);
+                Assert.True(area.IsInRange(who));
+                who.position = new Vector3(3, 0, 3);
+                Assert.False(area.IsInRange(who));
+                who.position = new Vector3(3, 0, 1);
+                Assert.True(area.IsInRange(who));
+                who.position = new Vector3(3, 5, 1);
+                Assert.False(area.IsInRange(who));
+            }
+            finally
+            {
+                Object.Destroy(root);
+                EngineLoop.Tick(0f);
+            }
+        }
+    }
+}
