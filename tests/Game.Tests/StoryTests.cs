@@ -268,9 +268,11 @@ namespace Game.Tests
             for (int i = 0; i < area.pointsArray.Length; i++)
             {
                 area.pointsArray[i] = new GameObject("p" + i).transform;
+                area.pointsArray[i].parent = root.transform;
                 area.pointsArray[i].position = new Vector3(corners[i, 0], 0, corners[i, 1]);
             }
             Transform who = new GameObject("who").transform;
+            who.parent = root.transform;
             try
             {
                 who.position = new Vector3(1, 0, 3);
