@@ -117,7 +117,41 @@ namespace Game.Tests
                      <Trigger name='init'><Action><SetVar name='step' scope='Script' value='2'/></Action></Trigger>
                    </Script>" },
             { 3, @"<Script><Trigger><Action><EndScript missionId='0' result='Accomplished'/></Action></Trigger></Script>" },
+            { 5, @"<Script><Trigger name='read' repeat='true'>
+                     <Event><WhenLetterClose textId='300'/></Event>
+                     <Action><SetVar name='letters' scope='Global' set='+' value='1'/></Action>
+                   </Trigger></Script>" },
         };
+
+        [Fact]
+        public void AGameSignalReachesTheScriptEventOfItsNameThroughItsProxy()
+        {
+            PsScriptMgr mgr = PsScriptMgr.Create(new ScriptsHere(Scripts));
+            try
+            {
+                mgr.Vars["letters"] = new Variable(0);
+                mgr.AddToLoadList(5);
+                mgr.Tick();
+                Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("CloseLetter", new object[] { 299 });
+                mgr.Tick();
+                Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("CloseLetter", new object[] { 300 });
+                mgr.Tick();
+                Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("CloseLetter", new object[] { 300 });
+                mgr.Tick();
+                Assert.Equal(2, (int)mgr.Vars["letters"].Value);
+
+                // An ended script no longer listens.
+                mgr.CloseScript(5, PsScript.EResult.Failed);
+                mgr.Tick();
+                Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("CloseLetter", new object[] { 300 });
+                mgr.Tick();
+                Assert.Equal(2, (int)mgr.Vars["letters"].Value);
+            }
+            finally
+            {
+                mgr._EventProxyMgr.UnsubscribeAll();
+            }
+        }
 
         [Fact]
         public void ScriptsLoadEachOtherWaitForAnEndAndKeepTheirStateThroughASave()
