@@ -41,7 +41,7 @@ namespace RensaTia
         private string m_sceneName;
         private bool m_interactTempLock;
 
-        protected SceneItemData data;
+        public SceneItemData data;
         protected PlayerTargetBase m_playerTargetBase;
 
         public int ID { get { return m_id; } }
