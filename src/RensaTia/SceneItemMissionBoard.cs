@@ -534,7 +534,7 @@ namespace RensaTia
             CameraManager.Instance.SendArgumentsToComponent("StartFocus", new CameraStartFocusArg().StopFocusConf(true, this));
             Module<InputSolutionModule>.Self.Pop();
 			Module<TimeManager>.Self.RemoveTimeStop(lockTime);
-			MessageManager.Instance.Dispatch("UiEmptyState", false);
+			MessageManager.Instance.Dispatch("UiEmptyState", new object[] { false });
 			MessageManager.Instance.Dispatch("SetCursor", new object[] {false, CursorLockMode.None});
             Module<SceneItemManager>.Self.curMissionBoard = null;
             // Exit clears inputLock, so a paper left open on exit does not block input next time.
