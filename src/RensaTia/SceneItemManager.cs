@@ -903,7 +903,7 @@ namespace RensaTia
                 // The previous outline is cleared before the new part is added, so only one part
                 // is outlined at a time.
                 OutLineEffectCtr.HideOutline();
-                OutLineEffectCtr.AddOutLine(nearstPart.ShowGameObject);
+                OutLineEffectCtr.AddOutLine(nearstPart.ShowGameObject, false);
                 OutLineEffectCtr.ShowOutline();
             }
             else
