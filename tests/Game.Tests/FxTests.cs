@@ -14,7 +14,9 @@ using Cyrivan.ScenarioNs;
 using Cyrivan.ScreenMaskNs;
 using Cyrivan.UISystemNs;
 using RedmineStandIn;
+using Pelnorex.ImageEffect;
 using ShaderNs;
+using UnityStandardAssets.ImageEffects;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -275,6 +277,39 @@ namespace Game.Tests
                 Assert.Equal(0, CccLod.LevelBias);
                 QualitySettings.SetQualityLevel(1);
                 Assert.Equal(500f, options.GetCameraFarclip(2000f));
+            });
+        }
+
+        [Fact]
+        public void CameraRangeSkyAndDepthOfFieldFollowFastestMode()
+        {
+            WithSaves(() =>
+            {
+                QualitySettings.SetQualityLevel(5);
+                GameObject go = new GameObject("camera");
+                Camera camera = go.AddComponent<Camera>();
+                camera.farClipPlane = 2000f;
+                OptionItemCtr ctr = go.AddComponent<OptionItemCtr>();
+                SetField(ctr, "mainCamera", camera);
+                SetField(ctr, "skyTex", go.AddComponent<SkyboxTexture>());
+                SetField(ctr, "dof", go.AddComponent<DepthOfField>());
+                SunShafts shafts = go.AddComponent<SunShafts>();
+                shafts.enabled = false;
+                SetField(ctr, "sunShafts", shafts);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(2000f, camera.farClipPlane);
+                Assert.True(go.GetComponent<SkyboxTexture>().enabled);
+                Assert.True(go.GetComponent<DepthOfField>().enabled);
+                Assert.True(shafts.enabled);
+
+                Singleton<OptionsMgr>.Self.Graphic_ApplyFastestMode(true);
+                Assert.Equal(300f, camera.farClipPlane);
+                Assert.False(go.GetComponent<SkyboxTexture>().enabled);
+                Assert.False(go.GetComponent<DepthOfField>().enabled);
+
+                Singleton<OptionsMgr>.Self.Graphic_ApplyFastestMode(false);
+                Object.Destroy(go);
+                EngineLoop.Tick(0f);
             });
         }
 
