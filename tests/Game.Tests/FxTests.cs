@@ -209,6 +209,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BezierSegmentPassesItsControlHullAndMeetsAPlaneWhereItCrossesIt()
+        {
+            Cyrivan.Bezier.BezierObject curve = new Cyrivan.Bezier.BezierObject(Vector3.zero, Vector3.up, new Vector3(1f, 1f, 0f), Vector3.right);
+            Assert.Equal(Vector3.zero, curve.GetPos(0f));
+            Assert.Equal(Vector3.right, curve.GetPos(1f));
+            Assert.True(Vector3.Distance(new Vector3(0.5f, 0.75f, 0f), curve.GetPos(0.5f)) < 1e-4f);
+
+            float[] roots = curve.IntersectWithPlane(Vector3.right, new Vector3(0.5f, 0f, 0f));
+            Assert.Single(roots, t => t >= 0f && t <= 1f);
+            Assert.Contains(roots, t => Mathf.Abs(t - 0.5f) < 1e-3f);
+        }
+
+        [Fact]
         public void SaveBlobsRoundTripThroughGZipAndCrc64IsTheWeVariant()
         {
             byte[] data = Encoding.ASCII.GetBytes("123456789");
