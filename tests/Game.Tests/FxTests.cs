@@ -14,7 +14,9 @@ using Cyrivan.ScenarioNs;
 using Cyrivan.ScreenMaskNs;
 using Cyrivan.UISystemNs;
 using RedmineStandIn;
+using Pelnorex.ImageEffect;
 using ShaderNs;
+using UnityStandardAssets.ImageEffects;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -207,6 +209,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BezierSegmentPassesItsControlHullAndMeetsAPlaneWhereItCrossesIt()
+        {
+            Cyrivan.Bezier.BezierObject curve = new Cyrivan.Bezier.BezierObject(Vector3.zero, Vector3.up, new Vector3(1f, 1f, 0f), Vector3.right);
+            Assert.Equal(Vector3.zero, curve.GetPos(0f));
+            Assert.Equal(Vector3.right, curve.GetPos(1f));
+            Assert.True(Vector3.Distance(new Vector3(0.5f, 0.75f, 0f), curve.GetPos(0.5f)) < 1e-4f);
+
+            float[] roots = curve.IntersectWithPlane(Vector3.right, new Vector3(0.5f, 0f, 0f));
+            Assert.Single(roots, t => t >= 0f && t <= 1f);
+            Assert.Contains(roots, t => Mathf.Abs(t - 0.5f) < 1e-3f);
+        }
+
+        [Fact]
         public void SaveBlobsRoundTripThroughGZipAndCrc64IsTheWeVariant()
         {
             byte[] data = Encoding.ASCII.GetBytes("123456789");
@@ -275,6 +290,39 @@ namespace Game.Tests
                 Assert.Equal(0, CccLod.LevelBias);
                 QualitySettings.SetQualityLevel(1);
                 Assert.Equal(500f, options.GetCameraFarclip(2000f));
+            });
+        }
+
+        [Fact]
+        public void CameraRangeSkyAndDepthOfFieldFollowFastestMode()
+        {
+            WithSaves(() =>
+            {
+                QualitySettings.SetQualityLevel(5);
+                GameObject go = new GameObject("camera");
+                Camera camera = go.AddComponent<Camera>();
+                camera.farClipPlane = 2000f;
+                OptionItemCtr ctr = go.AddComponent<OptionItemCtr>();
+                SetField(ctr, "mainCamera", camera);
+                SetField(ctr, "skyTex", go.AddComponent<SkyboxTexture>());
+                SetField(ctr, "dof", go.AddComponent<DepthOfField>());
+                SunShafts shafts = go.AddComponent<SunShafts>();
+                shafts.enabled = false;
+                SetField(ctr, "sunShafts", shafts);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(2000f, camera.farClipPlane);
+                Assert.True(go.GetComponent<SkyboxTexture>().enabled);
+                Assert.True(go.GetComponent<DepthOfField>().enabled);
+                Assert.True(shafts.enabled);
+
+                Singleton<OptionsMgr>.Self.Graphic_ApplyFastestMode(true);
+                Assert.Equal(300f, camera.farClipPlane);
+                Assert.False(go.GetComponent<SkyboxTexture>().enabled);
+                Assert.False(go.GetComponent<DepthOfField>().enabled);
+
+                Singleton<OptionsMgr>.Self.Graphic_ApplyFastestMode(false);
+                Object.Destroy(go);
+                EngineLoop.Tick(0f);
             });
         }
 
