@@ -14,7 +14,7 @@ namespace Cyrivan.UISystemNs.Grid
         /// </summary>
         public void SetSelect(bool select)
         {
-            SelectBg(select);
+            Mark(select);
         }
     }
 }

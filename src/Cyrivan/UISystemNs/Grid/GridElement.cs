@@ -38,13 +38,21 @@ namespace Cyrivan.UISystemNs.Grid
         /// </summary>
         public void SelectBg(bool select = true)
         {
-            if (selectMark != null)
-            {
-                selectMark.SetActive(select);
-            }
+            Mark(select);
             if (select)
             {
                 Raise(onSelectBg);
+            }
+        }
+
+        /// <summary>
+        /// Shows or hides the selection mark only, telling no one.
+        /// </summary>
+        public void Mark(bool select)
+        {
+            if (selectMark != null)
+            {
+                selectMark.SetActive(select);
             }
         }
 
