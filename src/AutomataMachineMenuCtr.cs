@@ -17,6 +17,8 @@ using Cyrivan.CompoundSystem;
 using Cyrivan.HomeNs;
 using Cyrivan.UISystemNs.Grid;
 using TweenerLib;
+using ETipType = Cyrivan.UISystemNs.TipsLevel;
+using UIBase = Cyrivan.UISystemNs.UIBase;
 
 /// <summary>
 /// Menu controller for one automata machine: lists craftable recipes for the machine's plug type,

@@ -47,7 +47,7 @@ public class LevelSelectorPlayerTargetInteract : MonoBehaviour
         if (UIStateMgr.Instance.currentState.type == UIStateMgr.StateType.LevelSelect)
             return;
 
-        UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.LevelSelect, false, levelSelectorState);
+        UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.LevelSelect, false, new object[] { levelSelectorState });
     }
 
     void OnPlayerTargetEventorCBMethod(PlayerTarget.TriggerEventArg arg)
@@ -61,7 +61,7 @@ public class LevelSelectorPlayerTargetInteract : MonoBehaviour
         if (canInteract == false)
             return;
 
-        UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.LevelSelect, false, levelSelectorState);
+        UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.LevelSelect, false, new object[] { levelSelectorState });
     }
 
     public void Open()

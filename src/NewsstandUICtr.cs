@@ -14,6 +14,7 @@ using Cyrivan.OptionNs;
 using WhiteCat.Tween;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.HomeNs;
+using Tips_Type = Cyrivan.UISystemNs.TipsLevel;
 
 /// <summary>
 /// Builds the page list for this month, drives page turning and opens an article, or the ad
