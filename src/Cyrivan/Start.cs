@@ -37,6 +37,7 @@ namespace Cyrivan
             {
                 new TimeManager(),
                 new GameConfigModule(),
+                new Ccc.GameMgr(),
                 new ScenarioModule(),
                 new HotAreaModule(),
                 new FavorConfCreator(),

@@ -326,3 +326,34 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    using Ccc;
+    using Cyrivan;
+    using Cyrivan.ModuleNs;
+    using Cyrivan.ScenarioNs;
+    using Fenbemex;
+
+    public class GameSessionTests
+    {
+        [Fact]
+        public void ANewGameStartsTheClockAfreshInTheMainSceneAndLeavingGoesToTheStartScene()
+        {
+            using (new StartedGame())
+            {
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 2, 3, 14, 30, 0), false, TimeManager.JumpingType.Test);
+                Module<GameMgr>.Self.NewGameEnterGaming();
+                EngineLoop.Tick(0f);
+                EngineLoop.Tick(0f);
+                Assert.Equal(new GameDateTime(1, 1, 1, 7, 0, 0), TimeManager.Self.DateTime);
+                Assert.Equal(Scenes.Main, Module<ScenarioModule>.Self.CurrentScenarioName);
+
+                Module<GameMgr>.Self.ExitGaming();
+                EngineLoop.Tick(0f);
+                EngineLoop.Tick(0f);
+                Assert.Equal(Scenes.Start, Module<ScenarioModule>.Self.CurrentScenarioName);
+            }
+        }
+    }
+}
