@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.IO;
 using Cyrivan;
+using Cyrivan.ArchiveNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
 
@@ -17,6 +20,19 @@ namespace Ccc
         public bool CheckTooManyCharacters()
         {
             return false;
+        }
+
+        /// <summary>
+        /// The saves by character: the one character with its save, if any.
+        /// </summary>
+        public List<List<ArchiveSummary>> GetSortedSummary()
+        {
+            List<List<ArchiveSummary>> all = new List<List<ArchiveSummary>>();
+            if (File.Exists(Archive.CurPlayerPath))
+            {
+                all.Add(new List<ArchiveSummary> { new ArchiveSummary(Archive.CurPlayerPath) });
+            }
+            return all;
         }
 
         public void NewGameEnterGaming()

@@ -357,3 +357,33 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    using Ccc;
+    using Cyrivan;
+    using Cyrivan.ArchiveNs;
+    using Cyrivan.ModuleNs;
+    using Fenbemex;
+
+    public class SaveLockTests
+    {
+        [Fact]
+        public void ALockedSaveIsKeptWhenTheGameSavesAgain()
+        {
+            using (new StartedGame())
+            {
+                Assert.Empty(Module<GameMgr>.Self.GetSortedSummary());
+                GameDateTime saved = new GameDateTime(1, 2, 3, 14, 30, 0);
+                TimeManager.Self.SetDateTime(saved, false, TimeManager.JumpingType.Test);
+                Singleton<Archive>.Instance.SaveCurPlayer();
+
+                Archive.LockArchive(Module<GameMgr>.Self.GetSortedSummary()[0][0]);
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 3, 3, 8, 0, 0), false, TimeManager.JumpingType.Test);
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.Equal(saved, TimeManager.Self.DateTime);
+            }
+        }
+    }
+}

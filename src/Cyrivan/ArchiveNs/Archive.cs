@@ -45,8 +45,21 @@ namespace Cyrivan.ArchiveNs
             modules.Remove(module);
         }
 
+        /// <summary>
+        /// Locks a save so that it is kept as it is: saving over it is refused.
+        /// </summary>
+        public static void LockArchive(ArchiveSummary summary)
+        {
+            File.SetAttributes(summary.path, File.GetAttributes(summary.path) | FileAttributes.ReadOnly);
+        }
+
         public void SaveCurPlayer()
         {
+            if (File.Exists(CurPlayerPath) && (File.GetAttributes(CurPlayerPath) & FileAttributes.ReadOnly) != 0)
+            {
+                Debug.LogWarning("archive locked, not saved: " + CurPlayerPath);
+                return;
+            }
             Version = CurVersion;
             MemoryStream file = new MemoryStream();
             BinaryWriter w = new BinaryWriter(file);
