@@ -1,15 +1,22 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using Cyrivan;
 using Cyrivan.BugReporterNs;
+using Cyrivan.CccLodNs;
 using Cyrivan.EffectNs;
+using Cyrivan.OptionNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.ScreenMaskNs;
 using Cyrivan.UISystemNs;
+using RedmineStandIn;
+using Pelnorex.ImageEffect;
 using ShaderNs;
+using UnityStandardAssets.ImageEffects;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -202,12 +209,141 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BezierSegmentPassesItsControlHullAndMeetsAPlaneWhereItCrossesIt()
+        {
+            Cyrivan.Bezier.BezierObject curve = new Cyrivan.Bezier.BezierObject(Vector3.zero, Vector3.up, new Vector3(1f, 1f, 0f), Vector3.right);
+            Assert.Equal(Vector3.zero, curve.GetPos(0f));
+            Assert.Equal(Vector3.right, curve.GetPos(1f));
+            Assert.True(Vector3.Distance(new Vector3(0.5f, 0.75f, 0f), curve.GetPos(0.5f)) < 1e-4f);
+
+            float[] roots = curve.IntersectWithPlane(Vector3.right, new Vector3(0.5f, 0f, 0f));
+            Assert.Single(roots, t => t >= 0f && t <= 1f);
+            Assert.Contains(roots, t => Mathf.Abs(t - 0.5f) < 1e-3f);
+        }
+
+        [Fact]
         public void SaveBlobsRoundTripThroughGZipAndCrc64IsTheWeVariant()
         {
             byte[] data = Encoding.ASCII.GetBytes("123456789");
             Assert.Equal(data, GZip.Decompress(GZip.Compress(data)));
             Assert.Equal(0x62EC59E3F1A4F00AUL, CRC64.Compute(data));
             Assert.Equal(CRC64.Compute(data), CRC64.Compute(Encoding.ASCII.GetBytes("1234567890"), 9));
+        }
+        [Fact]
+        public void OptionsStartFromDefaultsOnTheFirstRunAndComeBackFromPlayerPrefs()
+        {
+            WithSaves(() =>
+            {
+                OptionsMgr first = new OptionsMgr();
+                first.Init();
+                Assert.Equal(0.5f, (float)first.MusicVolume);
+                Assert.Equal(5, (int)first.GraphicQuality);
+                Assert.Equal(OptionsMgr.LockFrame, Application.targetFrameRate);
+                first.Sound_ApplySettings(1f, 0.2f, 0.3f, 0.4f, 0.6f);
+                first.FrameLock.SetValue(false);
+                first.SaveAllData();
+
+                OptionsMgr second = new OptionsMgr();
+                second.Init();
+                Assert.Equal(0.2f, (float)second.MusicVolume);
+                Assert.Equal(0.6f, (float)second.VoiceVolume);
+                Assert.Equal(-1, Application.targetFrameRate);
+            });
+        }
+
+        static void WithSaves(Action test)
+        {
+            string saves = Application.persistentDataPath;
+            Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "options-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Application.persistentDataPath);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                Directory.Delete(Application.persistentDataPath, true);
+                Application.persistentDataPath = saves;
+                QualitySettings.SetQualityLevel(3);
+            }
+        }
+
+        [Fact]
+        public void FastestModeCutsTheFarClipAndLodAndTellsItsListeners()
+        {
+            WithSaves(() =>
+            {
+                OptionsMgr options = new OptionsMgr();
+                options.Init();
+                bool? told = null;
+                options.Graphic_FastestModeChange += fast => told = fast;
+                QualitySettings.SetQualityLevel(3);
+
+                options.Graphic_ApplyFastestMode(true);
+                Assert.Equal(true, told);
+                Assert.Equal(300f, options.GetCameraFarclip(2000f));
+                Assert.Equal(OptionsMgr.FastestGraphicSetting.CustomLodLevelBias, CccLod.LevelBias);
+
+                options.Graphic_ApplyFastestMode(false);
+                Assert.Equal(false, told);
+                Assert.Equal(1456.25f, options.GetCameraFarclip(2000f), 2);
+                Assert.Equal(0, CccLod.LevelBias);
+                QualitySettings.SetQualityLevel(1);
+                Assert.Equal(500f, options.GetCameraFarclip(2000f));
+            });
+        }
+
+        [Fact]
+        public void CameraRangeSkyAndDepthOfFieldFollowFastestMode()
+        {
+            WithSaves(() =>
+            {
+                QualitySettings.SetQualityLevel(5);
+                GameObject go = new GameObject("camera");
+                Camera camera = go.AddComponent<Camera>();
+                camera.farClipPlane = 2000f;
+                OptionItemCtr ctr = go.AddComponent<OptionItemCtr>();
+                SetField(ctr, "mainCamera", camera);
+                SetField(ctr, "skyTex", go.AddComponent<SkyboxTexture>());
+                SetField(ctr, "dof", go.AddComponent<DepthOfField>());
+                SunShafts shafts = go.AddComponent<SunShafts>();
+                shafts.enabled = false;
+                SetField(ctr, "sunShafts", shafts);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(2000f, camera.farClipPlane);
+                Assert.True(go.GetComponent<SkyboxTexture>().enabled);
+                Assert.True(go.GetComponent<DepthOfField>().enabled);
+                Assert.True(shafts.enabled);
+
+                Singleton<OptionsMgr>.Self.Graphic_ApplyFastestMode(true);
+                Assert.Equal(300f, camera.farClipPlane);
+                Assert.False(go.GetComponent<SkyboxTexture>().enabled);
+                Assert.False(go.GetComponent<DepthOfField>().enabled);
+
+                Singleton<OptionsMgr>.Self.Graphic_ApplyFastestMode(false);
+                Object.Destroy(go);
+                EngineLoop.Tick(0f);
+            });
+        }
+
+        [Fact]
+        public void ProjectSearchPagesThroughTheTrackerUntilItGivesUp()
+        {
+            using (RedmineServer server = new RedmineServer())
+            {
+                Environment.SetEnvironmentVariable("REDMINE_HOST", server.Host);
+                SearchProjectIdFromHostedRedmine search = new GameObject("search").AddComponent<SearchProjectIdFromHostedRedmine>();
+                MethodInfo begin = typeof(SearchProjectIdFromHostedRedmine).GetMethod("BeginSearch", BindingFlags.Instance | BindingFlags.NonPublic);
+                search.StartCoroutine((IEnumerator)begin.Invoke(search, null));
+                for (int i = 0; i < 40; i++)
+                {
+                    EngineLoop.Tick(0.02f);
+                }
+                FieldInfo field = typeof(SearchProjectIdFromHostedRedmine).GetField("result", BindingFlags.Instance | BindingFlags.NonPublic);
+                Assert.Equal("can not found", field.GetValue(search));
+                Assert.Equal(3300, typeof(SearchProjectIdFromHostedRedmine).GetField("offset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(search));
+                Object.Destroy(search.gameObject);
+            }
         }
     }
 }

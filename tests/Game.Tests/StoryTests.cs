@@ -117,7 +117,41 @@ namespace Game.Tests
                      <Trigger name='init'><Action><SetVar name='step' scope='Script' value='2'/></Action></Trigger>
                    </Script>" },
             { 3, @"<Script><Trigger><Action><EndScript missionId='0' result='Accomplished'/></Action></Trigger></Script>" },
+            { 5, @"<Script><Trigger name='read' repeat='true'>
+                     <Event><WhenLetterClose textId='300'/></Event>
+                     <Action><SetVar name='letters' scope='Global' set='+' value='1'/></Action>
+                   </Trigger></Script>" },
         };
+
+        [Fact]
+        public void AGameSignalReachesTheScriptEventOfItsNameThroughItsProxy()
+        {
+            PsScriptMgr mgr = PsScriptMgr.Create(new ScriptsHere(Scripts));
+            try
+            {
+                mgr.Vars["letters"] = new Variable(0);
+                mgr.AddToLoadList(5);
+                mgr.Tick();
+                Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("CloseLetter", new object[] { 299 });
+                mgr.Tick();
+                Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("CloseLetter", new object[] { 300 });
+                mgr.Tick();
+                Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("CloseLetter", new object[] { 300 });
+                mgr.Tick();
+                Assert.Equal(2, (int)mgr.Vars["letters"].Value);
+
+                // An ended script no longer listens.
+                mgr.CloseScript(5, PsScript.EResult.Failed);
+                mgr.Tick();
+                Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("CloseLetter", new object[] { 300 });
+                mgr.Tick();
+                Assert.Equal(2, (int)mgr.Vars["letters"].Value);
+            }
+            finally
+            {
+                mgr._EventProxyMgr.UnsubscribeAll();
+            }
+        }
 
         [Fact]
         public void ScriptsLoadEachOtherWaitForAnEndAndKeepTheirStateThroughASave()
@@ -167,6 +201,127 @@ namespace Game.Tests
                 {
                     loaded._EventProxyMgr.UnsubscribeAll();
                 }
+            }
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    using Cyrivan;
+    using Cyrivan.ModuleNs;
+    using Cyrivan.ScenarioNs;
+    using RensaTia;
+
+    public class StoryModuleTests
+    {
+        [Fact]
+        public void OneUniqueStoryActionRunsPerUpdate()
+        {
+            using (new StartedGame())
+            {
+                CCScriptAssistantMgr gate = Module<CCScriptAssistantMgr>.Self;
+                List<string> ran = new List<string>();
+                gate.Subscribe(ran.Add);
+                Assert.True(gate.CheckCanRunUniqueAction());
+                gate.RunUniqueAction("npc 1");
+                Assert.False(gate.CheckCanRunUniqueAction());
+                EngineLoop.Tick(0.1f);
+                Assert.True(gate.CheckCanRunUniqueAction());
+                Assert.Equal(new[] { "npc 1" }, ran);
+            }
+        }
+
+        [Fact]
+        public void TheCurrentSceneConfigFollowsTheScenarioLoaded()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule scenario = Module<ScenarioModule>.Self;
+                scenario.LoadScenario(Scenes.Voxeldungeon);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(Scenes.Voxeldungeon, scenario.CurSceneCfg.sceneName);
+                Assert.False(scenario.CurSceneCfg.isMainScene);
+                Assert.Equal(new Vector3(193.47f, 64.39f, -18.82f), scenario.CurSceneCfg.PortalOut[0].pos);
+
+                scenario.LoadScenario("NoSuchScene");
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.Null(scenario.CurSceneCfg);
+            }
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    using Cyrivan;
+    using Cyrivan.GameFlagNs;
+
+    public class GameFlagTests
+    {
+        [Fact]
+        public void AFlagStaysOnWhileAnyHolderKeepsItAndStopsTheGameMeanwhile()
+        {
+            GameFlag flags = new GameFlag();
+            List<Flag> changed = new List<Flag>();
+            flags.Eventor += changed.Add;
+            BoolTrue sleep = new BoolTrue();
+            BoolTrue cutscene = new BoolTrue();
+
+            flags.Add(Flag.Invincible, sleep);
+            Assert.True(flags.Gaming);
+            flags.Add(Flag.CutScene, sleep);
+            flags.Add(Flag.CutScene, cutscene);
+            flags.Remove(Flag.CutScene, sleep);
+            Assert.True(flags.HasFlag(Flag.CutScene));
+            Assert.False(flags.Gaming);
+            flags.Remove(Flag.CutScene, cutscene);
+            flags.Remove(Flag.CutScene, cutscene);
+            Assert.True(flags.Gaming);
+            Assert.Equal(5, changed.Count);
+        }
+    }
+}
+
+namespace Game.Tests
+{
+    using Cyrivan.PKSystemNs;
+
+    public class AreaShapeTests
+    {
+        [Fact]
+        public void AnAudienceAreaHoldsWhatIsInsideItsConcaveOutlineAndHeight()
+        {
+            // An L: the square 0..4 x 0..4 less its corner 2..4 x 2..4.
+            float[,] corners = { { 0, 0 }, { 4, 0 }, { 4, 2 }, { 2, 2 }, { 2, 4 }, { 0, 4 } };
+            GameObject root = new GameObject("Area");
+            AudienceArea area = root.AddComponent<AudienceArea>();
+            area.pointsArray = new Transform[corners.GetLength(0)];
+            for (int i = 0; i < area.pointsArray.Length; i++)
+            {
+                area.pointsArray[i] = new GameObject("p" + i).transform;
+                area.pointsArray[i].parent = root.transform;
+                area.pointsArray[i].position = new Vector3(corners[i, 0], 0, corners[i, 1]);
+            }
+            Transform who = new GameObject("who").transform;
+            who.parent = root.transform;
+            try
+            {
+                who.position = new Vector3(1, 0, 3);
+                Assert.True(area.IsInRange(who));
+                who.position = new Vector3(3, 0, 3);
+                Assert.False(area.IsInRange(who));
+                who.position = new Vector3(3, 0, 1);
+                Assert.True(area.IsInRange(who));
+                who.position = new Vector3(3, 5, 1);
+                Assert.False(area.IsInRange(who));
+            }
+            finally
+            {
+                Object.Destroy(root);
+                EngineLoop.Tick(0f);
             }
         }
     }
