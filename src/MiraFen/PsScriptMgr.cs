@@ -175,8 +175,11 @@ namespace MiraFen
                 w.Write(mgr.mCurScript.Count);
                 foreach (PsScript script in mgr.mCurScript)
                 {
+                    MemoryStream state = new MemoryStream();
+                    script.Store(new BinaryWriter(state));
                     w.Write(script.Id);
-                    script.Store(w);
+                    w.Write((int)state.Length);
+                    w.Write(state.GetBuffer(), 0, (int)state.Length);
                 }
                 w.Flush();
                 return ms.ToArray();
@@ -185,7 +188,8 @@ namespace MiraFen
 
         /// <summary>
         /// Builds a manager from saved bytes: each script is parsed again from its file, given its
-        /// saved state, and listens again where it waited. No begin signal goes out.
+        /// saved state, and listens again where it waited (one whose file is gone is dropped). No
+        /// begin signal goes out.
         /// </summary>
         public static PsScriptMgr Deserialize(Factory factory, byte[] data)
         {
@@ -203,11 +207,12 @@ namespace MiraFen
                 for (int i = 0; i < count; i++)
                 {
                     PsScript script = mgr.Load(r.ReadInt32());
+                    byte[] state = r.ReadBytes(r.ReadInt32());
                     if (script == null)
                     {
-                        throw new InvalidDataException("a saved script is gone");
+                        continue;
                     }
-                    script.Restore(r);
+                    script.Restore(new BinaryReader(new MemoryStream(state)));
                     script.Start();
                     mgr.mCurScript.Add(script);
                 }
