@@ -124,6 +124,35 @@ namespace Game.Tests
         };
 
         [Fact]
+        public void ASavedScriptWhoseFileIsGoneIsDroppedOnLoadAndAnUnknownStatementStopsAScript()
+        {
+            PsScriptMgr mgr = PsScriptMgr.Create(new ScriptsHere(Scripts));
+            PsScriptMgr loaded = null;
+            try
+            {
+                mgr.AddToLoadList(5);
+                mgr.Tick();
+                Dictionary<int, string> fewer = new Dictionary<int, string>
+                {
+                    { 6, "<Script><Trigger><Action><NoSuchAction/></Action></Trigger></Script>" },
+                };
+                loaded = PsScriptMgr.Deserialize(new ScriptsHere(fewer), PsScriptMgr.Serialize(mgr));
+                Assert.Empty(loaded.CurScript);
+                loaded.AddToLoadList(6);
+                loaded.Tick();
+                Assert.Empty(loaded.CurScript);
+            }
+            finally
+            {
+                mgr._EventProxyMgr.UnsubscribeAll();
+                if (loaded != null)
+                {
+                    loaded._EventProxyMgr.UnsubscribeAll();
+                }
+            }
+        }
+
+        [Fact]
         public void AGameSignalReachesTheScriptEventOfItsNameThroughItsProxy()
         {
             PsScriptMgr mgr = PsScriptMgr.Create(new ScriptsHere(Scripts));
