@@ -22,4 +22,25 @@ public class TextMgr
         string text;
         return texts.TryGetValue(id, out text) ? text : "#" + id;
     }
+
+    private static Dictionary<int, int> voices;
+
+    /// <summary>
+    /// The voice line that reads the text aloud (the "Text_Voice" table), 0 for a text no voice
+    /// reads.
+    /// </summary>
+    public int GetVoiceTextId(int textId)
+    {
+        if (voices == null)
+        {
+            voices = new Dictionary<int, int>();
+            SqliteDataReader reader = LocalDb.cur.ReadFullTable("Text_Voice");
+            while (reader.Read())
+            {
+                voices[reader.GetInt32(reader.GetOrdinal("Text_ID"))] = reader.GetInt32(reader.GetOrdinal("Voice_ID"));
+            }
+        }
+        int voice;
+        return voices.TryGetValue(textId, out voice) ? voice : 0;
+    }
 }

@@ -381,3 +381,39 @@ INSERT INTO Text VALUES (900027, 'Rent this space.');
 -- EmojiMngr (FocusUICtr.ShowEmoji): an emoji's prefab and how many seconds it stays.
 CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
+
+-- actorcore
+-- ActorMgr (ActorInfo): actor templates; the actor is made from the Resources prefab, its name is a
+-- text id, Tags ',' list ("player", "npc", "monster" ...), Attr_ID and Level its Actor_Attr row,
+-- Behavior its behaviour tree's Resources path (empty: none), Skills its skill ids ',' list.
+-- 1 and 1000 are the player (male, female), 4000001 the first villager, 3000001 a monster.
+CREATE TABLE Actor (ID INTEGER, Name_ID INTEGER, Prefab TEXT, Icon TEXT, Tags TEXT, Attr_ID INTEGER, Level INTEGER,
+    Behavior TEXT, Skills TEXT);
+INSERT INTO Actor VALUES (1, 110001, 'Actor/Player', 'headIcon/Player', 'player', 1, 1, '', '1,2'),
+    (1000, 110001, 'Actor/Player', 'headIcon/Player', 'player', 1000, 1, '', '1,2'),
+    (4000001, 102001, 'Actor/Npc', 'headIcon/4000001', 'npc', 1, 1, '', '1'),
+    (3000001, 110002, 'Actor/Monster', '', 'monster', 1, 2, '', '1');
+INSERT INTO Text VALUES (110001, 'Builder'), (110002, 'Slime');
+-- VoiceModule: the Audio row that says a line (Voice_ID) in a voice (VoiceLine_ID, an actor's voice).
+CREATE TABLE Voice (Voice_ID INTEGER, VoiceLine_ID INTEGER, Audio_ID INTEGER);
+INSERT INTO Voice VALUES (1, 0, 2001);
+-- TextMgr.GetVoiceTextId: the line (Voice_ID) that reads a text aloud.
+CREATE TABLE Text_Voice (Text_ID INTEGER, Voice_ID INTEGER);
+INSERT INTO Text_Voice VALUES (102101, 1);
+-- CustomActorAppearArchiveModule: the bare units of a body part (AppearPartEnum: 0 head, 1 hair,
+-- 2 body, 3 foot) for a sex (Gender: 0 male, 1 female), ',' list of "prefab path:model name".
+CREATE TABLE Appear_Unit (Part INTEGER, Gender INTEGER, Units TEXT);
+INSERT INTO Appear_Unit VALUES (0, 0, 'Appear/Male:Head01'), (1, 0, 'Appear/Male:Hair01,Appear/Male:Hair02'),
+    (2, 0, 'Appear/Male:Body01'), (3, 0, 'Appear/Male:Foot01'),
+    (0, 1, 'Appear/Female:Head01'), (1, 1, 'Appear/Female:Hair01,Appear/Female:Hair02'),
+    (2, 1, 'Appear/Female:Body01'), (3, 1, 'Appear/Female:Foot01');
+-- FactionMgr: the factions each faction attacks (',' list): 0 the player and villagers, 2 monsters
+-- and duel rivals, 3 animals, 6 voxel blocks, 10 villagers angry at a carried chicken. A
+-- Faction_Rule row (Attack 1 attacks, 0 doesn't) decides for its pair once FactionModifier adds it.
+CREATE TABLE Faction (ID INTEGER, Attack TEXT);
+INSERT INTO Faction VALUES (0, '2,3,6'), (2, '0'), (3, ''), (10, '');
+CREATE TABLE Faction_Rule (ID INTEGER, Faction INTEGER, Target INTEGER, Attack INTEGER);
+INSERT INTO Faction_Rule VALUES (220601, 10, 0, 1), (220701, 0, 10, 1), (220702, 10, 3, 0), (220703, 3, 10, 0);
+-- MatEffectMgr: the Effect a hit makes where a material (Attack_Mat) strikes another (Hit_Mat).
+CREATE TABLE Mat_Effect (Attack_Mat INTEGER, Hit_Mat INTEGER, Particle INTEGER);
+INSERT INTO Mat_Effect VALUES (0, 0, 1000017);

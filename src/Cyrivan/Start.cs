@@ -1,4 +1,5 @@
 using Cyrivan.CameraSystemNs;
+using Cyrivan.AppearNs;
 using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
@@ -16,6 +17,7 @@ using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
+using Cyrivan.VoiceNs;
 using RensaTia;
 using UnityEngine;
 
@@ -63,6 +65,9 @@ namespace Cyrivan
                 new TimeGuardManager(),
                 new SpawnModule(),
                 new CameraManagerLoader(),
+                new VoiceModule(),
+                new CustomActorAppearArchiveModule(),
+                new InteractBtnMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

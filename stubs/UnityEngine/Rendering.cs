@@ -420,9 +420,18 @@ namespace UnityEngine
         public Transform[] bones = new Transform[0];
         public bool updateWhenOffscreen;
 
+        readonly Dictionary<int, float> blendShapeWeights = new Dictionary<int, float>();
+
+        /// <summary>Stand-in: keeps the weights set on it.</summary>
         public float GetBlendShapeWeight(int index)
         {
-            return 0f;
+            float weight;
+            return blendShapeWeights.TryGetValue(index, out weight) ? weight : 0f;
+        }
+
+        public void SetBlendShapeWeight(int index, float value)
+        {
+            blendShapeWeights[index] = value;
         }
     }
 

@@ -3933,7 +3933,7 @@ namespace Cyrivan.ActorNs
             {
                 Action<Actor> action = (ret) =>
                 {
-                    if (CanDoIK(ret) && ModuleNs.Module<Festival.FestivalMgr>.Self.festival >= Festival.Festival_Christmas)
+                    if (CanDoIK(ret) && ModuleNs.Module<Festival.FestivalMgr>.Self.festival >= FestivalEnum.Max)
                     {
                         var headTrans = ret.GetHead();
                         if (SetLookAtTrans(headTrans, false))

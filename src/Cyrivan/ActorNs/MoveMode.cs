@@ -10,6 +10,7 @@ namespace Cyrivan.ActorNs
         FastRun,
         Clamp,
         Custom,
+        Stay,
         Max
     }
 }
