@@ -381,3 +381,33 @@ INSERT INTO Text VALUES (900027, 'Rent this space.');
 -- EmojiMngr (FocusUICtr.ShowEmoji): an emoji's prefab and how many seconds it stays.
 CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
+
+-- act
+-- RawConstAttrFactory (Actor.Init/SetAttrRow): an actor template's attributes at a level; 1 and
+-- 1000 are the player's templates (male, female).
+CREATE TABLE Actor_Attr (id INTEGER, level INTEGER, hp_max REAL, cp_max REAL, vp_max REAL, attack REAL,
+    defence REAL, critical REAL, anti_critical REAL);
+INSERT INTO Actor_Attr VALUES (1, 1, 100, 100, 100, 10, 2, 0.05, 0), (1, 2, 120, 110, 110, 12, 3, 0.05, 0),
+    (1, 3, 140, 120, 120, 14, 4, 0.05, 0), (1000, 1, 100, 100, 100, 10, 2, 0.05, 0),
+    (1000, 2, 120, 110, 110, 12, 3, 0.05, 0), (1000, 3, 140, 120, 120, 14, 4, 0.05, 0);
+-- ExpLevel: the experience a level needs to reach the next; the last level has no row.
+CREATE TABLE Level_Exp (level INTEGER, exp INTEGER);
+INSERT INTO Level_Exp VALUES (1, 100), (2, 200);
+-- BuffNs.Factory: time in seconds (0: until removed); plus "attrType_value" split on ';' (AttrType
+-- numbers) or else status (Status numbers split on ','); rate_type the Actor.EType changed each
+-- second by rate_a * max + rate_b (3 none); effect ids split on ','. 1 is the invincibility after
+-- a revive.
+CREATE TABLE Buff (id INTEGER, icon TEXT, effect TEXT, time REAL, plus TEXT, status TEXT, rate_type INTEGER,
+    rate_a REAL, rate_b REAL);
+INSERT INTO Buff VALUES (1, 'Buff/Invincible', '', 3, '', '3', 3, 0, 0),
+    (2, 'Buff/Regen', '', 10, '', '', 0, 0.01, 0),
+    (3, 'Buff/Attack', '', 60, '0_5', '', 3, 0, 0);
+-- SkillData (SkillRunner): anim an animator bool or "weapon"; time and hit_time in seconds; damage
+-- dmg + attack * attack_factor; range 0 any; breakless 1 a hit doesn't break it; cd seconds; buff
+-- put on those hit (0 none); projectile the shot's speed (0: it strikes at once).
+CREATE TABLE Skill (id INTEGER, anim TEXT, time REAL, hit_time REAL, dmg REAL, attack_factor REAL, range REAL,
+    breakless INTEGER, cd REAL, buff INTEGER, projectile REAL);
+INSERT INTO Skill VALUES (1, 'Attack0', 0.6, 0.3, 5, 1, 3, 0, 0, 0, 0),
+    (2, 'Attack1', 0.8, 0.4, 8, 1, 3, 0, 0, 0, 0),
+    (3, 'Cuttree', 1, 0.5, 10, 1, 3, 1, 0, 0, 0),
+    (4, 'Shoot', 0.5, 0.1, 10, 1, 0, 1, 1, 0, 30);

@@ -244,7 +244,7 @@ namespace Cyrivan
                     var caster = arg.actor.lastCaster as Actor;
                     if (caster == null)
                     {
-                        var proj = arg.actor.lastCaster as Projectile;
+                        var proj = arg.actor.lastCaster as ProjectileNs.Projectile;
                         if (proj != null)
                         {
                             caster = proj.Caster as Actor;

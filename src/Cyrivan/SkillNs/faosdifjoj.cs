@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Cyrivan.ACT;
+using Cyrivan.BuffNs;
 using Cyrivan.ClashDetectNs;
 using Cyrivan.ClashNs;
 using Cyrivan.ProjectileNs;
