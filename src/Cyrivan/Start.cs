@@ -1,3 +1,4 @@
+using Cyrivan.AimSystemNs;
 using Cyrivan.CameraSystemNs;
 using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
@@ -63,6 +64,7 @@ namespace Cyrivan
                 new TimeGuardManager(),
                 new SpawnModule(),
                 new CameraManagerLoader(),
+                new AimSystem(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

@@ -9,7 +9,7 @@ namespace Cyrivan.InputSolutionNs
     /// </summary>
     public class MainMenuUISolution : UIBaseSolution
     {
-        private static readonly ActionType[] PageKeys =
+        internal static readonly ActionType[] PageKeys =
         {
             ActionType.ActionPkg, ActionType.ActionCharacter, ActionType.ActionCompound, ActionType.ActionMission,
             ActionType.ActionFavor, ActionType.ActionMap, ActionType.ActionCalender,

@@ -1,0 +1,56 @@
+namespace Cyrivan.InputSolutionNs
+{
+    // Dialogs, the treasure revealer, farm building and the mini-games read their own input;
+    // each mode takes only Esc, for its UI state.
+    public class DialogSolution : UiSolution
+    {
+    }
+
+    public class ReleaverSolution : UiSolution
+    {
+    }
+
+    public class FarmBuildingModeSolution : UiSolution
+    {
+    }
+
+    public class MiniFishingSolution : UiSolution
+    {
+    }
+
+    public class MiniDartsSolution : UiSolution
+    {
+    }
+
+    public class MiniCatchCowSolution : UiSolution
+    {
+    }
+
+    public class PKGameSolution : UiSolution
+    {
+    }
+
+    public class TeeterGameSolution : UiSolution
+    {
+    }
+
+    public class DrawLineGameSolution : UiSolution
+    {
+    }
+
+    public class ConstellationGameSolution : UiSolution
+    {
+    }
+
+    public class GoBangSolution : UiSolution
+    {
+    }
+
+    public class SwingGameSolution : UiSolution
+    {
+    }
+
+    public class SnowBallSolution : UiSolution
+    {
+    }
+}
