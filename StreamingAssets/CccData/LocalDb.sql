@@ -381,3 +381,19 @@ INSERT INTO Text VALUES (900027, 'Rent this space.');
 -- EmojiMngr (FocusUICtr.ShowEmoji): an emoji's prefab and how many seconds it stays.
 CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
+
+-- player
+-- PlayerOperateModule: by OperateType (0 Attack, 1 VoxelDrill, 5 ChopTree, 7 Quarrying,
+-- 11 Compound, 16 PK, 18 CatchCow), the stamina one operation costs and the experience it gives.
+CREATE TABLE Player_Operate (Type INTEGER, Stamina REAL, Exp INTEGER);
+INSERT INTO Player_Operate VALUES (0, 1, 1), (1, 2, 2), (5, 2, 2), (7, 2, 2), (11, 5, 5), (16, 10, 0), (18, 10, 0);
+INSERT INTO Text VALUES (201385, 'Not enough stamina.');
+-- PlayerAbilityModule (AbilityData): each ability's tree, group and place in it, its point
+-- limit, icon, name and description (Text ids) and its feature modifiers (split on ';').
+CREATE TABLE Player_Ability (Branch INTEGER, Class INTEGER, Number INTEGER, Upper_Limit INTEGER, Icon TEXT,
+    Name INTEGER, Description INTEGER, Para_List TEXT);
+INSERT INTO Player_Ability VALUES (0, 0, 0, 5, 'Ability/Hp', 901001, 901002, 'HpMax_(+)10'),
+    (0, 0, 1, 5, 'Ability/Attack', 901003, 901004, 'Attack_(+)2'),
+    (0, 1, 0, 1, 'Ability/Vp', 901005, 901006, 'VpMax_(+)20');
+INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, 'Strong'), (901004, 'Harder hits.'),
+    (901005, 'Tireless'), (901006, 'More stamina.');

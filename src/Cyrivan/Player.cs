@@ -46,6 +46,7 @@ using Cyrivan.CameraSystemNs;
 using Cyrivan.PlayerOperateNs;
 using Cyrivan.GameUtilsNs;
 using Utils = Cyrivan.GameUtilsNs.Utils;
+using FavorBehaviorEnum = Cyrivan.FavorSystemNs.EFavorBehaviorId;
 using Cyrivan.CartoonScenesNs;
 
 namespace Cyrivan
@@ -1880,7 +1881,7 @@ namespace Cyrivan
                 return;
             }
 
-            if (holdItemEquipment.EquipType != EquipType.Hand)
+            if (holdItemEquipment.EquipType != ItemEquipType.Weapon)
             {
                 return;
             }
