@@ -1,5 +1,10 @@
 // Stand-in for InControl's InputManager, InputDevice and InputControl: no device is attached, so
-// the active device is the null device, whose sticks rest at 0 and whose buttons are up.
+// the active device is the null device, whose sticks rest at 0 and whose buttons are up. Keys and
+// mouse buttons are put down and up by SetKey/SetMouse (the stand-in's own entry for a host or a
+// test, between two frames), which the player actions bound to them read.
+using System.Collections.Generic;
+using UnityEngine;
+
 namespace InControl
 {
     public static class InputManager
@@ -15,6 +20,42 @@ namespace InControl
         public static InputDevice ActiveDevice
         {
             get { return InputDevice.Null; }
+        }
+
+        // By key or button: down or not, and the frame count when it last changed.
+        private static readonly Dictionary<string, KeyValuePair<bool, int>> states = new Dictionary<string, KeyValuePair<bool, int>>();
+
+        public static void SetKey(Key key, bool down)
+        {
+            Set("Key." + key, down);
+        }
+
+        public static void SetMouse(Mouse button, bool down)
+        {
+            Set("Mouse." + button, down);
+        }
+
+        private static void Set(string id, bool down)
+        {
+            if (IsDown(id) != down)
+            {
+                states[id] = new KeyValuePair<bool, int>(down, Time.frameCount);
+            }
+        }
+
+        internal static bool IsDown(string id)
+        {
+            KeyValuePair<bool, int> state;
+            return states.TryGetValue(id, out state) && state.Key;
+        }
+
+        /// <summary>
+        /// Went down (or up) just before the frame now running.
+        /// </summary>
+        internal static bool Changed(string id, bool down)
+        {
+            KeyValuePair<bool, int> state;
+            return states.TryGetValue(id, out state) && state.Key == down && state.Value == Time.frameCount - 1;
         }
     }
 

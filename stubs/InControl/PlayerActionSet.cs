@@ -1,6 +1,7 @@
 // Stand-in for InControl's player actions (PlayerActionSet, PlayerAction, one- and two-axis
 // actions, key and mouse bindings): actions keep their bindings, listen for a new one, save and
-// load them as text; with no device attached no action is ever pressed and axes rest at 0.
+// load them as text; an action is pressed while a key or mouse button bound to it is down
+// (InputManager.SetKey/SetMouse), and its value is then 1.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -40,6 +41,11 @@ namespace InControl
         {
             get { return Control.ToString(); }
         }
+
+        internal override string Id
+        {
+            get { return "Key." + Control; }
+        }
     }
 
     public class MouseBindingSource : BindingSource
@@ -49,6 +55,11 @@ namespace InControl
         public MouseBindingSource(Mouse mouse)
         {
             Control = mouse;
+        }
+
+        internal override string Id
+        {
+            get { return "Mouse." + Control; }
         }
 
         /// <summary>
@@ -74,6 +85,12 @@ namespace InControl
     public abstract partial class BindingSource
     {
         public virtual string Name
+        {
+            get { return ""; }
+        }
+
+        // The key or button as InputManager keeps its state ("Key.W", "Mouse.LeftButton").
+        internal virtual string Id
         {
             get { return ""; }
         }
@@ -114,10 +131,10 @@ namespace InControl
         public string Name { get; private set; }
         public PlayerActionSet Owner { get; private set; }
 
-        public bool IsPressed { get { return false; } }
-        public bool WasPressed { get { return false; } }
-        public bool WasReleased { get { return false; } }
-        public float Value { get { return 0f; } }
+        public bool IsPressed { get { return bindings.Exists(b => InputManager.IsDown(b.Id)); } }
+        public bool WasPressed { get { return bindings.Exists(b => InputManager.Changed(b.Id, true)); } }
+        public bool WasReleased { get { return bindings.Exists(b => InputManager.Changed(b.Id, false)) && !IsPressed; } }
+        public float Value { get { return IsPressed ? 1f : 0f; } }
 
         public bool IsListeningForBinding { get; private set; }
 
