@@ -381,3 +381,59 @@ INSERT INTO Text VALUES (900027, 'Rent this space.');
 -- EmojiMngr (FocusUICtr.ShowEmoji): an emoji's prefab and how many seconds it stays.
 CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
+
+-- home
+-- Farm pieces and what they are made of: 8000001 an automata, 8000002 a fuel generator, 8000003
+-- a planting box (farm piece and nutrient container), 8000004 a box opened from the bag;
+-- 6000001 and 6000002 seeds.
+INSERT INTO Item VALUES (8000001, 0, 0, 'Sprites/Item/8000001', '9', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (8000002, 0, 0, 'Sprites/Item/8000002', '9', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (8000003, 0, 0, 'Sprites/Item/8000003', '9,13', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (8000004, 0, 0, 'Sprites/Item/8000004', '11', 10, '', '', '5_1', 10, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (6000001, 0, 0, 'Sprites/Item/6000001', '7', 99, '', '', '1_1', 2, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (6000002, 0, 0, 'Sprites/Item/6000002', '7', 99, '', '', '1_1', 2, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Farm_Machine VALUES (3, 1, 0, 0, 0, 600, 1, 1);
+-- ItemFarmNormalItemCmpt (FarmModule's units): type is the FarmNormalItemType (1 automata,
+-- 4 generator, 9 planting box); system_id the unit's row in its own table (Automata id,
+-- Farm_Machine id, seed type); model the prefab that shows it.
+CREATE TABLE Item_FarmNormal (item_id INTEGER, type INTEGER, system_id INTEGER, model TEXT);
+INSERT INTO Item_FarmNormal VALUES (8000001, 1, 1, 'Home/Automata');
+INSERT INTO Item_FarmNormal VALUES (8000002, 4, 3, 'Home/PowerMachine');
+INSERT INTO Item_FarmNormal VALUES (8000003, 9, 0, 'Home/PlantingBox');
+-- ItemNutrientContainerCmpt: size is the PlantingBoxSize.
+CREATE TABLE Item_NutrientContainer (item_id INTEGER, max_point INTEGER, size INTEGER);
+INSERT INTO Item_NutrientContainer VALUES (8000003, 100, 0);
+-- ItemSeedCmpt: model paths split on ';', model levels and the four seasons' growth rates on ',';
+-- fruit_total_point -1 is no fruit; drops are Item_Drop ids.
+CREATE TABLE Item_Seed (item_id INTEGER, plant_name INTEGER, model TEXT, model_level TEXT, total_point REAL,
+    growth_rate TEXT, fruit_total_point REAL, fruit_growth_rate TEXT, nutrient_need REAL, perfect_nutrient INTEGER,
+    drop_harvest INTEGER, fruit_drop INTEGER, perfect_extra_drop INTEGER, drop_destroy INTEGER);
+INSERT INTO Item_Seed VALUES (6000001, 0, 'Plant/Sprout;Plant/Grown', '50,100', 100, '1,1,0.5,0', -1, '', 0.01, 50,
+    1, 0, 1, 0);
+INSERT INTO Item_Seed VALUES (6000002, 0, 'Plant/Bush', '100', 100, '1,1,1,1', 50, '1,1,1,1', 0.01, 50,
+    0, 1, 1, 0);
+-- ItemFoodCmpt (Actor.Eat): buffs and cancel_buffs are ',' lists of buff ids.
+CREATE TABLE Item_Food (item_id INTEGER, hp_percent REAL, hp REAL, cp_percent REAL, cp REAL, buffs TEXT, cancel_buffs TEXT);
+INSERT INTO Item_Food VALUES (1500000, 0, 20, 0, 10, '', '');
+-- ItemBoxItemCmpt (the bag's open-box use): the Item_Drop list it gives.
+CREATE TABLE Item_Box (item_id INTEGER, drop_list INTEGER);
+INSERT INTO Item_Box VALUES (8000004, 1);
+-- AutomataMgr (AutoMachineData): plug_type 0 is the workbench; max_fuel above 0 fuel, 0 wind,
+-- -1 grid, below -1 hybrid; fuel_id the item burnt, minutes_per_fuel the game minutes one gives;
+-- season_coef and weather_coef ',' lists by Season and WeatherState.
+CREATE TABLE Automata (id INTEGER, plug_type INTEGER, level INTEGER, name INTEGER, fuel_id INTEGER, max_fuel INTEGER,
+    minutes_per_fuel INTEGER, time_scale REAL, item_max_count INTEGER, list_max INTEGER, working_fx INTEGER,
+    start_audio INTEGER, working_audio INTEGER, end_audio INTEGER, finish_fx INTEGER, buff_temp_coef REAL,
+    season_coef TEXT, weather_coef TEXT, tab_icon TEXT);
+INSERT INTO Automata VALUES (1, 1, 0, 0, 2000001, 10, 30, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
+    'Sprites/Tab/Automata');
+INSERT INTO Automata VALUES (2, 0, 0, 0, 0, 0, 1, 1, 10, 1, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
+    'Sprites/Tab/Workbench');
+INSERT INTO Automata VALUES (3, 2, 0, 0, 0, -1, 1, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
+    'Sprites/Tab/Automata');

@@ -4,9 +4,11 @@ using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.GuildRanking;
+using Cyrivan.HomeNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.ItemBoxNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
@@ -51,6 +53,13 @@ namespace Cyrivan
                 new EffectMgr(),
                 new ItemDataMgr(),
                 new MachineMgr(),
+                new HomePluginMgr(),
+                new AutomataMgr(),
+                new FarmModule(),
+                new HomeModule(),
+                new WallModule(),
+                new PlaceItemDataMgr(),
+                new ItemBoxModule(),
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new PK_BaseConfCreator(),

@@ -27,6 +27,25 @@ namespace Cyrivan.ItemSystem
             this.number = number;
             if (itemBase.ContainsType(ItemType.Equipment))
                 components.Add(new ItemEquipmentCmpt(this));
+            if (itemBase.ContainsType(ItemType.Food))
+                AddComponent(ItemFoodCmpt.Get(itemBase.ID));
+            if (itemBase.ContainsType(ItemType.Seed))
+                AddComponent(ItemSeedCmpt.Create(this));
+            if (itemBase.ContainsType(ItemType.FarmNormalItem))
+                AddComponent(ItemFarmNormalItemCmpt.Get(itemBase.ID));
+            if (itemBase.ContainsType(ItemType.NutrientContainer))
+                AddComponent(ItemNutrientContainerCmpt.Get(itemBase.ID));
+            if (itemBase.ContainsType(ItemType.BoxItem))
+                AddComponent(ItemBoxItemCmpt.Get(itemBase.ID));
+        }
+
+        /// <summary>
+        /// A type whose table has no row for the item adds nothing.
+        /// </summary>
+        void AddComponent(object component)
+        {
+            if (component != null)
+                components.Add(component);
         }
 
         public ItemCommon ItemBase { get { return itemBase; } }

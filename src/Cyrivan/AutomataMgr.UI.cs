@@ -1,0 +1,12 @@
+using Cyrivan.UISystemNs;
+
+namespace Cyrivan
+{
+    public partial class AutomataMgr
+    {
+        partial void OpenMenu()
+        {
+            UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.AutomataMachine);
+        }
+    }
+}
