@@ -3,6 +3,7 @@ using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.Festival;
 using Cyrivan.GuildRanking;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
@@ -11,6 +12,7 @@ using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.MapNs;
+using Cyrivan.NminiGamesNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
@@ -63,6 +65,8 @@ namespace Cyrivan
                 new TimeGuardManager(),
                 new SpawnModule(),
                 new CameraManagerLoader(),
+                new FestivalMgr(),
+                new MiniGameMgr(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

@@ -1,6 +1,7 @@
 // Stand-in for Unity's asset loading from Resources folders (Resources.Load's files, LoadAsync,
 // UnloadUnusedAssets, TextAsset). Assets are plain files under Application.dataPath + "/Resources/":
-// a TextAsset is any <path>.txt/.json/.xml/.csv/.bytes file there, a prefab is a <path>.prefab text
+// a TextAsset is any <path>.txt/.json/.xml/.csv/.bytes file there, a ScriptableObject asked by its
+// type is a <path>.asset file of its serialized fields as JSON, a prefab is a <path>.prefab text
 // file in this format:
 //
 //   # Prefabs/Example.prefab: lines starting with # are comments
@@ -93,6 +94,15 @@ namespace UnityEngine
                     s_Prefabs[path] = prefab;
                 }
                 result = typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : (Object)prefab;
+                return;
+            }
+            if (typeof(ScriptableObject).IsAssignableFrom(type) && File.Exists(file + ".asset"))
+            {
+                // A ScriptableObject asset: its serialized fields as JSON in <path>.asset.
+                Object asset = (Object)Activator.CreateInstance(type, true);
+                asset.name = Path.GetFileName(path);
+                SerializedFields.Read(asset, (Dictionary<string, object>)MiniJson.Parse(File.ReadAllText(file + ".asset", Encoding.UTF8)), null, false);
+                result = asset;
                 return;
             }
             if (type.IsAssignableFrom(typeof(TextAsset)))
