@@ -381,3 +381,15 @@ INSERT INTO Text VALUES (900027, 'Rent this space.');
 -- EmojiMngr (FocusUICtr.ShowEmoji): an emoji's prefab and how many seconds it stays.
 CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
+
+-- minigames
+-- MiniGameRewardMgr (slot machine): SlotMachine_Data are the outcomes a fake-manual machine may
+-- force, one char per reel ('0'..'9' its stop index, '?' free) drawn with Rate; a reward row's
+-- Result matches reels the same way, Reward_1..3 the items for stakes A, B, C ("id_count" by ',').
+CREATE TABLE SlotMachine_Data (Index_List TEXT, Rate REAL);
+INSERT INTO SlotMachine_Data VALUES ('000', 0.05);
+INSERT INTO SlotMachine_Data VALUES ('11?', 0.2);
+CREATE TABLE GameRewards_SlotMachine (Type INTEGER, Result TEXT, Reward_1 TEXT, Reward_2 TEXT, Reward_3 TEXT);
+INSERT INTO GameRewards_SlotMachine VALUES (1, '000', '1500000_5', '1500000_10', '1500000_50');
+INSERT INTO GameRewards_SlotMachine VALUES (2, '111', '1500000_2', '1500000_4', '1500000_20');
+INSERT INTO GameRewards_SlotMachine VALUES (3, '11?', '1500000_1', '1500000_2', '1500000_10');

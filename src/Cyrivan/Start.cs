@@ -67,6 +67,8 @@ namespace Cyrivan
                 new CameraManagerLoader(),
                 new FestivalMgr(),
                 new MiniGameMgr(),
+                new CaiQuanMiniGameModule(),
+                new NpcRelationModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

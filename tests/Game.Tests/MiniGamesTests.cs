@@ -1,7 +1,11 @@
 using System.Collections.Generic;
 using Cyrivan;
 using Cyrivan.Festival;
+using Cyrivan.ItemSystem;
+using Cyrivan.MessageSystem;
+using Cyrivan.MiniGameNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.NminiGamesNs;
 using Fenbemex;
 using Xunit;
 
@@ -46,6 +50,73 @@ namespace Game.Tests
                 Assert.Equal(new[] { 4 }, entered);
                 SetTime(4, 16, 12);
                 Assert.Equal(FestivalEnum.Max, festivals.festival);
+            }
+        }
+    
+        // J29: the console's and the villagers' Gobang through the mini-game manager.
+        [Fact]
+        public void GobangShowsItsScreenAndLeavingTakesItDown()
+        {
+            using (new StartedGame())
+            {
+                List<string> sent = new List<string>();
+                MessageManager.Instance.Subscribe("ShowGobangGame", o => sent.Add("show"));
+                MessageManager.Instance.Subscribe("PopUiState", o => sent.Add("pop"));
+                MiniGameMgr games = Module<MiniGameMgr>.Self;
+
+                GobangGame gobang = new GobangGame();
+                games.Enter(gobang);
+                Assert.Same(gobang, games.CurGame);
+                Assert.Equal(new[] { "show" }, sent);
+
+                // A second game leaves the first before it starts.
+                games.Enter(new GobangGame());
+                Assert.Equal(new[] { "show", "pop", "show" }, sent);
+                games.Exit();
+                Assert.Null(games.CurGame);
+                Assert.Equal(4, sent.Count);
+            }
+        }
+
+        [Fact]
+        public void AVillagerPlaysRockPaperScissorsOnceADay()
+        {
+            using (new StartedGame())
+            {
+                object[] shown = null;
+                MessageManager.Instance.Subscribe("MiniGameUI", o => shown = o);
+                CaiQuanMiniGameModule caiQuan = Module<CaiQuanMiniGameModule>.Self;
+                Assert.True(caiQuan.CheckCanDo(4000001));
+
+                Module<MiniGameMgr>.Self.Enter(new CaiQuanMiniGameRunner(4000001));
+                Assert.Equal(MiniGameType.CaiQuan, shown[0]);
+                Module<MiniGameMgr>.Self.Exit();
+                Assert.False(caiQuan.CheckCanDo(4000001));
+                Assert.True(caiQuan.CheckCanDo(4000002));
+
+                Module<TimeManager>.Self.SetDateTime(Module<TimeManager>.Self.DateTime.AddDays(1), true, TimeManager.JumpingType.Test);
+                Assert.True(caiQuan.CheckCanDo(4000001));
+            }
+        }
+
+        // J29: what the slot machine's reels win at each stake.
+        [Fact]
+        public void TheReelsWinTheFirstMatchingRowAtTheStakeAndAReelNotStoppedWinsNothing()
+        {
+            using (new StartedGame())
+            {
+                List<ItemObject> won = MiniGameRewardMgr.GetSlotMachineReward("111", 2);
+                Assert.Single(won);
+                Assert.Equal(1500000, won[0].ItemDataId);
+                Assert.Equal(4, won[0].Number);
+                Assert.Equal(10, MiniGameRewardMgr.GetSlotMachineReward("112", 3)[0].Number);
+                Assert.Empty(MiniGameRewardMgr.GetSlotMachineReward("123", 3));
+                Assert.Empty(MiniGameRewardMgr.GetSlotMachineReward("11?", 1));
+                Assert.Empty(MiniGameRewardMgr.GetSlotMachineReward("000", 0));
+                Assert.True(MiniGameRewardMgr.IsMatchRewardType(1, "000"));
+                Assert.False(MiniGameRewardMgr.IsMatchRewardType(1, "111"));
+                Assert.Equal(50, MiniGameRewardMgr.GetSlotMachineReward(1, 3)[0].Number);
+                Assert.Equal("11?", MiniGameRewardMgr.GetMachineData()[1].Index_List);
             }
         }
     }
