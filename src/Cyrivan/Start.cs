@@ -4,6 +4,7 @@ using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.Festival;
 using Cyrivan.GuildRanking;
 using Cyrivan.HomeNs;
 using Cyrivan.HotAreaNs;
@@ -14,6 +15,7 @@ using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.MapNs;
+using Cyrivan.NminiGamesNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
@@ -74,6 +76,10 @@ namespace Cyrivan
                 new SpawnModule(),
                 new CameraManagerLoader(),
                 new AimSystem(),
+                new FestivalMgr(),
+                new MiniGameMgr(),
+                new CaiQuanMiniGameModule(),
+                new NpcRelationModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
