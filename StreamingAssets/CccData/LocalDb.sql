@@ -465,3 +465,7 @@ INSERT INTO Player_Ability VALUES (0, 0, 0, 5, 'Ability/Hp', 901001, 901002, 'Hp
     (0, 1, 0, 1, 'Ability/Vp', 901005, 901006, 'VpMax_(+)20');
 INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, 'Strong'), (901004, 'Harder hits.'),
     (901005, 'Tireless'), (901006, 'More stamina.');
+-- HomeUpgradeMgr: by the house's level, the point (a PMPoint's name) where the player wakes up
+-- and the one a spouse goes back to.
+CREATE TABLE Home_Upgrade (Level INTEGER, WakeUp_Point TEXT, Npc_Point TEXT);
+INSERT INTO Home_Upgrade VALUES (0, 'PlayerWakeUp0', 'SpouseHome0'), (1, 'PlayerWakeUp1', 'SpouseHome1');

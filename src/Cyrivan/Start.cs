@@ -60,6 +60,7 @@ namespace Cyrivan
                 new AutomataMgr(),
                 new FarmModule(),
                 new HomeModule(),
+                new HomeUpgradeMgr(),
                 new WallModule(),
                 new PlaceItemDataMgr(),
                 new ItemBoxModule(),
