@@ -383,7 +383,8 @@ CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
 
 -- home
--- Farm pieces and what they are made of: 8000001 an automata, 8000002 a fuel generator, 8000003
+-- Farm pieces and what they are made of: 8000001 an automata burning fuel, 8000005 one on the
+-- power grid, 8000002 a fuel generator, 8000003
 -- a planting box (farm piece and nutrient container), 8000004 a box opened from the bag;
 -- 6000001 and 6000002 seeds.
 INSERT INTO Item VALUES (8000001, 0, 0, 'Sprites/Item/8000001', '9', 1, '', '', '50_1', 100, 1, 0, 0,
@@ -391,6 +392,8 @@ INSERT INTO Item VALUES (8000001, 0, 0, 'Sprites/Item/8000001', '9', 1, '', '', 
 INSERT INTO Item VALUES (8000002, 0, 0, 'Sprites/Item/8000002', '9', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (8000003, 0, 0, 'Sprites/Item/8000003', '9,13', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (8000005, 0, 0, 'Sprites/Item/8000005', '9', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (8000004, 0, 0, 'Sprites/Item/8000004', '11', 10, '', '', '5_1', 10, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
@@ -404,6 +407,7 @@ INSERT INTO Farm_Machine VALUES (3, 1, 0, 0, 0, 600, 1, 1);
 -- Farm_Machine id, seed type); model the prefab that shows it.
 CREATE TABLE Item_FarmNormal (item_id INTEGER, type INTEGER, system_id INTEGER, model TEXT);
 INSERT INTO Item_FarmNormal VALUES (8000001, 1, 1, 'Home/Automata');
+INSERT INTO Item_FarmNormal VALUES (8000005, 1, 3, 'Home/Automata');
 INSERT INTO Item_FarmNormal VALUES (8000002, 4, 3, 'Home/PowerMachine');
 INSERT INTO Item_FarmNormal VALUES (8000003, 9, 0, 'Home/PlantingBox');
 -- ItemNutrientContainerCmpt: size is the PlantingBoxSize.

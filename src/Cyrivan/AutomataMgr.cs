@@ -250,11 +250,15 @@ namespace Cyrivan
             }
         }
 
+        /// <summary>
+        /// Machines the farm already made again keep their objects (and their power links); those
+        /// not in the save are dropped.
+        /// </summary>
         protected override void Deserialize(BinaryReader r)
         {
-            machines.Clear();
             SynthesisLevel = r.ReadInt32();
             int count = r.ReadInt32();
+            HashSet<int> loaded = new HashSet<int>();
             for (int i = 0; i < count; i++)
             {
                 int machineId = r.ReadInt32();
@@ -270,9 +274,15 @@ namespace Cyrivan
                 AutomataMachineData machine = GetMachine(machineId, plugType, level);
                 if (machine == null)
                     continue;
+                loaded.Add(machineId);
                 machine.lastFuel_F = fuel;
                 machine.lastFuel = (int)fuel;
                 machine.items = items;
+            }
+            foreach (int machineId in machines.Keys.ToArray())
+            {
+                if (!loaded.Contains(machineId))
+                    machines.Remove(machineId);
             }
             lastMinutes = Minutes;
         }

@@ -159,11 +159,14 @@ namespace Cyrivan.HomeNs
             return info;
         }
 
+        /// <summary>
+        /// Drops the units of the game left (they are not taken away: their machines' state is
+        /// the new game's or the save's).
+        /// </summary>
         void Clear()
         {
             foreach (UnitObjInfo info in units)
             {
-                info.unit.Terminate();
                 if (info.viewer != null)
                     UnityEngine.Object.Destroy(info.viewer.gameObject);
             }
