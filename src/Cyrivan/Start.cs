@@ -69,6 +69,7 @@ namespace Cyrivan
                 new MiniGameMgr(),
                 new CaiQuanMiniGameModule(),
                 new NpcRelationModule(),
+                new UIGuideModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

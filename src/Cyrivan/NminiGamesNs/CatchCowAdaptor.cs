@@ -36,7 +36,7 @@ namespace Cyrivan.NminiGamesNs
 		/// sender[0] is the root the camera focuses on. sender[1] is the center object, which must
 		/// carry a BoxCollider and a CatchTrigger.
 		/// </summary>
-		public void ReadyEnterGame(object[] sender)
+		public void ReadyEnterGame(params object[] sender)
 		{
 			System.Array array = (Array)sender;
 			GameObject cowroot = array.GetValue(0) as GameObject;
@@ -57,7 +57,7 @@ namespace Cyrivan.NminiGamesNs
 
 		}
 
-		public void EnterGame(object[] sender)
+		public void EnterGame(params object[] sender)
 		{
 			GameObject cowroot = ((Array)sender).GetValue(0) as GameObject;
 			GameObject center = ((Array)sender).GetValue(1) as GameObject;
