@@ -81,6 +81,7 @@ namespace Cyrivan
                 new MiniGameMgr(),
                 new CaiQuanMiniGameModule(),
                 new NpcRelationModule(),
+                new UIGuideModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
