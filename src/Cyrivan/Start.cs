@@ -1,17 +1,22 @@
+using Cyrivan.AimSystemNs;
 using Cyrivan.CameraSystemNs;
 using Cyrivan.AppearNs;
 using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.Festival;
 using Cyrivan.GuildRanking;
+using Cyrivan.HomeNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.ItemBoxNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.MapNs;
+using Cyrivan.NminiGamesNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
@@ -53,6 +58,14 @@ namespace Cyrivan
                 new EffectMgr(),
                 new ItemDataMgr(),
                 new MachineMgr(),
+                new HomePluginMgr(),
+                new AutomataMgr(),
+                new FarmModule(),
+                new HomeModule(),
+                new HomeUpgradeMgr(),
+                new WallModule(),
+                new PlaceItemDataMgr(),
+                new ItemBoxModule(),
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new PK_BaseConfCreator(),
@@ -68,6 +81,12 @@ namespace Cyrivan
                 new VoiceModule(),
                 new CustomActorAppearArchiveModule(),
                 new InteractBtnMgr(),
+                new AimSystem(),
+                new FestivalMgr(),
+                new MiniGameMgr(),
+                new CaiQuanMiniGameModule(),
+                new NpcRelationModule(),
+                new UIGuideModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
