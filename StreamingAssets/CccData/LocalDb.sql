@@ -393,3 +393,35 @@ CREATE TABLE GameRewards_SlotMachine (Type INTEGER, Result TEXT, Reward_1 TEXT, 
 INSERT INTO GameRewards_SlotMachine VALUES (1, '000', '1500000_5', '1500000_10', '1500000_50');
 INSERT INTO GameRewards_SlotMachine VALUES (2, '111', '1500000_2', '1500000_4', '1500000_20');
 INSERT INTO GameRewards_SlotMachine VALUES (3, '11?', '1500000_1', '1500000_2', '1500000_10');
+-- EGData (dates): a villager's Date_Group rows, each open from Favor_Min, Lover 1 for the lovers'
+-- dates and 0 for going out to play; Projects the places (',' list of Date_Project ids), Events
+-- "eventId_rate" pairs (',' list; rate -1..1, the group's liking). Event ids are EGType values.
+CREATE TABLE Date_Group (Group_ID INTEGER, Favor_Min INTEGER, Lover INTEGER, Projects TEXT, Events TEXT);
+INSERT INTO Date_Group VALUES (1, 0, 0, '1', '0_0.5,3_1');
+INSERT INTO Date_Group VALUES (1, 300, 1, '2', '1_1,14_-0.5');
+CREATE TABLE Date_Project (ID INTEGER, Name_ID INTEGER, Place TEXT);
+INSERT INTO Date_Project VALUES (1, 300115, 'WishingTree');
+INSERT INTO Date_Project VALUES (2, 300116, 'Restaurant');
+CREATE TABLE Date_Event (ID INTEGER, Place TEXT);
+INSERT INTO Date_Event VALUES (0, 'WishingTree');
+INSERT INTO Date_Event VALUES (1, 'Square');
+INSERT INTO Date_Event VALUES (3, 'Restaurant');
+INSERT INTO Date_Event VALUES (14, 'Hill');
+-- EGConst: the dates' tips ({0} the villager, {1} the kind of meeting) and the places' names.
+INSERT INTO Text VALUES (300100, '{0} waits for your {1}.');
+INSERT INTO Text VALUES (300101, '{0} enjoyed the {1}, even cut short.');
+INSERT INTO Text VALUES (300102, '{0} is sad you gave up the {1}.');
+INSERT INTO Text VALUES (300103, 'You missed the appointment.');
+INSERT INTO Text VALUES (300104, '{0} is tired, but happy with the {1}.');
+INSERT INTO Text VALUES (300105, '{0} is tired of the {1}.');
+INSERT INTO Text VALUES (300106, '{0} is upset and leaves the {1}.');
+INSERT INTO Text VALUES (300107, '{0} has something to do; the {1} ends.');
+INSERT INTO Text VALUES (300108, '{0} is jealous and leaves the {1}.');
+INSERT INTO Text VALUES (300109, 'The {1} with {0} was lovely; time to go home.');
+INSERT INTO Text VALUES (300110, 'The {1} with {0} is over.');
+INSERT INTO Text VALUES (300111, 'The {1} with {0} is off.');
+INSERT INTO Text VALUES (300112, 'The festival begins; the {1} with {0} is off.');
+INSERT INTO Text VALUES (300113, 'date');
+INSERT INTO Text VALUES (300114, 'outing');
+INSERT INTO Text VALUES (300115, 'Wishing tree');
+INSERT INTO Text VALUES (300116, 'Restaurant');

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Cyrivan;
+using Cyrivan.EG;
 using Cyrivan.Festival;
 using Cyrivan.ItemSystem;
 using Cyrivan.MessageSystem;
@@ -117,6 +118,27 @@ namespace Game.Tests
                 Assert.False(MiniGameRewardMgr.IsMatchRewardType(1, "111"));
                 Assert.Equal(50, MiniGameRewardMgr.GetSlotMachineReward(1, 3)[0].Number);
                 Assert.Equal("11?", MiniGameRewardMgr.GetMachineData()[1].Index_List);
+            }
+        }
+    
+        // J16: which places and events a villager's date group opens at a favor value.
+        [Fact]
+        public void DatePlacesOpenByFavorAndTheLoversOnesOnlyForDates()
+        {
+            using (new StartedGame())
+            {
+                EGData.LoadData();
+                Assert.True(EGData.CanEngagement(1, 0, false));
+                Assert.False(EGData.CanEngagement(2, 1000, true));
+                Assert.Equal(new[] { 1 }, EGData.GetDateIds(1, 500, false));
+                Assert.Empty(EGData.GetDateIds(1, 100, true));
+                Assert.Equal(new[] { 2 }, EGData.GetDateIds(1, 300, true));
+                Assert.Equal(new[] { 0, 3 }, EGData.GetEventIds(1, 300, false));
+                Assert.Equal(new[] { 0, 3, 1, 14 }, EGData.GetEventIds(1, 300, true));
+                Assert.Equal(-0.5f, EGData.GetEventRate(1, 14));
+                Assert.Equal(0f, EGData.GetEventRate(1, 2));
+                Assert.Equal("Restaurant", EGData.GetDatePlace(2));
+                Assert.Equal("Wishing tree", TextMgr.GetStr(EGData.GetDateName(1)));
             }
         }
     }

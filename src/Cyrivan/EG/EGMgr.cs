@@ -563,7 +563,7 @@ namespace Cyrivan.EG
 		void OnPlayerWakeup()
 		{
 			// Clearing on Monday wake-up lets every NPC be asked out again each week.
-			if (Module<TimeManager>.Self.DateTime.DayOfWeek == DayOfWeek.Monday)
+			if ((DayOfWeek)Module<TimeManager>.Self.DateTime.DayOfWeek == DayOfWeek.Monday)
 			{
 				mDates.Clear();
 			}
