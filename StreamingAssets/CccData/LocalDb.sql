@@ -441,3 +441,15 @@ INSERT INTO Automata VALUES (2, 0, 0, 0, 0, 0, 1, 1, 10, 1, 0, 0, 0, 0, 0, 1, '1
     'Sprites/Tab/Workbench');
 INSERT INTO Automata VALUES (3, 2, 0, 0, 0, -1, 1, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
     'Sprites/Tab/Automata');
+-- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
+-- goods it buys, split on ','; recycle_max goods bought a day; money its money each day; dialogs
+-- are Text ids.
+CREATE TABLE Store (id INTEGER, name INTEGER, npc_head TEXT, products TEXT, recycle TEXT, recycle_max INTEGER,
+    money INTEGER, dialog_default INTEGER, dialog_buy INTEGER, dialog_sold_out INTEGER, dialog_sell INTEGER,
+    dialog_full INTEGER, dialog_dislike INTEGER);
+INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0, 0, 0, 0);
+-- StoreProductData: exchange is "price_count", the price in currency (an item id, 0 money) of
+-- count of the item; stock how many the store has each day.
+CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
+INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
+INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);

@@ -18,6 +18,7 @@ using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
+using Cyrivan.StoreNs;
 using RensaTia;
 using UnityEngine;
 
@@ -60,6 +61,7 @@ namespace Cyrivan
                 new WallModule(),
                 new PlaceItemDataMgr(),
                 new ItemBoxModule(),
+                new StoreManagerV40(),
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new PK_BaseConfCreator(),

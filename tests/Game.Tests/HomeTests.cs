@@ -5,6 +5,7 @@ using Cyrivan.HomeNs;
 using Cyrivan.HomeViewerNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.ModuleNs;
+using Cyrivan.StoreNs;
 using Fenbemex;
 using UnityEngine;
 using Xunit;
@@ -151,6 +152,43 @@ namespace Game.Tests
                 Assert.Null(food.buffIds);
                 Assert.Null(ItemObject.CreateItem(2000001).GetComponent<ItemFoodCmpt>());
                 Assert.Equal(1, ItemObject.CreateItem(8000004).GetComponent<ItemBoxItemCmpt>().DropListID);
+            }
+        }
+        [Fact]
+        public void AStoreSellsItsStockAndRestocksOnANewDayAtANewPriceIndex()
+        {
+            using (new StartedGame())
+            {
+                StoreManagerV40 stores = Module<StoreManagerV40>.Self;
+                Assert.True(stores.CanOpenStore(1));
+                Assert.False(stores.CanOpenStore(2));
+                stores.LoadStore(1);
+                StoreManagerV40.Store store = stores.CurStore;
+                Assert.Equal(500, store.ownMoney);
+                Assert.Equal(10, store.productsOnSale[0].itemObj.Number);
+                StoreProductData paidInItems = StoreProductData.GetRefData(store.productsOnSale[1].productId);
+                Assert.False(paidInItems.IsMoneyBuy);
+                Assert.Equal(2, paidInItems.exchangeRateData.id0);
+                Assert.True(store.CheckRepurchaseItemTag(ItemObject.CreateItem(2000001).ItemBase.RecycleTag));
+                Assert.False(store.CheckRepurchaseItemTag(0));
+
+                store.productsOnSale[0].itemObj.DeleteNumber(4);
+                store.ownMoney = 80;
+                store.recycledCount = 5;
+                Assert.Equal(0, store.GetRemainRecycleCount());
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                store.ownMoney = 0;
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                store = stores.GetStore(1);
+                Assert.Equal(80, store.ownMoney);
+                Assert.Equal(6, store.productsOnSale[0].itemObj.Number);
+
+                PassMinutes(24 * 60);
+                stores.LoadStore(1);
+                Assert.Equal(500, stores.CurStore.ownMoney);
+                Assert.Equal(10, stores.CurStore.productsOnSale[0].itemObj.Number);
+                Assert.Equal(5, stores.CurStore.GetRemainRecycleCount());
+                Assert.InRange(stores.CurPriceIndex, 0.8f, 1.2f);
             }
         }
     }

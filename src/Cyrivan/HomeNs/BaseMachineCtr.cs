@@ -1,4 +1,5 @@
 using Cyrivan.HomeViewerNs;
+using Cyrivan.ModuleNs;
 
 namespace Cyrivan.HomeNs
 {
@@ -27,6 +28,16 @@ namespace Cyrivan.HomeNs
 
         public virtual void OnDestroy()
         {
+        }
+
+        /// <summary>
+        /// The player throws what is in hand into the machine (with both hands for a two-handed
+        /// item); false when the action can't start now.
+        /// </summary>
+        protected bool PlayAnim(bool bothHands)
+        {
+            string actionStr = bothHands ? "Throw_2" : "Throw_1";
+            return Module<Player>.Self.actor.TryDoAction(ACT.ACType.Animation, ACT.ACTAnimationPara.Construct(actionStr, null, null, false));
         }
     }
 }

@@ -13,6 +13,7 @@ using Cyrivan.UISystemNs.UIBase;
 using Cyrivan.ItemSystem;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.StoreNs;
+using static Cyrivan.StoreNs.StoreManagerV40;
 
 namespace Cyrivan.UISystemNs
 {
