@@ -35,6 +35,11 @@ namespace Cyrivan
             targets.Remove(target);
         }
 
+        public bool IsPluginActive(int id)
+        {
+            return activePlugins.Contains(id);
+        }
+
         public void SetPluginActive(int id, bool active)
         {
             if (active ? !activePlugins.Add(id) : !activePlugins.Remove(id))
