@@ -23,6 +23,7 @@ using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
 using Cyrivan.VoiceNs;
+using Cyrivan.StoreNs;
 using RensaTia;
 using UnityEngine;
 
@@ -66,6 +67,7 @@ namespace Cyrivan
                 new WallModule(),
                 new PlaceItemDataMgr(),
                 new ItemBoxModule(),
+                new StoreManagerV40(),
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new PK_BaseConfCreator(),
