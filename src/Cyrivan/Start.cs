@@ -3,6 +3,7 @@ using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.Festival;
 using Cyrivan.GuildRanking;
 using Cyrivan.HomeNs;
 using Cyrivan.HotAreaNs;
@@ -13,6 +14,7 @@ using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.MapNs;
+using Cyrivan.NminiGamesNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
@@ -74,6 +76,11 @@ namespace Cyrivan
                 new TimeGuardManager(),
                 new SpawnModule(),
                 new CameraManagerLoader(),
+                new FestivalMgr(),
+                new MiniGameMgr(),
+                new CaiQuanMiniGameModule(),
+                new NpcRelationModule(),
+                new UIGuideModule(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
