@@ -1,3 +1,4 @@
+using Cyrivan.AimSystemNs;
 using Cyrivan.CameraSystemNs;
 using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
@@ -60,6 +61,7 @@ namespace Cyrivan
                 new AutomataMgr(),
                 new FarmModule(),
                 new HomeModule(),
+                new HomeUpgradeMgr(),
                 new WallModule(),
                 new PlaceItemDataMgr(),
                 new ItemBoxModule(),
@@ -76,6 +78,7 @@ namespace Cyrivan
                 new TimeGuardManager(),
                 new SpawnModule(),
                 new CameraManagerLoader(),
+                new AimSystem(),
                 new FestivalMgr(),
                 new MiniGameMgr(),
                 new CaiQuanMiniGameModule(),
