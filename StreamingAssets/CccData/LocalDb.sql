@@ -545,25 +545,6 @@ INSERT INTO GameRewards_SlotMachine VALUES (2, '111', '1500000_2', '1500000_4', 
 INSERT INTO GameRewards_SlotMachine VALUES (3, '11?', '1500000_1', '1500000_2', '1500000_10');
 
 
--- player
--- PlayerOperateModule: by OperateType (0 Attack, 1 VoxelDrill, 5 ChopTree, 7 Quarrying,
--- 11 Compound, 16 PK, 18 CatchCow), the stamina one operation costs and the experience it gives.
-CREATE TABLE Player_Operate (Type INTEGER, Stamina REAL, Exp INTEGER);
-INSERT INTO Player_Operate VALUES (0, 1, 1), (1, 2, 2), (5, 2, 2), (7, 2, 2), (11, 5, 5), (16, 10, 0), (18, 10, 0);
-INSERT INTO Text VALUES (201385, 'Not enough stamina.');
--- PlayerAbilityModule (AbilityData): each ability's tree, group and place in it, its point
--- limit, icon, name and description (Text ids) and its feature modifiers (split on ';').
-CREATE TABLE Player_Ability (Branch INTEGER, Class INTEGER, Number INTEGER, Upper_Limit INTEGER, Icon TEXT,
-    Name INTEGER, Description INTEGER, Para_List TEXT);
-INSERT INTO Player_Ability VALUES (0, 0, 0, 5, 'Ability/Hp', 901001, 901002, 'HpMax_(+)10'),
-    (0, 0, 1, 5, 'Ability/Attack', 901003, 901004, 'Attack_(+)2'),
-    (0, 1, 0, 1, 'Ability/Vp', 901005, 901006, 'VpMax_(+)20');
-INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, 'Strong'), (901004, 'Harder hits.'),
-    (901005, 'Tireless'), (901006, 'More stamina.');
--- HomeUpgradeMgr: by the house's level, the point (a PMPoint's name) where the player wakes up
--- and the one a spouse goes back to.
-CREATE TABLE Home_Upgrade (Level INTEGER, WakeUp_Point TEXT, Npc_Point TEXT);
-INSERT INTO Home_Upgrade VALUES (0, 'PlayerWakeUp0', 'SpouseHome0'), (1, 'PlayerWakeUp1', 'SpouseHome1');
 -- EGData (dates): a villager's Date_Group rows, each open from Favor_Min, Lover 1 for the lovers'
 -- dates and 0 for going out to play; Projects the places (',' list of Date_Project ids), Events
 -- "eventId_rate" pairs (',' list; rate -1..1, the group's liking). Event ids are EGType values.
@@ -597,6 +578,19 @@ INSERT INTO Text VALUES (300114, 'outing');
 INSERT INTO Text VALUES (300115, 'Wishing tree');
 INSERT INTO Text VALUES (300116, 'Restaurant');
 
+-- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
+-- goods it buys, split on ','; recycle_max goods bought a day; money its money each day; dialogs
+-- are Text ids.
+CREATE TABLE Store (id INTEGER, name INTEGER, npc_head TEXT, products TEXT, recycle TEXT, recycle_max INTEGER,
+    money INTEGER, dialog_default INTEGER, dialog_buy INTEGER, dialog_sold_out INTEGER, dialog_sell INTEGER,
+    dialog_full INTEGER, dialog_dislike INTEGER);
+INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0, 0, 0, 0);
+-- StoreProductData: exchange is "price_count", the price in currency (an item id, 0 money) of
+-- count of the item; stock how many the store has each day.
+CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
+INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
+INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
+
 -- player
 -- PlayerOperateModule: by OperateType (0 Attack, 1 VoxelDrill, 5 ChopTree, 7 Quarrying,
 -- 11 Compound, 16 PK, 18 CatchCow), the stamina one operation costs and the experience it gives.
@@ -616,16 +610,3 @@ INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, '
 -- and the one a spouse goes back to.
 CREATE TABLE Home_Upgrade (Level INTEGER, WakeUp_Point TEXT, Npc_Point TEXT);
 INSERT INTO Home_Upgrade VALUES (0, 'PlayerWakeUp0', 'SpouseHome0'), (1, 'PlayerWakeUp1', 'SpouseHome1');
-
--- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
--- goods it buys, split on ','; recycle_max goods bought a day; money its money each day; dialogs
--- are Text ids.
-CREATE TABLE Store (id INTEGER, name INTEGER, npc_head TEXT, products TEXT, recycle TEXT, recycle_max INTEGER,
-    money INTEGER, dialog_default INTEGER, dialog_buy INTEGER, dialog_sold_out INTEGER, dialog_sell INTEGER,
-    dialog_full INTEGER, dialog_dislike INTEGER);
-INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0, 0, 0, 0);
--- StoreProductData: exchange is "price_count", the price in currency (an item id, 0 money) of
--- count of the item; stock how many the store has each day.
-CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
-INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
-INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
