@@ -425,3 +425,12 @@ INSERT INTO Text VALUES (300113, 'date');
 INSERT INTO Text VALUES (300114, 'outing');
 INSERT INTO Text VALUES (300115, 'Wishing tree');
 INSERT INTO Text VALUES (300116, 'Restaurant');
+-- NotebookManager (the blueprint notebook): a creation's pictures (Blueprint, Pic_List a ',' list)
+-- and how many pages each picture spans (Blueprint_Pic, 1 or 2).
+CREATE TABLE Blueprint (ID INTEGER, Pic_List TEXT);
+INSERT INTO Blueprint VALUES (100, '1,2');
+INSERT INTO Blueprint VALUES (101, '3');
+CREATE TABLE Blueprint_Pic (ID INTEGER, Page_Count INTEGER);
+INSERT INTO Blueprint_Pic VALUES (1, 1);
+INSERT INTO Blueprint_Pic VALUES (2, 2);
+INSERT INTO Blueprint_Pic VALUES (3, 2);

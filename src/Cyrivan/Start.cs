@@ -13,6 +13,7 @@ using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.MapNs;
 using Cyrivan.NminiGamesNs;
+using Cyrivan.NotebookSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
@@ -70,6 +71,7 @@ namespace Cyrivan
                 new CaiQuanMiniGameModule(),
                 new NpcRelationModule(),
                 new UIGuideModule(),
+                new NotebookManager(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();

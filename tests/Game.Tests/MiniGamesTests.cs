@@ -7,6 +7,9 @@ using Cyrivan.MessageSystem;
 using Cyrivan.MiniGameNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.NminiGamesNs;
+using Cyrivan.NotebookSystem;
+using Cyrivan.ArchiveNs;
+using System.IO;
 using Fenbemex;
 using Xunit;
 
@@ -139,6 +142,28 @@ namespace Game.Tests
                 Assert.Equal(0f, EGData.GetEventRate(1, 2));
                 Assert.Equal("Restaurant", EGData.GetDatePlace(2));
                 Assert.Equal("Wishing tree", TextMgr.GetStr(EGData.GetDateName(1)));
+            }
+        }
+    
+        // J20: the blueprints learned (the research institute offers only those not learned), saved.
+        [Fact]
+        public void ABlueprintIsLearnedOnceAndKeptInTheSave()
+        {
+            using (new StartedGame())
+            {
+                NotebookManager notebook = Module<NotebookManager>.Self;
+                Assert.True(notebook.AddLearnedBlueprint(100));
+                Assert.False(notebook.AddLearnedBlueprint(100));
+                Assert.False(notebook.AddLearnedBlueprint(999));
+                Assert.False(notebook.HasLearnedBlueprint(101));
+
+                MemoryStream save = new MemoryStream();
+                ((ISerializable)notebook).Serialize(new BinaryWriter(save));
+                Assert.True(notebook.AddLearnedBlueprint(101));
+                save.Position = 0;
+                ((ISerializable)notebook).Deserialize(new BinaryReader(save));
+                Assert.True(notebook.HasLearnedBlueprint(100));
+                Assert.False(notebook.HasLearnedBlueprint(101));
             }
         }
     }
