@@ -382,6 +382,72 @@ INSERT INTO Text VALUES (900027, 'Rent this space.');
 CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
 
+-- actorcore
+-- ActorMgr (ActorInfo): actor templates; the actor is made from the Resources prefab, its name is a
+-- text id, Tags ',' list ("player", "npc", "monster" ...), Attr_ID and Level its Actor_Attr row,
+-- Behavior its behaviour tree's Resources path (empty: none), Skills its skill ids ',' list.
+-- 1 and 1000 are the player (male, female), 4000001 the first villager, 3000001 a monster.
+CREATE TABLE Actor (ID INTEGER, Name_ID INTEGER, Prefab TEXT, Icon TEXT, Tags TEXT, Attr_ID INTEGER, Level INTEGER,
+    Behavior TEXT, Skills TEXT);
+INSERT INTO Actor VALUES (1, 110001, 'Actor/Player', 'headIcon/Player', 'player', 1, 1, '', '1,2'),
+    (1000, 110001, 'Actor/Player', 'headIcon/Player', 'player', 1000, 1, '', '1,2'),
+    (4000001, 102001, 'Actor/Npc', 'headIcon/4000001', 'npc', 1, 1, '', '1'),
+    (3000001, 110002, 'Actor/Monster', '', 'monster', 1, 2, '', '1');
+INSERT INTO Text VALUES (110001, 'Builder'), (110002, 'Slime');
+-- VoiceModule: the Audio row that says a line (Voice_ID) in a voice (VoiceLine_ID, an actor's voice).
+CREATE TABLE Voice (Voice_ID INTEGER, VoiceLine_ID INTEGER, Audio_ID INTEGER);
+INSERT INTO Voice VALUES (1, 0, 2001);
+-- TextMgr.GetVoiceTextId: the line (Voice_ID) that reads a text aloud.
+CREATE TABLE Text_Voice (Text_ID INTEGER, Voice_ID INTEGER);
+INSERT INTO Text_Voice VALUES (102101, 1);
+-- CustomActorAppearArchiveModule: the bare units of a body part (AppearPartEnum: 0 head, 1 hair,
+-- 2 body, 3 foot) for a sex (Gender: 0 male, 1 female), ',' list of "prefab path:model name".
+CREATE TABLE Appear_Unit (Part INTEGER, Gender INTEGER, Units TEXT);
+INSERT INTO Appear_Unit VALUES (0, 0, 'Appear/Male:Head01'), (1, 0, 'Appear/Male:Hair01,Appear/Male:Hair02'),
+    (2, 0, 'Appear/Male:Body01'), (3, 0, 'Appear/Male:Foot01'),
+    (0, 1, 'Appear/Female:Head01'), (1, 1, 'Appear/Female:Hair01,Appear/Female:Hair02'),
+    (2, 1, 'Appear/Female:Body01'), (3, 1, 'Appear/Female:Foot01');
+-- FactionMgr: the factions each faction attacks (',' list): 0 the player and villagers, 2 monsters
+-- and duel rivals, 3 animals, 6 voxel blocks, 10 villagers angry at a carried chicken. A
+-- Faction_Rule row (Attack 1 attacks, 0 doesn't) decides for its pair once FactionModifier adds it.
+CREATE TABLE Faction (ID INTEGER, Attack TEXT);
+INSERT INTO Faction VALUES (0, '2,3,6'), (2, '0'), (3, ''), (10, '');
+CREATE TABLE Faction_Rule (ID INTEGER, Faction INTEGER, Target INTEGER, Attack INTEGER);
+INSERT INTO Faction_Rule VALUES (220601, 10, 0, 1), (220701, 0, 10, 1), (220702, 10, 3, 0), (220703, 3, 10, 0);
+-- MatEffectMgr: the Effect a hit makes where a material (Attack_Mat) strikes another (Hit_Mat).
+CREATE TABLE Mat_Effect (Attack_Mat INTEGER, Hit_Mat INTEGER, Particle INTEGER);
+INSERT INTO Mat_Effect VALUES (0, 0, 1000017);
+
+-- act
+-- RawConstAttrFactory (Actor.Init/SetAttrRow): an actor template's attributes at a level; 1 and
+-- 1000 are the player's templates (male, female).
+CREATE TABLE Actor_Attr (id INTEGER, level INTEGER, hp_max REAL, cp_max REAL, vp_max REAL, attack REAL,
+    defence REAL, critical REAL, anti_critical REAL);
+INSERT INTO Actor_Attr VALUES (1, 1, 100, 100, 100, 10, 2, 0.05, 0), (1, 2, 120, 110, 110, 12, 3, 0.05, 0),
+    (1, 3, 140, 120, 120, 14, 4, 0.05, 0), (1000, 1, 100, 100, 100, 10, 2, 0.05, 0),
+    (1000, 2, 120, 110, 110, 12, 3, 0.05, 0), (1000, 3, 140, 120, 120, 14, 4, 0.05, 0);
+-- ExpLevel: the experience a level needs to reach the next; the last level has no row.
+CREATE TABLE Level_Exp (level INTEGER, exp INTEGER);
+INSERT INTO Level_Exp VALUES (1, 100), (2, 200);
+-- BuffNs.Factory: time in seconds (0: until removed); plus "attrType_value" split on ';' (AttrType
+-- numbers) or else status (Status numbers split on ','); rate_type the Actor.EType changed each
+-- second by rate_a * max + rate_b (3 none); effect ids split on ','. 1 is the invincibility after
+-- a revive.
+CREATE TABLE Buff (id INTEGER, icon TEXT, effect TEXT, time REAL, plus TEXT, status TEXT, rate_type INTEGER,
+    rate_a REAL, rate_b REAL);
+INSERT INTO Buff VALUES (1, 'Buff/Invincible', '', 3, '', '3', 3, 0, 0),
+    (2, 'Buff/Regen', '', 10, '', '', 0, 0.01, 0),
+    (3, 'Buff/Attack', '', 60, '0_5', '', 3, 0, 0);
+-- SkillData (SkillRunner): anim an animator bool or "weapon"; time and hit_time in seconds; damage
+-- dmg + attack * attack_factor; range 0 any; breakless 1 a hit doesn't break it; cd seconds; buff
+-- put on those hit (0 none); projectile the shot's speed (0: it strikes at once).
+CREATE TABLE Skill (id INTEGER, anim TEXT, time REAL, hit_time REAL, dmg REAL, attack_factor REAL, range REAL,
+    breakless INTEGER, cd REAL, buff INTEGER, projectile REAL);
+INSERT INTO Skill VALUES (1, 'Attack0', 0.6, 0.3, 5, 1, 3, 0, 0, 0, 0),
+    (2, 'Attack1', 0.8, 0.4, 8, 1, 3, 0, 0, 0, 0),
+    (3, 'Cuttree', 1, 0.5, 10, 1, 3, 1, 0, 0, 0),
+    (4, 'Shoot', 0.5, 0.1, 10, 1, 0, 1, 1, 0, 30);
+
 -- minigames
 -- MiniGameRewardMgr (slot machine): SlotMachine_Data are the outcomes a fake-manual machine may
 -- force, one char per reel ('0'..'9' its stop index, '?' free) drawn with Rate; a reward row's
@@ -393,6 +459,86 @@ CREATE TABLE GameRewards_SlotMachine (Type INTEGER, Result TEXT, Reward_1 TEXT, 
 INSERT INTO GameRewards_SlotMachine VALUES (1, '000', '1500000_5', '1500000_10', '1500000_50');
 INSERT INTO GameRewards_SlotMachine VALUES (2, '111', '1500000_2', '1500000_4', '1500000_20');
 INSERT INTO GameRewards_SlotMachine VALUES (3, '11?', '1500000_1', '1500000_2', '1500000_10');
+
+-- home
+-- Farm pieces and what they are made of: 8000001 an automata burning fuel, 8000005 one on the
+-- power grid, 8000002 a fuel generator, 8000003
+-- a planting box (farm piece and nutrient container), 8000004 a box opened from the bag;
+-- 6000001 and 6000002 seeds.
+INSERT INTO Item VALUES (8000001, 0, 0, 'Sprites/Item/8000001', '9', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (8000002, 0, 0, 'Sprites/Item/8000002', '9', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (8000003, 0, 0, 'Sprites/Item/8000003', '9,13', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (8000005, 0, 0, 'Sprites/Item/8000005', '9', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (8000004, 0, 0, 'Sprites/Item/8000004', '11', 10, '', '', '5_1', 10, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (6000001, 0, 0, 'Sprites/Item/6000001', '7', 99, '', '', '1_1', 2, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Item VALUES (6000002, 0, 0, 'Sprites/Item/6000002', '7', 99, '', '', '1_1', 2, 1, 1, 0,
+    0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Farm_Machine VALUES (3, 1, 0, 0, 0, 600, 1, 1);
+-- ItemFarmNormalItemCmpt (FarmModule's units): type is the FarmNormalItemType (1 automata,
+-- 4 generator, 9 planting box); system_id the unit's row in its own table (Automata id,
+-- Farm_Machine id, seed type); model the prefab that shows it.
+CREATE TABLE Item_FarmNormal (item_id INTEGER, type INTEGER, system_id INTEGER, model TEXT);
+INSERT INTO Item_FarmNormal VALUES (8000001, 1, 1, 'Home/Automata');
+INSERT INTO Item_FarmNormal VALUES (8000005, 1, 3, 'Home/Automata');
+INSERT INTO Item_FarmNormal VALUES (8000002, 4, 3, 'Home/PowerMachine');
+INSERT INTO Item_FarmNormal VALUES (8000003, 9, 0, 'Home/PlantingBox');
+-- ItemNutrientContainerCmpt: size is the PlantingBoxSize.
+CREATE TABLE Item_NutrientContainer (item_id INTEGER, max_point INTEGER, size INTEGER);
+INSERT INTO Item_NutrientContainer VALUES (8000003, 100, 0);
+-- ItemSeedCmpt: model paths split on ';', model levels and the four seasons' growth rates on ',';
+-- fruit_total_point -1 is no fruit; drops are Item_Drop ids.
+CREATE TABLE Item_Seed (item_id INTEGER, plant_name INTEGER, model TEXT, model_level TEXT, total_point REAL,
+    growth_rate TEXT, fruit_total_point REAL, fruit_growth_rate TEXT, nutrient_need REAL, perfect_nutrient INTEGER,
+    drop_harvest INTEGER, fruit_drop INTEGER, perfect_extra_drop INTEGER, drop_destroy INTEGER);
+INSERT INTO Item_Seed VALUES (6000001, 0, 'Plant/Sprout;Plant/Grown', '50,100', 100, '1,1,0.5,0', -1, '', 0.01, 50,
+    1, 0, 1, 0);
+INSERT INTO Item_Seed VALUES (6000002, 0, 'Plant/Bush', '100', 100, '1,1,1,1', 50, '1,1,1,1', 0.01, 50,
+    0, 1, 1, 0);
+-- ItemFoodCmpt (Actor.Eat): buffs and cancel_buffs are ',' lists of buff ids.
+CREATE TABLE Item_Food (item_id INTEGER, hp_percent REAL, hp REAL, cp_percent REAL, cp REAL, buffs TEXT, cancel_buffs TEXT);
+INSERT INTO Item_Food VALUES (1500000, 0, 20, 0, 10, '', '');
+-- ItemBoxItemCmpt (the bag's open-box use): the Item_Drop list it gives.
+CREATE TABLE Item_Box (item_id INTEGER, drop_list INTEGER);
+INSERT INTO Item_Box VALUES (8000004, 1);
+-- AutomataMgr (AutoMachineData): plug_type 0 is the workbench; max_fuel above 0 fuel, 0 wind,
+-- -1 grid, below -1 hybrid; fuel_id the item burnt, minutes_per_fuel the game minutes one gives;
+-- season_coef and weather_coef ',' lists by Season and WeatherState.
+CREATE TABLE Automata (id INTEGER, plug_type INTEGER, level INTEGER, name INTEGER, fuel_id INTEGER, max_fuel INTEGER,
+    minutes_per_fuel INTEGER, time_scale REAL, item_max_count INTEGER, list_max INTEGER, working_fx INTEGER,
+    start_audio INTEGER, working_audio INTEGER, end_audio INTEGER, finish_fx INTEGER, buff_temp_coef REAL,
+    season_coef TEXT, weather_coef TEXT, tab_icon TEXT);
+INSERT INTO Automata VALUES (1, 1, 0, 0, 2000001, 10, 30, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
+    'Sprites/Tab/Automata');
+INSERT INTO Automata VALUES (2, 0, 0, 0, 0, 0, 1, 1, 10, 1, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
+    'Sprites/Tab/Workbench');
+INSERT INTO Automata VALUES (3, 2, 0, 0, 0, -1, 1, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
+    'Sprites/Tab/Automata');
+
+-- player
+-- PlayerOperateModule: by OperateType (0 Attack, 1 VoxelDrill, 5 ChopTree, 7 Quarrying,
+-- 11 Compound, 16 PK, 18 CatchCow), the stamina one operation costs and the experience it gives.
+CREATE TABLE Player_Operate (Type INTEGER, Stamina REAL, Exp INTEGER);
+INSERT INTO Player_Operate VALUES (0, 1, 1), (1, 2, 2), (5, 2, 2), (7, 2, 2), (11, 5, 5), (16, 10, 0), (18, 10, 0);
+INSERT INTO Text VALUES (201385, 'Not enough stamina.');
+-- PlayerAbilityModule (AbilityData): each ability's tree, group and place in it, its point
+-- limit, icon, name and description (Text ids) and its feature modifiers (split on ';').
+CREATE TABLE Player_Ability (Branch INTEGER, Class INTEGER, Number INTEGER, Upper_Limit INTEGER, Icon TEXT,
+    Name INTEGER, Description INTEGER, Para_List TEXT);
+INSERT INTO Player_Ability VALUES (0, 0, 0, 5, 'Ability/Hp', 901001, 901002, 'HpMax_(+)10'),
+    (0, 0, 1, 5, 'Ability/Attack', 901003, 901004, 'Attack_(+)2'),
+    (0, 1, 0, 1, 'Ability/Vp', 901005, 901006, 'VpMax_(+)20');
+INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, 'Strong'), (901004, 'Harder hits.'),
+    (901005, 'Tireless'), (901006, 'More stamina.');
+-- HomeUpgradeMgr: by the house's level, the point (a PMPoint's name) where the player wakes up
+-- and the one a spouse goes back to.
+CREATE TABLE Home_Upgrade (Level INTEGER, WakeUp_Point TEXT, Npc_Point TEXT);
+INSERT INTO Home_Upgrade VALUES (0, 'PlayerWakeUp0', 'SpouseHome0'), (1, 'PlayerWakeUp1', 'SpouseHome1');
 -- EGData (dates): a villager's Date_Group rows, each open from Favor_Min, Lover 1 for the lovers'
 -- dates and 0 for going out to play; Projects the places (',' list of Date_Project ids), Events
 -- "eventId_rate" pairs (',' list; rate -1..1, the group's liking). Event ids are EGType values.
@@ -434,3 +580,15 @@ CREATE TABLE Blueprint_Pic (ID INTEGER, Page_Count INTEGER);
 INSERT INTO Blueprint_Pic VALUES (1, 1);
 INSERT INTO Blueprint_Pic VALUES (2, 2);
 INSERT INTO Blueprint_Pic VALUES (3, 2);
+-- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
+-- goods it buys, split on ','; recycle_max goods bought a day; money its money each day; dialogs
+-- are Text ids.
+CREATE TABLE Store (id INTEGER, name INTEGER, npc_head TEXT, products TEXT, recycle TEXT, recycle_max INTEGER,
+    money INTEGER, dialog_default INTEGER, dialog_buy INTEGER, dialog_sold_out INTEGER, dialog_sell INTEGER,
+    dialog_full INTEGER, dialog_dislike INTEGER);
+INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0, 0, 0, 0);
+-- StoreProductData: exchange is "price_count", the price in currency (an item id, 0 money) of
+-- count of the item; stock how many the store has each day.
+CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
+INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
+INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);

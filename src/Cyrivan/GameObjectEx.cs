@@ -1,9 +1,10 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Cyrivan
 {
     /// <summary>
-    /// GameUtils' child helpers as extension methods of the parent object.
+    /// GameUtils' child helpers (and its script clearing) as extension methods of the object.
     /// </summary>
     public static class GameObjectEx
     {
@@ -20,6 +21,11 @@ namespace Cyrivan
         public static GameObject AddToChild(this GameObject parent, GameObject child, bool resetPos = true, bool resetRot = true)
         {
             return GameUtils.AddToChild(parent, child, resetPos, resetRot);
+        }
+
+        public static void ClearMono(this GameObject obj, List<string> exclude)
+        {
+            GameUtils.ClearMono(obj, exclude);
         }
     }
 }

@@ -46,6 +46,7 @@ using Cyrivan.CameraSystemNs;
 using Cyrivan.PlayerOperateNs;
 using Cyrivan.GameUtilsNs;
 using Utils = Cyrivan.GameUtilsNs.Utils;
+using FavorBehaviorEnum = Cyrivan.FavorSystemNs.EFavorBehaviorId;
 using Cyrivan.CartoonScenesNs;
 
 namespace Cyrivan
@@ -244,7 +245,7 @@ namespace Cyrivan
                     var caster = arg.actor.lastCaster as Actor;
                     if (caster == null)
                     {
-                        var proj = arg.actor.lastCaster as Projectile;
+                        var proj = arg.actor.lastCaster as ProjectileNs.Projectile;
                         if (proj != null)
                         {
                             caster = proj.Caster as Actor;
@@ -1880,7 +1881,7 @@ namespace Cyrivan
                 return;
             }
 
-            if (holdItemEquipment.EquipType != EquipType.Hand)
+            if (holdItemEquipment.EquipType != ItemEquipType.Weapon)
             {
                 return;
             }

@@ -1,13 +1,17 @@
+using Cyrivan.AimSystemNs;
 using Cyrivan.CameraSystemNs;
+using Cyrivan.AppearNs;
 using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.Festival;
 using Cyrivan.GuildRanking;
+using Cyrivan.HomeNs;
 using Cyrivan.HotAreaNs;
 using Cyrivan.HouseSystem;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.ItemBoxNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
@@ -19,6 +23,8 @@ using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
+using Cyrivan.VoiceNs;
+using Cyrivan.StoreNs;
 using RensaTia;
 using UnityEngine;
 
@@ -54,6 +60,15 @@ namespace Cyrivan
                 new EffectMgr(),
                 new ItemDataMgr(),
                 new MachineMgr(),
+                new HomePluginMgr(),
+                new AutomataMgr(),
+                new FarmModule(),
+                new HomeModule(),
+                new HomeUpgradeMgr(),
+                new WallModule(),
+                new PlaceItemDataMgr(),
+                new ItemBoxModule(),
+                new StoreManagerV40(),
                 new FeatureModule(),
                 new IndicatorMgr(),
                 new PK_BaseConfCreator(),
@@ -66,6 +81,10 @@ namespace Cyrivan
                 new TimeGuardManager(),
                 new SpawnModule(),
                 new CameraManagerLoader(),
+                new VoiceModule(),
+                new CustomActorAppearArchiveModule(),
+                new InteractBtnMgr(),
+                new AimSystem(),
                 new FestivalMgr(),
                 new MiniGameMgr(),
                 new CaiQuanMiniGameModule(),
