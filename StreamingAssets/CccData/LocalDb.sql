@@ -539,6 +539,7 @@ INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, '
 -- and the one a spouse goes back to.
 CREATE TABLE Home_Upgrade (Level INTEGER, WakeUp_Point TEXT, Npc_Point TEXT);
 INSERT INTO Home_Upgrade VALUES (0, 'PlayerWakeUp0', 'SpouseHome0'), (1, 'PlayerWakeUp1', 'SpouseHome1');
+
 -- EGData (dates): a villager's Date_Group rows, each open from Favor_Min, Lover 1 for the lovers'
 -- dates and 0 for going out to play; Projects the places (',' list of Date_Project ids), Events
 -- "eventId_rate" pairs (',' list; rate -1..1, the group's liking). Event ids are EGType values.
@@ -592,3 +593,4 @@ INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0
 CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
 INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
 INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
+
