@@ -519,6 +519,8 @@ INSERT INTO Automata VALUES (2, 0, 0, 0, 0, 0, 1, 1, 10, 1, 0, 0, 0, 0, 0, 1, '1
     'Sprites/Tab/Workbench');
 INSERT INTO Automata VALUES (3, 2, 0, 0, 0, -1, 1, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
     'Sprites/Tab/Automata');
+
+
 -- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
 -- goods it buys, split on ','; recycle_max goods bought a day; money its money each day; dialogs
 -- are Text ids.
@@ -531,18 +533,6 @@ INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0
 CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
 INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
 INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
-
--- minigames
--- MiniGameRewardMgr (slot machine): SlotMachine_Data are the outcomes a fake-manual machine may
--- force, one char per reel ('0'..'9' its stop index, '?' free) drawn with Rate; a reward row's
--- Result matches reels the same way, Reward_1..3 the items for stakes A, B, C ("id_count" by ',').
-CREATE TABLE SlotMachine_Data (Index_List TEXT, Rate REAL);
-INSERT INTO SlotMachine_Data VALUES ('000', 0.05);
-INSERT INTO SlotMachine_Data VALUES ('11?', 0.2);
-CREATE TABLE GameRewards_SlotMachine (Type INTEGER, Result TEXT, Reward_1 TEXT, Reward_2 TEXT, Reward_3 TEXT);
-INSERT INTO GameRewards_SlotMachine VALUES (1, '000', '1500000_5', '1500000_10', '1500000_50');
-INSERT INTO GameRewards_SlotMachine VALUES (2, '111', '1500000_2', '1500000_4', '1500000_20');
-INSERT INTO GameRewards_SlotMachine VALUES (3, '11?', '1500000_1', '1500000_2', '1500000_10');
 
 
 -- EGData (dates): a villager's Date_Group rows, each open from Favor_Min, Lover 1 for the lovers'
@@ -577,19 +567,15 @@ INSERT INTO Text VALUES (300113, 'date');
 INSERT INTO Text VALUES (300114, 'outing');
 INSERT INTO Text VALUES (300115, 'Wishing tree');
 INSERT INTO Text VALUES (300116, 'Restaurant');
-
--- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
--- goods it buys, split on ','; recycle_max goods bought a day; money its money each day; dialogs
--- are Text ids.
-CREATE TABLE Store (id INTEGER, name INTEGER, npc_head TEXT, products TEXT, recycle TEXT, recycle_max INTEGER,
-    money INTEGER, dialog_default INTEGER, dialog_buy INTEGER, dialog_sold_out INTEGER, dialog_sell INTEGER,
-    dialog_full INTEGER, dialog_dislike INTEGER);
-INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0, 0, 0, 0);
--- StoreProductData: exchange is "price_count", the price in currency (an item id, 0 money) of
--- count of the item; stock how many the store has each day.
-CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
-INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
-INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
+-- NotebookManager (the blueprint notebook): a creation's pictures (Blueprint, Pic_List a ',' list)
+-- and how many pages each picture spans (Blueprint_Pic, 1 or 2).
+CREATE TABLE Blueprint (ID INTEGER, Pic_List TEXT);
+INSERT INTO Blueprint VALUES (100, '1,2');
+INSERT INTO Blueprint VALUES (101, '3');
+CREATE TABLE Blueprint_Pic (ID INTEGER, Page_Count INTEGER);
+INSERT INTO Blueprint_Pic VALUES (1, 1);
+INSERT INTO Blueprint_Pic VALUES (2, 2);
+INSERT INTO Blueprint_Pic VALUES (3, 2);
 
 -- player
 -- PlayerOperateModule: by OperateType (0 Attack, 1 VoxelDrill, 5 ChopTree, 7 Quarrying,
