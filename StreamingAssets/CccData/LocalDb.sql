@@ -596,3 +596,15 @@ INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, '
 -- and the one a spouse goes back to.
 CREATE TABLE Home_Upgrade (Level INTEGER, WakeUp_Point TEXT, Npc_Point TEXT);
 INSERT INTO Home_Upgrade VALUES (0, 'PlayerWakeUp0', 'SpouseHome0'), (1, 'PlayerWakeUp1', 'SpouseHome1');
+-- PMInfoMgr: the scenes' named points, position and facing (Euler angles) as "x,y,z".
+CREATE TABLE PM_Point (Name TEXT, Scene TEXT, Pos TEXT, Rot TEXT);
+INSERT INTO PM_Point VALUES ('PlayerWakeUp0', 'PlayerHome', '2,0,3', '0,180,0'),
+    ('PlayerWakeUp1', 'PlayerHome', '4,0,3', '0,180,0'), ('SpouseHome0', 'PlayerHome', '1,0,1', '0,0,0'),
+    ('SpouseHome1', 'PlayerHome', '3,0,1', '0,0,0');
+-- ItemEquipmentCmpt.CreateAttrModifier: what an equipment adds to its wearer's attributes,
+-- "AttrType_value" entries split on ','.
+CREATE TABLE Item_Equipment (item_id INTEGER, attrs TEXT);
+INSERT INTO Item_Equipment VALUES (1004001, 'Attack_5'), (1007001, 'Attack_3');
+-- ItemCommon.InteractFilterTags: the tags (',' list) of the interaction targets an item is used
+-- on while held; none for the items above.
+ALTER TABLE Item ADD COLUMN interact_tags TEXT DEFAULT '';

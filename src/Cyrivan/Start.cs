@@ -21,6 +21,7 @@ using Cyrivan.NotebookSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
+using Cyrivan.ScenarioInfo;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
 using Cyrivan.VoiceNs;
@@ -65,6 +66,7 @@ namespace Cyrivan
                 new FarmModule(),
                 new HomeModule(),
                 new HomeUpgradeMgr(),
+                new PMInfoMgr(),
                 new WallModule(),
                 new PlaceItemDataMgr(),
                 new ItemBoxModule(),

@@ -30,6 +30,7 @@ using Cyrivan.ItemSystem;
 using Cyrivan.ArchiveNs;
 using Cyrivan.Missions;
 using Cyrivan;
+using Debug = UnityEngine.Debug;
 using InteractType = Cyrivan.NpcRepositoryNs.InteractType;
 
 namespace Cyrivan.Conversations

@@ -45,6 +45,13 @@ namespace Cyrivan.ItemSystem
         [DbReader.DbField("intend", ',')]
         public int IntendType;
 
+        /// <summary>
+        /// The tags of the interaction targets the item is used on while held (a bucket on a
+        /// well); targets with a tag are offered only to an item holding it.
+        /// </summary>
+        [DbReader.DbField("interact_tags", ',')]
+        public int[] InteractFilterTags = new int[0];
+
         [DbReader.DbField("skills", ',')]
         public int[] SkillIds = new int[0];
 

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Cyrivan.AttrNs;
+
 namespace Cyrivan.ItemSystem
 {
     /// <summary>
@@ -29,6 +34,36 @@ namespace Cyrivan.ItemSystem
         public string EquipmentPathMan { get { return ItemObject.ItemBase.equipmentPathMan; } }
 
         public string EquipmentPathWoman { get { return ItemObject.ItemBase.equipmentPathWoman; } }
+
+        class AttrRow
+        {
+            [DbReader.DbField("item_id", ',')]
+            public int itemId;
+            [DbReader.DbField("attrs", ',')]
+            public string[] attrs = new string[0];
+        }
+
+        static Dictionary<int, AttrRow> attrRows;
+
+        /// <summary>
+        /// What the item adds to its wearer's attributes (Item_Equipment: "AttrType_value" entries);
+        /// null when it adds nothing or is broken.
+        /// </summary>
+        public AttrModifier CreateAttrModifier()
+        {
+            if (attrRows == null)
+                attrRows = DbReader.Read<AttrRow>(LocalDb.cur.ReadFullTable("Item_Equipment")).ToDictionary(r => r.itemId);
+            AttrRow row;
+            if (IsBroken() || !attrRows.TryGetValue(ItemObject.ItemDataId, out row) || row.attrs.Length == 0)
+                return null;
+            AttrData.Value[] values = new AttrData.Value[row.attrs.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                string[] pair = row.attrs[i].Split('_');
+                values[i] = new AttrData.Value { type = (AttrType)Enum.Parse(typeof(AttrType), pair[0]), value = float.Parse(pair[1], System.Globalization.CultureInfo.InvariantCulture) };
+            }
+            return new PlusModifier(values);
+        }
 
         public bool IsBroken()
         {

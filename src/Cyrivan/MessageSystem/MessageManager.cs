@@ -41,7 +41,7 @@ namespace Cyrivan.MessageSystem
             }
         }
 
-        public void Dispatch(string name, object[] args, DispatchType type = DispatchType.IMME, float time = 0f)
+        public void Dispatch(string name, object[] args = null, DispatchType type = DispatchType.IMME, float time = 0f)
         {
             Message msg = new Message { name = name, args = args };
             switch (type)
