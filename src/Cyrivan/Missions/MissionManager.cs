@@ -1587,7 +1587,7 @@ namespace Cyrivan.Missions
             Module<Player>.Self.AddExp(mr.Exp, true);
             foreach (IdCount item in mr.ItemList)
             {
-                Module<Player>.Self.bag.AddItem(ItemObject.CreateItem(item.id, item.count), _tip: true);
+                Module<Player>.Self.bag.AddItem(ItemObject.CreateItem(item.id, item.count), showTips: true);
             }
             foreach (IdCount itemOwnerFavor in mr.FavorList)
             {
