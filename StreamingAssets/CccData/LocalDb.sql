@@ -382,6 +382,70 @@ INSERT INTO Text VALUES (900027, 'Rent this space.');
 CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
 
+-- actorcore
+-- ActorMgr (ActorInfo): actor templates; the actor is made from the Resources prefab, its name is a
+-- text id, Tags ',' list ("player", "npc", "monster" ...), Attr_ID and Level its Actor_Attr row,
+-- Behavior its behaviour tree's Resources path (empty: none), Skills its skill ids ',' list.
+-- 1 and 1000 are the player (male, female), 4000001 the first villager, 3000001 a monster.
+CREATE TABLE Actor (ID INTEGER, Name_ID INTEGER, Prefab TEXT, Icon TEXT, Tags TEXT, Attr_ID INTEGER, Level INTEGER,
+    Behavior TEXT, Skills TEXT);
+INSERT INTO Actor VALUES (1, 110001, 'Actor/Player', 'headIcon/Player', 'player', 1, 1, '', '1,2'),
+    (1000, 110001, 'Actor/Player', 'headIcon/Player', 'player', 1000, 1, '', '1,2'),
+    (4000001, 102001, 'Actor/Npc', 'headIcon/4000001', 'npc', 1, 1, '', '1'),
+    (3000001, 110002, 'Actor/Monster', '', 'monster', 1, 2, '', '1');
+INSERT INTO Text VALUES (110001, 'Builder'), (110002, 'Slime');
+-- VoiceModule: the Audio row that says a line (Voice_ID) in a voice (VoiceLine_ID, an actor's voice).
+CREATE TABLE Voice (Voice_ID INTEGER, VoiceLine_ID INTEGER, Audio_ID INTEGER);
+INSERT INTO Voice VALUES (1, 0, 2001);
+-- TextMgr.GetVoiceTextId: the line (Voice_ID) that reads a text aloud.
+CREATE TABLE Text_Voice (Text_ID INTEGER, Voice_ID INTEGER);
+INSERT INTO Text_Voice VALUES (102101, 1);
+-- CustomActorAppearArchiveModule: the bare units of a body part (AppearPartEnum: 0 head, 1 hair,
+-- 2 body, 3 foot) for a sex (Gender: 0 male, 1 female), ',' list of "prefab path:model name".
+CREATE TABLE Appear_Unit (Part INTEGER, Gender INTEGER, Units TEXT);
+INSERT INTO Appear_Unit VALUES (0, 0, 'Appear/Male:Head01'), (1, 0, 'Appear/Male:Hair01,Appear/Male:Hair02'),
+    (2, 0, 'Appear/Male:Body01'), (3, 0, 'Appear/Male:Foot01'),
+    (0, 1, 'Appear/Female:Head01'), (1, 1, 'Appear/Female:Hair01,Appear/Female:Hair02'),
+    (2, 1, 'Appear/Female:Body01'), (3, 1, 'Appear/Female:Foot01');
+-- FactionMgr: the factions each faction attacks (',' list): 0 the player and villagers, 2 monsters
+-- and duel rivals, 3 animals, 6 voxel blocks, 10 villagers angry at a carried chicken. A
+-- Faction_Rule row (Attack 1 attacks, 0 doesn't) decides for its pair once FactionModifier adds it.
+CREATE TABLE Faction (ID INTEGER, Attack TEXT);
+INSERT INTO Faction VALUES (0, '2,3,6'), (2, '0'), (3, ''), (10, '');
+CREATE TABLE Faction_Rule (ID INTEGER, Faction INTEGER, Target INTEGER, Attack INTEGER);
+INSERT INTO Faction_Rule VALUES (220601, 10, 0, 1), (220701, 0, 10, 1), (220702, 10, 3, 0), (220703, 3, 10, 0);
+-- MatEffectMgr: the Effect a hit makes where a material (Attack_Mat) strikes another (Hit_Mat).
+CREATE TABLE Mat_Effect (Attack_Mat INTEGER, Hit_Mat INTEGER, Particle INTEGER);
+INSERT INTO Mat_Effect VALUES (0, 0, 1000017);
+-- act
+-- RawConstAttrFactory (Actor.Init/SetAttrRow): an actor template's attributes at a level; 1 and
+-- 1000 are the player's templates (male, female).
+CREATE TABLE Actor_Attr (id INTEGER, level INTEGER, hp_max REAL, cp_max REAL, vp_max REAL, attack REAL,
+    defence REAL, critical REAL, anti_critical REAL);
+INSERT INTO Actor_Attr VALUES (1, 1, 100, 100, 100, 10, 2, 0.05, 0), (1, 2, 120, 110, 110, 12, 3, 0.05, 0),
+    (1, 3, 140, 120, 120, 14, 4, 0.05, 0), (1000, 1, 100, 100, 100, 10, 2, 0.05, 0),
+    (1000, 2, 120, 110, 110, 12, 3, 0.05, 0), (1000, 3, 140, 120, 120, 14, 4, 0.05, 0);
+-- ExpLevel: the experience a level needs to reach the next; the last level has no row.
+CREATE TABLE Level_Exp (level INTEGER, exp INTEGER);
+INSERT INTO Level_Exp VALUES (1, 100), (2, 200);
+-- BuffNs.Factory: time in seconds (0: until removed); plus "attrType_value" split on ';' (AttrType
+-- numbers) or else status (Status numbers split on ','); rate_type the Actor.EType changed each
+-- second by rate_a * max + rate_b (3 none); effect ids split on ','. 1 is the invincibility after
+-- a revive.
+CREATE TABLE Buff (id INTEGER, icon TEXT, effect TEXT, time REAL, plus TEXT, status TEXT, rate_type INTEGER,
+    rate_a REAL, rate_b REAL);
+INSERT INTO Buff VALUES (1, 'Buff/Invincible', '', 3, '', '3', 3, 0, 0),
+    (2, 'Buff/Regen', '', 10, '', '', 0, 0.01, 0),
+    (3, 'Buff/Attack', '', 60, '0_5', '', 3, 0, 0);
+-- SkillData (SkillRunner): anim an animator bool or "weapon"; time and hit_time in seconds; damage
+-- dmg + attack * attack_factor; range 0 any; breakless 1 a hit doesn't break it; cd seconds; buff
+-- put on those hit (0 none); projectile the shot's speed (0: it strikes at once).
+CREATE TABLE Skill (id INTEGER, anim TEXT, time REAL, hit_time REAL, dmg REAL, attack_factor REAL, range REAL,
+    breakless INTEGER, cd REAL, buff INTEGER, projectile REAL);
+INSERT INTO Skill VALUES (1, 'Attack0', 0.6, 0.3, 5, 1, 3, 0, 0, 0, 0),
+    (2, 'Attack1', 0.8, 0.4, 8, 1, 3, 0, 0, 0, 0),
+    (3, 'Cuttree', 1, 0.5, 10, 1, 3, 1, 0, 0, 0),
+    (4, 'Shoot', 0.5, 0.1, 10, 1, 0, 1, 1, 0, 30);
 -- home
 -- Farm pieces and what they are made of: 8000001 an automata burning fuel, 8000005 one on the
 -- power grid, 8000002 a fuel generator, 8000003

@@ -1,5 +1,6 @@
 using Cyrivan.AimSystemNs;
 using Cyrivan.CameraSystemNs;
+using Cyrivan.AppearNs;
 using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
@@ -21,6 +22,7 @@ using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
+using Cyrivan.VoiceNs;
 using Cyrivan.StoreNs;
 using RensaTia;
 using UnityEngine;
@@ -78,6 +80,9 @@ namespace Cyrivan
                 new TimeGuardManager(),
                 new SpawnModule(),
                 new CameraManagerLoader(),
+                new VoiceModule(),
+                new CustomActorAppearArchiveModule(),
+                new InteractBtnMgr(),
                 new AimSystem(),
                 new FestivalMgr(),
                 new MiniGameMgr(),
