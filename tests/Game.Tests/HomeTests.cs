@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using Cyrivan;
 using Cyrivan.ArchiveNs;
+using Cyrivan.FarmNs;
 using Cyrivan.HomeNs;
 using Cyrivan.HomeViewerNs;
+using Cyrivan.ItemBoxNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.StoreNs;
@@ -189,6 +191,50 @@ namespace Game.Tests
                 Assert.Equal(10, stores.CurStore.productsOnSale[0].itemObj.Number);
                 Assert.Equal(5, stores.CurStore.GetRemainRecycleCount());
                 Assert.InRange(stores.CurPriceIndex, 0.8f, 1.2f);
+            }
+        }
+        [Fact]
+        public void RubbishIsABoxHoldingItsItemThatTellsWhenItIsGone()
+        {
+            using (new StartedGame())
+            {
+                string dir = System.AppContext.BaseDirectory;
+                while (!System.IO.File.Exists(System.IO.Path.Combine(dir, "Game.Tests.csproj")))
+                    dir = System.IO.Path.GetDirectoryName(dir);
+                string dataPath = Application.dataPath;
+                Application.dataPath = dir;
+                try
+                {
+                    ItemBox box = Module<ItemBoxModule>.Self.Create("Home/Rubbish", 2000001, "Main", new Vector3(1, 0, 2), new Vector3(0, 90, 0), false);
+                    Assert.Equal(2000001, box.itemId);
+                    Assert.Equal(new Vector3(1, 0, 2), box.transform.position);
+                    Assert.Null(Module<ItemBoxModule>.Self.Create("Home/Nothing", 2000001, "Main", Vector3.zero, Vector3.zero, false));
+
+                    GameObject gone = null;
+                    box.OnRealDestroy += go => gone = go;
+                    box.DestroyObj();
+                    EngineLoop.Tick(0f);
+                    Assert.NotNull((object)gone);
+                    Assert.True(box == null);
+                }
+                finally
+                {
+                    Application.dataPath = dataPath;
+                }
+            }
+        }
+        [Fact]
+        public void FarmMachineRowsTellTheirBuffAndPower()
+        {
+            using (new StartedGame())
+            {
+                Assert.Equal(BuffType.Temperature_Plus, BuffMachineData.GetMachineData(2).Buff);
+                Assert.Equal(BuffType.None, BuffMachineData.GetMachineData(1).Buff);
+                Assert.Equal(FarmMachineData.PowerType.PowerNet, BuffMachineData.GetMachineData(2).Power);
+                CookMachineData drying = DryingMachineData.GetMachineData(3);
+                Assert.Equal(FarmMachineData.PowerType.Fuel, drying.Power);
+                Assert.Equal(600, drying.TimeMax);
+                Assert.Null(DryingMachineData.GetMachineData(9));
             }
         }
     }
