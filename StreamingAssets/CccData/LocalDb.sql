@@ -26,8 +26,8 @@ CREATE TABLE SwingGame (SwingGame_ID INTEGER, BubbleBegin TEXT, BubbleSecondRoun
     ForceMin REAL, ForceMax REAL, FlyAngle REAL, MatchAngleDelta REAL, MatchTime REAL, GameTime REAL);
 INSERT INTO SwingGame VALUES (1, '1', '2', '3', '4', 10, 50, 75, 7, 5, 120);
 
--- Place-item data (PlaceItemData; its loader PlaceItemDataMgr, which also looks rows up by name
--- and group, is not in src yet).
+-- Place-item data (PlaceItemData, read by PlaceItemDataMgr, which looks rows up by the layout's
+-- prefab name and group).
 CREATE TABLE Place_Item (Prefab_Path TEXT, drop_Type INTEGER, Defence REAL, HP_Max REAL, Drop_ID INTEGER, Extra_Type INTEGER,
     Extra_ID INTEGER, Extra_Rate REAL, Boom_Effect TEXT, Faction_ID INTEGER, Hit_Audio INTEGER, Boom_Audio INTEGER,
     Extra_DropRate REAL, Extra_DropID INTEGER);
@@ -517,6 +517,7 @@ INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0
 CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
 INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
 INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
+INSERT INTO Place_Item VALUES ('Stone01', 1, 5, 100, 1, 0, 0, 0, 'Boom01', 0, 0, 0, 0, 0);
 
 -- minigames
 -- MiniGameRewardMgr (slot machine): SlotMachine_Data are the outcomes a fake-manual machine may

@@ -237,5 +237,17 @@ namespace Game.Tests
                 Assert.Null(DryingMachineData.GetMachineData(9));
             }
         }
+        [Fact]
+        public void PlacedPiecesAreFoundByTheirPrefabNameInTheirLayoutsGroup()
+        {
+            using (new StartedGame())
+            {
+                PlaceItemData stone = Module<PlaceItemDataMgr>.Self.GetItemDataByName("Stone01", 1);
+                Assert.Equal(100f, stone.HpMax);
+                Assert.Equal("Boom01", stone.BoomPath);
+                Assert.Null(Module<PlaceItemDataMgr>.Self.GetItemDataByName("Stone01", 0));
+                Assert.Null(Module<PlaceItemDataMgr>.Self.GetItemDataByName("Stone02", 1));
+            }
+        }
     }
 }
