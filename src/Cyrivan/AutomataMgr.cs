@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Cyrivan.ArchiveNs;
+using Cyrivan.CompoundSystem;
 using Cyrivan.HomeNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
@@ -59,7 +60,7 @@ namespace Cyrivan
             }
         }
 
-        public AutoMachineData GetMachineDataByType(int plugType, int level)
+        public AutoMachineData GetMachineDataByType(EnumRepairEquipType plugType, int level)
         {
             return machineTypes.Find(m => m.plugType == plugType && m.level == level);
         }
@@ -78,7 +79,7 @@ namespace Cyrivan
             AutomataMachineData machine;
             if (machines.TryGetValue(machineId, out machine))
                 return machine;
-            AutoMachineData data = GetMachineDataByType(plugType, level);
+            AutoMachineData data = GetMachineDataByType((EnumRepairEquipType)plugType, level);
             if (data == null)
             {
                 Debug.LogError("No automata of plug type " + plugType + " level " + level);
@@ -236,7 +237,7 @@ namespace Cyrivan
             foreach (AutomataMachineData machine in machines.Values)
             {
                 w.Write(machine.machineId);
-                w.Write(machine.plugType);
+                w.Write((int)machine.plugType);
                 w.Write(machine.level);
                 w.Write(machine.lastFuel_F);
                 w.Write(machine.items.Count);

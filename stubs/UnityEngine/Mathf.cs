@@ -53,6 +53,23 @@ namespace UnityEngine
             return m;
         }
 
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0)
+            {
+                return 0;
+            }
+            int m = values[0];
+            for (int i = 1; i < values.Length; i++)
+            {
+                if (values[i] < m)
+                {
+                    m = values[i];
+                }
+            }
+            return m;
+        }
+
         public static int Max(params int[] values)
         {
             if (values.Length == 0)

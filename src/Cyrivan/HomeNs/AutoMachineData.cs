@@ -1,3 +1,4 @@
+using Cyrivan.CompoundSystem;
 using UnityEngine;
 
 namespace Cyrivan.HomeNs
@@ -15,7 +16,7 @@ namespace Cyrivan.HomeNs
 
         [Cyrivan.DbReader.DbField("plug_type", ',')]
         [SerializeField]
-        public int plugType;
+        int plugTypeId;
 
         [Cyrivan.DbReader.DbField("level", ',')]
         [SerializeField]
@@ -90,6 +91,15 @@ namespace Cyrivan.HomeNs
         [Cyrivan.DbReader.DbField("tab_icon", ',')]
         [SerializeField]
         public string tabIcon;
+
+        /// <summary>
+        /// The recipes' machine kind it makes.
+        /// </summary>
+        public EnumRepairEquipType plugType
+        {
+            get { return (EnumRepairEquipType)plugTypeId; }
+            set { plugTypeId = (int)value; }
+        }
 
         /// <summary>
         /// Fuel it holds: none for wind and grid machines.

@@ -18,8 +18,8 @@ namespace Cyrivan.HomeNs
         {
             base.OnInit();
             AutoMachineData row = Module<AutomataMgr>.Self.GetMachineDataById(SystemId);
-            PlugType = row.plugType;
-            data = Module<AutomataMgr>.Self.GetMachine(MachineId, row.plugType, row.level);
+            PlugType = (int)row.plugType;
+            data = Module<AutomataMgr>.Self.GetMachine(MachineId, PlugType, row.level);
             if (data.IsPowerLoad)
                 data.SetPowerConsumer(this);
         }

@@ -46,6 +46,16 @@ namespace Cyrivan.UISystemNs
         }
 
         /// <summary>
+        /// The money the store pays for one trade of item (SellPrice.id1 of it): its price, raised
+        /// by the player's sell price features.
+        /// </summary>
+        public int SellPrice(ItemObject item)
+        {
+            int price = item.ItemBase.SellPrice.id0;
+            return price + Mathf.RoundToInt(Module<FeatureModule>.Self.ModifyFloat(FeatureType.SellPrice, price));
+        }
+
+        /// <summary>
         /// Opens the dialog for up to max trades of item; ownCurrency is what the player has of
         /// the currency (currencyId, 0 money).
         /// </summary>
@@ -66,13 +76,16 @@ namespace Cyrivan.UISystemNs
         }
 
         /// <summary>
-        /// What one trade costs: a bought product is priced as the store asks today.
+        /// What one trade costs: a bought product is priced as the store asks today, goods sold
+        /// by the player's features.
         /// </summary>
         int Price
         {
             get
             {
-                if (isBuy && currencyId == 0 && !IsRepurchase)
+                if (!isBuy)
+                    return SellPrice(item);
+                if (currencyId == 0 && !IsRepurchase)
                     return ModifiedBuyPrice(exchange.id0, item.ItemDataId);
                 return exchange.id0;
             }
