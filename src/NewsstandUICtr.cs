@@ -209,7 +209,7 @@ public class NewsstandUICtr : MonoBehaviour
 
         // The arrow buttons show only with keyboard and mouse; the right arrow shows only while a
         // later page exists.
-        if (InputDeviceDetector.Instance.CurDevice == InputDevice.KeyboardAndMouse && !infoUI.activeSelf)
+        if (InputDeviceDetector.Instance.CurDevice == InputDevice.MouseKeyboard && !infoUI.activeSelf)
         {
             leftBtn.SetActive(curPage != 0);
             rightBtn.SetActive((curPage + 1) * 3 < pageList.Count);
@@ -242,7 +242,7 @@ public class NewsstandUICtr : MonoBehaviour
             arrKeyTip.gameObject.SetActive(true);
             page.gameObject.SetActive(true);
             infoUI.gameObject.SetActive(false);
-            if (InputDeviceDetector.Instance.CurDevice == InputDevice.KeyboardAndMouse)
+            if (InputDeviceDetector.Instance.CurDevice == InputDevice.MouseKeyboard)
             {
                 leftBtn.SetActive(curPage != 0);
                 rightBtn.SetActive((curPage + 1) * 3 < pageList.Count);

@@ -24,4 +24,16 @@ public static partial class Util
         float full = Vector3.Angle(from, to);
         return full <= angle ? to : Vector3.Slerp(from, to, angle / full);
     }
+
+    /// <summary>
+    /// The squared length of v; with ignoreY only its ground part counts (a distance on the map).
+    /// </summary>
+    public static float SqrMagnitude(Vector3 v, bool ignoreY = false)
+    {
+        if (ignoreY)
+        {
+            v.y = 0f;
+        }
+        return v.sqrMagnitude;
+    }
 }

@@ -29,6 +29,7 @@ namespace LinqTools
         public static IEnumerable<T> Concat<T>(this IEnumerable<T> first, IEnumerable<T> second) { return Enumerable.Concat(first, second); }
         public static IEnumerable<T> Reverse<T>(this IEnumerable<T> source) { return Enumerable.Reverse(source); }
         public static IEnumerable<T> Skip<T>(this IEnumerable<T> source, int count) { return Enumerable.Skip(source, count); }
+        public static IEnumerable<T> SkipWhile<T>(this IEnumerable<T> source, Func<T, bool> predicate) { return Enumerable.SkipWhile(source, predicate); }
         public static IEnumerable<T> Take<T>(this IEnumerable<T> source, int count) { return Enumerable.Take(source, count); }
     }
 }

@@ -82,7 +82,7 @@ namespace Cyrivan.FavorSystemNs
 			if (favorObject.NpcType == 1) {
 				GiveGiftCount = 0;
 			} else if (favorObject.NpcType == 2) {
-				if (Module<TimeManager>.Self.DateTime.DayOfWeek == DayOfWeek.Monday) {
+				if (Module<TimeManager>.Self.DateTime.DayOfWeek == (int)DayOfWeek.Monday) {
 					GiveGiftCount = 0;
 				}
 			} else if (favorObject.NpcType == 3 && Module<TimeManager>.Self.DateTime.Day == 1) {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -76,6 +77,24 @@ namespace Cyrivan.FavorSystemNs
 				Debug.LogError("FavorRelationshipData not found: " + id);
 			}
 			return data;
+		}
+
+		public bool InRange(int favorValue)
+		{
+			return favorValue >= MinValue && favorValue < MaxValue;
+		}
+
+		/// <summary>
+		/// A favor value inside this tier's band for one outside it: with gainType 0 the nearest
+		/// one, else the band's lowest.
+		/// </summary>
+		public int GetValue(int favorValue, int gainType)
+		{
+			if (gainType != 0)
+			{
+				return MinValue;
+			}
+			return Math.Max(MinValue, Math.Min(favorValue, MaxValue - 1));
 		}
 
 		/// <summary>

@@ -71,6 +71,10 @@ namespace Cyrivan.FavorSystemNs
 		{
 			return GetGenderRelation((int)gender, (int)relationshipId);
 		}
+		public static string GetGenderRelation(int gender, FavorRelationshipId relationshipId)
+		{
+			return GetGenderRelation(gender, (int)relationshipId);
+		}
 		public static string GetGenderRelation(Gender gender, int relationshipId)
 		{
 			return GetGenderRelation((int)gender, relationshipId);

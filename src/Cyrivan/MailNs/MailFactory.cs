@@ -16,6 +16,8 @@ namespace Cyrivan.MailNs
             {
                 case MailType.Notification:
                     return DbReader.ReadItem<MailNotification>(reader);
+                case MailType.LearnCreation:
+                    return DbReader.ReadItem<MailLearnBlueprint>(reader);
                 default:
                     return DbReader.ReadItem<MailItemBase>(reader);
             }

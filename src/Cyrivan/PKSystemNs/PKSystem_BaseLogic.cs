@@ -215,7 +215,7 @@ namespace Cyrivan.PKSystemNs
 			Module<PlayerOperateModule>.Self.ConsumeStamina (OperateType.PK, 1); 
 			float curItemStaminaVal = Module<PlayerOperateModule>.Self.GetStaminaValue (OperateType.PK);
 			string tipPKInitStamina = string.Format ("{0}: {1}", TextMgr.GetStr (100013), curItemStaminaVal);  
-			Singleton<TipsMgr>.Instance.Send (tipPKInitStamina, Cyrivan.TipsNs.TipsType.System); 
+			Singleton<Cyrivan.TipsNs.TipsMgr>.Instance.Send (tipPKInitStamina, TipsType.System); 
 
 			// The stamina value is read and shown before it is zeroed, so the tip shows the value
 			// left after the one-point cost.

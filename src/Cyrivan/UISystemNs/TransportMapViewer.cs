@@ -111,7 +111,7 @@ namespace Cyrivan.UISystemNs
 						if (boxCollider != null) {
                             // Snapping is computed only for non-mouse devices, measured from the
                             // active cursor icon's origin.
-                            if (InputDeviceDetector.Instance.CurDevice != InputDeviceDetector.DeviceType.KeyboardAndMouse)
+                            if (InputDeviceDetector.Instance.CurDevice != InputDevice.MouseKeyboard)
 							{
 								var theaim = listIconPrefabs [i].iconObject.transform.position;
 								var localtheaim = input.GetActiveIcon ().rectTransform.InverseTransformPoint(theaim );

@@ -704,7 +704,7 @@ public class UIStateComm : MonoBehaviour
     /// </summary>
     public void UpdateCursor()
     {
-        if (Singleton<InputDeviceDetector>.Instance.CurDevice != InputDeviceDetector.DeviceType.KB)
+        if (Singleton<InputDeviceDetector>.Instance.CurDevice != InputDevice.MouseKeyboard)
         {
             // Writes only on change to avoid setting cursor state every call.
             if (CustomCursor.visible)
@@ -717,7 +717,7 @@ public class UIStateComm : MonoBehaviour
             CustomCursor.visible = cursorVisiable && cursorVisibleOnly;
         }
 
-        if (Singleton<InputDeviceDetector>.Instance.CurDevice != InputDeviceDetector.DeviceType.KB)
+        if (Singleton<InputDeviceDetector>.Instance.CurDevice != InputDevice.MouseKeyboard)
         {
             if (CustomCursor.lockState != CursorLockMode.Locked)
             {

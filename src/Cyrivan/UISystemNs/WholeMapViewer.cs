@@ -719,7 +719,7 @@ namespace Cyrivan.UISystemNs
                         {
                             // Snap target is found only for non-pointer devices; hover lists use
                             // collider overlap for all.
-                            if (Singleton<InputDeviceDetector>.Instance.CurDevice != InputSolutionNs.DeviceType.POINT)
+                            if (Singleton<InputDeviceDetector>.Instance.CurDevice != InputSolutionNs.InputDevice.MouseKeyboard)
                             {
                                 Vector3 trans = mapInput.GetActiveIcon().rectTransform.InverseTransformPoint(listIconPrefabs[i].iconObject.transform.position);
                                 float distance = Vector2.Distance(Vector2.zero,(Vector2)trans);

@@ -123,7 +123,7 @@ namespace Cyrivan.UISystemNs.CustomActor
                 nameDisplay.text = Module<Player>.Self.ActorName;
             }
             // Leaves keyboard editing when the input device changes away from the keyboard.
-            if (isEditingNameByKeyboard && Singleton<InputDeviceDetector>.Instance.CurDevice != InputSolutionNs.IDeviceType.Keyboard)
+            if (isEditingNameByKeyboard && Singleton<InputDeviceDetector>.Instance.CurDevice != InputSolutionNs.InputDevice.MouseKeyboard)
             {
                 EnableInputField(false);
             }
@@ -215,7 +215,7 @@ namespace Cyrivan.UISystemNs.CustomActor
         {
             if (enable)
             {
-                if (Singleton<InputDeviceDetector>.Instance.CurDevice == InputSolutionNs.IDeviceType.Keyboard)
+                if (Singleton<InputDeviceDetector>.Instance.CurDevice == InputSolutionNs.InputDevice.MouseKeyboard)
                 {
                     isEditingNameByKeyboard = true;
                     nameInput.gameObject.SetActive(true);
