@@ -5,6 +5,7 @@ using Cyrivan.BusNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.EffectNs;
 using Cyrivan.FeatureNs;
+using Cyrivan.GameResPointNs;
 using Cyrivan.Festival;
 using Cyrivan.GuildRanking;
 using Cyrivan.HomeNs;
@@ -67,6 +68,7 @@ namespace Cyrivan
                 new HomeModule(),
                 new HomeUpgradeMgr(),
                 new PMInfoMgr(),
+                new GameResPointModule(),
                 new WallModule(),
                 new PlaceItemDataMgr(),
                 new ItemBoxModule(),
