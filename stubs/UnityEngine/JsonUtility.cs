@@ -95,8 +95,9 @@ namespace UnityEngine
 
         static bool Nested(Type type)
         {
+            // Delegates are marked serializable by the compiler, but Unity never serializes them.
             return !typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !type.IsGenericType
-                && type.Assembly != typeof(object).Assembly
+                && !typeof(Delegate).IsAssignableFrom(type) && type.Assembly != typeof(object).Assembly
                 && (type.IsSerializable || (type.IsValueType && type.Namespace == "UnityEngine"));
         }
 
