@@ -26,8 +26,8 @@ CREATE TABLE SwingGame (SwingGame_ID INTEGER, BubbleBegin TEXT, BubbleSecondRoun
     ForceMin REAL, ForceMax REAL, FlyAngle REAL, MatchAngleDelta REAL, MatchTime REAL, GameTime REAL);
 INSERT INTO SwingGame VALUES (1, '1', '2', '3', '4', 10, 50, 75, 7, 5, 120);
 
--- Place-item data (PlaceItemData; its loader PlaceItemDataMgr, which also looks rows up by name
--- and group, is not in src yet).
+-- Place-item data (PlaceItemData, read by PlaceItemDataMgr, which looks rows up by the layout's
+-- prefab name and group).
 CREATE TABLE Place_Item (Prefab_Path TEXT, drop_Type INTEGER, Defence REAL, HP_Max REAL, Drop_ID INTEGER, Extra_Type INTEGER,
     Extra_ID INTEGER, Extra_Rate REAL, Boom_Effect TEXT, Faction_ID INTEGER, Hit_Audio INTEGER, Boom_Audio INTEGER,
     Extra_DropRate REAL, Extra_DropID INTEGER);
@@ -417,7 +417,6 @@ INSERT INTO Faction_Rule VALUES (220601, 10, 0, 1), (220701, 0, 10, 1), (220702,
 -- MatEffectMgr: the Effect a hit makes where a material (Attack_Mat) strikes another (Hit_Mat).
 CREATE TABLE Mat_Effect (Attack_Mat INTEGER, Hit_Mat INTEGER, Particle INTEGER);
 INSERT INTO Mat_Effect VALUES (0, 0, 1000017);
-
 -- act
 -- RawConstAttrFactory (Actor.Init/SetAttrRow): an actor template's attributes at a level; 1 and
 -- 1000 are the player's templates (male, female).
@@ -520,25 +519,22 @@ INSERT INTO Automata VALUES (2, 0, 0, 0, 0, 0, 1, 1, 10, 1, 0, 0, 0, 0, 0, 1, '1
 INSERT INTO Automata VALUES (3, 2, 0, 0, 0, -1, 1, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
     'Sprites/Tab/Automata');
 
--- player
--- PlayerOperateModule: by OperateType (0 Attack, 1 VoxelDrill, 5 ChopTree, 7 Quarrying,
--- 11 Compound, 16 PK, 18 CatchCow), the stamina one operation costs and the experience it gives.
-CREATE TABLE Player_Operate (Type INTEGER, Stamina REAL, Exp INTEGER);
-INSERT INTO Player_Operate VALUES (0, 1, 1), (1, 2, 2), (5, 2, 2), (7, 2, 2), (11, 5, 5), (16, 10, 0), (18, 10, 0);
-INSERT INTO Text VALUES (201385, 'Not enough stamina.');
--- PlayerAbilityModule (AbilityData): each ability's tree, group and place in it, its point
--- limit, icon, name and description (Text ids) and its feature modifiers (split on ';').
-CREATE TABLE Player_Ability (Branch INTEGER, Class INTEGER, Number INTEGER, Upper_Limit INTEGER, Icon TEXT,
-    Name INTEGER, Description INTEGER, Para_List TEXT);
-INSERT INTO Player_Ability VALUES (0, 0, 0, 5, 'Ability/Hp', 901001, 901002, 'HpMax_(+)10'),
-    (0, 0, 1, 5, 'Ability/Attack', 901003, 901004, 'Attack_(+)2'),
-    (0, 1, 0, 1, 'Ability/Vp', 901005, 901006, 'VpMax_(+)20');
-INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, 'Strong'), (901004, 'Harder hits.'),
-    (901005, 'Tireless'), (901006, 'More stamina.');
--- HomeUpgradeMgr: by the house's level, the point (a PMPoint's name) where the player wakes up
--- and the one a spouse goes back to.
-CREATE TABLE Home_Upgrade (Level INTEGER, WakeUp_Point TEXT, Npc_Point TEXT);
-INSERT INTO Home_Upgrade VALUES (0, 'PlayerWakeUp0', 'SpouseHome0'), (1, 'PlayerWakeUp1', 'SpouseHome1');
+
+-- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
+-- goods it buys, split on ','; recycle_max goods bought a day; money its money each day; dialogs
+-- are Text ids.
+CREATE TABLE Store (id INTEGER, name INTEGER, npc_head TEXT, products TEXT, recycle TEXT, recycle_max INTEGER,
+    money INTEGER, dialog_default INTEGER, dialog_buy INTEGER, dialog_sold_out INTEGER, dialog_sell INTEGER,
+    dialog_full INTEGER, dialog_dislike INTEGER);
+INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0, 0, 0, 0);
+-- StoreProductData: exchange is "price_count", the price in currency (an item id, 0 money) of
+-- count of the item; stock how many the store has each day.
+CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
+INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
+INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
+INSERT INTO Place_Item VALUES ('Stone01', 1, 5, 100, 1, 0, 0, 0, 'Boom01', 0, 0, 0, 0, 0);
+
+
 -- EGData (dates): a villager's Date_Group rows, each open from Favor_Min, Lover 1 for the lovers'
 -- dates and 0 for going out to play; Projects the places (',' list of Date_Project ids), Events
 -- "eventId_rate" pairs (',' list; rate -1..1, the group's liking). Event ids are EGType values.
@@ -571,15 +567,44 @@ INSERT INTO Text VALUES (300113, 'date');
 INSERT INTO Text VALUES (300114, 'outing');
 INSERT INTO Text VALUES (300115, 'Wishing tree');
 INSERT INTO Text VALUES (300116, 'Restaurant');
--- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
--- goods it buys, split on ','; recycle_max goods bought a day; money its money each day; dialogs
--- are Text ids.
-CREATE TABLE Store (id INTEGER, name INTEGER, npc_head TEXT, products TEXT, recycle TEXT, recycle_max INTEGER,
-    money INTEGER, dialog_default INTEGER, dialog_buy INTEGER, dialog_sold_out INTEGER, dialog_sell INTEGER,
-    dialog_full INTEGER, dialog_dislike INTEGER);
-INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0, 0, 0, 0);
--- StoreProductData: exchange is "price_count", the price in currency (an item id, 0 money) of
--- count of the item; stock how many the store has each day.
-CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
-INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
-INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
+-- NotebookManager (the blueprint notebook): a creation's pictures (Blueprint, Pic_List a ',' list)
+-- and how many pages each picture spans (Blueprint_Pic, 1 or 2).
+CREATE TABLE Blueprint (ID INTEGER, Pic_List TEXT);
+INSERT INTO Blueprint VALUES (100, '1,2');
+INSERT INTO Blueprint VALUES (101, '3');
+CREATE TABLE Blueprint_Pic (ID INTEGER, Page_Count INTEGER);
+INSERT INTO Blueprint_Pic VALUES (1, 1);
+INSERT INTO Blueprint_Pic VALUES (2, 2);
+INSERT INTO Blueprint_Pic VALUES (3, 2);
+
+-- player
+-- PlayerOperateModule: by OperateType (0 Attack, 1 VoxelDrill, 5 ChopTree, 7 Quarrying,
+-- 11 Compound, 16 PK, 18 CatchCow), the stamina one operation costs and the experience it gives.
+CREATE TABLE Player_Operate (Type INTEGER, Stamina REAL, Exp INTEGER);
+INSERT INTO Player_Operate VALUES (0, 1, 1), (1, 2, 2), (5, 2, 2), (7, 2, 2), (11, 5, 5), (16, 10, 0), (18, 10, 0);
+INSERT INTO Text VALUES (201385, 'Not enough stamina.');
+-- PlayerAbilityModule (AbilityData): each ability's tree, group and place in it, its point
+-- limit, icon, name and description (Text ids) and its feature modifiers (split on ';').
+CREATE TABLE Player_Ability (Branch INTEGER, Class INTEGER, Number INTEGER, Upper_Limit INTEGER, Icon TEXT,
+    Name INTEGER, Description INTEGER, Para_List TEXT);
+INSERT INTO Player_Ability VALUES (0, 0, 0, 5, 'Ability/Hp', 901001, 901002, 'HpMax_(+)10'),
+    (0, 0, 1, 5, 'Ability/Attack', 901003, 901004, 'Attack_(+)2'),
+    (0, 1, 0, 1, 'Ability/Vp', 901005, 901006, 'VpMax_(+)20');
+INSERT INTO Text VALUES (901001, 'Sturdy'), (901002, 'More health.'), (901003, 'Strong'), (901004, 'Harder hits.'),
+    (901005, 'Tireless'), (901006, 'More stamina.');
+-- HomeUpgradeMgr: by the house's level, the point (a PMPoint's name) where the player wakes up
+-- and the one a spouse goes back to.
+CREATE TABLE Home_Upgrade (Level INTEGER, WakeUp_Point TEXT, Npc_Point TEXT);
+INSERT INTO Home_Upgrade VALUES (0, 'PlayerWakeUp0', 'SpouseHome0'), (1, 'PlayerWakeUp1', 'SpouseHome1');
+-- PMInfoMgr: the scenes' named points, position and facing (Euler angles) as "x,y,z".
+CREATE TABLE PM_Point (Name TEXT, Scene TEXT, Pos TEXT, Rot TEXT);
+INSERT INTO PM_Point VALUES ('PlayerWakeUp0', 'PlayerHome', '2,0,3', '0,180,0'),
+    ('PlayerWakeUp1', 'PlayerHome', '4,0,3', '0,180,0'), ('SpouseHome0', 'PlayerHome', '1,0,1', '0,0,0'),
+    ('SpouseHome1', 'PlayerHome', '3,0,1', '0,0,0');
+-- ItemEquipmentCmpt.CreateAttrModifier: what an equipment adds to its wearer's attributes,
+-- "AttrType_value" entries split on ','.
+CREATE TABLE Item_Equipment (item_id INTEGER, attrs TEXT);
+INSERT INTO Item_Equipment VALUES (1004001, 'Attack_5'), (1007001, 'Attack_3');
+-- ItemCommon.InteractFilterTags: the tags (',' list) of the interaction targets an item is used
+-- on while held; none for the items above.
+ALTER TABLE Item ADD COLUMN interact_tags TEXT DEFAULT '';

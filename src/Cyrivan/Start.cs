@@ -17,9 +17,11 @@ using Cyrivan.IndicatorNs;
 using Cyrivan.MailNs;
 using Cyrivan.MapNs;
 using Cyrivan.NminiGamesNs;
+using Cyrivan.NotebookSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.PKSystemNs;
 using Cyrivan.PortalNs;
+using Cyrivan.ScenarioInfo;
 using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
 using Cyrivan.VoiceNs;
@@ -64,6 +66,7 @@ namespace Cyrivan
                 new FarmModule(),
                 new HomeModule(),
                 new HomeUpgradeMgr(),
+                new PMInfoMgr(),
                 new WallModule(),
                 new PlaceItemDataMgr(),
                 new ItemBoxModule(),
@@ -89,6 +92,7 @@ namespace Cyrivan
                 new CaiQuanMiniGameModule(),
                 new NpcRelationModule(),
                 new UIGuideModule(),
+                new NotebookManager(),
             });
             ModuleMgr.Instance.Load();
             ModuleMgr.Instance.Init();
