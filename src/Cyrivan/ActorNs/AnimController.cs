@@ -16,6 +16,10 @@ namespace Cyrivan.ActorNs
         private const int TypeBool = 4;
         private const int TypeTrigger = 9;
 
+        // A trigger's value: set until the animator takes it, or reset.
+        private static readonly object TriggerSet = new object();
+        private static readonly object TriggerReset = new object();
+
         private Animator animator;
         private Dictionary<string, object> parameters = new Dictionary<string, object>();
         private string curState = string.Empty;
@@ -196,8 +200,5 @@ namespace Cyrivan.ActorNs
             parameters.Clear();
             curState = string.Empty;
         }
-
-        private static readonly object TriggerSet = new object();
-        private static readonly object TriggerReset = new object();
     }
 }
