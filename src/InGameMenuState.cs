@@ -4,6 +4,7 @@ using Cyrivan.UISystemNs;
 using Cyrivan.UISystemNs.MainMenu;
 using Cyrivan.AudioNs;
 using Cyrivan.ModuleNs;
+using Cyrivan;
 
 public class InGameMenuState: StateComponent
 {

@@ -15,6 +15,14 @@ namespace Cyrivan
         private int[] filterTags;
         private bool enable = true;
 
+        /// <summary>
+        /// The target the interact button acts on now; null when none.
+        /// </summary>
+        public IInteractBtn Current
+        {
+            get { return current; }
+        }
+
         public bool Enable
         {
             get { return enable; }

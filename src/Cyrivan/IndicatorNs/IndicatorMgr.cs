@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cyrivan.ModuleNs;
+using UnityEngine;
 
 namespace Cyrivan.IndicatorNs
 {
@@ -49,6 +50,35 @@ namespace Cyrivan.IndicatorNs
             {
                 Raise(false, indicator);
             }
+        }
+
+        /// <summary>
+        /// Where the key hints of the target the interact button acts on show (zero when none).
+        /// </summary>
+        public Vector3 tooltipPos
+        {
+            get
+            {
+                IInteractBtn target = Module<InteractBtnMgr>.Self.Current;
+                return target != null ? target.GetTooltipPos() : Vector3.zero;
+            }
+        }
+
+        public int GetTooltipCount()
+        {
+            return Tooltips().Length;
+        }
+
+        public TooltipItem GetTooltip(int index)
+        {
+            return Tooltips()[index];
+        }
+
+        private TooltipItem[] Tooltips()
+        {
+            IInteractBtn target = Module<InteractBtnMgr>.Self.Current;
+            TooltipItem[] items = target != null ? target.GetTooltipItems() : null;
+            return items ?? new TooltipItem[0];
         }
 
         private void Raise(bool isAdd, IIndicator indicator)
