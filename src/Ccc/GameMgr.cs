@@ -8,9 +8,9 @@ using Cyrivan.ScenarioNs;
 namespace Ccc
 {
     /// <summary>
-    /// The game session: a new game puts every module in its new-game state and enters play in
-    /// the main scene; leaving play ends the session's modules and goes back to the start scene.
-    /// The archive keeps one character, which a new game replaces.
+    /// The game session: a new game puts every module in its new-game state, makes the player's
+    /// actor and enters play in the main scene; leaving play ends the session's modules and goes
+    /// back to the start scene. The archive keeps one character, which a new game replaces.
     /// </summary>
     public class GameMgr : Module<GameMgr>
     {
@@ -35,9 +35,21 @@ namespace Ccc
             return all;
         }
 
-        public void NewGameEnterGaming()
+        // The player's actor id (a save gives its own).
+        const int PlayerActorId = 1;
+
+        /// <summary>
+        /// Every module in its new-game state, and the player's actor made for the new game.
+        /// </summary>
+        public void NewGame()
         {
             ModuleMgr.Instance.Init();
+            Module<Player>.Self.CreatePlayer(PlayerActorId);
+        }
+
+        public void NewGameEnterGaming()
+        {
+            NewGame();
             Module<ScenarioModule>.Self.LoadScenario(Scenes.Main);
         }
 

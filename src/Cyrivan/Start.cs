@@ -27,6 +27,24 @@ using Cyrivan.ScenarioNs;
 using Cyrivan.SpawnNs;
 using Cyrivan.VoiceNs;
 using Cyrivan.StoreNs;
+using Cyrivan.ActorNs;
+using Cyrivan.AudioNs;
+using Cyrivan.CompoundSystem;
+using Cyrivan.Conversations;
+using Cyrivan.CreationFactory;
+using Cyrivan.EG;
+using Cyrivan.FavorSystemNs;
+using Cyrivan.HoldNs;
+using Cyrivan.ItemDropNs;
+using Cyrivan.MG;
+using Cyrivan.MiniGameNs;
+using Cyrivan.Missions;
+using Cyrivan.Newsstand;
+using Cyrivan.NpcInstanceNs;
+using Cyrivan.NpcRepositoryNs;
+using Cyrivan.PlayerAbilityNs;
+using Cyrivan.PlayerOperateNs;
+using Cyrivan.WeatherNs;
 using RensaTia;
 using UnityEngine;
 
@@ -34,7 +52,8 @@ namespace Cyrivan
 {
     /// <summary>
     /// The object of the first scene that sets the game going: the singleton runner, the local
-    /// database, then every module registered (require check and order), loaded and inited.
+    /// database, then every module registered (require check and order), loaded and set up for a
+    /// new game (the player's actor made).
     /// </summary>
     public class Start : MonoBehaviour
     {
@@ -95,9 +114,43 @@ namespace Cyrivan
                 new NpcRelationModule(),
                 new UIGuideModule(),
                 new NotebookManager(),
+                new ActorMgr(),
+                new DTiggerModule(),
+                new AudioModule(),
+                new SleepModule(),
+                new WeatherModule(),
+                new NpcRepository(),
+                new NpcInstanceModule(),
+                new MGMgr(),
+                new EGMgr(),
+                new Cyrivan.EngagementsNs.GameNs.EngagementGameManager(),
+                new FavorManager(),
+                new FavorInfluenceManager(),
+                new ConversationManager(),
+                new MissionManager(),
+                new MissionProcessManager(),
+                new OrderMissionManager(),
+                new FollowNpcManager(),
+                new BlueprintResearchManager(),
+                new SceneItemManager(),
+                new CreationFactoryManager(),
+                new CompoundManager(),
+                new ItemDropManager(),
+                new HoldMgr(),
+                new PasswordDoorMgr(),
+                new NewsstandMgr(),
+                new TrialRandomDungeonManager(),
+                new PKSystem(),
+                new SlotMachineCenter(),
+                new Ccc.Story(),
+                new Ccc.PlotModule(),
+                new Player(),
+                new PlayerOperateModule(),
+                new PlayerAbilityModule(),
+                new PlayerInputCreator(),
             });
             ModuleMgr.Instance.Load();
-            ModuleMgr.Instance.Init();
+            Module<Ccc.GameMgr>.Self.NewGame();
         }
     }
 }

@@ -43,6 +43,8 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 InputSolutionModule input = InputSolutionModule.Self;
+                // The start pushed playing (PlayerInputCreator); this test builds its own stack.
+                input.Pop();
                 Counting gaming = new Counting();
                 Counting ui = new Counting();
                 input.Set(SolutionType.Gaming, gaming);

@@ -123,7 +123,7 @@ namespace Game.Tests
                 SetField(ctr, "mainSceneFx", new[] { fx });
                 EngineLoop.Tick(0.02f);
 
-                ScenarioModule.Self.LoadScenario("Dungeon");
+                ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Assert.False(fx.activeSelf);

@@ -138,6 +138,14 @@ namespace Game.Tests
                 EngineLoop.Tick(1f);
                 Assert.Equal(1, sleeps);
                 Assert.Equal(2, hours);
+
+                // The player sleeps it off at home and wakes in the morning.
+                for (int i = 0; i < 10; i++)
+                {
+                    EngineLoop.Tick(1f);
+                }
+                Assert.False(Cyrivan.GameFlagNs.GameFlag.Instance.HasFlag(Cyrivan.GameFlagNs.Flag.CutScene));
+                Assert.Equal(Scenes.Playerhome, Cyrivan.ScenarioNs.ScenarioModule.Self.CurrentScenarioName);
             }
         }
     }

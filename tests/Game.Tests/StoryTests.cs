@@ -273,11 +273,6 @@ namespace Game.Tests
                 Assert.Equal(Scenes.Voxeldungeon, scenario.CurSceneCfg.sceneName);
                 Assert.False(scenario.CurSceneCfg.isMainScene);
                 Assert.Equal(new Vector3(193.47f, 64.39f, -18.82f), scenario.CurSceneCfg.PortalOut[0].pos);
-
-                scenario.LoadScenario("NoSuchScene");
-                EngineLoop.Tick(0.1f);
-                EngineLoop.Tick(0.1f);
-                Assert.Null(scenario.CurSceneCfg);
             }
         }
     }

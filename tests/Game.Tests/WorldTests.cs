@@ -306,12 +306,12 @@ namespace Game.Tests
                 lod.SetPath(1, "Lod/HouseFar");
                 lod.SetDistance(1, 100);
                 lod.transform.position = new Vector3(50, 0, 0);
-                Module<HotAreaModule>.Self.SetHotPos(Vector3.zero);
+                Module<Player>.Self.GamePos = Vector3.zero;
                 EngineLoop.Tick(0.1f);
                 EngineLoop.Tick(0.1f);
                 Assert.Equal("HouseFar(Clone)", lod.transform.GetChild(0).name);
 
-                Module<HotAreaModule>.Self.SetHotPos(new Vector3(45, 0, 0));
+                Module<Player>.Self.GamePos = new Vector3(45, 0, 0);
                 for (int i = 0; i < 25; i++)
                 {
                     EngineLoop.Tick(0.1f);
@@ -319,7 +319,7 @@ namespace Game.Tests
                 Assert.Equal(1, lod.transform.childCount);
                 Assert.Equal("HouseNear(Clone)", lod.transform.GetChild(0).name);
 
-                Module<HotAreaModule>.Self.SetHotPos(new Vector3(500, 0, 0));
+                Module<Player>.Self.GamePos = new Vector3(500, 0, 0);
                 for (int i = 0; i < 25; i++)
                 {
                     EngineLoop.Tick(0.1f);

@@ -34,7 +34,10 @@ namespace Cyrivan.ScenarioNs
 
         public event Action<Arg> EndLoadEventor;
 
-        public string CurrentScenarioName { get; private set; }
+        /// <summary>
+        /// The game begins in the start scene, the first one the engine loads.
+        /// </summary>
+        public string CurrentScenarioName { get; private set; } = Scenes.Start;
 
         public bool Loading { get; private set; }
 
