@@ -144,7 +144,8 @@ INSERT INTO Text VALUES (900004, 'The mayor');
 -- items
 -- ItemDataMgr (ItemCommon and ItemBaseConfData through DbReader): type, tags, gift_tags and skills
 -- are ',' lists; sell_price is "money_count"; flags are 0 or 1; mount is "resPath:boneName"
--- entries split on ';' (held model first); durability 0 never wears.
+-- entries split on ';' (held model first); durability 0 never wears; intend the FilterType the held
+-- item aims at (2 trees, 6 stones).
 CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT, stack INTEGER, tags TEXT,
     gift_tags TEXT, sell_price TEXT, buy_price INTEGER, can_sell INTEGER, can_discard INTEGER, recycle_tag INTEGER,
     is_gift INTEGER, gift_model TEXT, energy INTEGER, both_hands INTEGER, always_on_hand INTEGER, intend INTEGER,
@@ -153,9 +154,9 @@ CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT,
 INSERT INTO Item VALUES (1500000, 0, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
     1, '', 30, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
-    0, '', 0, 0, 0, 1, '', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+    0, '', 0, 0, 0, 2, '', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
-    0, '', 0, 0, 0, 2, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+    0, '', 0, 0, 0, 6, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
     0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 -- ItemDropManager (drop lists): items are "itemId_count_chance" entries split on ',', chance in

@@ -1,11 +1,19 @@
 using System.Collections.Generic;
+using System;
 using Cyrivan;
+using Cyrivan.ACT;
+using Cyrivan.ActorNs;
+using Cyrivan.AimSystemNs;
+using Cyrivan.ArchiveNs;
 using Cyrivan.AttrNs;
 using Cyrivan.HomeNs;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.MessageSystem;
+using Cyrivan.PlayerAbilityNs;
+using Cyrivan.PlayerOperateNs;
 using Cyrivan.ScenarioInfo;
+using Fenbemex;
 using InControl;
 using UnityEngine;
 using Xunit;
@@ -163,6 +171,172 @@ namespace Game.Tests
                 Assert.Null(HomeUpgradeMgr.Self.GetPlayerWakeUpPoint(5));
                 Assert.Null(PMInfoMgr.Self.GetInfo<PMPoint>(null));
                 Assert.Null(PMInfoMgr.Self.GetInfo<PMSphere>("PlayerWakeUp1"));
+            }
+        }
+        static void Hold(Key key, int frames)
+        {
+            InputManager.SetKey(key, true);
+            for (int i = 0; i < frames; i++)
+            {
+                EngineLoop.Tick(0.1f);
+            }
+            InputManager.SetKey(key, false);
+            EngineLoop.Tick(0.1f);
+        }
+
+        [Fact]
+        public void ANewGameMakesThePlayerWhoWalksJumpsAndRollsByTheKeys()
+        {
+            using (new StartedGame())
+            {
+                Player player = Player.Self;
+                Assert.NotNull(player.actor);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+
+                Hold(Key.W, 10);
+                Assert.InRange(player.GamePos.z, 5f, 10f);
+
+                InputManager.SetKey(Key.Space, true);
+                EngineLoop.Tick(0.1f);
+                InputManager.SetKey(Key.Space, false);
+                Assert.True(player.IsActionRunning(ACType.Jump));
+                for (int i = 0; i < 20; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+
+                // A roll costs 40 stamina, which comes back after 1.5 s of rest.
+                Tap(Key.LeftControl);
+                Assert.Equal(60f, player.actor.Vp);
+                for (int i = 0; i < 12; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(60f, player.actor.Vp);
+                for (int i = 0; i < 10; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.InRange(player.actor.Vp, 70f, 90f);
+            }
+        }
+
+        [Fact]
+        public void TheJetPackLiftsThePlayerWhileJumpIsHeld()
+        {
+            using (new StartedGame())
+            {
+                Player player = Player.Self;
+                player.ToggleJetPack();
+                Assert.True(player.IsEquipedJetPack);
+                Hold(Key.Space, 10);
+                Assert.True(player.GamePos.y > 1f);
+
+                player.ToggleJetPack();
+                EngineLoop.Tick(0.1f);
+                Assert.False(player.IsEquipedJetPack);
+            }
+        }
+
+        [Fact]
+        public void ABreakUpKeepsTheVillagerFromConfessionAndDatesForSevenDaysAndIsSaved()
+        {
+            using (new StartedGame())
+            {
+                Player player = Player.Self;
+                ActorMgr.Self.CreateActor(4000001, 4000001);
+                Action<int> answer = null;
+                MessageManager.Instance.Subscribe("ShowDialogChoice", o => answer = (Action<int>)o[2]);
+                player.BreakUp(4000001);
+                answer(0);
+                Assert.False(player.CanExpress(4000001));
+                Assert.False(player.CanEngagement(4000001));
+
+                player.ActorName = "Ann";
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                player.ActorName = "Bob";
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                Assert.Equal("Ann", Player.Self.ActorName);
+                Assert.False(Player.Self.CanEngagement(4000001));
+
+                TimeManager.Self.SetDateTime(TimeManager.Self.DateTime.AddDays(7.0), false, TimeManager.JumpingType.Test);
+                EngineLoop.Tick(0.1f);
+                Assert.True(Player.Self.CanExpress(4000001));
+            }
+        }
+
+        [Fact]
+        public void LevelsGainedGiveAbilityPoints()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.1f);
+                Player.Self.AddExp(150);
+                Assert.Equal(2, Player.Self.ActorLevel);
+                Assert.Equal(1, PlayerAbilityModule.Self.TotalPoint);
+                Player.Self.AddExp(300);
+                Assert.Equal(3, Player.Self.ActorLevel);
+                Assert.Equal(2, PlayerAbilityModule.Self.FreePoint);
+            }
+        }
+
+        [Fact]
+        public void LockOnTakesTheNearestEnemyInReachAndSwitchesToTheNext()
+        {
+            using (new StartedGame())
+            {
+                Actor near = Monster(50, 3f);
+                Actor next = Monster(51, 8f);
+                Monster(52, 30f);
+                Actor villager = ActorMgr.Self.CreateActor(53, 4000001);
+                villager.gamePos = new Vector3(1f, 0, 0);
+                EngineLoop.Tick(0.1f);
+
+                Player.Self.LockEnemy();
+                Assert.Same(near, Player.Self.LockedActor);
+                Player.Self.SwitchLockEnemy();
+                Assert.Same(next, Player.Self.LockedActor);
+                Player.Self.LockEnemy();
+                Assert.Null(Player.Self.LockedActor);
+            }
+        }
+
+        static Actor Monster(int id, float x)
+        {
+            Actor monster = ActorMgr.Self.CreateActor(id, 3000001);
+            monster.factionId = 2;
+            monster.gamePos = new Vector3(x, 0, 0);
+            return monster;
+        }
+
+        [Fact]
+        public void OperationsCostTheirStaminaUnlessCostsAreOff()
+        {
+            using (new StartedGame())
+            {
+                PlayerOperateModule operate = PlayerOperateModule.Self;
+                Assert.Equal(20, operate.MaxTimeOf(OperateType.Compound));
+                operate.ConsumeStamina(OperateType.Compound, 2);
+                Assert.Equal(90f, Player.Self.Stamina);
+                Assert.False(operate.HaveEnoughStamina(OperateType.PK, 10));
+                Assert.False(operate.ConsumeMoney(10));
+
+                operate.SetStaminaZeroValue();
+                Assert.Equal(int.MaxValue, operate.MaxTimeOf(OperateType.Compound));
+                operate.ResetStaminaToDefaultValue();
+                Assert.Equal(5f, operate.GetStaminaValue(OperateType.Compound));
+            }
+        }
+
+        [Fact]
+        public void HoldingAToolAimsAtItsKindOfTarget()
+        {
+            using (new StartedGame())
+            {
+                Player.Self.bag.AddItem(ItemObject.CreateItem(1004001), false);
+                ItemBar bar = Player.Self.bag.itemBar;
+                Player.Self.SetItembarIndex(Array.FindIndex(bar.itemBarItems, item => item != null));
+                Assert.Equal((int)AimDeviceEnum.Tree, AimSystem.Self.CurrentAimDeviceId);
             }
         }
     }
