@@ -1,7 +1,8 @@
 using System.Collections.Generic;
+using Cyrivan.ActorNs;
 using UnityEngine;
 
-namespace Cyrivan.ActorNs
+namespace Cyrivan
 {
     /// <summary>
     /// Moves an actor's character controller. Gravity holds unless an effector (a jet pack, a
