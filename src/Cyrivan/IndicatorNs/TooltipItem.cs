@@ -19,6 +19,14 @@ namespace Cyrivan.IndicatorNs
         /// </summary>
         public string PcKeyName { get; private set; }
 
+        /// <summary>
+        /// The binding's own name of the key (the input debug panel lists it).
+        /// </summary>
+        public string internalPcKeyName
+        {
+            get { return PcKeyName; }
+        }
+
         public void SetPcKey(string buttonName)
         {
             PcKeyName = buttonName;
