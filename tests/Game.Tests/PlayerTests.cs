@@ -339,5 +339,31 @@ namespace Game.Tests
                 Assert.Equal((int)AimDeviceEnum.Tree, AimSystem.Self.CurrentAimDeviceId);
             }
         }
+        [Fact]
+        public void TheFirstClickEntersBattleTheNextAttacksAndBattleEndsAfterAQuietSpell()
+        {
+            using (new StartedGame())
+            {
+                Player player = Player.Self;
+                EngineLoop.Tick(0.1f);
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                EngineLoop.Tick(0.1f);
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                EngineLoop.Tick(0.1f);
+                Assert.True(player.actor.InBattle);
+                Assert.False(player.IsActionRunning(ACType.Attack));
+
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                EngineLoop.Tick(0.1f);
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                Assert.True(player.IsActionRunning(ACType.Attack));
+                for (int i = 0; i < 60; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.False(player.AttackState.InAttack);
+                Assert.False(player.actor.InBattle);
+            }
+        }
     }
 }
