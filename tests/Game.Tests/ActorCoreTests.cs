@@ -1,5 +1,6 @@
 using System.Linq;
 using Cyrivan;
+using Cyrivan.ACT;
 using Cyrivan.AppearNs;
 using Cyrivan.ArchiveNs;
 using Cyrivan.ScenarioNs;
@@ -134,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ASavedActorComesBackWithItsPlaceAndHpAndAFreeOneDoesNot()
+        public void ASavedVillagerComesBackWithItsPlaceHpAndCommandsAndAFreeActorStays()
         {
             using (new StartedGame())
             {
@@ -144,6 +145,7 @@ namespace Game.Tests
                 EngineLoop.Tick(0.02f);
                 npc.gamePos = new Vector3(1f, 2f, 3f);
                 npc.HpChange(null, new HpChange { value = -40f });
+                npc.DoCommand(ACType.Transfer, ACTransferPara.Construct("PlayerHome", Vector3.one, Vector3.zero));
                 Singleton<Archive>.Instance.SaveCurPlayer();
 
                 npc.HpChange(null, new HpChange { value = -10f });
@@ -154,6 +156,9 @@ namespace Game.Tests
                 Assert.Equal(60f, loaded.hp);
                 Assert.Equal(new Vector3(1f, 2.2f, 3f), loaded.gamePos);
                 Assert.Equal(Scenes.Main, loaded.SceneName);
+                ActionPara command = loaded.GetCommand();
+                Assert.Equal(ACType.Transfer, command.type);
+                Assert.Equal("PlayerHome", ((ACTransferPara)command.para).sceneName);
                 Assert.Same(passing, ActorMgr.Self.Get(600));
             }
         }
