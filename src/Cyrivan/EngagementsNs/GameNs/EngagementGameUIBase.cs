@@ -8,5 +8,7 @@ namespace Cyrivan.EngagementsNs.GameNs
 	public abstract class EngagementGameUIBase : MonoBehaviour
 	{
 		public abstract void StartGame(EngagementGameRunner runner);
+
+		public abstract void TryEndGameUI();
 	}
 }
