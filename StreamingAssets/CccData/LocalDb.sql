@@ -609,3 +609,8 @@ INSERT INTO Item_Equipment VALUES (1004001, 'Attack_5'), (1007001, 'Attack_3');
 -- ItemCommon.InteractFilterTags: the tags (',' list) of the interaction targets an item is used
 -- on while held; none for the items above.
 ALTER TABLE Item ADD COLUMN interact_tags TEXT DEFAULT '';
+-- console
+-- OtherConfig: the one row of loose numbers: days a cut tree stays a stump before it may grow
+-- back, the seesaw jump's time scale, and the gold a newspaper ad costs.
+CREATE TABLE Other_Config (TreeFreshDate INTEGER, JumpTimeScale REAL, AdvertisementCostGold INTEGER);
+INSERT INTO Other_Config VALUES (3, 1, 500);

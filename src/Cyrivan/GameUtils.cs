@@ -772,7 +772,7 @@ namespace Cyrivan
         }
 		
 		//残骸生成
-        public static void RemoveAnimAndPartical(ItemDrop[] objs, bool keepAnim, bool KeepPartical)
+        public static void RemoveAnimAndPartical(ItemDrop[] objs, bool keepAnim = false, bool KeepPartical = false)
         {
             List<GameObject> gameObjects = new List<GameObject>();
             foreach (var item in objs)

@@ -119,6 +119,7 @@ namespace Cyrivan
                 new AudioModule(),
                 new SleepModule(),
                 new WeatherModule(),
+                new Cyrivan.TreeNs.TreesManager(),
                 new NpcRepository(),
                 new NpcInstanceModule(),
                 new MGMgr(),
@@ -131,6 +132,7 @@ namespace Cyrivan
                 new MissionProcessManager(),
                 new OrderMissionManager(),
                 new FollowNpcManager(),
+                new AreaTriggerManager(),
                 new BlueprintResearchManager(),
                 new SceneItemManager(),
                 new CreationFactoryManager(),
@@ -140,6 +142,9 @@ namespace Cyrivan
                 new PasswordDoorMgr(),
                 new NewsstandMgr(),
                 new TrialRandomDungeonManager(),
+                new DynamicItemMgr(),
+                new VoxelDungeonManager(),
+                new DynamicRoomSceneManager(),
                 new PKSystem(),
                 new SlotMachineCenter(),
                 new Ccc.Story(),
@@ -148,6 +153,7 @@ namespace Cyrivan
                 new PlayerOperateModule(),
                 new PlayerAbilityModule(),
                 new PlayerInputCreator(),
+                new GuideTipsManager(),
             });
             ModuleMgr.Instance.Load();
             Module<Ccc.GameMgr>.Self.NewGame();

@@ -81,6 +81,16 @@ namespace Cyrivan.DungeonModuleNs
             return new List<DynamicRoomScenePortalEnter>(data.portalEnterList);
         }
 
+        /// <summary>
+        /// What is kept of the scene; null for a scene never left.
+        /// </summary>
+        public VoxelDungeonData GetVoxelDungeonData(string sceneName)
+        {
+            VoxelDungeonData data;
+            dataDic.TryGetValue(sceneName, out data);
+            return data;
+        }
+
         private VoxelDungeonData GetOrCreate(string sceneName)
         {
             VoxelDungeonData data;

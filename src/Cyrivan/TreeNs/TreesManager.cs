@@ -109,8 +109,8 @@ namespace Cyrivan.TreeNs
 		protected override void Serialize(System.IO.BinaryWriter w)
 		{
 			//写树木树木数量占4字节
-			w.Write(originTrees.Length);
-			for (int i = 0; i < originTrees.Length;i++ )
+			w.Write(originTrees == null ? 0 : originTrees.Length);
+			for (int i = 0; originTrees != null && i < originTrees.Length;i++ )
 			{
 				MyTreeInstance myTree = originTrees[i];
 
