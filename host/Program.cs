@@ -36,15 +36,14 @@ static class Program
         reader.IsBackground = true;
         reader.Start();
 
+        // Typed lines reach the console during a frame's Update, as the in-game console's input does
+        // (so what a command adds starts on the next frame, and what it destroys is gone by then).
+        new GameObject("Console").AddComponent<ConsoleInput>().lines = lines;
+
         Stopwatch clock = Stopwatch.StartNew();
         long frame = 0;
         do
         {
-            string line;
-            while (lines.TryTake(out line))
-            {
-                Command(line);
-            }
             EngineLoop.Tick(FrameTime);
             frame++;
             int wait = (int)(frame * FrameTime * 1000 - clock.ElapsedMilliseconds);
@@ -54,12 +53,6 @@ static class Program
             }
         }
         while (!lines.IsCompleted && !EngineLoop.QuitRequested);
-    }
-
-    static void Command(string line)
-    {
-        // The game's debug console: Commonder.Cmd, which CCC_Cmd registers its commands with.
-        Commonder.Cmd.Self.Execute(line);
     }
 
     // The repository root: the first folder up from here that holds Game.csproj.
