@@ -609,3 +609,8 @@ INSERT INTO Item_Equipment VALUES (1004001, 'Attack_5'), (1007001, 'Attack_3');
 -- ItemCommon.InteractFilterTags: the tags (',' list) of the interaction targets an item is used
 -- on while held; none for the items above.
 ALTER TABLE Item ADD COLUMN interact_tags TEXT DEFAULT '';
+-- uistate
+-- GreenBarModule.HasDirtyWord (the character creator's name check): the words a name may not
+-- hold, matched whatever their case.
+CREATE TABLE GreenBar (word TEXT);
+INSERT INTO GreenBar VALUES ('damn'), ('idiot');

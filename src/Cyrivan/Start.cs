@@ -98,6 +98,7 @@ namespace Cyrivan
                 new PK_MultiConfCreator(),
                 new PK_DialogConfCreator(),
                 new MailManager(),
+                new Cyrivan.GreenBarNs.GreenBarModule(),
                 new GuildRankingManager(),
                 new MapModule(),
                 new DungeonConfCreator(),

@@ -21,7 +21,7 @@ namespace GameConfigNs
         public string MapSprite;
         public Vector2 MapCenter;
         public float radius;
-        public float MiniSizeMulti = 1f;
+        public int MiniSizeMulti = 1;
         public bool Manual;
         public Vector3 posInWorldMap;
 

@@ -30,6 +30,10 @@ namespace Cyrivan.MapNs
 		BranchTalk = 3,
 		BranchGetable = 4,
 		BranchAccomplish = 5,
+		/// <summary>
+		/// The first icon past the mission ones (trunk and branch), the same value as MISSIONGUIDE.
+		/// </summary>
+		BRANHPOINT = 6,
 		MISSIONGUIDE = 6,
 		MONSTER = 7,
 		NPC = 8,

@@ -48,6 +48,14 @@ namespace Cyrivan.UISystemNs
         }
 
         /// <summary>
+        /// Destroys every object under go (at the end of the frame), keeping go.
+        /// </summary>
+        public static void ClearChildren(GameObject go)
+        {
+            GameUtils.ClearChildren(go);
+        }
+
+        /// <summary>
         /// A world position as a local position on the canvas (origin at its centre), moved by
         /// offset; seen from the main camera.
         /// </summary>
