@@ -61,6 +61,8 @@ namespace Cyrivan
         {
             SingletonRunner.Launch();
             gameObject.AddComponent<LoadLocalDb>();
+            // The debug console, on the first scene's object as the scene holds it.
+            gameObject.AddComponent<CCC_Cmd>();
             // The scene's Root/PlayerInput, where the input modules put InControl and the player's input.
             new GameObject("PlayerInput").transform.SetParent(new GameObject("Root").transform);
             ModuleMgr.Instance.Register(new IModule[]
