@@ -181,3 +181,181 @@ namespace Game.Tests
         }
     }
 }
+
+namespace Game.Tests
+{
+    using System.Xml;
+    using Cyrivan.ClashNs;
+    using Cyrivan.DungeonModuleNs;
+    using Cyrivan.GearSystem;
+    using Cyrivan.Missions;
+    using Cyrivan.SkillNs;
+    using Cyrivan.Spawn;
+    using MiraFen;
+
+    // The last world files as the game joins them: the stone groups and buckets of the dungeons,
+    // the laser gear, the pick-up guide tip and the areas the story scripts wait for.
+    public class ConsoleAreaWorldTests
+    {
+        static void Hit(DynamicItemTarget target, float value, bool beatsDefence)
+        {
+            ((ISkillReceivable)target).ApplyHpChange(null, new HpChange { value = value, atkGreaterThanDfc = beatsDefence }, null);
+        }
+
+        [Fact]
+        public void AStoneGroupIsBuiltFromItsLayoutKeepsItsStonesHpAndReportsWhenEmpty()
+        {
+            using (new StartedGame())
+            {
+                GameObject go = new GameObject("Stones");
+                DStoneItemCtr stones = go.AddComponent<DStoneItemCtr>();
+                int group = stones.AddGroup();
+                int emptied = -1;
+                stones.OnGroupDestroy += id => emptied = id;
+                Assert.Equal(2, go.transform.childCount);
+                Assert.Equal("Stone", go.transform.GetChild(0).tag);
+                Assert.Equal(new Vector3(2f, 0f, 0f), go.transform.GetChild(1).localPosition);
+                EngineLoop.Tick(0.02f);
+
+                DStoneItemTarget first = go.transform.GetChild(0).GetComponent<DStoneItemTarget>();
+                Hit(first, -60f, false);
+                Assert.Equal(-999f, Module<DynamicItemMgr>.Self.GetItemHp(group, 1));
+                Hit(first, -60f, true);
+                Assert.Equal(40f, Module<DynamicItemMgr>.Self.GetItemHp(group, 1));
+                Hit(first, -60f, true);
+                Assert.Equal(0f, Module<DynamicItemMgr>.Self.GetItemHp(group, 1));
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(1, go.transform.childCount);
+                Assert.Equal(-1, emptied);
+
+                Assert.True(stones.LoadGroup(group));
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(1, go.transform.childCount);
+                DStoneItemTarget second = go.transform.GetChild(0).GetComponent<DStoneItemTarget>();
+                Assert.Equal(2, second.ItemId);
+                Hit(second, -101f, true);
+                Assert.Equal(group, emptied);
+                Assert.False(stones.LoadGroup(group + 1));
+            }
+        }
+
+        [Fact]
+        public void BreakingABucketAddsItsBonusTimeToTheTrialFloor()
+        {
+            using (new StartedGame())
+            {
+                TRD_Rule_KillAllMonsterInTime rule = new TRD_Rule_KillAllMonsterInTime();
+                rule.InitRule(1);
+                Module<TrialRandomDungeonManager>.Self.rule = rule;
+                GameObject go = new GameObject("Bucket");
+                go.AddComponent<BoxCollider>();
+                go.AddComponent<MeshRenderer>();
+                BucketItemTarget bucket = go.AddComponent<BucketItemTarget>();
+                go.AddComponent<BonusTimeItem>().bonusTime = 15f;
+                bucket.SetData(Module<PlaceItemDataMgr>.Self.GetItemDataByName("Stone01", 1), 1f, 1f, "Interactive/Stone/Boom01");
+                EngineLoop.Tick(0.02f);
+
+                float left = rule.LeftTime;
+                Hit(bucket, -50f, true);
+                Assert.Equal(left, rule.LeftTime);
+                Hit(bucket, -51f, true);
+                Assert.Equal(left + 15f, rule.LeftTime);
+                EngineLoop.Tick(0.02f);
+                Assert.True(go == null);
+            }
+        }
+
+        [Fact]
+        public void TheLaserShowsOneRayAtATimeWithAGapBetween()
+        {
+            GameObject go = new GameObject("Laser");
+            RayChecking laser = go.AddComponent<RayChecking>();
+            laser._target = new[] { new GameObject("A").transform, new GameObject("B").transform };
+            try
+            {
+                EngineLoop.Tick(0.02f);
+                Transform a = go.transform.Find("Ray_1");
+                Transform b = go.transform.Find("Ray_2");
+                Assert.True(a.gameObject.activeSelf);
+                Assert.False(b.gameObject.activeSelf);
+                Assert.NotNull(a.GetComponent<CccGl.Line>());
+
+                for (int i = 0; i < 5; i++)
+                {
+                    EngineLoop.Tick(0.5f);
+                }
+                Assert.False(a.gameObject.activeSelf);
+                Assert.False(b.gameObject.activeSelf);
+                for (int i = 0; i < 5; i++)
+                {
+                    EngineLoop.Tick(0.5f);
+                }
+                Assert.False(a.gameObject.activeSelf);
+                Assert.True(b.gameObject.activeSelf);
+            }
+            finally
+            {
+                Object.Destroy(go);
+                EngineLoop.Tick(0f);
+            }
+        }
+
+        [Fact]
+        public void ThePickUpTipGoesOnceAPlantIsPicked()
+        {
+            using (new StartedGame())
+            {
+                GuideTipsManager tips = Module<GuideTipsManager>.Self;
+                tips.ShowGuidTip(GuideTipsType.PickItem, 7, GuideTipsCategory.BasicOperation);
+                EngineLoop.Tick(0.02f);
+                Assert.Empty(tips.GetAllTips());
+
+                GameObject herb = new GameObject("Herb");
+                herb.AddComponent<PlantInteraction>().AddDrop(1500000, null);
+                herb.GetComponent<PlayerTarget>().DoObjectAction();
+                EngineLoop.Tick(0.02f);
+                GuideTip done = Assert.Single(tips.GetAllTips());
+                Assert.Equal(GuideTipsType.PickItem, done.TipType);
+            }
+        }
+
+        [Fact]
+        public void AScriptWaitingForAnAreaHearsTheActorsThatWalkIntoIt()
+        {
+            using (new StartedGame())
+            {
+                Dictionary<int, string> scripts = new Dictionary<int, string>
+                {
+                    { 1, @"<Script><Trigger name='area' repeat='true'>
+                             <Event><AreaTrigger_Interact npcId='-1' id='7' enter='0'/></Event>
+                             <Action><SetVar name='entered' scope='Global' set='+' value='1'/></Action>
+                           </Trigger></Script>" },
+                };
+                PsScriptMgr mgr = PsScriptMgr.Create(new ScriptsHere(scripts));
+                try
+                {
+                    mgr.Vars["entered"] = new Variable(0);
+                    mgr.AddToLoadList(1);
+                    mgr.Tick();
+                    GameObject go = new GameObject("Area");
+                    InteractArea area = go.AddComponent<InteractArea>();
+                    area.id = 7;
+                    Collider player = Module<Player>.Self.actor.GetComponent<Collider>();
+
+                    area.OnTriggerEnter(player);
+                    mgr.Tick();
+                    area.OnTriggerExit(player);
+                    mgr.Tick();
+                    area.id = 8;
+                    area.OnTriggerEnter(player);
+                    mgr.Tick();
+                    Assert.Equal(1, (int)mgr.Vars["entered"].Value);
+                }
+                finally
+                {
+                    mgr._EventProxyMgr.UnsubscribeAll();
+                }
+            }
+        }
+    }
+}

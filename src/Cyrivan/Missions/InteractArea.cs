@@ -12,12 +12,12 @@ namespace Cyrivan.Missions
     {
         public int id;
 
-        void OnTriggerEnter(Collider other)
+        public void OnTriggerEnter(Collider other)
         {
             Report(other, InteractType.Enter);
         }
 
-        void OnTriggerExit(Collider other)
+        public void OnTriggerExit(Collider other)
         {
             Report(other, InteractType.Exit);
         }
