@@ -4,6 +4,7 @@ using Commonder;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
+using Cyrivan.DungeonModuleNs;
 using Cyrivan.FavorSystemNs;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.ItemSystem;
@@ -15,6 +16,7 @@ using Cyrivan.TreeNs;
 using MiniGame.DrawLine;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -149,6 +151,36 @@ namespace Game.Tests
                 Assert.True(Module<MiniGameMgr>.Self.cheatFlag);
                 Assert.True(Cmd.Self.Execute("CheatFishing 2"));
                 Assert.False(Module<MiniGameMgr>.Self.cheatFlag);
+            }
+        }
+
+        [Fact]
+        public void ADugVoxelDungeonIsKeptWhenLeftAndSavedUntilTheConsoleResetsIt()
+        {
+            using (Start())
+            {
+                VoxelTerrainManager terrain = new GameObject("Terrain").AddComponent<VoxelTerrainManager>();
+                ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                VoxelTerrainUtils.WriteVoxel(1, 2, 3, 5);
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                VoxelDungeonManager dungeons = Module<VoxelDungeonManager>.Self;
+                Assert.True(dungeons.HasVoxelDungeonData(Scenes.Voxeldungeon));
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+
+                VoxelTerrainUtils.Clear();
+                ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(5, VoxelTerrainUtils.ReadVoxel(1, 2, 3).Type);
+
+                Assert.True(Cmd.Self.Execute("ResetDynamicRoomScene VoxelDungeon"));
+                Assert.False(dungeons.HasVoxelDungeonData(Scenes.Voxeldungeon));
+                Object.Destroy(terrain.gameObject);
             }
         }
 
