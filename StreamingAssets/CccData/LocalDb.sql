@@ -609,3 +609,10 @@ INSERT INTO Item_Equipment VALUES (1004001, 'Attack_5'), (1007001, 'Attack_3');
 -- ItemCommon.InteractFilterTags: the tags (',' list) of the interaction targets an item is used
 -- on while held; none for the items above.
 ALTER TABLE Item ADD COLUMN interact_tags TEXT DEFAULT '';
+
+-- uiscreens
+-- ItemCommon.Level (PackageManager.CheckLevel): the player's level an item asks before it is used
+-- or worn; 0 none.
+ALTER TABLE Item ADD COLUMN level INTEGER DEFAULT 0;
+-- PackageManager's refusals: {0} the level asked.
+INSERT INTO Text VALUES (100161, 'You need level {0} for this.'), (100162, 'This is not made for you.');

@@ -23,6 +23,11 @@ namespace Cyrivan
             return GameUtils.AddToChild(parent, child, resetPos, resetRot);
         }
 
+        public static void ClearChildren(this GameObject go)
+        {
+            GameUtils.ClearChildren(go);
+        }
+
         public static void ClearMono(this GameObject obj, List<string> exclude)
         {
             GameUtils.ClearMono(obj, exclude);

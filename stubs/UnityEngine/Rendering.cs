@@ -384,6 +384,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
+        public int sortingOrder;
         public Material[] sharedMaterials = new Material[0];
 
         public virtual Bounds bounds

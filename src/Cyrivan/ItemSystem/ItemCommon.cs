@@ -65,6 +65,12 @@ namespace Cyrivan.ItemSystem
         [DbReader.DbField("equip_type", ',')]
         int equipType;
 
+        /// <summary>
+        /// The player's level needed to use or wear the item (0 none).
+        /// </summary>
+        [DbReader.DbField("level", ',')]
+        public int Level;
+
         [DbReader.DbField("durability", ',')]
         public float durability;
 

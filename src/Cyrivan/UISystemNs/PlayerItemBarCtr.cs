@@ -21,12 +21,20 @@ namespace Cyrivan.UISystemNs
         public event Action<int> OnRightClick;
         public event Action onUnequip;
 
+        /// <summary>
+        /// The place last selected, -1 when none is.
+        /// </summary>
+        [NonSerialized]
+        public int curSelectBg = -1;
+
+        Action<PlayerItemBarSlot, ItemObject> extraIconSet;
+
         void Awake()
         {
             for (int i = 0; i < slots.Length; i++)
             {
                 slots[i].index = i;
-                slots[i].onSelectBg += o => Raise(OnSelectIcon, o);
+                slots[i].onSelectBg += o => { curSelectBg = o; Raise(OnSelectIcon, o); };
                 slots[i].onClick += o => Raise(OnLeftClick, o);
                 slots[i].onRightClick += o => Raise(OnRightClick, o);
             }
@@ -50,7 +58,38 @@ namespace Cyrivan.UISystemNs
                 slots[i].Enable();
                 slots[i].SetImage(UIUtils.GetSpriteByPath(items[i].ItemBase.IconPath));
                 slots[i].num.text = items[i].Number > 1 ? items[i].Number.ToString() : string.Empty;
+                if (extraIconSet != null)
+                {
+                    extraIconSet(slots[i], items[i]);
+                }
             }
+        }
+
+        /// <summary>
+        /// A screen's own look for the slots that hold an item, applied on every refresh.
+        /// </summary>
+        public void SetExtraIconSet(Action<PlayerItemBarSlot, ItemObject> set)
+        {
+            extraIconSet = set;
+        }
+
+        /// <summary>
+        /// The middle button on a place sends its item back into the bag.
+        /// </summary>
+        public void MiddleClick(int index)
+        {
+            if (index >= 0 && index < slots.Length)
+            {
+                Unequip(index);
+            }
+        }
+
+        /// <summary>
+        /// Hides the item of the place (while it is being moved elsewhere).
+        /// </summary>
+        public void DisableSlot(int index)
+        {
+            slots[index].Disable();
         }
 
         /// <summary>
@@ -92,10 +131,16 @@ namespace Cyrivan.UISystemNs
         /// </summary>
         public void SelectBgDirect(int index)
         {
+            curSelectBg = index;
             for (int i = 0; i < slots.Length; i++)
             {
                 slots[i].Mark(i == index);
             }
+        }
+
+        public void ClearSelect()
+        {
+            SelectBgDirect(-1);
         }
 
         void Raise(Action<int> e, int index)

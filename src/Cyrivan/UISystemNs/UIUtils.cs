@@ -75,6 +75,17 @@ namespace Cyrivan.UISystemNs
         }
 
         /// <summary>
+        /// Opens the count picker (Prefabs/NumberSelect) under parent, for itemId from min to max
+        /// starting at count; with showTime it also tells how long the count takes, minutesEach
+        /// game minutes for one. The caller clears parent when done.
+        /// </summary>
+        public static void ShowNumberSelectMinMax(int itemId, int min, int max, int count, string title, Action<int> confirm, Action close, GameObject parent, bool showTime, int minutesEach, string name = null)
+        {
+            GameObject window = GameUtils.AddChild(parent, "Prefabs/NumberSelect");
+            window.GetComponent<NumberSelectCtr>().Show(itemId, min, max, count, title, confirm, close, showTime, minutesEach, name);
+        }
+
+        /// <summary>
         /// A new tip replaces the one showing; onEnd runs when it hides after time.
         /// </summary>
         private static void Show(bool large, string text, Color color, float time, Action onEnd)

@@ -16,6 +16,11 @@ namespace UnityEngine.EventSystems
         void OnDrag(PointerEventData eventData);
     }
 
+    public interface IEndDragHandler : IEventSystemHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
+    }
+
     public interface IScrollHandler : IEventSystemHandler
     {
         void OnScroll(PointerEventData eventData);

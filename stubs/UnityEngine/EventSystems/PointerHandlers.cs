@@ -1,4 +1,4 @@
-// Stand-in for Unity's pointer click, enter/exit and submit handler interfaces and the pointer
+// Stand-in for Unity's pointer click, enter/exit, submit and select handler interfaces and the pointer
 // button of PointerEventData. No input raises them here; a caller may.
 namespace UnityEngine.EventSystems
 {
@@ -20,6 +20,11 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler
     {
         void OnSubmit(BaseEventData eventData);
+    }
+
+    public interface ISelectHandler : IEventSystemHandler
+    {
+        void OnSelect(BaseEventData eventData);
     }
 
     public class BaseEventData

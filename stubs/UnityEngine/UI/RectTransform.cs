@@ -23,6 +23,7 @@ namespace UnityEngine
 
     public class Canvas : Behaviour
     {
+        public int sortingOrder;
     }
 
     public class CanvasGroup : Behaviour

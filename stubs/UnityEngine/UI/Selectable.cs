@@ -15,6 +15,8 @@ namespace UnityEngine.UI
         public Mode mode;
         public Selectable selectOnLeft;
         public Selectable selectOnRight;
+        public Selectable selectOnUp;
+        public Selectable selectOnDown;
     }
 
     public class Selectable : UIBehaviour

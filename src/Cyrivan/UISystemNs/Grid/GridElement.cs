@@ -9,9 +9,11 @@ namespace Cyrivan.UISystemNs.Grid
     /// <summary>
     /// One cell of a grid: its selectable background (a button), icon and number. Its events
     /// carry the cell's index: a click (left on the background), a right click, a gamepad submit,
-    /// its selection, and the pointer entering (true) or leaving (false).
+    /// its selection, the pointer entering (true) or leaving (false), and a drag's begin, moves and
+    /// end.
     /// </summary>
-    public class GridElement : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerExitHandler, ISubmitHandler
+    public class GridElement : MonoBehaviour, IPointerClickHandler, IPointerEnterHandler, IPointerExitHandler, ISubmitHandler,
+        IBeginDragHandler, IDragHandler, IEndDragHandler
     {
         public Button selectableBg;
         public Image clickIcon;
@@ -27,6 +29,9 @@ namespace Cyrivan.UISystemNs.Grid
         public event Action<int> onJoystickClick;
         public event Action<int> onSelectBg;
         public event Action<int, bool> onPointerEnter;
+        public event Action<int> onDragBegin;
+        public event Action<int> onDrag;
+        public event Action<int> onDragEnd;
 
         protected virtual void Awake()
         {
@@ -83,6 +88,21 @@ namespace Cyrivan.UISystemNs.Grid
             {
                 onPointerEnter(index, false);
             }
+        }
+
+        public void OnBeginDrag(PointerEventData eventData)
+        {
+            Raise(onDragBegin);
+        }
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            Raise(onDrag);
+        }
+
+        public void OnEndDrag(PointerEventData eventData)
+        {
+            Raise(onDragEnd);
         }
 
         void Raise(Action<int> e)

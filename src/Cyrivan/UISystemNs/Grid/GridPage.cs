@@ -16,9 +16,18 @@ namespace Cyrivan.UISystemNs.Grid
         [NonSerialized]
         public int curPage;
 
+        /// <summary>
+        /// The cell (on the page) last selected.
+        /// </summary>
+        [NonSerialized]
+        public int curSelectBg;
+
         public event Action<int> OnSelectIcon;
         public event Action<int> OnClick;
         public event Action<int> OnRightClick;
+        public event Action<int> OnDragBegin;
+        public event Action<int> OnDrag;
+        public event Action<int> OnDragEnd;
 
         void Awake()
         {
@@ -27,9 +36,12 @@ namespace Cyrivan.UISystemNs.Grid
             {
                 int cell = i;
                 allIcons[i].index = i;
-                allIcons[i].onSelectBg += o => Raise(OnSelectIcon, cell);
+                allIcons[i].onSelectBg += o => { curSelectBg = cell; Raise(OnSelectIcon, cell); };
                 allIcons[i].onClick += o => Raise(OnClick, cell);
                 allIcons[i].onRightClick += o => Raise(OnRightClick, cell);
+                allIcons[i].onDragBegin += o => Raise(OnDragBegin, cell);
+                allIcons[i].onDrag += o => Raise(OnDrag, cell);
+                allIcons[i].onDragEnd += o => Raise(OnDragEnd, cell);
             }
         }
 

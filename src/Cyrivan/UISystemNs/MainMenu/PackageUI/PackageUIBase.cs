@@ -264,7 +264,7 @@ namespace Cyrivan.UISystemNs.MainMenu.PackageUI
         private void OnInputChange(Cyrivan.InputSolutionNs.InputDevice device)
         {
             // Switching to a joystick cancels an exchange in progress without swapping anything.
-            if (device == Cyrivan.InputSolutionNs.InputDevice.Joyatick && exchangeStarted)
+            if (device != Cyrivan.InputSolutionNs.InputDevice.MouseKeyboard && exchangeStarted)
             {
                 ExchangeSelectEnd(false);
             }
