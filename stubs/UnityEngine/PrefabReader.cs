@@ -11,7 +11,8 @@
 //     Bgm
 //       + AudioSource
 //
-// - A line is a GameObject: its name, then optionally a JSON object with tag, layer and active.
+// - A line is a GameObject: its name, then optionally a JSON object with tag, layer, active and
+//   position (its local position, [x, y] or [x, y, z]).
 //   The first one is the root; an object indented deeper than the one above is its child.
 // - A line "+ Type {json}" adds a component (a full type name, or one found by its short name)
 //   to the object above it, and sets its serialized fields from the JSON, by JsonUtility's rules.
@@ -203,6 +204,11 @@ namespace UnityEngine
                 if (json != null && json.TryGetValue("active", out value) && !(bool)value)
                 {
                     go.SetActive(false);
+                }
+                if (json != null && json.TryGetValue("position", out value))
+                {
+                    var xyz = ((List<object>)value).Select(v => float.Parse((string)v, System.Globalization.CultureInfo.InvariantCulture)).ToList();
+                    go.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz.Count > 2 ? xyz[2] : 0f);
                 }
                 if (owner != null)
                 {

@@ -5,13 +5,13 @@ using UnityEngine;
 namespace Cyrivan.UISystemNs.Grid
 {
     /// <summary>
-    /// A page of cells (the GridIcons under it, in order) over a longer list: cell i of page p
-    /// stands for entry p * count + i, and the page's events carry that entry's index.
+    /// A page of cells (the GridIcons set on it, else those under it, in order) over a longer
+    /// list: cell i of page p stands for entry p * count + i, and the page's events carry that
+    /// entry's index. A screen set in its prefab reads its cells before the page wakes.
     /// </summary>
     public class GridPage : MonoBehaviour
     {
-        [NonSerialized]
-        public List<GridIcon> allIcons;
+        public List<GridIcon> allIcons = new List<GridIcon>();
 
         [NonSerialized]
         public int curPage;
@@ -31,7 +31,10 @@ namespace Cyrivan.UISystemNs.Grid
 
         void Awake()
         {
-            allIcons = new List<GridIcon>(GetComponentsInChildren<GridIcon>(true));
+            if (allIcons.Count == 0)
+            {
+                allIcons.AddRange(GetComponentsInChildren<GridIcon>(true));
+            }
             for (int i = 0; i < allIcons.Count; i++)
             {
                 int cell = i;
