@@ -14,6 +14,8 @@
 // - A line is a GameObject: its name, then optionally a JSON object with tag, layer, active and
 //   position (its local position, [x, y] or [x, y, z]).
 //   The first one is the root; an object indented deeper than the one above is its child.
+// - A line "Name @Path" is a copy of the prefab at Resources path Path (a nested prefab), named
+//   Name; its own lines may follow it as for any object.
 // - A line "+ Type {json}" adds a component (a full type name, or one found by its short name)
 //   to the object above it, and sets its serialized fields from the JSON, by JsonUtility's rules.
 // - A field holding a GameObject or Component takes a path inside the prefab ("" is the root,
@@ -191,7 +193,22 @@ namespace UnityEngine
                 {
                     throw new FormatException(file + ":" + (n + 1) + ": a prefab has one root object");
                 }
-                var go = new GameObject(head);
+                GameObject go;
+                int at = head.IndexOf('@');
+                if (at >= 0)
+                {
+                    GameObject nested = (GameObject)Load(head.Substring(at + 1).Trim(), typeof(GameObject));
+                    if (nested == null)
+                    {
+                        throw new FormatException(file + ":" + (n + 1) + ": no prefab '" + head.Substring(at + 1).Trim() + "'");
+                    }
+                    go = Object.Instantiate(nested);
+                    go.name = head.Substring(0, at).Trim();
+                }
+                else
+                {
+                    go = new GameObject(head);
+                }
                 object value;
                 if (json != null && json.TryGetValue("tag", out value))
                 {
