@@ -621,3 +621,12 @@ INSERT INTO GreenBar VALUES ('damn'), ('idiot');
 ALTER TABLE Item ADD COLUMN level INTEGER DEFAULT 0;
 -- PackageManager's refusals: {0} the level asked.
 INSERT INTO Text VALUES (100161, 'You need level {0} for this.'), (100162, 'This is not made for you.');
+-- Pieces to wear: a helmet from level 5, made for both bodies; a dress made for a woman's only.
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman, level)
+    VALUES (1100001, 0, 0, 'Sprites/Item/1100001', '0', 1, '', '', '30_1', 60, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 1, 50,
+    1, 3, 50, 'Equip/Helmet01', 'Equip/Helmet01W', 5),
+    (1100002, 0, 0, 'Sprites/Item/1100002', '0', 1, '', '', '30_1', 60, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 2, 50,
+    1, 3, 50, '', 'Equip/Dress01', 0);
+INSERT INTO Item_Equipment VALUES (1100001, 'Defence_2'), (1100002, 'Defence_1');
