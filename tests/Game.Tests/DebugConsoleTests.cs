@@ -36,6 +36,13 @@ namespace Game.Tests
         {
             using (Start())
             {
+                string help = null;
+                Application.LogCallback log = (text, stack, type) => help = text;
+                Application.logMessageReceived += log;
+                Assert.True(Cmd.Self.Execute("help"));
+                Application.logMessageReceived -= log;
+                Assert.Equal(104, help.TrimEnd('\n').Split('\n').Length);
+
                 ItemBag bag = Module<Player>.Self.bag;
                 int money = bag.Money;
                 Assert.True(Cmd.Self.Execute("AddMoney 250"));
@@ -217,10 +224,12 @@ namespace Game.Tests
 namespace Game.Tests
 {
     using System.Xml;
+    using Cyrivan.ActorNs;
     using Cyrivan.ClashNs;
     using Cyrivan.DungeonModuleNs;
     using Cyrivan.GearSystem;
     using Cyrivan.Missions;
+    using Cyrivan.ScenarioNs;
     using Cyrivan.SkillNs;
     using Cyrivan.Spawn;
     using MiraFen;
@@ -294,6 +303,52 @@ namespace Game.Tests
                 Assert.Equal(left + 15f, rule.LeftTime);
                 EngineLoop.Tick(0.02f);
                 Assert.True(go == null);
+            }
+        }
+
+        [Fact]
+        public void ASpecialMonsterPointSpawnsItsMonsterAfterItsDelayAndNamesItselfForAnUnknownOne()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                int before = Module<TrialRandomDungeonManager>.Self.maxMonsterCount;
+                GameObject room = new GameObject("Room");
+                GameObject point = new GameObject("Special");
+                point.transform.SetParent(room.transform);
+                point.transform.position = new Vector3(4f, 0f, 5f);
+                point.SetActive(false);
+                RD_SpecialActor3SpawnPoint special = point.AddComponent<RD_SpecialActor3SpawnPoint>();
+                special.monsterID = 1;
+                GameObject spawned = null;
+                special.SpawnedEvent += go => spawned = go;
+                point.SetActive(true);
+                EngineLoop.Tick(0.1f);
+                Assert.Null(spawned);
+                EngineLoop.Tick(0.2f);
+                Actor monster = spawned.GetComponent<Actor>();
+                Assert.True(monster.isMonster);
+                Assert.Equal(2, monster.factionId);
+                Assert.Equal(new Vector3(4f, 0f, 5f), monster.transform.position);
+                Assert.Equal(before + 1, Module<TrialRandomDungeonManager>.Self.maxMonsterCount);
+
+                List<string> errors = new List<string>();
+                Application.LogCallback log = (text, stack, type) => errors.Add(text);
+                Application.logMessageReceived += log;
+                try
+                {
+                    GameObject bad = new GameObject("Bad");
+                    bad.transform.SetParent(room.transform);
+                    bad.AddComponent<RD_SpecialActor3SpawnPoint>().Spawn(999);
+                    EngineLoop.Tick(0.3f);
+                }
+                finally
+                {
+                    Application.logMessageReceived -= log;
+                }
+                Assert.Contains(errors, e => e.EndsWith("path: Room/Bad"));
             }
         }
 
