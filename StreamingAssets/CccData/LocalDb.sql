@@ -609,3 +609,6 @@ INSERT INTO Item_Equipment VALUES (1004001, 'Attack_5'), (1007001, 'Attack_3');
 -- ItemCommon.InteractFilterTags: the tags (',' list) of the interaction targets an item is used
 -- on while held; none for the items above.
 ALTER TABLE Item ADD COLUMN interact_tags TEXT DEFAULT '';
+-- socialjobs
+-- NpcInstanceModule.CreateInitNpc: where a new game puts each villager.
+INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');

@@ -39,12 +39,14 @@ namespace Ccc
         const int PlayerActorId = 1;
 
         /// <summary>
-        /// Every module in its new-game state, and the player's actor made for the new game.
+        /// Every module in its new-game state, the player's actor made for the new game and the
+        /// villagers put in their places (a save brings its own).
         /// </summary>
         public void NewGame()
         {
             ModuleMgr.Instance.Init();
             Module<Player>.Self.CreatePlayer(PlayerActorId);
+            Module<Cyrivan.NpcInstanceNs.NpcInstanceModule>.Self.CreateInitNpc();
         }
 
         public void NewGameEnterGaming()
