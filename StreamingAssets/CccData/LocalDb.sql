@@ -32,13 +32,16 @@ CREATE TABLE Place_Item (Prefab_Path TEXT, drop_Type INTEGER, Defence REAL, HP_M
     Extra_ID INTEGER, Extra_Rate REAL, Boom_Effect TEXT, Faction_ID INTEGER, Hit_Audio INTEGER, Boom_Audio INTEGER,
     Extra_DropRate REAL, Extra_DropID INTEGER);
 
--- FavorConfCreator (FavorManagerConfInfo): tag ids split on ';'; "0" is no dialog or value;
--- a favor value is "default|tag_gain$tag_gain"; birthday and festival dialogs are five '$' parts.
+-- FavorConfCreator (FavorManagerConfInfo): tag ids split on ';'; a tier's dialogs are
+-- "special|tag_dialog$tag_dialog" (every rating reads the tag list, so none is "0"); a favor value
+-- is "default|tag_gain$tag_gain"; "0" is no birthday or festival dialog, else five '$' parts;
+-- Type is when the gift count resets (1 daily, 2 Mondays, 3 the first of the month).
 CREATE TABLE Gift (Gift_ID INTEGER, TagID_Excellent TEXT, TagID_Like TEXT, TagID_Dislike TEXT, TagID_Hate TEXT,
     Dialogs_Excellent TEXT, Dialogs_Like TEXT, Dialogs_Dislike TEXT, Dialogs_Hate TEXT, Dialogs_Neutral TEXT,
     Favor_Excellent TEXT, Favor_Like TEXT, Favor_Dislike TEXT, Favor_Hate TEXT, Favor_Neutral TEXT,
     Dialogs_Refuse TEXT, Dialogs_Birthday TEXT, Dialogs_Festival TEXT, MaxGiveGift INTEGER, Type INTEGER, CanGift INTEGER);
-INSERT INTO Gift VALUES (1, '0', '0', '0', '0', '0', '0', '0', '0', '0', '10|', '5|', '-2|', '-5|', '1|', '0', '0', '0', 2, 0, 1);
+INSERT INTO Gift VALUES (1, '0', '1', '0', '0', '102|', '103|', '104|', '104|', '101|', '10|', '5|', '-2|', '-5|', '1|',
+    '0', '0', '0', 2, 1, 1);
 
 -- NpcInstanceModule (NpcInstanceData): Coordinate and Rotation are "x,y,z". NPC rows come with
 -- the NPC job.
@@ -79,7 +82,7 @@ INSERT INTO Fish_Att VALUES (3, 10, 7, 3, '', '1,1');
 -- GetOrdinal): "-1" is no personal requirement; ranges are "min-max"; itemReq is "id_min-max";
 -- level is "level[_rank]"; season and weather are ',' lists or "-1" for any.
 CREATE TABLE order_deliver_npc (deliver_npc INTEGER, orgId INTEGER, Req_Des_Dial TEXT, paper TEXT);
-INSERT INTO order_deliver_npc VALUES (1, 1, '-1', '');
+INSERT INTO order_deliver_npc VALUES (4000001, -1, '1|102201|104', 'Mission/boardPaper/BoardPaper_commerce');
 CREATE TABLE order_deliver_org (orgId INTEGER, orgName INTEGER, Req_Des_NpcDial TEXT, paper TEXT);
 INSERT INTO order_deliver_org VALUES (1, 0, '-1', '');
 CREATE TABLE order_rewards (orderId INTEGER, itemReq TEXT, gold TEXT, exp TEXT, relationship TEXT, workshoppt TEXT, level TEXT,
@@ -288,6 +291,8 @@ INSERT INTO Text VALUES (102103, 'I think so too.');
 INSERT INTO Text VALUES (102104, 'Maybe later.');
 INSERT INTO Text VALUES (102105, 'Yes.');
 INSERT INTO Text VALUES (102106, 'No.');
+INSERT INTO Text VALUES (102201, '{NpcName} needs {ItemCount} {ItemName}.');
+INSERT INTO Text VALUES (91700001, 'Commission');
 INSERT INTO Text VALUES (900010, 'Level up! Lv {0}');
 INSERT INTO Text VALUES (900011, 'Reputation {0}');
 -- GuildRankingManager: the player's workshop level starts at reputation (the first row at 0);
@@ -612,3 +617,5 @@ ALTER TABLE Item ADD COLUMN interact_tags TEXT DEFAULT '';
 -- socialjobs
 -- NpcInstanceModule.CreateInitNpc: where a new game puts each villager.
 INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');
+-- The choices of a villager's talk menu (ConversationManager.GetChoices).
+INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave');

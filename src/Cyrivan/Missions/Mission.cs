@@ -71,7 +71,7 @@ namespace Cyrivan.Missions
 		{
 			InstanceID = order.missionIdNo;
 			MissionId = order.missionIdNo;
-			MissionShowName = order.descripId;
+			MissionShowName = OrderMissionManager.MissionName;
 			MissionDescribe = order.descripId;
 			MissionReceiveNPC = -1;
 			IsOrderMission = true;

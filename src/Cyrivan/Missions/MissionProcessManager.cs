@@ -27,9 +27,22 @@ namespace Cyrivan.Missions
 			return !IsScriptMission(instanceId);
 		}
 
+		// The one goal of a commission order.
+		const int OrderTargetId = 1;
+
+		/// <summary>
+		/// An order runs with one goal: the items it asks for, handed in to its submit villager.
+		/// </summary>
 		public void StartOrderMission(Mission mission)
 		{
 			Module<OrderMissionManager>.Self.RunOrder(mission.InstanceID);
+			OrderMission order = Module<MissionManager>.Self.GetOrderMission(mission.InstanceID);
+			if (order != null)
+			{
+				Module<MissionManager>.Self.AddMissionTarget(mission.InstanceID, OrderTargetId, (int)MissionTargetType.GetItem,
+					0, 0, order.itemId + "_" + order.itemCount, order.SubmitNpc);
+				Module<MissionManager>.Self.SetLastTarget(mission.InstanceID, OrderTargetId, true);
+			}
 		}
 
 		public void EndOrderMission(int instanceId, MissionEndResult result)
@@ -37,8 +50,15 @@ namespace Cyrivan.Missions
 			Module<OrderMissionManager>.Self.EndOrder(instanceId, result);
 		}
 
+		/// <summary>
+		/// An order hands in the items of its goal.
+		/// </summary>
 		public bool SubmitMission(int instanceId)
 		{
+			if (IsOrderMission(instanceId))
+			{
+				Module<MissionManager>.Self.RemovePlayerItemByTarget(instanceId, OrderTargetId);
+			}
 			return Module<MissionManager>.Self.SubmitMission(instanceId);
 		}
 
