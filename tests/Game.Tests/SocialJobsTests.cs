@@ -1,0 +1,378 @@
+using System;
+using System.Collections.Generic;
+using Cyrivan;
+using Cyrivan.ActorNs;
+using Cyrivan.ArchiveNs;
+using Cyrivan.Conversations;
+using Cyrivan.FavorSystemNs;
+using Cyrivan.FeatureNs;
+using Cyrivan.MessageSystem;
+using Cyrivan.Missions;
+using Cyrivan.ModuleNs;
+using Cyrivan.NpcInstanceNs;
+using Cyrivan.NpcRepositoryNs;
+using Cyrivan.ScenarioNs;
+using Fenbemex;
+using UnityEngine;
+using Xunit;
+using InteractType = Cyrivan.NpcRepositoryNs.InteractType;
+
+namespace Game.Tests
+{
+    // The villagers, talk, favor, missions and orders as the player meets them after a new game.
+    public class SocialJobsTests
+    {
+        const int Emily = 4000001;
+
+        // What the dialogue and gift screens are handed, and the callback a click on them calls.
+        class Screens : IDisposable
+        {
+            public readonly List<string> lines = new List<string>();
+            public List<string> menu;
+            public Action<int> click;
+            public Action<Cyrivan.ItemSystem.ItemObject> give;
+            readonly Action<object[]> onDialog;
+            readonly Action<object[]> onMenu;
+            readonly Action<object[]> onGift;
+
+            public Screens()
+            {
+                onDialog = a => { lines.Add((string)a[0]); if (a[2] != null) click = (Action<int>)a[2]; };
+                onMenu = a => { menu = (List<string>)a[0]; click = (Action<int>)a[2]; };
+                onGift = a => give = (Action<Cyrivan.ItemSystem.ItemObject>)a[0];
+                MessageManager.Instance.Subscribe("ShowDialogChoice", onDialog);
+                MessageManager.Instance.Subscribe("ShowCommunicateChoice", onMenu);
+                MessageManager.Instance.Subscribe("GiveGiftUI", onGift);
+            }
+
+            public void Dispose()
+            {
+                MessageManager.Instance.Unsubscribe("ShowDialogChoice", onDialog);
+                MessageManager.Instance.Unsubscribe("ShowCommunicateChoice", onMenu);
+                MessageManager.Instance.Unsubscribe("GiveGiftUI", onGift);
+            }
+        }
+
+        static Actor EnterMain()
+        {
+            ScenarioModule.Self.LoadScenario(Scenes.Main);
+            EngineLoop.Tick(0.02f);
+            EngineLoop.Tick(0.02f);
+            return ActorMgr.Self.Get(Emily);
+        }
+
+        // The player sleeps (forced at three) and wakes the next morning.
+        static void SleepTillMorning()
+        {
+            GameDateTime now = TimeManager.Self.DateTime;
+            TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
+            for (int i = 0; i < 30; i++)
+            {
+                EngineLoop.Tick(1f);
+            }
+        }
+
+        static int Favor()
+        {
+            return FavorManager.Self.GetFavorObject(Emily).FavorValue;
+        }
+
+        // J13
+        [Fact]
+        public void ANewGamePutsTheVillagersInTheirPlacesAndWakingSendsThemHome()
+        {
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                Assert.Equal(Scenes.Main, emily.SceneName);
+                Assert.Equal(new Vector3(6f, 0f, 6f), emily.gamePos);
+                Assert.True(NpcInstanceModule.Self.IsNpc(Emily));
+                Assert.Equal("Emily", NpcRepository.Self.GetNpcName(Emily));
+                Assert.True(NpcRepository.Self.CanDoInteract(emily, InteractType.Talk));
+                Assert.True(NpcRepository.Self.CanDoInteract(emily, InteractType.GiveGift));
+                Assert.False(NpcRepository.Self.CanDoInteract(emily, InteractType.PK));
+
+                ActorMgr.Self.MoveToScenario(emily, "PlayerHome", Vector3.one);
+                SleepTillMorning();
+                emily = ActorMgr.Self.Get(Emily);
+                Assert.Equal(Scenes.Main, emily.SceneName);
+                Assert.Equal(new Vector3(6f, 0f, 6f), emily.gamePos);
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.True(NpcInstanceModule.Self.IsNpc(Emily));
+            }
+        }
+
+        [Fact]
+        public void ADateWindowIsReadFromTheVillagersRowAndAMultipleInteractionIsRefused()
+        {
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                GameTimeSpan begin;
+                GameTimeSpan finish;
+                NpcRepository.Self.GetTimer(Emily, 1, out begin, out finish);
+                Assert.Equal(14, begin.Hours);
+                Assert.Equal(16, finish.Hours);
+                Assert.Equal(-1, NpcRepository.Self.GetDateGroupID(12345));
+                Assert.Throws<NotSupportedException>(() => NpcRepository.Self.CanDoInteract(emily, InteractType.Talk | InteractType.GiveGift));
+            }
+        }
+
+        // J14
+        [Fact]
+        public void TalkingToAVillagerGreetsHimThenChatPlaysADaysLineAndLeaveEndsIt()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                Actor emily = EnterMain();
+                List<ConversationManager.Args.EType> events = new List<ConversationManager.Args.EType>();
+                ConversationManager.Self.Eventor += a => events.Add(a.type);
+
+                ConversationManager.Self.Talk2Npc(emily);
+                Assert.Equal("Hello there.", screens.lines[0]);
+                screens.click(0);
+                Assert.Equal(new List<string> { "Chat", "Give a gift", "Leave" }, screens.menu);
+
+                screens.click(0);
+                Assert.Contains(screens.lines[1], new[] { "Nice weather today, is it not?", "I think so too." });
+                screens.click(0);
+                Assert.Equal(3, screens.menu.Count);
+                screens.click(2);
+                Assert.Equal(ConversationManager.Args.EType.End, events[events.Count - 1]);
+                Assert.Equal(ConvDialogType.None, ConversationManager.Self.currentDialogType);
+                Assert.False(FavorManager.Self.IsDebut(Emily));
+            }
+        }
+
+        [Fact]
+        public void AOneOffLineIsSavedAndSaidOnTheNextChatAndAQueuedDialoguePlaysOnceIdle()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                Actor emily = EnterMain();
+                FavorManager.Self.DebutProcess(Emily);
+                ConversationManager.Self.AddNpcTalkStack(Emily, "104");
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                ConversationManager.Self.npcTalkOnceStack.Clear();
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+
+                ConversationManager.Self.Talk2Npc(emily);
+                screens.click(0);
+                Assert.Equal("Maybe later.", screens.lines[screens.lines.Count - 1]);
+                screens.click(0);
+                screens.click(0);
+                Assert.NotEqual("Maybe later.", screens.lines[screens.lines.Count - 1]);
+                screens.click(0);
+                screens.click(2);
+
+                ConversationManager.Self.AddConversationToCache(DialogUnit.GetDialogOneFromUnitStr("101"), emily);
+                Assert.Equal(ConvDialogType.None, ConversationManager.Self.currentDialogType);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal("Hello there.", screens.lines[screens.lines.Count - 1]);
+                Assert.Equal(ConvDialogType.Specified, ConversationManager.Self.currentDialogType);
+            }
+        }
+
+        // J15
+        [Fact]
+        public void AGiftSheLikesRaisesFavorUntilTheDailyCapAndHerReplyFollows()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                Actor emily = EnterMain();
+                Player.Self.bag.AddItem(1500000, 5, true);
+                ConversationManager.Self.Talk2Npc(emily);
+                Assert.Equal(1, Favor());
+                screens.click(0);
+                screens.click(1);
+                screens.give(Player.Self.bag.GetItemByID(1500000));
+                Assert.Equal(6, Favor());
+                Assert.Equal(4, Player.Self.bag.GetItemCount(1500000));
+                EngineLoop.Tick(0.02f);
+                Assert.Equal("I think so too.", screens.lines[screens.lines.Count - 1]);
+                screens.click(0);
+
+                // The chat of the same day adds nothing more.
+                ConversationManager.Self.Talk2Npc(emily);
+                screens.click(0);
+                screens.click(0);
+                screens.click(1);
+                screens.give(Player.Self.bag.GetItemByID(1500000));
+                Assert.Equal(11, Favor());
+                Assert.False(NpcRepository.Self.IsEnabledInteract(emily, InteractType.GiveGift));
+                Assert.False(Player.Self.TodayCanGiveGift(emily));
+
+                SleepTillMorning();
+                Assert.True(Player.Self.TodayCanGiveGift(emily));
+            }
+        }
+
+        [Fact]
+        public void FavorPastABandMovesTheTierWhichGrantsItsFeatureModifiersAndIsSaved()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                FavorObject emily = FavorManager.Self.GetFavorObject(Emily);
+                Assert.Equal(FavorRelationshipId.Stranger, emily.Relationship);
+                FavorManager.Self.GainFavorValue(Emily, 160, false);
+                Assert.Equal(FavorRelationshipId.Friend, emily.Relationship);
+                Assert.Equal(1f, FeatureModule.Self.ModifyFloat(FeatureType.TalkFavor, 10f), 3);
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                FavorManager.Self.GainFavorValue(Emily, -100, false);
+                Assert.Equal(FavorRelationshipId.Companion, emily.Relationship);
+                Assert.Equal(0f, FeatureModule.Self.ModifyFloat(FeatureType.TalkFavor, 10f), 3);
+
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.Equal(160, Favor());
+                Assert.Equal(FavorRelationshipId.Friend, FavorManager.Self.GetFavorObject(Emily).Relationship);
+                Assert.Equal(1f, FeatureModule.Self.ModifyFloat(FeatureType.TalkFavor, 10f), 3);
+            }
+        }
+
+        [Fact]
+        public void ABlacklistedVillagersFavorStays()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                FavorManager.Self.AddToBlackList(Emily);
+                FavorManager.Self.GainFavorValue(Emily, 50, false);
+                Assert.Equal(0, Favor());
+                FavorManager.Self.RemoveToBlackList(Emily);
+                FavorManager.Self.GainFavorValue(Emily, 50, false);
+                Assert.Equal(50, Favor());
+            }
+        }
+
+        // J18
+        [Fact]
+        public void AScriptsMissionRunsFromDeliveryThroughItsGoalToItsRewards()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                MissionManager missions = MissionManager.Self;
+                missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, MissionNameId = 102001, ReceiveNpc = Emily });
+                missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
+                Assert.Single(missions.GetActivedMissionByNPC(Emily));
+
+                Assert.True(missions.ShowMissionReceiveDialog(1));
+                Assert.Empty(missions.GetMissionActived());
+                Assert.Equal(new List<int> { 1 }, missions.TraceList);
+                Assert.True(missions.AddMissionTarget(1, 1, (int)MissionTargetType.GetItem, 0, 0, "2000001_2", Emily));
+                missions.SetLastTarget(1, 1, true);
+                Player.Self.bag.AddItem(2000001, 1, true);
+                Assert.False(missions.CheckTargetCanSubmit(1, 1));
+                Player.Self.bag.AddItem(2000001, 1, true);
+                Assert.True(missions.CheckTargetCanSubmit(1, 1));
+                Assert.Single(missions.GetCansubmitTargetMissionByNpc(Emily));
+
+                int money = Player.Self.bag.Money;
+                Assert.True(missions.SubmitMission(1));
+                Assert.Equal(100, Player.Self.bag.Money - money);
+                Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
+                Assert.Equal(5, Favor());
+                Assert.Empty(missions.TraceList);
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.True(MissionManager.Self.HasAccomplishedMission(1));
+            }
+        }
+
+        [Fact]
+        public void AMissionPastItsSubmitDayFailsWithoutRewardsAndOnlyThreeAreTraced()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                MissionManager missions = MissionManager.Self;
+                for (int id = 1; id <= 4; id++)
+                {
+                    missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = id, MissionNO = id, ReceiveNpc = Emily });
+                    missions.DeliverMission(missions.GetmissionBaseInfo(id), 0, "", (int)MissionTimeLimitMode.AfterDayBeforeSleep, "1");
+                    missions.ShowMissionReceiveDialog(id);
+                }
+                Assert.Equal(new List<int> { 1, 2, 3 }, missions.TraceList);
+
+                int money = Player.Self.bag.Money;
+                SleepTillMorning();
+                SleepTillMorning();
+                for (int i = 0; i < 10; i++)
+                {
+                    EngineLoop.Tick(0.02f);
+                }
+                Assert.Empty(missions.GetMissionRunning());
+                Assert.Equal(MissionState.Failed, missions.GetMissionEnd()[0].State);
+                Assert.False(missions.HasAccomplishedMission(1));
+                Assert.Equal(money, Player.Self.bag.Money);
+            }
+        }
+
+        // J19
+        [Fact]
+        public void ADayBeginsWithAnOrderOnTheBoardAndHandingItInPaysAndTakesItsItems()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                Actor emily = EnterMain();
+                MissionManager missions = MissionManager.Self;
+                SleepTillMorning();
+                OrderMission order = missions.recentDeliverOrder[0];
+                Assert.Equal(Emily, order.npcId);
+                Assert.Equal(1500000, order.itemId);
+                Assert.InRange(order.itemCount, 1, 3);
+                Mission offered = missions.GetMissionActived()[0];
+                Assert.Equal(order.missionIdNo, offered.InstanceID);
+
+                Assert.True(missions.StartMission(offered.InstanceID, 0));
+                Player.Self.bag.AddItem(1500000, 5, true);
+                int money = Player.Self.bag.Money;
+                FavorManager.Self.DebutProcess(Emily);
+                ConversationManager.Self.Talk2Npc(emily);
+                Assert.Equal(new List<string> { "Commission", "Chat", "Give a gift", "Leave" }, screens.menu);
+                screens.click(0);
+                Assert.Equal("Maybe later.", screens.lines[screens.lines.Count - 1]);
+                screens.click(0);
+
+                Assert.Equal(5 - order.itemCount, Player.Self.bag.GetItemCount(1500000));
+                Assert.Equal(order.rewardGold, Player.Self.bag.Money - money);
+                Assert.Equal(order.rewardLikability, Favor());
+                Assert.Empty(missions.runningOrder);
+                Assert.Same(order, missions.recentSubmitOrder[0]);
+            }
+        }
+
+        [Fact]
+        public void AnOrderNotHandedInByItsDeadlineFailsAndCostsHalfItsFavor()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                MissionManager missions = MissionManager.Self;
+                SleepTillMorning();
+                OrderMission order = missions.recentDeliverOrder[0];
+                missions.StartMission(order.missionIdNo, 0);
+                FavorManager.Self.GainFavorValue(Emily, 10, false);
+                for (int day = 0; day <= order.deadline; day++)
+                {
+                    SleepTillMorning();
+                }
+                for (int i = 0; i < 10; i++)
+                {
+                    EngineLoop.Tick(0.02f);
+                }
+                Assert.Empty(missions.runningOrder);
+                Assert.Equal(10 - order.rewardLikability / 2, Favor());
+            }
+        }
+    }
+}
