@@ -191,7 +191,8 @@ INSERT INTO Audio VALUES (130003, 'Audio/Bgm/PK', 'Music');
 INSERT INTO Audio VALUES (2001, 'Audio/Voice/Hello', 'Voice');
 
 -- social
--- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, ...); Birthday
+-- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, 0x800 play,
+-- 0x1000 its start, 0x2000 its end, ...); Birthday
 -- "M/D"; Date_Time "hh:mm:ss-hh:mm:ss" windows split on ';'; FestivalTag, SayHi and SayBye ',' lists.
 CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Identity INTEGER, Gender INTEGER,
     Talk_ID INTEGER, Store_ID INTEGER, VoiceLine_ID INTEGER, Faction_ID INTEGER, Gift_ID INTEGER, Inital_Favor INTEGER,
@@ -199,7 +200,7 @@ CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Ident
     SwingGame_ID INTEGER, ConstellationGame_ID INTEGER, AudioLip TEXT, FestivalTag TEXT, Interact INTEGER, Birthday TEXT,
     SayHi TEXT, SayBye TEXT);
 INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1, 1,
-    '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 3, '3/15', '', '');
+    '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 14339, '3/15', '', '');
 -- NpcTalkData (NpcRepository, by Talk_ID): dialog units for confessing, proposing, breaking up;
 -- base ids picked at random for each turn of a date or play meeting, ',' lists.
 CREATE TABLE Date_Dialog (Talk_ID INTEGER, Confess_Accept TEXT, Confess_Refuse TEXT, Confess_LackItem TEXT,
@@ -618,4 +619,5 @@ ALTER TABLE Item ADD COLUMN interact_tags TEXT DEFAULT '';
 -- NpcInstanceModule.CreateInitNpc: where a new game puts each villager.
 INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');
 -- The choices of a villager's talk menu (ConversationManager.GetChoices).
-INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave');
+INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave'), (102040, 'Go out together'),
+    (102041, 'Set off'), (102042, 'Call it off');

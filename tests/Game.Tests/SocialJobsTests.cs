@@ -4,6 +4,7 @@ using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
 using Cyrivan.Conversations;
+using Cyrivan.EG;
 using Cyrivan.FavorSystemNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.MessageSystem;
@@ -248,6 +249,76 @@ namespace Game.Tests
                 FavorManager.Self.RemoveToBlackList(Emily);
                 FavorManager.Self.GainFavorValue(Emily, 50, false);
                 Assert.Equal(50, Favor());
+            }
+        }
+
+        // J16
+        [Fact]
+        public void AGoodFriendIsAskedOutForTheNextDayMeetsThePlayerInHerWindowAndTheWeekKeepsHerAsked()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                Actor emily = EnterMain();
+                FavorManager.Self.DebutProcess(Emily);
+                ConversationManager.Self.Talk2Npc(emily);
+                Assert.DoesNotContain("Go out together", screens.menu);
+                screens.click(screens.menu.Count - 1);
+
+                FavorManager.Self.GainFavorValue(Emily, 350, false);
+                ConversationManager.Self.Talk2Npc(emily);
+                Assert.Equal(new List<string> { "Chat", "Give a gift", "Go out together", "Leave" }, screens.menu);
+                screens.click(2);
+                screens.click(0);
+                screens.click(0);
+                EGMgr dates = EGMgr.Self;
+                Assert.Equal(Emily, dates.GetDateNpcID());
+                Assert.False(dates.CanEngagement(Emily));
+                Assert.False(dates.IsReserveTime());
+
+                SleepTillMorning();
+                TimeManager.Self.SetDateTime(TimeManager.Self.DateTime.AddHours(1.5), false, TimeManager.JumpingType.Test);
+                EngineLoop.Tick(0.02f);
+                Assert.True(dates.CanEngagementStart(Emily));
+                ConversationManager.Self.Talk2Npc(emily);
+                Assert.Contains("Set off", screens.menu);
+                screens.click(screens.menu.IndexOf("Set off"));
+                screens.click(0);
+                Assert.True(dates.IsDateStart());
+
+                ConversationManager.Self.Talk2Npc(emily);
+                screens.click(screens.menu.IndexOf("Call it off"));
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(0, dates.GetDateNpcID());
+                Assert.False(dates.CanEngagement(Emily));
+            }
+        }
+
+        [Fact]
+        public void TheVillagersAskedOutThisWeekStayAskedInASaveWithNoDateOn()
+        {
+            byte[] save;
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                EnterMain();
+                FavorManager.Self.GainFavorValue(Emily, 350, false);
+                EGMgr.Self.ShowEngagement(Emily, false);
+                screens.click(0);
+                screens.click(0);
+                EGMgr.Self.CancelEngagement(EGStopType.GiveUp);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(0, EGMgr.Self.GetDateNpcID());
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                save = System.IO.File.ReadAllBytes(Archive.CurPlayerPath);
+            }
+            using (new StartedGame())
+            {
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(Archive.CurPlayerPath));
+                System.IO.File.WriteAllBytes(Archive.CurPlayerPath, save);
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.Equal(350, Favor());
+                Assert.False(EGMgr.Self.CanEngagement(Emily));
             }
         }
 

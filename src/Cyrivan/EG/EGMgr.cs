@@ -699,13 +699,11 @@ namespace Cyrivan.EG
 					force = r.ReadInt32();
 					mood = r.ReadInt32();
 				}
-				// The list of NPCs already dated this week is only stored when a date is active,
-				// so a save with no date leaves mDates untouched here.
-				mDates.Clear();
-				int dNum = r.ReadInt32();
-				for (int i = 0; i < dNum; i++)
+				// Before version 2 the list of NPCs already dated this week was only stored with
+				// an active date.
+				if (wVersion < 2)
 				{
-					mDates.Add(r.ReadInt32());
+					ReadDates(r);
 				}
 			    // The date is rebuilt from the saved start ticks with the current Force, then its
 			    // saved force and mood overwrite whatever the constructor set, so SetForce and
@@ -721,16 +719,29 @@ namespace Cyrivan.EG
 				mDate.SetForce(force);
 				mDate.SetMood(mood);
 			}
+			if (wVersion >= 2)
+			{
+				ReadDates(r);
+			}
+		}
+
+		void ReadDates(BinaryReader r)
+		{
+			mDates.Clear();
+			int dNum = r.ReadInt32();
+			for (int i = 0; i < dNum; i++)
+			{
+				mDates.Add(r.ReadInt32());
+			}
 		}
 
 		protected override void Serialize(BinaryWriter w)
 		{
 			// Field order here must match Deserialize exactly; bump this version number and add a
 			// branch there when adding fields.
-			w.Write(1);
+			w.Write(2);
 			w.Write(mForce);
-			// A finished date is written as absent, and so is the weekly list; after loading such
-			// a save mDates keeps whatever it held before.
+			// A finished date is written as absent; the weekly list follows either way.
 			if (mDate == null || mDate.state == EGState.Finish)
 			{
 				w.Write(0);
@@ -748,11 +759,11 @@ namespace Cyrivan.EG
 				w.Write((int)mDate.state);
 				w.Write(mDate.GetForce());
 				w.Write(mDate.GetMood());
-				w.Write(mDates.Count);
-				for(int i = 0; i < mDates.Count; i++)
-				{
-					w.Write(mDates[i]);
-				}
+			}
+			w.Write(mDates.Count);
+			for(int i = 0; i < mDates.Count; i++)
+			{
+				w.Write(mDates[i]);
 			}
 		}
 	}
