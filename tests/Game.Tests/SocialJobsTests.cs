@@ -5,6 +5,9 @@ using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
 using Cyrivan.Conversations;
 using Cyrivan.EG;
+using Cyrivan.EngagementsNs.GameNs;
+using Cyrivan.OrderDishesNs;
+using System.Linq;
 using Cyrivan.FavorSystemNs;
 using Cyrivan.FeatureNs;
 using Cyrivan.MessageSystem;
@@ -319,6 +322,19 @@ namespace Game.Tests
                 Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
                 Assert.Equal(350, Favor());
                 Assert.False(EGMgr.Self.CanEngagement(Emily));
+            }
+        }
+
+        [Fact]
+        public void TheRestaurantGameReadsHerFoodGroupAndNeverOffersADishSheDislikes()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                Assert.Equal(1, OrderDishedGameDataLoader.GetGameMode(Emily));
+                List<OrderDishesDishesData> dishes = OrderDishedGameDataLoader.GetRandomDishes(Emily, 5,
+                    OrderDishesDishesData.OrderDishesType.Main, OrderDishesDishesData.OrderDishesType.Dessert);
+                Assert.Equal(new[] { 1, 3 }, dishes.ConvertAll(d => d.id).OrderBy(id => id));
             }
         }
 
