@@ -338,6 +338,29 @@ namespace Game.Tests
             }
         }
 
+        // J20
+        [Fact]
+        public void AVillagerLeadingThePlayerWalksWhileHeIsCloseAndTheTriggersGoWhenItEnds()
+        {
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                Player.Self.actor.gamePos = emily.gamePos + new Vector3(1f, 0f, 0f);
+                FollowNpcManager.Self.StartFollowNpc(emily, new Vector3(20f, 0f, 6f), Scenes.Main, 0, 2f, 4f, 8f);
+                Assert.Equal(3, emily.GetComponentsInChildren<NpcAreaTrigger>().Length);
+                Assert.True(emily.IsActionRunning(Cyrivan.ACT.ACType.Move) || emily.HasCommand());
+                for (int i = 0; i < 100; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(emily.gamePos.x > 6.5f);
+
+                FollowNpcManager.Self.EndFollowNpc();
+                EngineLoop.Tick(0.02f);
+                Assert.Empty(emily.GetComponentsInChildren<NpcAreaTrigger>());
+            }
+        }
+
         // J18
         [Fact]
         public void AScriptsMissionRunsFromDeliveryThroughItsGoalToItsRewards()
