@@ -181,6 +181,31 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void LinesQueuedForLaterAreSaidOneATalkUntilNoneIsLeft()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                Actor emily = EnterMain();
+                FavorManager.Self.DebutProcess(Emily);
+                foreach (string line in new[] { "101", "102", "103" })
+                {
+                    ConversationManager.Self.AddLaterCachedConversation(DialogUnit.GetDialogOneFromUnitStr(line), emily);
+                }
+                List<string> said = new List<string>();
+                for (int talk = 0; talk < 3; talk++)
+                {
+                    ConversationManager.Self.Talk2Npc(emily);
+                    said.Add(screens.lines[screens.lines.Count - 1]);
+                    screens.click(0);
+                    EngineLoop.Tick(0.02f);
+                    Assert.Equal(ConvDialogType.None, ConversationManager.Self.currentDialogType);
+                }
+                Assert.Equal(new List<string> { "Hello there.", "Nice weather today, is it not?", "I think so too." }, said);
+            }
+        }
+
         // J15
         [Fact]
         public void AGiftSheLikesRaisesFavorUntilTheDailyCapAndHerReplyFollows()

@@ -737,8 +737,9 @@ namespace Cyrivan.Conversations
                 }
                 else
                 {
-                    stackedCachedConversation.Add(talkToActorId, cacheList);
+                    stackedCachedConversation.Add(talkToActorId, new List<ConversationCache>(cacheList));
                 }
+                cacheList.Clear();
             }
         }
 
