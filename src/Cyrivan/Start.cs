@@ -159,6 +159,13 @@ namespace Cyrivan
                 new GuideTipsManager(),
             });
             ModuleMgr.Instance.Load();
+            // The main scene's terrain hands the tree manager its trees as it loads; this build
+            // has no terrain, so it hands none.
+            Module<ScenarioModule>.Self.EndLoadEventor += arg =>
+            {
+                if (arg.IsMain)
+                    Module<Cyrivan.TreeNs.TreesManager>.Self.InitTrees(new Cyrivan.TreeNs.MyTreeInstance[0]);
+            };
             Module<Ccc.GameMgr>.Self.NewGame();
         }
     }
