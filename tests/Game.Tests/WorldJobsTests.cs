@@ -1,0 +1,83 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Cyrivan;
+using Cyrivan.ArchiveNs;
+using Cyrivan.ModuleNs;
+using Cyrivan.ScenarioNs;
+using Cyrivan.TreeNs;
+using Fenbemex;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class WorldJobsTests
+    {
+        // A tree as the terrain hands it: where it stands, its prototype, untouched.
+        static MyTreeInstance Tree(Vector3 pos, int prototype)
+        {
+            MemoryStream s = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(s);
+            w.Write(pos.x); w.Write(pos.y); w.Write(pos.z);
+            w.Write(0f); w.Write(1f); w.Write(1f); w.Write(prototype);
+            w.Write(0f); w.Write(-1); w.Write(0);
+            s.Position = 0;
+            MyTreeInstance tree = new MyTreeInstance();
+            tree.Deserialize(new BinaryReader(s));
+            return tree;
+        }
+
+        // The player sleeps (forced at three) and wakes the next morning.
+        static void SleepTillMorning()
+        {
+            GameDateTime now = TimeManager.Self.DateTime;
+            TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
+            for (int i = 0; i < 30; i++)
+            {
+                EngineLoop.Tick(1f);
+            }
+        }
+
+        // J25
+        [Fact]
+        public void AFelledTreeLeavesItsStumpAndRegrowsAfterItsFreshDays()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                TreesManager trees = Module<TreesManager>.Self;
+                trees.InitTrees(new[] { Tree(new Vector3(10, 0, 0), 0), Tree(new Vector3(30, 0, 0), 0) });
+                trees.SetPrototypes(new[] { new GameObject("Tree01") });
+                Assert.Equal(1f, trees.GetHpPercent(0));
+
+                trees.TickTrees(new Vector3(20, 0, 0));
+                Assert.Null(trees.FocusTree);
+                trees.TickTrees(new Vector3(12, 0, 0));
+                Assert.Equal("Tree01", trees.FocusTree.transform.GetChild(0).name);
+                Assert.Equal(new Vector3(10, 0, 0), trees.FocusTree.transform.parent.localPosition);
+                Assert.True(trees.KickTree(0));
+                Assert.False(trees.ChangeHp(0, 10));
+                Assert.True(trees.ChangeHp(0, -60));
+                Assert.True(trees.IsTrunk(0));
+                trees.ChangeHp(0, -60);
+                Assert.True(trees.IsStub(0));
+                Assert.False(trees.CanChop(0));
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                trees.InitTrees(new[] { Tree(new Vector3(10, 0, 0), 0) });
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.Equal(2, trees.GetTreeCount());
+                for (int d = 0; d < 3; d++)
+                {
+                    SleepTillMorning();
+                    Assert.True(trees.IsStub(0));
+                }
+                SleepTillMorning();
+                Assert.True(trees.IsTrunk(0));
+            }
+        }
+    }
+}
