@@ -6,6 +6,7 @@ using Cyrivan.ArchiveNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.TreeNs;
+using Cyrivan.WeatherNs;
 using Fenbemex;
 using UnityEngine;
 using Xunit;
@@ -77,6 +78,47 @@ namespace Game.Tests
                 }
                 SleepTillMorning();
                 Assert.True(trees.IsTrunk(0));
+            }
+        }
+
+        // J25
+        [Fact]
+        public void TheWeatherChangesWithEachNewDayAsRolledOrAsTheDateIsConfigured()
+        {
+            using (new StartedGame())
+            {
+                WeatherModule weather = Module<WeatherModule>.Self;
+                List<WeatherState> changes = new List<WeatherState>();
+                weather.WeatherChangeEvent += changes.Add;
+                EngineLoop.Tick(0.1f);
+                GameDateTime today = TimeManager.Self.DateTime;
+                Assert.Equal(weather.GetWeatherOfDay(Season.Spring, today.Day, today.Month, today.Year), weather.CurWeatherState);
+                Assert.Single(changes);
+
+                HashSet<WeatherState> seen = new HashSet<WeatherState>();
+                for (int day = 1; day <= 28; day++)
+                {
+                    TimeManager.Self.SetDateTime(new GameDateTime(1, 1, day, 12, 0, 0), false, TimeManager.JumpingType.Test);
+                    EngineLoop.Tick(0.1f);
+                    EngineLoop.Tick(0.1f);
+                    seen.Add(weather.CurWeatherState);
+                }
+                Assert.Equal(28, changes.Count);
+                Assert.Subset(new HashSet<WeatherState> { WeatherState.Sunny, WeatherState.Cloudy, WeatherState.RainDay }, seen);
+                Assert.True(seen.Count > 1);
+
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 4, 1, 0, 0, 0), false, TimeManager.JumpingType.Test);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(WeatherState.SnowDay, weather.CurWeatherState);
+                Assert.True(weather.TorroLinObj.GetComponent<TorroLin.Executor>().Output.StarPower > 0);
+
+                weather.StopAutoWeather();
+                weather.SetWeather(WeatherState.RainDay);
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 4, 2, 12, 0, 0), false, TimeManager.JumpingType.Test);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(WeatherState.RainDay, weather.CurWeatherState);
+                Assert.Equal(1f, weather.TorroLinObj.GetComponent<TorroLin.Executor>().WetCoef);
+                Assert.Equal(0f, weather.TorroLinObj.GetComponent<TorroLin.Executor>().Output.StarPower);
             }
         }
     }
