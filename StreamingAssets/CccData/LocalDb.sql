@@ -646,3 +646,12 @@ INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');
 -- The choices of a villager's talk menu (ConversationManager.GetChoices).
 INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave'), (102040, 'Go out together'),
     (102041, 'Set off'), (102042, 'Call it off');
+-- w5-world
+-- HoldMgr: a chicken the player can carry (Actor 3100001) and a villager who minds his chickens
+-- (tag ChikenMaster: he turns on a player carrying one).
+INSERT INTO Actor VALUES (3100001, 110003, 'Actor/Monster', '', 'animal,chicken', 1, 1, '', ''),
+    (4000002, 102001, 'Actor/Npc', 'headIcon/4000001', 'npc,ChikenMaster', 1, 1, '', '1');
+INSERT INTO Text VALUES (110003, 'Chicken');
+-- PutDownInteraction's refusal of a creature that is not a hen; TreesManager's tip when a tree has
+-- been shaken its times today.
+INSERT INTO Text VALUES (100522, 'Only hens go in the henhouse.'), (100521, 'Nothing more falls from this tree today.');

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Cyrivan;
+using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
+using Cyrivan.HoldNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.TipsNs;
 using Cyrivan.TreeNs;
 using Cyrivan.WeatherNs;
 using Fenbemex;
@@ -28,6 +32,12 @@ namespace Game.Tests
             MyTreeInstance tree = new MyTreeInstance();
             tree.Deserialize(new BinaryReader(s));
             return tree;
+        }
+
+        // A field the scene sets in the inspector.
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
         // The player sleeps (forced at three) and wakes the next morning.
@@ -119,6 +129,85 @@ namespace Game.Tests
                 Assert.Equal(WeatherState.RainDay, weather.CurWeatherState);
                 Assert.Equal(1f, weather.TorroLinObj.GetComponent<TorroLin.Executor>().WetCoef);
                 Assert.Equal(0f, weather.TorroLinObj.GetComponent<TorroLin.Executor>().Output.StarPower);
+            }
+        }
+
+        // J24
+        [Fact]
+        public void AChickenCarriedToTheHenhouseSitsInItsFirstFreeSlotAndItsMasterCalmsDown()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                Actor chicken = ActorMgr.Self.CreateActor(700, 3100001, Scenes.Main, false);
+                Actor master = ActorMgr.Self.CreateActor(701, 4000002, Scenes.Main, false);
+                PickUpInteraction pick = chicken.gameObject.AddComponent<PickUpInteraction>();
+                SetField(pick, "pickID", 8010002);
+                GameObject house = new GameObject("Henhouse");
+                house.transform.position = new Vector3(0, 0, 20);
+                GameObject slot = new GameObject("Lay0");
+                slot.transform.SetParent(house.transform, false);
+                HenhouseMgr henhouse = house.AddComponent<HenhouseMgr>();
+                SetField(henhouse, "lays", new[] { slot.AddComponent<LayPos>() });
+                house.AddComponent<PutDownInteraction>();
+                List<int> putDown = new List<int>();
+                HoldMgr.Self.putDownEvent += putDown.Add;
+                EngineLoop.Tick(0.02f);
+
+                chicken.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.True(HoldMgr.Self.HoldingSth);
+                Assert.True(Player.Self.HasExtraHoldItem());
+                Assert.False(chicken.Visible);
+                Assert.Equal(10, master.factionId);
+                Player.Self.GamePos = new Vector3(3, 0, 3);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(new Vector3(3, 0, 3), chicken.gamePos);
+
+                house.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.False(HoldMgr.Self.HoldingSth);
+                Assert.False(Player.Self.HasExtraHoldItem());
+                Assert.Equal(new List<int> { 8010002 }, putDown);
+                Assert.Equal(1, slot.transform.childCount);
+                Assert.False(henhouse.CanPutIn());
+                Assert.False(chicken.Visible);
+                Assert.NotEqual(10, master.factionId);
+            }
+        }
+
+        [Fact]
+        public void TheHenhouseTakesOnlyHensAndWhatIsCarriedIsPutDownOnWaking()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                Actor rooster = ActorMgr.Self.CreateActor(700, 3100001, Scenes.Main, false);
+                SetField(rooster.gameObject.AddComponent<PickUpInteraction>(), "pickID", 8010001);
+                GameObject house = new GameObject("Henhouse");
+                GameObject slot = new GameObject("Lay0");
+                slot.transform.SetParent(house.transform, false);
+                SetField(house.AddComponent<HenhouseMgr>(), "lays", new[] { slot.AddComponent<LayPos>() });
+                house.AddComponent<PutDownInteraction>();
+                object[] tip = null;
+                Singleton<TipsMgr>.Instance.TipsEvent += o => tip = o;
+                EngineLoop.Tick(0.02f);
+
+                rooster.GetComponent<PlayerTarget>().DoObjectAction();
+                house.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.Equal("Only hens go in the henhouse.", tip[0]);
+                Assert.True(HoldMgr.Self.HoldingSth);
+                Assert.Equal(0, slot.transform.childCount);
+
+                Player.Self.GamePos = new Vector3(3, 0, 3);
+                SleepTillMorning();
+                Assert.False(HoldMgr.Self.HoldingSth);
+                Assert.False(Player.Self.HasExtraHoldItem());
+                Assert.Equal(Player.Self.GamePos + Player.Self.GameRot * Vector3.forward + Vector3.up * 1.5f, rooster.gamePos);
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.True(rooster.Visible);
             }
         }
     }
