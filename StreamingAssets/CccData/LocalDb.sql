@@ -655,3 +655,11 @@ INSERT INTO Text VALUES (110003, 'Chicken');
 -- PutDownInteraction's refusal of a creature that is not a hen; TreesManager's tip when a tree has
 -- been shaken its times today.
 INSERT INTO Text VALUES (100522, 'Only hens go in the henhouse.'), (100521, 'Nothing more falls from this tree today.');
+-- SceneItemCreatorMark: the bus stop kit a bus stop is built from (SceneItemConstants.BusStop_ItemId),
+-- and the tip when the player has none.
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman)
+    VALUES (2050001, 0, 0, 'Sprites/Item/2050001', '1', 10, '', '', '50_1', 100, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', '');
+INSERT INTO Text VALUES (100159, 'Not enough materials.');

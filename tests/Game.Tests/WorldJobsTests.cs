@@ -12,6 +12,7 @@ using Cyrivan.TipsNs;
 using Cyrivan.TreeNs;
 using Cyrivan.WeatherNs;
 using Fenbemex;
+using RensaTia;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -208,6 +209,62 @@ namespace Game.Tests
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Assert.True(rooster.Visible);
+            }
+        }
+
+        // J22
+        [Fact]
+        public void ABusStopMarkBuildsABusStopFromTheKitAndTheSaveKeepsWhoBuiltIt()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemManager items = Module<SceneItemManager>.Self;
+                GameObject markObj = new GameObject("BusStopMark");
+                markObj.transform.position = new Vector3(5, 0, 5);
+                markObj.AddComponent<PlayerTarget>();
+                SceneItemCreatorMark mark = markObj.AddComponent<SceneItemCreatorMark>();
+                mark.m_type = SceneItemType.BusStopMark;
+                mark.m_id = 1;
+                mark.createItemId = 2050001;
+                mark.createItemModel = "Mission/Transfer_Busstop";
+                mark.createItemType = SceneItemType.BusStop;
+                mark.Not_Enough_Material_Trans = 100159;
+                List<string> built = new List<string>();
+                items.OnCreateSceneItem += (type, id, creator) => built.Add((SceneItemType)type + " " + id + " " + creator);
+                object[] tip = null;
+                Singleton<TipsMgr>.Instance.TipsEvent += o => tip = o;
+                EngineLoop.Tick(0.02f);
+                Assert.Same(mark, items.GetSceneItem(SceneItemType.BusStopMark, 1));
+
+                markObj.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.Equal("Not enough materials.", tip[0]);
+                Player.Self.bag.AddItem(2050001, 1, false);
+                markObj.GetComponent<PlayerTarget>().DoObjectAction();
+                EngineLoop.Tick(1f);
+                Assert.Empty(built);
+                EngineLoop.Tick(0.5f);
+                EngineLoop.Tick(0f);
+                int builder = Player.Self.actor.id;
+                Assert.Equal(new List<string> { "BusStop 1 " + builder }, built);
+                Assert.Equal(0, Player.Self.bag.GetItemCount(2050001));
+                Assert.True(markObj == null);
+                Assert.Null(items.GetSceneItem(SceneItemType.BusStopMark, 1));
+                SceneItemCreatorItem stop = (SceneItemCreatorItem)items.GetSceneItem(SceneItemType.BusStop, 1);
+                Assert.Equal(new Vector3(5, 0, 5), stop.Pos);
+                Assert.True(stop.CanTransfer());
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(items.DeleteSceneItem(SceneItemType.BusStop, 1));
+                EngineLoop.Tick(0f);
+                Assert.Null(items.GetSceneItem(SceneItemType.BusStop, 1));
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                EngineLoop.Tick(0f);
+                stop = (SceneItemCreatorItem)items.GetSceneItem(SceneItemType.BusStop, 1);
+                Assert.Equal(builder, stop.CreatorId);
+                Assert.Equal(new Vector3(5, 0, 5), stop.Pos);
+                Assert.Equal(0, items.GetItemCount(SceneItemType.BusStopMark));
             }
         }
     }
