@@ -6,6 +6,7 @@ using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
 using Cyrivan.HoldNs;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.TipsNs;
@@ -265,6 +266,77 @@ namespace Game.Tests
                 Assert.Equal(builder, stop.CreatorId);
                 Assert.Equal(new Vector3(5, 0, 5), stop.Pos);
                 Assert.Equal(0, items.GetItemCount(SceneItemType.BusStopMark));
+            }
+        }
+
+        // A creation site as the scene holds it: its parts (taking items 1500000 and 2000001) near
+        // its multi-action target; the board's screen gives it creation 100 (picked up as 1500000).
+        static SceneItemCreation CreationSite(Vector3 pos)
+        {
+            GameObject site = new GameObject("Site");
+            site.SetActive(false);
+            site.transform.position = pos;
+            site.AddComponent<PlayerTargetMultiAction>();
+            List<CreationPart> parts = new List<CreationPart>();
+            int[] partItems = { 1500000, 2000001 };
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject partObj = new GameObject("Part" + i);
+                partObj.transform.SetParent(site.transform, false);
+                partObj.transform.localPosition = new Vector3(i, 0, 0);
+                CreationPart part = partObj.AddComponent<CreationPart>();
+                SetField(part, "partId", i);
+                SetField(part, "itemId", partItems[i]);
+                parts.Add(part);
+            }
+            SceneItemCreation creation = site.AddComponent<SceneItemCreation>();
+            creation.m_id = 1;
+            SetField(creation, "cPartList", parts);
+            site.SetActive(true);
+            creation.RefId = 100;
+            return creation;
+        }
+
+        static void Hold(int itemId)
+        {
+            Player.Self.bag.AddItemToItembar(itemId, 1, false);
+            Player.Self.SetItembarIndex(Array.FindIndex(Player.Self.bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == itemId));
+            EngineLoop.Tick(0.02f);
+        }
+
+        // J22
+        [Fact]
+        public void ACreationSiteTakesItsPartsFromThePlayersHandAndIsPickedUpWhenComplete()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemCreation site = CreationSite(Player.Self.GamePos + Player.Self.actor.Forward * 2);
+                List<int> pickedUp = new List<int>();
+                site.PickupEvent += (refId, id) => pickedUp.Add(refId);
+                EngineLoop.Tick(0.02f);
+                Assert.Same(site, SceneItemManager.Self.GetCreationItem(1));
+
+                Hold(1500000);
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionAttack));
+                Assert.Equal(0, Player.Self.bag.GetItemCount(1500000));
+                Hold(2000001);
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionAttack));
+                Assert.Equal(0, Player.Self.bag.GetItemCount(2000001));
+                for (int i = 0; i < 25; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionInteract));
+                for (int i = 0; i < 10; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(new List<int> { 100 }, pickedUp);
+                Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
+                Assert.True(site == null);
+                Assert.Null(SceneItemManager.Self.GetCreationItem(1));
             }
         }
     }
