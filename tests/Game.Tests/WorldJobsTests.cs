@@ -7,6 +7,7 @@ using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
 using Cyrivan.HoldNs;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.TipsNs;
@@ -337,6 +338,59 @@ namespace Game.Tests
                 Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
                 Assert.True(site == null);
                 Assert.Null(SceneItemManager.Self.GetCreationItem(1));
+            }
+        }
+
+        // A creation board as the scene holds it, with the anchor its blueprint hangs on.
+        static SceneItemCreationBoard CreationBoard()
+        {
+            GameObject obj = new GameObject("Board");
+            obj.SetActive(false);
+            obj.AddComponent<PlayerTarget>();
+            GameObject anchor = new GameObject("Blueprint");
+            anchor.transform.SetParent(obj.transform, false);
+            SceneItemCreationBoard board = obj.AddComponent<SceneItemCreationBoard>();
+            board.m_id = 2;
+            SetField(board, "blueprintTrans", anchor.transform);
+            obj.SetActive(true);
+            EngineLoop.Tick(0.02f);
+            return board;
+        }
+
+        // J22
+        [Fact]
+        public void AnEmptyCreationBoardAsksForTheBlueprintBookAndKeepsTheBlueprintPutUp()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemCreationBoard board = CreationBoard();
+                List<int> put = new List<int>();
+                SceneItemManager.Self.PutOnBlueprint += put.Add;
+                List<object[]> book = new List<object[]>();
+                MessageManager.Instance.Subscribe("SynthesisBookForCreation", book.Add);
+
+                board.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.Equal(2, (int)book[0][0]);
+                // The book's screen puts up the blueprint chosen.
+                board.SetBlueprint(CreationRefData.GetRefData(100));
+                Assert.Equal(new List<int> { 2000001 }, put);
+                Assert.True(board.HasBlueprint);
+                Assert.Equal(2000001, board.BlueprintItemId);
+                Assert.Equal(1, board.BlueprintTrans.childCount);
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Object.Destroy(board.gameObject);
+                EngineLoop.Tick(0f);
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                board = CreationBoard();
+                Assert.Equal(100, board.CreationRefId);
+                Assert.Equal(1, board.BlueprintTrans.childCount);
+                board.GetBackBlueprint();
+                EngineLoop.Tick(0f);
+                Assert.False(board.HasBlueprint);
+                Assert.Equal(0, board.BlueprintTrans.childCount);
             }
         }
     }
