@@ -1,0 +1,397 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Cyrivan;
+using Cyrivan.ActorNs;
+using Cyrivan.ArchiveNs;
+using Cyrivan.HoldNs;
+using Cyrivan.InputSolutionNs;
+using Cyrivan.MessageSystem;
+using Cyrivan.ModuleNs;
+using Cyrivan.ScenarioNs;
+using Cyrivan.TipsNs;
+using Cyrivan.TreeNs;
+using Cyrivan.WeatherNs;
+using Fenbemex;
+using RensaTia;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    public class WorldJobsTests
+    {
+        // A tree as the terrain hands it: where it stands, its prototype, untouched.
+        static MyTreeInstance Tree(Vector3 pos, int prototype)
+        {
+            MemoryStream s = new MemoryStream();
+            BinaryWriter w = new BinaryWriter(s);
+            w.Write(pos.x); w.Write(pos.y); w.Write(pos.z);
+            w.Write(0f); w.Write(1f); w.Write(1f); w.Write(prototype);
+            w.Write(0f); w.Write(-1); w.Write(0);
+            s.Position = 0;
+            MyTreeInstance tree = new MyTreeInstance();
+            tree.Deserialize(new BinaryReader(s));
+            return tree;
+        }
+
+        // A field the scene sets in the inspector.
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        // The player sleeps (forced at three) and wakes the next morning.
+        static void SleepTillMorning()
+        {
+            GameDateTime now = TimeManager.Self.DateTime;
+            TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
+            for (int i = 0; i < 30; i++)
+            {
+                EngineLoop.Tick(1f);
+            }
+        }
+
+        // J25
+        [Fact]
+        public void AFelledTreeLeavesItsStumpAndRegrowsAfterItsFreshDays()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                TreesManager trees = Module<TreesManager>.Self;
+                trees.InitTrees(new[] { Tree(new Vector3(10, 0, 0), 0), Tree(new Vector3(30, 0, 0), 0) });
+                trees.SetPrototypes(new[] { new GameObject("Tree01") });
+                Assert.Equal(1f, trees.GetHpPercent(0));
+
+                trees.TickTrees(new Vector3(20, 0, 0));
+                Assert.Null(trees.FocusTree);
+                trees.TickTrees(new Vector3(12, 0, 0));
+                Assert.Equal("Tree01", trees.FocusTree.transform.GetChild(0).name);
+                Assert.Equal(new Vector3(10, 0, 0), trees.FocusTree.transform.parent.localPosition);
+                Assert.True(trees.KickTree(0));
+                Assert.False(trees.ChangeHp(0, 10));
+                Assert.True(trees.ChangeHp(0, -60));
+                Assert.True(trees.IsTrunk(0));
+                trees.ChangeHp(0, -60);
+                Assert.True(trees.IsStub(0));
+                Assert.False(trees.CanChop(0));
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                trees.InitTrees(new[] { Tree(new Vector3(10, 0, 0), 0) });
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.Equal(2, trees.GetTreeCount());
+                for (int d = 0; d < 3; d++)
+                {
+                    SleepTillMorning();
+                    Assert.True(trees.IsStub(0));
+                }
+                SleepTillMorning();
+                Assert.True(trees.IsTrunk(0));
+            }
+        }
+
+        // J25
+        [Fact]
+        public void TheWeatherChangesWithEachNewDayAsRolledOrAsTheDateIsConfigured()
+        {
+            using (new StartedGame())
+            {
+                WeatherModule weather = Module<WeatherModule>.Self;
+                List<WeatherState> changes = new List<WeatherState>();
+                weather.WeatherChangeEvent += changes.Add;
+                EngineLoop.Tick(0.1f);
+                GameDateTime today = TimeManager.Self.DateTime;
+                Assert.Equal(weather.GetWeatherOfDay(Season.Spring, today.Day, today.Month, today.Year), weather.CurWeatherState);
+                Assert.Single(changes);
+
+                HashSet<WeatherState> seen = new HashSet<WeatherState>();
+                for (int day = 1; day <= 28; day++)
+                {
+                    TimeManager.Self.SetDateTime(new GameDateTime(1, 1, day, 12, 0, 0), false, TimeManager.JumpingType.Test);
+                    EngineLoop.Tick(0.1f);
+                    EngineLoop.Tick(0.1f);
+                    seen.Add(weather.CurWeatherState);
+                }
+                Assert.Equal(28, changes.Count);
+                Assert.Subset(new HashSet<WeatherState> { WeatherState.Sunny, WeatherState.Cloudy, WeatherState.RainDay }, seen);
+                Assert.True(seen.Count > 1);
+
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 4, 1, 0, 0, 0), false, TimeManager.JumpingType.Test);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(WeatherState.SnowDay, weather.CurWeatherState);
+                Assert.True(weather.TorroLinObj.GetComponent<TorroLin.Executor>().Output.StarPower > 0);
+
+                weather.StopAutoWeather();
+                weather.SetWeather(WeatherState.RainDay);
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 4, 2, 12, 0, 0), false, TimeManager.JumpingType.Test);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(WeatherState.RainDay, weather.CurWeatherState);
+                Assert.Equal(1f, weather.TorroLinObj.GetComponent<TorroLin.Executor>().WetCoef);
+                Assert.Equal(0f, weather.TorroLinObj.GetComponent<TorroLin.Executor>().Output.StarPower);
+            }
+        }
+
+        // J24
+        [Fact]
+        public void AChickenCarriedToTheHenhouseSitsInItsFirstFreeSlotAndItsMasterCalmsDown()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                Actor chicken = ActorMgr.Self.CreateActor(700, 3100001, Scenes.Main, false);
+                Actor master = ActorMgr.Self.CreateActor(701, 4000002, Scenes.Main, false);
+                PickUpInteraction pick = chicken.gameObject.AddComponent<PickUpInteraction>();
+                SetField(pick, "pickID", 8010002);
+                GameObject house = new GameObject("Henhouse");
+                house.transform.position = new Vector3(0, 0, 20);
+                GameObject slot = new GameObject("Lay0");
+                slot.transform.SetParent(house.transform, false);
+                HenhouseMgr henhouse = house.AddComponent<HenhouseMgr>();
+                SetField(henhouse, "lays", new[] { slot.AddComponent<LayPos>() });
+                house.AddComponent<PutDownInteraction>();
+                List<int> putDown = new List<int>();
+                HoldMgr.Self.putDownEvent += putDown.Add;
+                EngineLoop.Tick(0.02f);
+
+                chicken.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.True(HoldMgr.Self.HoldingSth);
+                Assert.True(Player.Self.HasExtraHoldItem());
+                Assert.False(chicken.Visible);
+                Assert.Equal(10, master.factionId);
+                Player.Self.GamePos = new Vector3(3, 0, 3);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(new Vector3(3, 0, 3), chicken.gamePos);
+
+                house.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.False(HoldMgr.Self.HoldingSth);
+                Assert.False(Player.Self.HasExtraHoldItem());
+                Assert.Equal(new List<int> { 8010002 }, putDown);
+                Assert.Equal(1, slot.transform.childCount);
+                Assert.False(henhouse.CanPutIn());
+                Assert.False(chicken.Visible);
+                Assert.NotEqual(10, master.factionId);
+            }
+        }
+
+        [Fact]
+        public void TheHenhouseTakesOnlyHensAndWhatIsCarriedIsPutDownOnWaking()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                Actor rooster = ActorMgr.Self.CreateActor(700, 3100001, Scenes.Main, false);
+                SetField(rooster.gameObject.AddComponent<PickUpInteraction>(), "pickID", 8010001);
+                GameObject house = new GameObject("Henhouse");
+                GameObject slot = new GameObject("Lay0");
+                slot.transform.SetParent(house.transform, false);
+                SetField(house.AddComponent<HenhouseMgr>(), "lays", new[] { slot.AddComponent<LayPos>() });
+                house.AddComponent<PutDownInteraction>();
+                object[] tip = null;
+                Singleton<TipsMgr>.Instance.TipsEvent += o => tip = o;
+                EngineLoop.Tick(0.02f);
+
+                rooster.GetComponent<PlayerTarget>().DoObjectAction();
+                house.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.Equal("Only hens go in the henhouse.", tip[0]);
+                Assert.True(HoldMgr.Self.HoldingSth);
+                Assert.Equal(0, slot.transform.childCount);
+
+                Player.Self.GamePos = new Vector3(3, 0, 3);
+                SleepTillMorning();
+                Assert.False(HoldMgr.Self.HoldingSth);
+                Assert.False(Player.Self.HasExtraHoldItem());
+                Assert.Equal(Player.Self.GamePos + Player.Self.GameRot * Vector3.forward + Vector3.up * 1.5f, rooster.gamePos);
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.True(rooster.Visible);
+            }
+        }
+
+        // J22
+        [Fact]
+        public void ABusStopMarkBuildsABusStopFromTheKitAndTheSaveKeepsWhoBuiltIt()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemManager items = Module<SceneItemManager>.Self;
+                GameObject markObj = new GameObject("BusStopMark");
+                markObj.transform.position = new Vector3(5, 0, 5);
+                markObj.AddComponent<PlayerTarget>();
+                SceneItemCreatorMark mark = markObj.AddComponent<SceneItemCreatorMark>();
+                mark.m_type = SceneItemType.BusStopMark;
+                mark.m_id = 1;
+                mark.createItemId = 2050001;
+                mark.createItemModel = "Mission/Transfer_Busstop";
+                mark.createItemType = SceneItemType.BusStop;
+                mark.Not_Enough_Material_Trans = 100159;
+                List<string> built = new List<string>();
+                items.OnCreateSceneItem += (type, id, creator) => built.Add((SceneItemType)type + " " + id + " " + creator);
+                object[] tip = null;
+                Singleton<TipsMgr>.Instance.TipsEvent += o => tip = o;
+                EngineLoop.Tick(0.02f);
+                Assert.Same(mark, items.GetSceneItem(SceneItemType.BusStopMark, 1));
+
+                markObj.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.Equal("Not enough materials.", tip[0]);
+                Player.Self.bag.AddItem(2050001, 1, false);
+                markObj.GetComponent<PlayerTarget>().DoObjectAction();
+                EngineLoop.Tick(1f);
+                Assert.Empty(built);
+                EngineLoop.Tick(0.5f);
+                EngineLoop.Tick(0f);
+                int builder = Player.Self.actor.id;
+                Assert.Equal(new List<string> { "BusStop 1 " + builder }, built);
+                Assert.Equal(0, Player.Self.bag.GetItemCount(2050001));
+                Assert.True(markObj == null);
+                Assert.Null(items.GetSceneItem(SceneItemType.BusStopMark, 1));
+                SceneItemCreatorItem stop = (SceneItemCreatorItem)items.GetSceneItem(SceneItemType.BusStop, 1);
+                Assert.Equal(new Vector3(5, 0, 5), stop.Pos);
+                Assert.True(stop.CanTransfer());
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(items.DeleteSceneItem(SceneItemType.BusStop, 1));
+                EngineLoop.Tick(0f);
+                Assert.Null(items.GetSceneItem(SceneItemType.BusStop, 1));
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                EngineLoop.Tick(0f);
+                stop = (SceneItemCreatorItem)items.GetSceneItem(SceneItemType.BusStop, 1);
+                Assert.Equal(builder, stop.CreatorId);
+                Assert.Equal(new Vector3(5, 0, 5), stop.Pos);
+                Assert.Equal(0, items.GetItemCount(SceneItemType.BusStopMark));
+            }
+        }
+
+        // A creation site as the scene holds it: its parts (taking items 1500000 and 2000001) near
+        // its multi-action target; the board's screen gives it creation 100 (picked up as 1500000).
+        static SceneItemCreation CreationSite(Vector3 pos)
+        {
+            GameObject site = new GameObject("Site");
+            site.SetActive(false);
+            site.transform.position = pos;
+            site.AddComponent<PlayerTargetMultiAction>();
+            List<CreationPart> parts = new List<CreationPart>();
+            int[] partItems = { 1500000, 2000001 };
+            for (int i = 0; i < 2; i++)
+            {
+                GameObject partObj = new GameObject("Part" + i);
+                partObj.transform.SetParent(site.transform, false);
+                partObj.transform.localPosition = new Vector3(i, 0, 0);
+                CreationPart part = partObj.AddComponent<CreationPart>();
+                SetField(part, "partId", i);
+                SetField(part, "itemId", partItems[i]);
+                parts.Add(part);
+            }
+            SceneItemCreation creation = site.AddComponent<SceneItemCreation>();
+            creation.m_id = 1;
+            SetField(creation, "cPartList", parts);
+            site.SetActive(true);
+            creation.RefId = 100;
+            return creation;
+        }
+
+        static void Hold(int itemId)
+        {
+            Player.Self.bag.AddItemToItembar(itemId, 1, false);
+            Player.Self.SetItembarIndex(Array.FindIndex(Player.Self.bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == itemId));
+            EngineLoop.Tick(0.02f);
+        }
+
+        // J22
+        [Fact]
+        public void ACreationSiteTakesItsPartsFromThePlayersHandAndIsPickedUpWhenComplete()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemCreation site = CreationSite(Player.Self.GamePos + Player.Self.actor.Forward * 2);
+                List<int> pickedUp = new List<int>();
+                site.PickupEvent += (refId, id) => pickedUp.Add(refId);
+                EngineLoop.Tick(0.02f);
+                Assert.Same(site, SceneItemManager.Self.GetCreationItem(1));
+
+                Hold(1500000);
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionAttack));
+                Assert.Equal(0, Player.Self.bag.GetItemCount(1500000));
+                Hold(2000001);
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionAttack));
+                Assert.Equal(0, Player.Self.bag.GetItemCount(2000001));
+                for (int i = 0; i < 25; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionInteract));
+                for (int i = 0; i < 10; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(new List<int> { 100 }, pickedUp);
+                Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
+                Assert.True(site == null);
+                Assert.Null(SceneItemManager.Self.GetCreationItem(1));
+            }
+        }
+
+        // A creation board as the scene holds it, with the anchor its blueprint hangs on.
+        static SceneItemCreationBoard CreationBoard()
+        {
+            GameObject obj = new GameObject("Board");
+            obj.SetActive(false);
+            obj.AddComponent<PlayerTarget>();
+            GameObject anchor = new GameObject("Blueprint");
+            anchor.transform.SetParent(obj.transform, false);
+            SceneItemCreationBoard board = obj.AddComponent<SceneItemCreationBoard>();
+            board.m_id = 2;
+            SetField(board, "blueprintTrans", anchor.transform);
+            obj.SetActive(true);
+            EngineLoop.Tick(0.02f);
+            return board;
+        }
+
+        // J22
+        [Fact]
+        public void AnEmptyCreationBoardAsksForTheBlueprintBookAndKeepsTheBlueprintPutUp()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemCreationBoard board = CreationBoard();
+                List<int> put = new List<int>();
+                SceneItemManager.Self.PutOnBlueprint += put.Add;
+                List<object[]> book = new List<object[]>();
+                MessageManager.Instance.Subscribe("SynthesisBookForCreation", book.Add);
+
+                board.GetComponent<PlayerTarget>().DoObjectAction();
+                Assert.Equal(2, (int)book[0][0]);
+                // The book's screen puts up the blueprint chosen.
+                board.SetBlueprint(CreationRefData.GetRefData(100));
+                Assert.Equal(new List<int> { 2000001 }, put);
+                Assert.True(board.HasBlueprint);
+                Assert.Equal(2000001, board.BlueprintItemId);
+                Assert.Equal(1, board.BlueprintTrans.childCount);
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Object.Destroy(board.gameObject);
+                EngineLoop.Tick(0f);
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                board = CreationBoard();
+                Assert.Equal(100, board.CreationRefId);
+                Assert.Equal(1, board.BlueprintTrans.childCount);
+                board.GetBackBlueprint();
+                EngineLoop.Tick(0f);
+                Assert.False(board.HasBlueprint);
+                Assert.Equal(0, board.BlueprintTrans.childCount);
+            }
+        }
+    }
+}
