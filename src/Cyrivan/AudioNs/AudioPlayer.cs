@@ -1030,7 +1030,7 @@ namespace Cyrivan.AudioNs
         {
             // Each channel is its own setting scaled by the master volume, e.g. music 0.8 × main
             // 0.5 gives 0.4.
-            var main = OptionsMgr.Instance.MainSoundVolume;
+            float main = OptionsMgr.Instance.MainSoundVolume;
             BgmVolume = OptionsMgr.Instance.MusicVolume * main;
             Effects2DVolum = OptionsMgr.Instance.EffectVolume * main;
             EnvVolume = OptionsMgr.Instance.EnvoVolume * main;
