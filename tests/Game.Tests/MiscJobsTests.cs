@@ -4,6 +4,8 @@ using Cyrivan;
 using Cyrivan.AudioNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.OptionNs;
+using InControl;
+using InterfaceMovement;
 using UnityEngine;
 using Xunit;
 
@@ -82,6 +84,57 @@ namespace Game.Tests
                 audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one);
                 Assert.False(effect.isPlaying);
                 Assert.Null(effect.clip);
+            }
+        }
+
+        static T WithMaterial<T>(GameObject go) where T : Component
+        {
+            go.AddComponent<MeshRenderer>().material = new Material((Shader)null);
+            return go.AddComponent<T>();
+        }
+
+        [Fact]
+        public void TheExampleMenuFocusFollowsTheStickToTheLinkedButtonAndTheCubeTurnsWithIt()
+        {
+            ButtonManager menu = new GameObject("Menu").AddComponent<ButtonManager>();
+            InterfaceMovement.Button top = WithMaterial<InterfaceMovement.Button>(new GameObject("Top"));
+            InterfaceMovement.Button bottom = WithMaterial<InterfaceMovement.Button>(new GameObject("Bottom"));
+            GameObject marker = new GameObject("Focus");
+            marker.AddComponent<ButtonFocus>();
+            foreach (GameObject go in new[] { top.gameObject, bottom.gameObject, marker })
+            {
+                go.transform.SetParent(menu.transform);
+            }
+            bottom.transform.position = new Vector3(0, -2, 0);
+            top.down = bottom;
+            bottom.up = top;
+            menu.focusedButton = top;
+            GameObject cube = new GameObject("Cube");
+            WithMaterial<BasicExample.BasicExample>(cube);
+            try
+            {
+                Frames(1f);
+                Assert.Equal(1f, top.GetComponent<Renderer>().material.color.a, 3);
+                Assert.Equal(0.5f, bottom.GetComponent<Renderer>().material.color.a, 3);
+                Assert.Equal(Color.white, cube.GetComponent<Renderer>().material.color);
+
+                InputManager.SetLeftStick(new Vector2(0, -1));
+                EngineLoop.Tick(0.1f);
+                Assert.Same(bottom, menu.focusedButton);
+                Assert.Equal(new Vector3(0, -1, 0), marker.transform.position);
+                Assert.Equal(50f, Quaternion.Angle(Quaternion.identity, cube.transform.rotation), 2);
+                EngineLoop.Tick(0.1f);
+                Assert.Same(bottom, menu.focusedButton);
+                Frames(1f);
+                Assert.Equal(0.5f, top.GetComponent<Renderer>().material.color.a, 3);
+                Assert.Equal(1f, bottom.GetComponent<Renderer>().material.color.a, 3);
+            }
+            finally
+            {
+                InputManager.SetLeftStick(Vector2.zero);
+                UnityEngine.Object.Destroy(menu.gameObject);
+                UnityEngine.Object.Destroy(cube);
+                EngineLoop.Tick(0f);
             }
         }
     }
