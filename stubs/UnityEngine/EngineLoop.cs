@@ -1,7 +1,7 @@
 // The stand-in's frame loop (not Unity API): the host calls EngineLoop.Tick(deltaTime) once per
 // frame. A frame runs as Unity's player runs one: advance Time; Start for scripts not yet started;
 // FixedUpdate steps; Update; due Invokes; coroutines waiting for a frame or for seconds;
-// LateUpdate; objects whose Destroy is due; end-of-frame coroutines.
+// LateUpdate; one OnGUI pass; objects whose Destroy is due; end-of-frame coroutines.
 using System;
 using System.Collections.Generic;
 
@@ -147,6 +147,9 @@ namespace UnityEngine
             RunInvokes();
             ResumeCoroutines(Coroutine.Phase.Frame);
             Send("LateUpdate");
+            GUILayout.BeginPass();
+            Send("OnGUI");
+            GUILayout.EndPass();
             RunDestroys();
             ResumeCoroutines(Coroutine.Phase.EndOfFrame);
         }

@@ -1,11 +1,20 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Xml.Linq;
 using System.Linq;
 using Cyrivan;
 using Cyrivan.AudioNs;
+using Cyrivan.ArtifactNs;
+using Cyrivan.BugReporterNs;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.ScenarioNs;
 using Cyrivan.OptionNs;
 using InControl;
 using InterfaceMovement;
+using RedmineStandIn;
 using UnityEngine;
 using Xunit;
 
@@ -135,6 +144,99 @@ namespace Game.Tests
                 UnityEngine.Object.Destroy(menu.gameObject);
                 UnityEngine.Object.Destroy(cube);
                 EngineLoop.Tick(0f);
+            }
+        }
+
+        // The errors and exceptions logged while the action runs.
+        static List<string> Errors(Action action)
+        {
+            List<string> errors = new List<string>();
+            Application.LogCallback log = (text, stack, type) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception)
+                {
+                    errors.Add(text);
+                }
+            };
+            Application.logMessageReceived += log;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+            return errors;
+        }
+
+        // The test scene of the dev behaviours (tests/Game.Tests/Resources/Dev/TestBench), put up
+        // in the started game.
+        static GameObject Bench()
+        {
+            string dataPath = Application.dataPath;
+            Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");
+            try
+            {
+                return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Dev/TestBench"));
+            }
+            finally
+            {
+                Application.dataPath = dataPath;
+            }
+        }
+
+        [Fact]
+        public void TheDevBehavioursOfATestSceneRunInTheStartedGameAndShowWhatTheyTest()
+        {
+            using (new StartedGame())
+            using (RedmineServer server = new RedmineServer())
+            {
+                string host = Environment.GetEnvironmentVariable("REDMINE_HOST");
+                Environment.SetEnvironmentVariable("REDMINE_HOST", server.Host);
+                Player player = Module<Player>.Self;
+                GameObject bench = null;
+                List<string> errors = Errors(() =>
+                {
+                    ScenarioModule.Self.LoadScenario(Scenes.Main);
+                    EngineLoop.Tick(0.1f);
+                    bench = Bench();
+                    Frames(0.5f);
+                });
+                Assert.Empty(errors);
+                Assert.Contains("体力:" + player.IntStamina, GUILayout.Texts);
+                Assert.Contains("ActionAttack->Left Mouse Button:not pressing", GUILayout.Texts);
+                SkinnedMeshRenderer built = bench.transform.Find("Appear").GetComponent<SkinnedMeshRenderer>();
+                Assert.Equal(new[] { "Skin" }, built.materials.Select(m => m.name));
+
+                GUILayout.Click("kill");
+                GUILayout.Click("Listen");
+                GUILayout.Click("report to redmine");
+                Frames(0.5f);
+                Assert.False(player.actor.alive);
+                Assert.True(PlayerActionModule.Self.IsListeningForBinding(ActionType.ActionAttack));
+                Assert.Equal("api 测试", (string)Assert.Single(server.Issues).Element("subject"));
+                Assert.Contains("True", GUILayout.Texts);
+                GUILayout.Click("revive");
+                EngineLoop.Tick(0.1f);
+                Assert.True(player.actor.alive);
+
+                typeof(TestFollow).GetMethod("DropItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bench.GetComponentInChildren<TestFollow>(), null);
+                Frames(1f);
+                AutoFollow drop = UnityEngine.Object.FindObjectsOfType<AutoFollow>().Single(a => a.target != null);
+                Assert.InRange(drop.transform.position.z, 15f, 25f);
+
+                errors = Errors(() =>
+                {
+                    bench.GetComponent<TestArtifact>().CreateTestScale("missing", Vector3.one);
+                    ScenarioModule.Self.LoadScenario("PlayerHome");
+                    Frames(0.5f);
+                });
+                Assert.Contains("Load failed:missing", errors);
+                Assert.Contains("OnChangeScene TestBench(Clone) SceneName: Main", errors);
+                UnityEngine.Object.Destroy(bench);
+                EngineLoop.Tick(0.1f);
+                Environment.SetEnvironmentVariable("REDMINE_HOST", host);
             }
         }
     }
