@@ -1,0 +1,243 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Xml.Linq;
+using System.Linq;
+using Cyrivan;
+using Cyrivan.AudioNs;
+using Cyrivan.ArtifactNs;
+using Cyrivan.BugReporterNs;
+using Cyrivan.InputSolutionNs;
+using Cyrivan.ModuleNs;
+using Cyrivan.ScenarioNs;
+using Cyrivan.OptionNs;
+using InControl;
+using InterfaceMovement;
+using RedmineStandIn;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Sound, the dev test behaviours, InControl's examples, duels and dungeon rooms.
+    public class MiscJobsTests
+    {
+        static void Frames(float seconds)
+        {
+            for (float t = 0f; t < seconds; t += 0.1f)
+            {
+                EngineLoop.Tick(0.1f);
+            }
+        }
+
+        // The audio system's source under that name (an effect's source is named after its sound).
+        static AudioSource Source(string name)
+        {
+            return AudioPlayer.Self.GetComponentsInChildren<AudioSource>().First(a => a.gameObject.name == name);
+        }
+
+        [Fact]
+        public void MusicAndEffectsPlayThroughTheAudioModuleAtTheVolumesOfTheOptions()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.1f);
+                AudioModule audio = Module<AudioModule>.Self;
+                audio.PlayBGM(AudioConfig.Bgm.Bgm012001);
+                audio.PlayEffect2D(AudioConfig.EffectUI.OpenP);
+                audio.PlayEffect3D(AudioConfig.EffectUI.SwitchP, new Vector3(1, 2, 3));
+                Frames(3f);
+                AudioSource bgm = Source("Bgm");
+                Assert.Equal("Start", bgm.clip.name);
+                Assert.True(bgm.isPlaying);
+                Assert.Equal(0.5f, bgm.volume, 3);
+                Assert.Equal("Open", Source("1").clip.name);
+                Assert.Equal(0.5f, Source("1").volume, 3);
+                AudioSource effect3D = Source("65-0");
+                Assert.Equal("Switch", effect3D.clip.name);
+                Assert.Equal(new Vector3(1, 2, 3), effect3D.transform.position);
+
+                OptionsMgr.Instance.Sound_ApplySettings(0.5f, 0.8f, 0.6f, 0.4f, 1f);
+                OptionsMgr.Instance.OnVolumeChange();
+                Assert.Equal(0.4f, bgm.volume, 3);
+                Assert.Equal(0.3f, Source("1").volume, 3);
+                Assert.Equal(0.2f, effect3D.volume, 3);
+                Assert.Equal(0.5f, AudioPlayer.Self.transform.Find("Voice").GetComponentInChildren<AudioSource>().volume, 3);
+                OptionsMgr.Instance.Sound_ReversSettings();
+            }
+        }
+
+        [Fact]
+        public void ABattleTrackGivesWayToTheLastOrdinaryTrackAndA3DEffectStopsOnlyAtItsPlace()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.1f);
+                AudioModule audio = Module<AudioModule>.Self;
+                AudioSource bgm = Source("Bgm");
+                audio.PlayBGM(AudioConfig.Bgm.Bgm012001);
+                Frames(3f);
+                audio.PlayPrecedenceBGM(AudioConfig.EffectBgm.Cdm130003);
+                Frames(3f);
+                Assert.Equal("PK", bgm.clip.name);
+                audio.StopPrecedenceBGM();
+                Frames(3f);
+                Assert.Equal("Start", bgm.clip.name);
+
+                audio.PlayEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one, true);
+                EngineLoop.Tick(0.1f);
+                AudioSource effect = Source("65-0");
+                audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.zero);
+                Assert.True(effect.isPlaying);
+                audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one);
+                Assert.False(effect.isPlaying);
+                Assert.Null(effect.clip);
+            }
+        }
+
+        static T WithMaterial<T>(GameObject go) where T : Component
+        {
+            go.AddComponent<MeshRenderer>().material = new Material((Shader)null);
+            return go.AddComponent<T>();
+        }
+
+        [Fact]
+        public void TheExampleMenuFocusFollowsTheStickToTheLinkedButtonAndTheCubeTurnsWithIt()
+        {
+            ButtonManager menu = new GameObject("Menu").AddComponent<ButtonManager>();
+            InterfaceMovement.Button top = WithMaterial<InterfaceMovement.Button>(new GameObject("Top"));
+            InterfaceMovement.Button bottom = WithMaterial<InterfaceMovement.Button>(new GameObject("Bottom"));
+            GameObject marker = new GameObject("Focus");
+            marker.AddComponent<ButtonFocus>();
+            foreach (GameObject go in new[] { top.gameObject, bottom.gameObject, marker })
+            {
+                go.transform.SetParent(menu.transform);
+            }
+            bottom.transform.position = new Vector3(0, -2, 0);
+            top.down = bottom;
+            bottom.up = top;
+            menu.focusedButton = top;
+            GameObject cube = new GameObject("Cube");
+            WithMaterial<BasicExample.BasicExample>(cube);
+            try
+            {
+                Frames(1f);
+                Assert.Equal(1f, top.GetComponent<Renderer>().material.color.a, 3);
+                Assert.Equal(0.5f, bottom.GetComponent<Renderer>().material.color.a, 3);
+                Assert.Equal(Color.white, cube.GetComponent<Renderer>().material.color);
+
+                InputManager.SetLeftStick(new Vector2(0, -1));
+                EngineLoop.Tick(0.1f);
+                Assert.Same(bottom, menu.focusedButton);
+                Assert.Equal(new Vector3(0, -1, 0), marker.transform.position);
+                Assert.Equal(50f, Quaternion.Angle(Quaternion.identity, cube.transform.rotation), 2);
+                EngineLoop.Tick(0.1f);
+                Assert.Same(bottom, menu.focusedButton);
+                Frames(1f);
+                Assert.Equal(0.5f, top.GetComponent<Renderer>().material.color.a, 3);
+                Assert.Equal(1f, bottom.GetComponent<Renderer>().material.color.a, 3);
+            }
+            finally
+            {
+                InputManager.SetLeftStick(Vector2.zero);
+                UnityEngine.Object.Destroy(menu.gameObject);
+                UnityEngine.Object.Destroy(cube);
+                EngineLoop.Tick(0f);
+            }
+        }
+
+        // The errors and exceptions logged while the action runs.
+        static List<string> Errors(Action action)
+        {
+            List<string> errors = new List<string>();
+            Application.LogCallback log = (text, stack, type) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception)
+                {
+                    errors.Add(text);
+                }
+            };
+            Application.logMessageReceived += log;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+            }
+            return errors;
+        }
+
+        // The test scene of the dev behaviours (tests/Game.Tests/Resources/Dev/TestBench), put up
+        // in the started game.
+        static GameObject Bench()
+        {
+            string dataPath = Application.dataPath;
+            Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");
+            try
+            {
+                return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Dev/TestBench"));
+            }
+            finally
+            {
+                Application.dataPath = dataPath;
+            }
+        }
+
+        [Fact]
+        public void TheDevBehavioursOfATestSceneRunInTheStartedGameAndShowWhatTheyTest()
+        {
+            using (new StartedGame())
+            using (RedmineServer server = new RedmineServer())
+            {
+                string host = Environment.GetEnvironmentVariable("REDMINE_HOST");
+                Environment.SetEnvironmentVariable("REDMINE_HOST", server.Host);
+                Player player = Module<Player>.Self;
+                GameObject bench = null;
+                List<string> errors = Errors(() =>
+                {
+                    ScenarioModule.Self.LoadScenario(Scenes.Main);
+                    EngineLoop.Tick(0.1f);
+                    bench = Bench();
+                    Frames(0.5f);
+                });
+                Assert.Empty(errors);
+                Assert.Contains("体力:" + player.IntStamina, GUILayout.Texts);
+                Assert.Contains("ActionAttack->Left Mouse Button:not pressing", GUILayout.Texts);
+                SkinnedMeshRenderer built = bench.transform.Find("Appear").GetComponent<SkinnedMeshRenderer>();
+                Assert.Equal(new[] { "Skin" }, built.materials.Select(m => m.name));
+
+                GUILayout.Click("kill");
+                GUILayout.Click("Listen");
+                GUILayout.Click("report to redmine");
+                Frames(0.5f);
+                Assert.False(player.actor.alive);
+                Assert.True(PlayerActionModule.Self.IsListeningForBinding(ActionType.ActionAttack));
+                Assert.Equal("api 测试", (string)Assert.Single(server.Issues).Element("subject"));
+                Assert.Contains("True", GUILayout.Texts);
+                GUILayout.Click("revive");
+                EngineLoop.Tick(0.1f);
+                Assert.True(player.actor.alive);
+
+                typeof(TestFollow).GetMethod("DropItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bench.GetComponentInChildren<TestFollow>(), null);
+                Frames(1f);
+                AutoFollow drop = UnityEngine.Object.FindObjectsOfType<AutoFollow>().Single(a => a.target != null);
+                Assert.InRange(drop.transform.position.z, 15f, 25f);
+
+                errors = Errors(() =>
+                {
+                    bench.GetComponent<TestArtifact>().CreateTestScale("missing", Vector3.one);
+                    ScenarioModule.Self.LoadScenario("PlayerHome");
+                    Frames(0.5f);
+                });
+                Assert.Contains("Load failed:missing", errors);
+                Assert.Contains("OnChangeScene TestBench(Clone) SceneName: Main", errors);
+                UnityEngine.Object.Destroy(bench);
+                EngineLoop.Tick(0.1f);
+                Environment.SetEnvironmentVariable("REDMINE_HOST", host);
+            }
+        }
+    }
+}
