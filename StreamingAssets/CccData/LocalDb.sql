@@ -646,3 +646,15 @@ INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');
 -- The choices of a villager's talk menu (ConversationManager.GetChoices).
 INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave'), (102040, 'Go out together'),
     (102041, 'Set off'), (102042, 'Call it off');
+-- w5-screens
+-- A storage chest's item (StorageUnit.ItemNameId, the storage screen's title) and boots made for
+-- both bodies from level 0 (the bag page's wearing).
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman, level)
+    VALUES (8000010, 900040, 0, 'Sprites/Item/8000010', '6', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '',
+    0, 0, 1, 3, 50, '', '', 0),
+    (1100003, 900041, 0, 'Sprites/Item/1100003', '0', 1, '', '', '30_1', 60, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 3, 50,
+    1, 3, 50, 'Appear/Male:Foot01', 'Appear/Female:Foot01', 0);
+INSERT INTO Item_Equipment VALUES (1100003, 'Defence_1');
+INSERT INTO Text VALUES (900040, 'Wooden chest'), (900041, 'Boots');

@@ -88,11 +88,16 @@ namespace Cyrivan.CompoundSystem
         }
 
         /// <summary>
-        /// What one making gives: nothing for a score of 0 or less (a failed game), else the item
-        /// and the bonus output.
+        /// Makes one: takes its materials from the player's bag, and gives nothing for a score of
+        /// 0 or less (a failed game), else the item and the bonus output.
         /// </summary>
         public ItemObject[] CompoundObject(int score)
         {
+            foreach (ItemObject require in new ItemObject[] { RequireItem1, RequireItem2, RequireItem3 })
+            {
+                if (require != null)
+                    ModuleNs.Module<Player>.Self.bag.RemoveItem(require.ItemDataId, require.Number);
+            }
             List<ItemObject> items = new List<ItemObject>();
             if (score <= 0)
                 return items.ToArray();

@@ -4,7 +4,7 @@ using Cyrivan.ItemSystem;
 namespace Cyrivan.HomeNs
 {
     /// <summary>
-    /// A storage chest in the home: an item table of SystemId slots, kept in the save.
+    /// A storage chest in the home: an item table of SystemId slots, all open, kept in the save.
     /// </summary>
     public class StorageUnit : Unit
     {
@@ -22,6 +22,7 @@ namespace Cyrivan.HomeNs
         {
             base.OnInit();
             Storeage = new ItemTable(SystemId);
+            Storeage.UnlockRow(Storeage.Size);
         }
 
         protected override void OnSerialize(BinaryWriter w)

@@ -5,7 +5,8 @@ namespace Cyrivan.UISystemNs
 {
     /// <summary>
     /// Screens made once and kept: a state's screen (Prefabs/&lt;its StateType&gt;) is made on its
-    /// first use, and given back it waits hidden under this object for the next.
+    /// first use, and given back it waits hidden under this object for the next. It is handed out
+    /// hidden, so the state sets it up before it shows it (InGameMenuState: the page, then Show).
     /// </summary>
     public class UIStatePreload : MonoBehaviour
     {
@@ -23,10 +24,13 @@ namespace Cyrivan.UISystemNs
             GameObject ui;
             if (!preloads.TryGetValue(type, out ui) || ui == null)
             {
-                ui = Instantiate(ResManager.Load("Prefabs/" + type), transform, false);
+                GameObject prefab = ResManager.Load("Prefabs/" + type);
+                bool active = prefab.activeSelf;
+                prefab.SetActive(false);
+                ui = Instantiate(prefab, transform, false);
+                prefab.SetActive(active);
                 preloads[type] = ui;
             }
-            ui.SetActive(true);
             return ui;
         }
 
