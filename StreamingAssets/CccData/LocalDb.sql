@@ -658,3 +658,7 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     1, 3, 50, 'Appear/Male:Foot01', 'Appear/Female:Foot01', 0);
 INSERT INTO Item_Equipment VALUES (1100003, 'Defence_1');
 INSERT INTO Text VALUES (900040, 'Wooden chest'), (900041, 'Boots');
+-- The calendar page: the chosen day's date ({0} year, {1} month, {2} day), the seasons, a villager's
+-- birthday ({0} the name).
+INSERT INTO Text VALUES (100337, 'Year {0}, month {1}, day {2}'), (100339, 'Spring'), (100340, 'Summer'),
+    (100341, 'Autumn'), (100342, 'Winter'), (100375, '{0}''s birthday');

@@ -1,15 +1,23 @@
-using System.Reflection;
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Cyrivan;
 using Cyrivan.CompoundSystem;
+using Cyrivan.FavorSystemNs;
 using Cyrivan.HomeNs;
 using Cyrivan.ItemSystem;
+using Cyrivan.MailNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
+using Cyrivan.Newsstand;
+using Cyrivan.NotebookSystem;
 using Cyrivan.ScenarioNs;
 using Cyrivan.StoreNs;
 using Cyrivan.UISystemNs;
+using Cyrivan.UISystemNs.Grid;
 using Cyrivan.UISystemNs.MainMenu;
 using Cyrivan.UISystemNs.MainMenu.PackageUI;
+using Fenbemex;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -25,6 +33,7 @@ namespace Game.Tests
         // screens under, the main menu's preload pool and the event system.
         static GameObject UiRoot()
         {
+            EngineLoop.Tick(0.02f);
             new GameObject("EventSystem").AddComponent<EventSystem>();
             GameObject root = new GameObject("UIRoot");
             root.AddComponent<RectTransform>();
@@ -179,6 +188,216 @@ namespace Game.Tests
                 Assert.Equal(3, Bag.GetItemCount(2000001));
                 Assert.Equal(1, Bag.GetItemCount(1500000));
             }
+        }
+
+        [Fact]
+        public void TheMailboxListsItsLettersAndReadingOneTeachesItsBlueprintAndMarksItRead()
+        {
+            using (new StartedGame())
+            {
+                MailManager mailbox = Module<MailManager>.Self;
+                mailbox.SendToMailBox(MailFactory.Create(1));
+                MailLearnBlueprint blueprint = (MailLearnBlueprint)MailFactory.Create(7);
+                blueprint.CreationId = 100;
+                mailbox.SendToMailBox(blueprint);
+                MailState state = UiRoot().AddComponent<MailState>();
+                state.MailUI();
+                Frames(2);
+                MailUICtr screen = state.GetComponentInChildren<MailUICtr>();
+                Transform strip = screen.transform.Find("Overview/Scroll/Viewport/Content");
+                Assert.Equal(2, strip.childCount);
+                GridMail letter = strip.GetChild(1).GetComponent<GridMail>();
+                Assert.Equal("A letter", letter.num.text);
+
+                letter.selectableBg.onClick.Invoke();
+                Assert.False(screen.transform.Find("Overview").gameObject.activeSelf);
+                Assert.Equal("Hello from the village.", Text(screen, "TextPage/Text"));
+                Assert.True(Module<NotebookManager>.Self.HasLearnedBlueprint(100));
+                screen.transform.Find("TextPage/Confirm").GetComponent<Button>().onClick.Invoke();
+                Assert.True(screen.transform.Find("Overview").gameObject.activeSelf);
+                Assert.False(blueprint.Empty);
+
+                state.Exit();
+                EngineLoop.Tick(0.02f);
+                Assert.True(blueprint.Empty);
+                Assert.False(mailbox.MailList[0].Empty);
+            }
+        }
+
+        [Fact]
+        public void TheNewsstandShowsTheMonthsPaperAndOpensAnArticle()
+        {
+            using (new StartedGame())
+            {
+                Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, 2, 4), false, TimeManager.JumpingType.Test);
+                NewsstandState state = UiRoot().AddComponent<NewsstandState>();
+                state.NewsstandUI();
+                Frames(2);
+                NewsstandUICtr screen = state.GetComponentInChildren<NewsstandUICtr>();
+                Assert.Equal("February", Text(screen, "Page/First/Month"));
+                Assert.Equal("New bus line", Text(screen, "Page/First/News0/Title"));
+                Assert.Equal("Ad space", Text(screen, "Page/First/News1/Title"));
+                Assert.Equal("Ad space", Text(screen, "Page/First/News2/Title"));
+
+                screen.ShowInfo(0);
+                Assert.True(screen.transform.Find("Info").gameObject.activeSelf);
+                Assert.Equal("The bus now stops at the farm.", Text(screen, "Info/Body"));
+            }
+        }
+
+        [Fact]
+        public void TheCalendarPageMarksTodayAndShowsTheMonthsFestivalAndAFriendsBirthday()
+        {
+            using (new StartedGame())
+            {
+                Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, 1, 4), false, TimeManager.JumpingType.Test);
+                Module<FavorManager>.Self.GainFavorValue(4000001, 200, false);
+                CalendarUICtr page = OpenMainMenu(MainMenuPage.Calendar).GetComponentInChildren<CalendarUICtr>();
+                Transform days = page.transform.Find("Days");
+                Assert.True(days.Find("Day3/Today").gameObject.activeSelf);
+                Assert.True(days.Find("Day14/Event0").gameObject.activeSelf);
+                Assert.False(days.Find("Day13/Event0").gameObject.activeSelf);
+
+                page.NextMonth(true);
+                page.NextMonth(true);
+                Assert.False(days.Find("Day3/Today").gameObject.activeSelf);
+                Assert.True(days.Find("Day14/Event1").gameObject.activeSelf);
+                days.Find("Day14").GetComponent<GridCalender>().SelectBg();
+                Assert.Equal("Year 1, month 3, day 15  Autumn", Text(page, "Date"));
+                Assert.Contains("Emily's birthday", page.transform.Find("Info").GetComponentsInChildren<GridCalendarInfo>().Select(i => i.text.text));
+            }
+        }
+
+        [Fact]
+        public void AStoreRefusesATradeTheBagCannotPayForAndAWareSoldOut()
+        {
+            using (new StartedGame())
+            {
+                Bag.ChangeMoney(10);
+                Store_Npc_UI store = OpenStore(1);
+                Store_Npc_BuySell deal = store.BuySellObj.GetComponent<Store_Npc_BuySell>();
+                RightClick(store.storeGrid.allIcons[0]);
+                deal.ChangeCount(1);
+                deal.Confirm();
+                Assert.False(store.BuySellObj.activeSelf);
+                Assert.Equal(10, Bag.Money);
+                Assert.Equal(0, Bag.GetItemCount(1500000));
+                RightClick(store.storeGrid.allIcons[1]);
+                deal.Confirm();
+                Assert.Equal(0, Bag.GetItemCount(2000001));
+
+                Bag.ChangeMoney(1000);
+                RightClick(store.storeGrid.allIcons[0]);
+                deal.ChangeCount(100);
+                deal.Confirm();
+                Assert.Equal(10, Bag.GetItemCount(1500000));
+                Assert.Equal(810, Bag.Money);
+                RightClick(store.storeGrid.allIcons[0]);
+                Assert.False(store.BuySellObj.activeSelf);
+                Assert.Equal(10, Bag.GetItemCount(1500000));
+            }
+        }
+
+        [Fact]
+        public void AFullChestOrAFullBagKeepsTheStackThatDoesNotFit()
+        {
+            using (new StartedGame())
+            {
+                PutInBag(2000001, 5);
+                StorageUnit chest = Chest(1);
+                chest.Storeage.AddItemObject(ItemObject.CreateItem(1500000, 1));
+                StoreageUICtr screen = OpenChest(chest);
+                RightClick(screen.packageGrid.allIcons[0]);
+                Assert.Equal(5, Bag.GetItemCount(2000001));
+                Assert.Equal(0, chest.Storeage.GetItemCount(2000001));
+
+                for (int i = 0; i < 200 && Bag.GetFreeSlotCount() > 0; i++)
+                {
+                    Bag.AddItem(ItemObject.CreateItem(1100003, 1), false);
+                }
+                Assert.Equal(0, Bag.GetFreeSlotCount());
+                RightClick(screen.storeageGrid.allIcons[0]);
+                Assert.Equal(1, chest.Storeage.GetItemCount(1500000));
+                Assert.Equal(0, Bag.GetItemCount(1500000));
+            }
+        }
+
+        [Fact]
+        public void TheCraftingPageKeepsItsMakeButtonOffWithoutEnoughMaterialsOrAWorkbench()
+        {
+            using (new StartedGame())
+            {
+                PutInBag(2000001, 1);
+                PutInBag(1500000, 1);
+                Module<CompoundManager>.Self.UnLockBook(4000001, false);
+                MessageManager.Instance.Dispatch("CanSynthesis", new object[] { SynthesisLevelEnum.High }, DispatchType.MANUAL, 2f);
+                GameObject menu = OpenMainMenu(MainMenuPage.Synthesis);
+                Button make = menu.GetComponentInChildren<SynthesisUICtr>().transform.Find("Create").GetComponent<Button>();
+                Assert.False(make.interactable);
+                Assert.Equal(TextMgr.GetStr(100402), make.GetComponentInChildren<Text>().text);
+
+                PutInBag(2000001, 1);
+                MainMenuUICtr pages = menu.GetComponent<MainMenuUICtr>();
+                pages.ShowPage(MainMenuPage.Package, false);
+                pages.ShowPage(MainMenuPage.Synthesis, false);
+                Assert.False(make.interactable);
+                Assert.Equal(TextMgr.GetStr(100403), make.GetComponentInChildren<Text>().text);
+            }
+        }
+
+        [Fact]
+        public void TheBagPageKeepsGearMadeForTheOtherBodyOrAHigherLevel()
+        {
+            using (new StartedGame())
+            {
+                PutInBag(1100002, 1);
+                PutInBag(1100001, 1);
+                PackageUICtr page = OpenMainMenu(MainMenuPage.Package).GetComponentInChildren<PackageUICtr>();
+                Assert.Equal(Gender.Male, Module<Player>.Self.GetGender());
+                Assert.True(Module<Player>.Self.ActorLevel < 5);
+                RightClick(page.packageGrid.allIcons[0]);
+                RightClick(page.packageGrid.allIcons[1]);
+                Assert.Equal(1, Bag.GetItemCount(1100002));
+                Assert.Equal(1, Bag.GetItemCount(1100001));
+                Assert.Null(Bag.EquipSlot.GetItemObect(ActorEquip.EEquipSlot.Body));
+                Assert.Null(Bag.EquipSlot.GetItemObect(ActorEquip.EEquipSlot.Head));
+            }
+        }
+
+        [Fact]
+        public void ANewspaperAdNeedsAHomeNameAndItsGold()
+        {
+            using (new StartedGame())
+            {
+                Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, 2, 4), false, TimeManager.JumpingType.Test);
+                List<Action> offers = new List<Action>();
+                MessageManager.Instance.Subscribe("ChoiceTipsUI", o => offers.Add((Action)o[0]));
+                NewsstandState state = UiRoot().AddComponent<NewsstandState>();
+                state.NewsstandUI();
+                Frames(2);
+                NewsstandUICtr screen = state.GetComponentInChildren<NewsstandUICtr>();
+                screen.ShowInfo(1);
+                Frames(10);
+                Assert.Empty(offers);
+
+                Module<HomeModule>.Self.HomeName = "Sunny Farm";
+                Bag.ChangeMoney(100);
+                screen.ShowInfo(1);
+                Frames(10);
+                offers[0]();
+                Assert.Equal(0, Module<NewsstandMgr>.Self.AdvertisementID);
+                Assert.Equal(100, Bag.Money);
+
+                Bag.ChangeMoney(400);
+                offers[0]();
+                Assert.Equal(8001, Module<NewsstandMgr>.Self.AdvertisementID);
+                Assert.Equal(0, Bag.Money);
+            }
+        }
+
+        static string Text(Component screen, string path)
+        {
+            return screen.transform.Find(path).GetComponent<TMPro.TextMeshProUGUI>().text;
         }
     }
 }

@@ -87,9 +87,12 @@ namespace Cyrivan.ItemSystem
             return slots[index];
         }
 
+        /// <summary>
+        /// Null past the table's end (a storage page longer than its chest asks there).
+        /// </summary>
         public ItemObject GetItemObj(int index)
         {
-            return slots[index].itemObj;
+            return index >= 0 && index < slots.Length ? slots[index].itemObj : null;
         }
 
         public void SetItemObj(int index, ItemObject item)
