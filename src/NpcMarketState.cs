@@ -44,7 +44,7 @@ public class NpcMarketState:StateComponent
         int storeID = (int)objs[0];
 
         Module<AudioModule>.Self.PlayEffect2D(AudioConfig.EffectUI.OpenP);
-        store = GameUtils.AddChild(Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot, "Prefabs/StoreUI_NPC");
+        store = GameUtils.AddChild(Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot, "Prefabs/StoreUI_NPC", true);
         
         store.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
 

@@ -114,8 +114,11 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 Bag.ChangeMoney(1000);
+                PutInBag(2000001, 1);
                 Store_Npc_UI store = OpenStore(1);
-                RightClick(store.storeGrid.allIcons[0]);
+                // The ware chosen, then the confirm button of a gamepad.
+                store.storeGrid.allIcons[0].SelectBg();
+                MessageManager.Instance.Dispatch("UIOtherPackageEquip");
                 Store_Npc_BuySell deal = store.BuySellObj.GetComponent<Store_Npc_BuySell>();
                 Assert.True(store.BuySellObj.activeSelf);
                 deal.ChangeCount(1);
