@@ -1,8 +1,8 @@
 // Stand-in for Unity's asset loading from Resources folders (Resources.Load's files, LoadAsync,
 // UnloadUnusedAssets, TextAsset). Assets are plain files under Application.dataPath + "/Resources/":
 // a TextAsset is any <path>.txt/.json/.xml/.csv/.bytes file there, a ScriptableObject asked by its
-// type is a <path>.asset file of its serialized fields as JSON, a prefab is a <path>.prefab text
-// file in this format:
+// type is a <path>.asset file of its serialized fields as JSON (an Object field by its Resources
+// path), a prefab is a <path>.prefab text file in this format:
 //
 //   # Prefabs/Example.prefab: lines starting with # are comments
 //   Example {"tag":"Player","layer":5,"active":true}
@@ -101,10 +101,11 @@ namespace UnityEngine
             }
             if (typeof(ScriptableObject).IsAssignableFrom(type) && File.Exists(file + ".asset"))
             {
-                // A ScriptableObject asset: its serialized fields as JSON in <path>.asset.
+                // A ScriptableObject asset: its serialized fields as JSON in <path>.asset; an Object
+                // field takes a Resources path.
                 Object asset = (Object)Activator.CreateInstance(type, true);
                 asset.name = Path.GetFileName(path);
-                SerializedFields.Read(asset, (Dictionary<string, object>)MiniJson.Parse(File.ReadAllText(file + ".asset", Encoding.UTF8)), null, false);
+                SerializedFields.Read(asset, (Dictionary<string, object>)MiniJson.Parse(File.ReadAllText(file + ".asset", Encoding.UTF8)), Load, false);
                 result = asset;
                 return;
             }

@@ -26,7 +26,8 @@ using Xunit;
 namespace Game.Tests
 {
     // The trade, storage, bag, crafting, mail, newsstand and calendar screens, opened by their UI
-    // states as the scene wires them and driven through their own buttons and cells.
+    // states' methods as the scene wires them to the states' push (and the main menu's show to its
+    // enter), then driven through their own buttons and cells.
     public class ScreensTests
     {
         // The first scene's UI root as far as these screens use it: the root the states put their
