@@ -30,20 +30,36 @@ namespace Game.Tests
     // enter), then driven through their own buttons and cells.
     public class ScreensTests
     {
-        // The first scene's UI root as far as these screens use it: the root the states put their
-        // screens under, the main menu's preload pool and the event system.
-        static GameObject UiRoot()
+        // Where a state of the first scene's UI root lives. The root is the start's once the UI
+        // state machine runs from it; else one is made under the start object, as far as these
+        // screens use it: the parent of the screens (with its canvas), the event system, and the
+        // main menu's preload pool.
+        static GameObject StateObject(StartedGame game)
         {
             EngineLoop.Tick(0.02f);
-            new GameObject("EventSystem").AddComponent<EventSystem>();
-            GameObject root = new GameObject("UIRoot");
-            root.AddComponent<RectTransform>();
-            UIStateComm comm = root.AddComponent<UIStateComm>();
-            comm.enabled = false;
-            comm.uiRoot = root;
-            comm.canvas = root.AddComponent<Canvas>();
-            root.AddComponent<UIStatePreload>();
-            return root;
+            if (UIStateComm.Instance == null)
+            {
+                GameObject root = new GameObject("UIRoot");
+                root.transform.SetParent(game.start.transform, false);
+                root.AddComponent<RectTransform>();
+                root.AddComponent<EventSystem>();
+                UIStateComm comm = root.AddComponent<UIStateComm>();
+                comm.enabled = false;
+                comm.uiRoot = root;
+                comm.canvas = root.AddComponent<Canvas>();
+            }
+            if (UIStatePreload.Instance == null)
+            {
+                UIStateComm.Instance.gameObject.AddComponent<UIStatePreload>();
+            }
+            GameObject state = new GameObject("State");
+            state.transform.SetParent(game.start.transform, false);
+            return state;
+        }
+
+        static T Screen<T>() where T : Component
+        {
+            return UIStateComm.Instance.uiRoot.GetComponentInChildren<T>();
         }
 
         static void Frames(int count)
@@ -69,9 +85,9 @@ namespace Game.Tests
             Bag.AddItem(ItemObject.CreateItem(id, count), false, AddItemMode.ForceBag);
         }
 
-        static Store_Npc_UI OpenStore(int id)
+        static Store_Npc_UI OpenStore(StartedGame game, int id)
         {
-            NpcMarketState state = UiRoot().AddComponent<NpcMarketState>();
+            NpcMarketState state = StateObject(game).AddComponent<NpcMarketState>();
             state.objs = new object[] { id };
             state.Store();
             Frames(2);
@@ -88,20 +104,20 @@ namespace Game.Tests
             return chest;
         }
 
-        static StoreageUICtr OpenChest(StorageUnit chest)
+        static StoreageUICtr OpenChest(StartedGame game, StorageUnit chest)
         {
-            StoreageState state = UiRoot().AddComponent<StoreageState>();
+            StoreageState state = StateObject(game).AddComponent<StoreageState>();
             state.objs = new object[] { chest, "Mine" };
             state.Storeage();
             Frames(2);
             return state.storeage.GetComponent<StoreageUICtr>();
         }
 
-        static GameObject OpenMainMenu(MainMenuPage page)
+        static GameObject OpenMainMenu(StartedGame game, MainMenuPage page)
         {
             ScenarioModule.Self.LoadScenario(Scenes.Main);
             EngineLoop.Tick(0.02f);
-            InGameMenuState state = UiRoot().AddComponent<InGameMenuState>();
+            InGameMenuState state = StateObject(game).AddComponent<InGameMenuState>();
             state.objs = new object[] { page };
             state.InitMainUI();
             state.Show(true);
@@ -112,11 +128,11 @@ namespace Game.Tests
         [Fact]
         public void TheNpcStoreSellsAWareForMoneyIntoTheBagAndCountsItsStockDown()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 Bag.ChangeMoney(1000);
                 PutInBag(2000001, 1);
-                Store_Npc_UI store = OpenStore(1);
+                Store_Npc_UI store = OpenStore(game, 1);
                 // The ware chosen, then the confirm button of a gamepad.
                 store.storeGrid.allIcons[0].SelectBg();
                 MessageManager.Instance.Dispatch("UIOtherPackageEquip");
@@ -137,11 +153,11 @@ namespace Game.Tests
         [Fact]
         public void TheStorageChestTakesABagStackAndGivesItBackOnRightClicks()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 PutInBag(2000001, 5);
                 StorageUnit chest = Chest(16);
-                StoreageUICtr screen = OpenChest(chest);
+                StoreageUICtr screen = OpenChest(game, chest);
                 Assert.Equal("Wooden chest   <color=#FFE17E>Mine</color>", screen.transform.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
 
                 RightClick(screen.packageGrid.allIcons[0]);
@@ -158,10 +174,10 @@ namespace Game.Tests
         [Fact]
         public void TheBagPageOfTheMainMenuPutsOnBootsWithARightClick()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 PutInBag(1100003, 1);
-                GameObject menu = OpenMainMenu(MainMenuPage.Package);
+                GameObject menu = OpenMainMenu(game, MainMenuPage.Package);
                 PackageUICtr page = menu.GetComponentInChildren<PackageUICtr>();
                 Assert.Equal("1", page.packageGrid.allIcons[0].num.text);
 
@@ -175,14 +191,14 @@ namespace Game.Tests
         [Fact]
         public void TheCraftingPageMakesALearnedRecipeFromTheBagsMaterials()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 PutInBag(2000001, 5);
                 PutInBag(1500000, 2);
                 Module<CompoundManager>.Self.UnLockBook(4000001, false);
                 // The workbench the player stands at offers its level to the page.
                 MessageManager.Instance.Dispatch("CanSynthesis", new object[] { SynthesisLevelEnum.High }, DispatchType.MANUAL, 2f);
-                GameObject menu = OpenMainMenu(MainMenuPage.Synthesis);
+                GameObject menu = OpenMainMenu(game, MainMenuPage.Synthesis);
                 SynthesisUICtr page = menu.GetComponentInChildren<SynthesisUICtr>();
                 Assert.Equal(1, page.transform.Find("Learned/Content").childCount);
                 Assert.True(page.transform.Find("Create").GetComponent<Button>().interactable);
@@ -197,17 +213,17 @@ namespace Game.Tests
         [Fact]
         public void TheMailboxListsItsLettersAndReadingOneTeachesItsBlueprintAndMarksItRead()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 MailManager mailbox = Module<MailManager>.Self;
                 mailbox.SendToMailBox(MailFactory.Create(1));
                 MailLearnBlueprint blueprint = (MailLearnBlueprint)MailFactory.Create(7);
                 blueprint.CreationId = 100;
                 mailbox.SendToMailBox(blueprint);
-                MailState state = UiRoot().AddComponent<MailState>();
+                MailState state = StateObject(game).AddComponent<MailState>();
                 state.MailUI();
                 Frames(2);
-                MailUICtr screen = state.GetComponentInChildren<MailUICtr>();
+                MailUICtr screen = Screen<MailUICtr>();
                 Transform strip = screen.transform.Find("Overview/Scroll/Viewport/Content");
                 Assert.Equal(2, strip.childCount);
                 GridMail letter = strip.GetChild(1).GetComponent<GridMail>();
@@ -231,13 +247,13 @@ namespace Game.Tests
         [Fact]
         public void TheNewsstandShowsTheMonthsPaperAndOpensAnArticle()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, 2, 4), false, TimeManager.JumpingType.Test);
-                NewsstandState state = UiRoot().AddComponent<NewsstandState>();
+                NewsstandState state = StateObject(game).AddComponent<NewsstandState>();
                 state.NewsstandUI();
                 Frames(2);
-                NewsstandUICtr screen = state.GetComponentInChildren<NewsstandUICtr>();
+                NewsstandUICtr screen = Screen<NewsstandUICtr>();
                 Assert.Equal("February", Text(screen, "Page/First/Month"));
                 Assert.Equal("New bus line", Text(screen, "Page/First/News0/Title"));
                 Assert.Equal("Ad space", Text(screen, "Page/First/News1/Title"));
@@ -252,11 +268,11 @@ namespace Game.Tests
         [Fact]
         public void TheCalendarPageMarksTodayAndShowsTheMonthsFestivalAndAFriendsBirthday()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, 1, 4), false, TimeManager.JumpingType.Test);
                 Module<FavorManager>.Self.GainFavorValue(4000001, 200, false);
-                CalendarUICtr page = OpenMainMenu(MainMenuPage.Calendar).GetComponentInChildren<CalendarUICtr>();
+                CalendarUICtr page = OpenMainMenu(game, MainMenuPage.Calendar).GetComponentInChildren<CalendarUICtr>();
                 Transform days = page.transform.Find("Days");
                 Assert.True(days.Find("Day3/Today").gameObject.activeSelf);
                 Assert.True(days.Find("Day14/Event0").gameObject.activeSelf);
@@ -275,10 +291,10 @@ namespace Game.Tests
         [Fact]
         public void AStoreRefusesATradeTheBagCannotPayForAndAWareSoldOut()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 Bag.ChangeMoney(10);
-                Store_Npc_UI store = OpenStore(1);
+                Store_Npc_UI store = OpenStore(game, 1);
                 Store_Npc_BuySell deal = store.BuySellObj.GetComponent<Store_Npc_BuySell>();
                 RightClick(store.storeGrid.allIcons[0]);
                 deal.ChangeCount(1);
@@ -305,12 +321,12 @@ namespace Game.Tests
         [Fact]
         public void AFullChestOrAFullBagKeepsTheStackThatDoesNotFit()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 PutInBag(2000001, 5);
                 StorageUnit chest = Chest(1);
                 chest.Storeage.AddItemObject(ItemObject.CreateItem(1500000, 1));
-                StoreageUICtr screen = OpenChest(chest);
+                StoreageUICtr screen = OpenChest(game, chest);
                 RightClick(screen.packageGrid.allIcons[0]);
                 Assert.Equal(5, Bag.GetItemCount(2000001));
                 Assert.Equal(0, chest.Storeage.GetItemCount(2000001));
@@ -329,13 +345,13 @@ namespace Game.Tests
         [Fact]
         public void TheCraftingPageKeepsItsMakeButtonOffWithoutEnoughMaterialsOrAWorkbench()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 PutInBag(2000001, 1);
                 PutInBag(1500000, 1);
                 Module<CompoundManager>.Self.UnLockBook(4000001, false);
                 MessageManager.Instance.Dispatch("CanSynthesis", new object[] { SynthesisLevelEnum.High }, DispatchType.MANUAL, 2f);
-                GameObject menu = OpenMainMenu(MainMenuPage.Synthesis);
+                GameObject menu = OpenMainMenu(game, MainMenuPage.Synthesis);
                 Button make = menu.GetComponentInChildren<SynthesisUICtr>().transform.Find("Create").GetComponent<Button>();
                 Assert.False(make.interactable);
                 Assert.Equal(TextMgr.GetStr(100402), make.GetComponentInChildren<Text>().text);
@@ -352,11 +368,11 @@ namespace Game.Tests
         [Fact]
         public void TheBagPageKeepsGearMadeForTheOtherBodyOrAHigherLevel()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 PutInBag(1100002, 1);
                 PutInBag(1100001, 1);
-                PackageUICtr page = OpenMainMenu(MainMenuPage.Package).GetComponentInChildren<PackageUICtr>();
+                PackageUICtr page = OpenMainMenu(game, MainMenuPage.Package).GetComponentInChildren<PackageUICtr>();
                 Assert.Equal(Gender.Male, Module<Player>.Self.GetGender());
                 Assert.True(Module<Player>.Self.ActorLevel < 5);
                 RightClick(page.packageGrid.allIcons[0]);
@@ -371,15 +387,15 @@ namespace Game.Tests
         [Fact]
         public void ANewspaperAdNeedsAHomeNameAndItsGold()
         {
-            using (new StartedGame())
+            using (StartedGame game = new StartedGame())
             {
                 Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, 2, 4), false, TimeManager.JumpingType.Test);
                 List<Action> offers = new List<Action>();
                 MessageManager.Instance.Subscribe("ChoiceTipsUI", o => offers.Add((Action)o[0]));
-                NewsstandState state = UiRoot().AddComponent<NewsstandState>();
+                NewsstandState state = StateObject(game).AddComponent<NewsstandState>();
                 state.NewsstandUI();
                 Frames(2);
-                NewsstandUICtr screen = state.GetComponentInChildren<NewsstandUICtr>();
+                NewsstandUICtr screen = Screen<NewsstandUICtr>();
                 screen.ShowInfo(1);
                 Frames(10);
                 Assert.Empty(offers);
