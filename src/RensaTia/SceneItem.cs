@@ -50,13 +50,50 @@ namespace RensaTia
 
         public string PrefabPath { get { return m_prefabPath; } set { m_prefabPath = value; } }
 
-        public string SceneName { get { return m_sceneName; } set { m_sceneName = value; } }
+        /// <summary>
+        /// Scene, position and rotation set here reach the record too, as the other settings do,
+        /// so a moved item (SceneItemManager.SetPosRot) is saved where it now is.
+        /// </summary>
+        public string SceneName
+        {
+            get { return m_sceneName; }
+            set
+            {
+                m_sceneName = value;
+                if (data != null)
+                {
+                    data.m_sceneName = value;
+                }
+            }
+        }
 
         public string ExtraParams { get { return m_extra; } set { m_extra = value; } }
 
-        public Vector3 Pos { get { return transform.position; } set { transform.position = value; } }
+        public Vector3 Pos
+        {
+            get { return transform.position; }
+            set
+            {
+                transform.position = value;
+                if (data != null)
+                {
+                    data.m_pos = value;
+                }
+            }
+        }
 
-        public Vector3 Rot { get { return transform.eulerAngles; } set { transform.eulerAngles = value; } }
+        public Vector3 Rot
+        {
+            get { return transform.eulerAngles; }
+            set
+            {
+                transform.eulerAngles = value;
+                if (data != null)
+                {
+                    data.m_rot = value;
+                }
+            }
+        }
 
         public bool CanInteract { get { return m_canInteract; } }
 

@@ -5,6 +5,7 @@ using System.Reflection;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
+using Commonder;
 using Cyrivan.HoldNs;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.MessageSystem;
@@ -391,6 +392,41 @@ namespace Game.Tests
                 EngineLoop.Tick(0f);
                 Assert.False(board.HasBlueprint);
                 Assert.Equal(0, board.BlueprintTrans.childCount);
+            }
+        }
+
+        [Fact]
+        public void TransferTargetsTakeTheNextIdAndKeepWhereTheConsoleMovesThemThroughTheSave()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemManager items = SceneItemManager.Self;
+                Hold(2050001);
+                Player.Self.bag.AddItem(2050001, 1, false);
+                Player.Self.GamePos = new Vector3(4, 0, 4);
+                items.CreateTransferTarget();
+                items.CreateTransferTarget();
+                Assert.Equal(0, Player.Self.bag.GetItemCount(2050001));
+                SceneItem first = items.GetSceneItem(SceneItemType.TransferTarget, 0);
+                Assert.Equal(new Vector3(4, 0, 4), first.Pos);
+                Assert.True(items.GetSceneItem(SceneItemType.TransferTarget, 1).CanTransfer());
+                Assert.Null(items.Create(SceneItemType.TransferTarget, 1, "Mission/SceneItem_TransferTarget", Scenes.Main, Vector3.zero, Vector3.zero, string.Empty));
+
+                Assert.True(Cmd.Self.Execute("SetSceneItemPosRot 13 0 PlayerHome 1 2 3 0 90 0"));
+                Assert.False(first.gameObject.activeSelf);
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                EngineLoop.Tick(0f);
+                first = items.GetSceneItem(SceneItemType.TransferTarget, 0);
+                Assert.Equal(new Vector3(1, 2, 3), first.Pos);
+                Assert.Equal("PlayerHome", first.SceneName);
+                Assert.False(first.gameObject.activeSelf);
+                Assert.True(items.GetSceneItem(SceneItemType.TransferTarget, 1).gameObject.activeSelf);
+                items.CreateTransferTarget();
+                Assert.Equal(3, items.GetItemCount(SceneItemType.TransferTarget));
+                Assert.NotNull(items.GetSceneItem(SceneItemType.TransferTarget, 2));
             }
         }
     }
