@@ -663,3 +663,5 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     VALUES (2050001, 0, 0, 'Sprites/Item/2050001', '1', 10, '', '', '50_1', 100, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
     1, 3, 50, '', '');
 INSERT INTO Text VALUES (100159, 'Not enough materials.');
+-- SpawnBox_Animal: chickens roam in spring, mornings and afternoons, as animals (faction 3).
+INSERT INTO Spawn_Animal VALUES (3100001, 1, 3, 3);

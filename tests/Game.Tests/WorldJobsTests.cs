@@ -11,6 +11,7 @@ using Cyrivan.InputSolutionNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.Spawn;
 using Cyrivan.TipsNs;
 using Cyrivan.TreeNs;
 using Cyrivan.WeatherNs;
@@ -427,6 +428,60 @@ namespace Game.Tests
                 items.CreateTransferTarget();
                 Assert.Equal(3, items.GetItemCount(SceneItemType.TransferTarget));
                 Assert.NotNull(items.GetSceneItem(SceneItemType.TransferTarget, 2));
+            }
+        }
+
+        static List<Actor> Actors(int tmpltId)
+        {
+            List<Actor> found = new List<Actor>();
+            ActorMgr.Self.Traversal(found.Add, a => a.tmpltId == tmpltId);
+            return found;
+        }
+
+        // J28
+        [Fact]
+        public void ASpawnBoxKeepsItsAnimalsInTheirSeasonAndHoursAndThinsThemOutAfter()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 3, 8, 0, 0), false, TimeManager.JumpingType.Test);
+                Player.Self.GamePos = new Vector3(0, 0, 10);
+                GameObject area = new GameObject("Chickens");
+                area.SetActive(false);
+                area.transform.position = new Vector3(0, 0, 10);
+                SpawnBox_Animal box = area.AddComponent<SpawnBox_Animal>();
+                box.animalString = "3100001";
+                box.minCount = 2;
+                box.maxCount = 3;
+                box.size = new Vector3(10, 2, 10);
+                area.SetActive(true);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(2, Actors(3100001).Count);
+                for (int i = 0; i < 60; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                List<Actor> chickens = Actors(3100001);
+                Assert.Equal(3, chickens.Count);
+                Assert.All(chickens, c => Assert.Equal(3, c.factionId));
+                Assert.All(chickens, c => Assert.InRange(c.gamePos.z, 5f, 15f));
+
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 3, 19, 0, 0), false, TimeManager.JumpingType.Test);
+                for (int i = 0; i < 60; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(3, Actors(3100001).Count);
+                Player.Self.GamePos = new Vector3(0, 0, 60);
+                for (int i = 0; i < 210; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Empty(Actors(3100001));
             }
         }
     }
