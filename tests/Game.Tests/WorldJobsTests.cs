@@ -484,5 +484,44 @@ namespace Game.Tests
                 Assert.Empty(Actors(3100001));
             }
         }
+
+        // J28
+        [Fact]
+        public void AHotAreaAgentHidesItsObjectWhileThePlayerIsFarCheckingAtItsInterval()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                Player.Self.GamePos = new Vector3(80, 0, 0);
+                EngineLoop.Tick(0.02f);
+                GameObject lamp = new GameObject("Lamp");
+                lamp.transform.position = new Vector3(100, 0, 0);
+                GameObjHotAreaAgent agent = lamp.AddComponent<GameObjHotAreaAgent>();
+                SetField(agent, "distance", 30f);
+                SetField(agent, "interval", 1f);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.True(lamp.activeSelf);
+
+                Player.Self.GamePos = new Vector3(0, 0, 0);
+                EngineLoop.Tick(0.5f);
+                Assert.True(lamp.activeSelf);
+                EngineLoop.Tick(0.5f);
+                EngineLoop.Tick(0.1f);
+                Assert.False(lamp.activeSelf);
+
+                Player.Self.GamePos = new Vector3(75, 0, 0);
+                EngineLoop.Tick(0.1f);
+                Assert.False(lamp.activeSelf);
+                EngineLoop.Tick(1f);
+                Assert.True(lamp.activeSelf);
+
+                Object.Destroy(lamp);
+                EngineLoop.Tick(0f);
+                Player.Self.GamePos = Vector3.zero;
+                EngineLoop.Tick(1f);
+                EngineLoop.Tick(1f);
+            }
+        }
     }
 }
