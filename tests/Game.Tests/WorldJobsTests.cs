@@ -6,6 +6,7 @@ using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
 using Commonder;
+using Cyrivan.GearSystem;
 using Cyrivan.HoldNs;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.MessageSystem;
@@ -43,6 +44,12 @@ namespace Game.Tests
         static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        // The physics engine tells a trigger that a collider entered it.
+        static void Touch(MonoBehaviour trigger, Collider other)
+        {
+            trigger.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(trigger, new object[] { other });
         }
 
         // The player sleeps (forced at three) and wakes the next morning.
@@ -522,6 +529,69 @@ namespace Game.Tests
                 EngineLoop.Tick(1f);
                 EngineLoop.Tick(1f);
             }
+        }
+
+        // J27
+        [Fact]
+        public void ARollingRockHurtsAndKnocksBackOnlyThePlayer()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                GameObject rockObj = new GameObject("Rock");
+                RollRock rock = rockObj.AddComponent<RollRock>();
+                SetField(rock, "dmg", 5f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(23, rockObj.layer);
+                Assert.NotNull(rockObj.GetComponent<Rigidbody>());
+
+                Actor player = Player.Self.actor;
+                Actor villager = ActorMgr.Self.CreateActor(702, 4000001, Scenes.Main, false);
+                float playerHp = player.hp, villagerHp = villager.hp;
+                Touch(rock, villager.GetComponent<Collider>());
+                Assert.Equal(villagerHp, villager.hp);
+                Touch(rock, player.GetComponent<Collider>());
+                Assert.True(player.hp < playerHp);
+                Assert.True(player.IsActionRunning(Cyrivan.ACT.ACType.Repulse));
+            }
+        }
+
+        // J27
+        [Fact]
+        public void ARotatingPartTurnsToItsAngleStopsAndTurnsBackWhenStartedAgain()
+        {
+            GameObject gate = new GameObject("Gate");
+            GameObject wing = new GameObject("Wing");
+            wing.transform.SetParent(gate.transform, false);
+            RotateToTargetAngle rotate = gate.AddComponent<RotateToTargetAngle>();
+            rotate.rotTarget = wing.transform;
+            rotate.targetAngle = new Vector3(0, 90, 0);
+            for (int i = 0; i < 100 && rotate.enabled; i++)
+            {
+                EngineLoop.Tick(0.05f);
+            }
+            Assert.False(rotate.enabled);
+            Assert.InRange(wing.transform.localEulerAngles.y, 89f, 90f);
+
+            MemoryStream save = new MemoryStream();
+            ((Cyrivan.ArchiveNs.ISerializable)rotate).Serialize(new BinaryWriter(save));
+            rotate.enabled = true;
+            for (int i = 0; i < 100 && rotate.enabled; i++)
+            {
+                EngineLoop.Tick(0.05f);
+            }
+            Assert.False(rotate.enabled);
+            Assert.InRange(wing.transform.localEulerAngles.y, 0f, 1f);
+
+            save.Position = 0;
+            ((Cyrivan.ArchiveNs.ISerializable)rotate).Deserialize(new BinaryReader(save));
+            Assert.InRange(wing.transform.localEulerAngles.y, 89f, 90f);
+            rotate.enabled = true;
+            EngineLoop.Tick(0.05f);
+            Assert.True(wing.transform.localEulerAngles.y < 89f);
+            Object.Destroy(gate);
+            EngineLoop.Tick(0f);
         }
     }
 }
