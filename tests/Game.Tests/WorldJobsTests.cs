@@ -46,10 +46,10 @@ namespace Game.Tests
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
-        // The physics engine tells a trigger that a collider entered it.
-        static void Touch(MonoBehaviour trigger, Collider other)
+        // The physics engine tells a trigger that a collider entered (or left) it.
+        static void Touch(MonoBehaviour trigger, Collider other, string message = "OnTriggerEnter")
         {
-            trigger.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(trigger, new object[] { other });
+            trigger.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(trigger, new object[] { other });
         }
 
         // The player sleeps (forced at three) and wakes the next morning.
@@ -592,6 +592,55 @@ namespace Game.Tests
             Assert.True(wing.transform.localEulerAngles.y < 89f);
             Object.Destroy(gate);
             EngineLoop.Tick(0f);
+        }
+
+        // J27
+        [Fact]
+        public void APassPathSendsACompanionAlongTheSectionLeadingToThePlayersNode()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                GameObject bridge = new GameObject("Bridge");
+                PassPathGear gear = bridge.AddComponent<PassPathGear>();
+                PassNode[] nodes = new PassNode[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject node = new GameObject("Node" + i);
+                    node.transform.SetParent(bridge.transform, false);
+                    node.transform.localPosition = new Vector3(10 * i, 0, 0);
+                    nodes[i] = node.AddComponent<PassNode>();
+                    foreach (string path in new[] { "Next", "Last" })
+                    {
+                        GameObject child = new GameObject(path);
+                        child.transform.SetParent(node.transform, false);
+                        child.AddComponent<WhiteCat.Paths.BezierPath>();
+                    }
+                }
+                EngineLoop.Tick(0.02f);
+                Collider player = Player.Self.actor.GetComponent<Collider>();
+                Actor companion = ActorMgr.Self.CreateActor(703, 4000001, Scenes.Main, false);
+                Collider follower = companion.GetComponent<Collider>();
+
+                Touch(gear, player);
+                Touch(gear, follower);
+                Assert.True(gear.HavePlayer);
+                Assert.Same(gear, companion.GearInfo.passGear);
+                Assert.Null(gear.GetNextPath(companion));
+                Touch(nodes[1], player);
+                Assert.Equal(1, gear.GetPlayerNodeIndex());
+
+                companion.gamePos = new Vector3(19, 0, 0);
+                Assert.Same(nodes[2].transform.Find("Last").GetComponent<WhiteCat.Paths.BezierPath>(), gear.GetNextPath(companion));
+                Touch(nodes[0], follower);
+                Assert.Same(nodes[0].Next, gear.GetNextPath(companion));
+                Assert.False(gear.IsInPlayerNode(companion));
+                Touch(nodes[0], follower, "OnTriggerExit");
+                Touch(nodes[1], follower);
+                Assert.True(gear.IsInPlayerNode(companion));
+                Assert.Null(gear.GetNextPath(companion));
+            }
         }
     }
 }
