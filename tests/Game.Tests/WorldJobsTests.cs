@@ -642,5 +642,40 @@ namespace Game.Tests
                 Assert.Null(gear.GetNextPath(companion));
             }
         }
+
+        // J25
+        [Fact]
+        public void AReflectionProbeNearTheCameraRefreshesOnceAnHourAndWhenEntered()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Vector3 eye = Camera.main.transform.position;
+                ReflectionProbeCtr near = new GameObject("Probe").AddComponent<ReflectionProbeCtr>();
+                near.transform.position = eye + new Vector3(50, 0, 0);
+                ReflectionProbeCtr far = new GameObject("FarProbe").AddComponent<ReflectionProbeCtr>();
+                far.transform.position = eye + new Vector3(500, 0, 0);
+                BoxCollider box = near.GetComponent<BoxCollider>();
+                Assert.True(box.isTrigger);
+                Assert.Equal(near.GetComponent<ReflectionProbe>().size, box.size);
+
+                // A refresh takes the probe's size again: that shows when it ran.
+                near.GetComponent<ReflectionProbe>().size = Vector3.one * 20;
+                far.GetComponent<ReflectionProbe>().size = Vector3.one * 20;
+                TimeManager.Self.JumpToTime(new GameDateTime(1, 1, 1, 9, 0, 0), TimeManager.JumpingType.System);
+                Assert.Equal(Vector3.one * 20, box.size);
+                Assert.Equal(Vector3.one * 10, far.GetComponent<BoxCollider>().size);
+
+                near.GetComponent<ReflectionProbe>().size = Vector3.one * 30;
+                Touch(near, Player.Self.actor.GetComponent<Collider>());
+                Assert.Equal(Vector3.one * 20, box.size);
+                TimeManager.Self.JumpToTime(new GameDateTime(1, 1, 1, 10, 0, 0), TimeManager.JumpingType.System);
+                Assert.Equal(Vector3.one * 30, box.size);
+                near.GetComponent<ReflectionProbe>().size = Vector3.one * 40;
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 1, 11, 0, 0), false, TimeManager.JumpingType.Test);
+                Touch(near, Player.Self.actor.GetComponent<Collider>());
+                Assert.Equal(Vector3.one * 40, box.size);
+            }
+        }
     }
 }
