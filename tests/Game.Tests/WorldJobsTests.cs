@@ -677,5 +677,55 @@ namespace Game.Tests
                 Assert.Equal(Vector3.one * 40, box.size);
             }
         }
+
+        // J25
+        [Fact]
+        public void GrassChunksFarFromTheCameraAreHiddenAndWinterHidesThemAll()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Camera eye = Camera.main;
+                GameObject terrain = new GameObject("Terrain");
+                terrain.AddComponent<Terrain>();
+                GrassLodMgr lod = terrain.AddComponent<GrassLodMgr>();
+                MeshRenderer[] chunks = new MeshRenderer[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    GameObject chunk = new GameObject("Grass1_" + i);
+                    chunk.transform.SetParent(terrain.transform, false);
+                    chunk.transform.position = eye.transform.position + new Vector3(10 + 190 * i, 0, 10);
+                    chunks[i] = chunk.AddComponent<MeshRenderer>();
+                    chunks[i].sharedMaterial = new Material((Shader)null);
+                    lod.AddGrassChunk(chunks[i]);
+                }
+                EngineLoop.Tick(0.02f);
+                // The renderer culls the main camera's view each frame.
+                Camera.onPreCull(eye);
+                for (int i = 0; i < 6; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(chunks[0].enabled);
+                Assert.False(chunks[1].enabled);
+                Assert.Equal(15f, chunks[0].sharedMaterial.GetFloat("_EdgeLength"));
+                Assert.NotNull(terrain.transform.Find("Camera4grass").GetComponent<Camera>());
+
+                chunks[1].transform.position = eye.transform.position + new Vector3(100, 0, -100);
+                for (int i = 0; i < 6; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(chunks[1].enabled);
+
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 4, 1, 12, 0, 0), false, TimeManager.JumpingType.Test);
+                for (int i = 0; i < 6; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.False(chunks[0].enabled);
+                Assert.False(chunks[1].enabled);
+            }
+        }
     }
 }
