@@ -727,5 +727,44 @@ namespace Game.Tests
                 Assert.False(chunks[1].enabled);
             }
         }
+
+        // J25
+        [Fact]
+        public void GrassIsCutInARectangleOfItsChunksAndASortIsHiddenAndShownAgain()
+        {
+            GameObject terrain = new GameObject("Terrain");
+            terrain.SetActive(false);
+            GrassPainter painter = terrain.AddComponent<GrassPainter>();
+            painter._grassMat = new Material((Shader)null);
+            painter._grassMat.SetFloat("_MaxHeight03", 1.5f);
+            Texture2D colors = new Texture2D(256, 256, TextureFormat.ARGB32, false);
+            Color[] full = new Color[256 * 256];
+            for (int i = 0; i < full.Length; i++)
+            {
+                full[i] = Color.white;
+            }
+            colors.SetPixels(0, 0, 256, 256, full);
+            GameObject chunk = new GameObject("Grass1_0");
+            chunk.transform.SetParent(terrain.transform, false);
+            MeshRenderer grass = chunk.AddComponent<MeshRenderer>();
+            grass.sharedMaterial = new Material((Shader)null);
+            grass.sharedMaterial.SetTexture("_ColorMap", colors);
+            new GameObject("Rock").transform.SetParent(terrain.transform, false);
+            terrain.SetActive(true);
+
+            painter.HeightenGrass(new Rect(10, 10, 5, 5), 0f);
+            Assert.Equal(0f, colors.GetPixels(25, 25, 1, 1)[0].a);
+            Assert.Equal(0f, colors.GetPixels(20, 30, 1, 1)[0].a);
+            Assert.Equal(1f, colors.GetPixels(19, 25, 1, 1)[0].a);
+            Assert.Equal(1f, colors.GetPixels(25, 31, 1, 1)[0].a);
+            painter.HeightenGrass(new Rect(300, 300, 5, 5), 0f);
+
+            painter.SetGrassDispOnOff(3, false);
+            Assert.Equal(-99f, grass.sharedMaterial.GetFloat("_MaxHeight03"));
+            painter.SetGrassDispOnOff(3, true);
+            Assert.Equal(1.5f, grass.sharedMaterial.GetFloat("_MaxHeight03"));
+            Object.Destroy(terrain);
+            EngineLoop.Tick(0f);
+        }
     }
 }
