@@ -679,3 +679,5 @@ INSERT INTO Text VALUES (900040, 'Wooden chest'), (900041, 'Boots');
 -- birthday ({0} the name).
 INSERT INTO Text VALUES (100337, 'Year {0}, month {1}, day {2}'), (100339, 'Spring'), (100340, 'Summer'),
     (100341, 'Autumn'), (100342, 'Winter'), (100375, '{0}''s birthday');
+-- SpawnBox_Animal: chickens roam in spring, mornings and afternoons, as animals (faction 3).
+INSERT INTO Spawn_Animal VALUES (3100001, 1, 3, 3);

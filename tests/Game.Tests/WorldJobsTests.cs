@@ -5,11 +5,14 @@ using System.Reflection;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
+using Commonder;
+using Cyrivan.GearSystem;
 using Cyrivan.HoldNs;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.Spawn;
 using Cyrivan.TipsNs;
 using Cyrivan.TreeNs;
 using Cyrivan.WeatherNs;
@@ -41,6 +44,12 @@ namespace Game.Tests
         static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        // The physics engine tells a trigger that a collider entered (or left) it.
+        static void Touch(MonoBehaviour trigger, Collider other, string message = "OnTriggerEnter")
+        {
+            trigger.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(trigger, new object[] { other });
         }
 
         // The player sleeps (forced at three) and wakes the next morning.
@@ -392,6 +401,370 @@ namespace Game.Tests
                 Assert.False(board.HasBlueprint);
                 Assert.Equal(0, board.BlueprintTrans.childCount);
             }
+        }
+
+        [Fact]
+        public void TransferTargetsTakeTheNextIdAndKeepWhereTheConsoleMovesThemThroughTheSave()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemManager items = SceneItemManager.Self;
+                Hold(2050001);
+                Player.Self.bag.AddItem(2050001, 1, false);
+                Player.Self.GamePos = new Vector3(4, 0, 4);
+                items.CreateTransferTarget();
+                items.CreateTransferTarget();
+                Assert.Equal(0, Player.Self.bag.GetItemCount(2050001));
+                SceneItem first = items.GetSceneItem(SceneItemType.TransferTarget, 0);
+                Assert.Equal(new Vector3(4, 0, 4), first.Pos);
+                Assert.True(items.GetSceneItem(SceneItemType.TransferTarget, 1).CanTransfer());
+                Assert.Null(items.Create(SceneItemType.TransferTarget, 1, "Mission/SceneItem_TransferTarget", Scenes.Main, Vector3.zero, Vector3.zero, string.Empty));
+
+                Assert.True(Cmd.Self.Execute("SetSceneItemPosRot 13 0 PlayerHome 1 2 3 0 90 0"));
+                Assert.False(first.gameObject.activeSelf);
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                EngineLoop.Tick(0f);
+                first = items.GetSceneItem(SceneItemType.TransferTarget, 0);
+                Assert.Equal(new Vector3(1, 2, 3), first.Pos);
+                Assert.Equal("PlayerHome", first.SceneName);
+                Assert.False(first.gameObject.activeSelf);
+                Assert.True(items.GetSceneItem(SceneItemType.TransferTarget, 1).gameObject.activeSelf);
+                items.CreateTransferTarget();
+                Assert.Equal(3, items.GetItemCount(SceneItemType.TransferTarget));
+                Assert.NotNull(items.GetSceneItem(SceneItemType.TransferTarget, 2));
+            }
+        }
+
+        static List<Actor> Actors(int tmpltId)
+        {
+            List<Actor> found = new List<Actor>();
+            ActorMgr.Self.Traversal(found.Add, a => a.tmpltId == tmpltId);
+            return found;
+        }
+
+        // J28
+        [Fact]
+        public void ASpawnBoxKeepsItsAnimalsInTheirSeasonAndHoursAndThinsThemOutAfter()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 3, 8, 0, 0), false, TimeManager.JumpingType.Test);
+                Player.Self.GamePos = new Vector3(0, 0, 10);
+                GameObject area = new GameObject("Chickens");
+                area.SetActive(false);
+                area.transform.position = new Vector3(0, 0, 10);
+                SpawnBox_Animal box = area.AddComponent<SpawnBox_Animal>();
+                box.animalString = "3100001";
+                box.minCount = 2;
+                box.maxCount = 3;
+                box.size = new Vector3(10, 2, 10);
+                area.SetActive(true);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(2, Actors(3100001).Count);
+                for (int i = 0; i < 60; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                List<Actor> chickens = Actors(3100001);
+                Assert.Equal(3, chickens.Count);
+                Assert.All(chickens, c => Assert.Equal(3, c.factionId));
+                Assert.All(chickens, c => Assert.InRange(c.gamePos.z, 5f, 15f));
+
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 3, 19, 0, 0), false, TimeManager.JumpingType.Test);
+                for (int i = 0; i < 60; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(3, Actors(3100001).Count);
+                Player.Self.GamePos = new Vector3(0, 0, 60);
+                for (int i = 0; i < 210; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Empty(Actors(3100001));
+            }
+        }
+
+        // J28
+        [Fact]
+        public void AHotAreaAgentHidesItsObjectWhileThePlayerIsFarCheckingAtItsInterval()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                Player.Self.GamePos = new Vector3(80, 0, 0);
+                EngineLoop.Tick(0.02f);
+                GameObject lamp = new GameObject("Lamp");
+                lamp.transform.position = new Vector3(100, 0, 0);
+                GameObjHotAreaAgent agent = lamp.AddComponent<GameObjHotAreaAgent>();
+                SetField(agent, "distance", 30f);
+                SetField(agent, "interval", 1f);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.True(lamp.activeSelf);
+
+                Player.Self.GamePos = new Vector3(0, 0, 0);
+                EngineLoop.Tick(0.5f);
+                Assert.True(lamp.activeSelf);
+                EngineLoop.Tick(0.5f);
+                EngineLoop.Tick(0.1f);
+                Assert.False(lamp.activeSelf);
+
+                Player.Self.GamePos = new Vector3(75, 0, 0);
+                EngineLoop.Tick(0.1f);
+                Assert.False(lamp.activeSelf);
+                EngineLoop.Tick(1f);
+                Assert.True(lamp.activeSelf);
+
+                Object.Destroy(lamp);
+                EngineLoop.Tick(0f);
+                Player.Self.GamePos = Vector3.zero;
+                EngineLoop.Tick(1f);
+                EngineLoop.Tick(1f);
+            }
+        }
+
+        // J27
+        [Fact]
+        public void ARollingRockHurtsAndKnocksBackOnlyThePlayer()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                GameObject rockObj = new GameObject("Rock");
+                RollRock rock = rockObj.AddComponent<RollRock>();
+                SetField(rock, "dmg", 5f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(23, rockObj.layer);
+                Assert.NotNull(rockObj.GetComponent<Rigidbody>());
+
+                Actor player = Player.Self.actor;
+                Actor villager = ActorMgr.Self.CreateActor(702, 4000001, Scenes.Main, false);
+                float playerHp = player.hp, villagerHp = villager.hp;
+                Touch(rock, villager.GetComponent<Collider>());
+                Assert.Equal(villagerHp, villager.hp);
+                Touch(rock, player.GetComponent<Collider>());
+                Assert.True(player.hp < playerHp);
+                Assert.True(player.IsActionRunning(Cyrivan.ACT.ACType.Repulse));
+            }
+        }
+
+        // J27
+        [Fact]
+        public void ARotatingPartTurnsToItsAngleStopsAndTurnsBackWhenStartedAgain()
+        {
+            GameObject gate = new GameObject("Gate");
+            GameObject wing = new GameObject("Wing");
+            wing.transform.SetParent(gate.transform, false);
+            RotateToTargetAngle rotate = gate.AddComponent<RotateToTargetAngle>();
+            rotate.rotTarget = wing.transform;
+            rotate.targetAngle = new Vector3(0, 90, 0);
+            for (int i = 0; i < 100 && rotate.enabled; i++)
+            {
+                EngineLoop.Tick(0.05f);
+            }
+            Assert.False(rotate.enabled);
+            Assert.InRange(wing.transform.localEulerAngles.y, 89f, 90f);
+
+            MemoryStream save = new MemoryStream();
+            ((Cyrivan.ArchiveNs.ISerializable)rotate).Serialize(new BinaryWriter(save));
+            rotate.enabled = true;
+            for (int i = 0; i < 100 && rotate.enabled; i++)
+            {
+                EngineLoop.Tick(0.05f);
+            }
+            Assert.False(rotate.enabled);
+            Assert.InRange(wing.transform.localEulerAngles.y, 0f, 1f);
+
+            save.Position = 0;
+            ((Cyrivan.ArchiveNs.ISerializable)rotate).Deserialize(new BinaryReader(save));
+            Assert.InRange(wing.transform.localEulerAngles.y, 89f, 90f);
+            rotate.enabled = true;
+            EngineLoop.Tick(0.05f);
+            Assert.True(wing.transform.localEulerAngles.y < 89f);
+            Object.Destroy(gate);
+            EngineLoop.Tick(0f);
+        }
+
+        // J27
+        [Fact]
+        public void APassPathSendsACompanionAlongTheSectionLeadingToThePlayersNode()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                GameObject bridge = new GameObject("Bridge");
+                PassPathGear gear = bridge.AddComponent<PassPathGear>();
+                PassNode[] nodes = new PassNode[3];
+                for (int i = 0; i < 3; i++)
+                {
+                    GameObject node = new GameObject("Node" + i);
+                    node.transform.SetParent(bridge.transform, false);
+                    node.transform.localPosition = new Vector3(10 * i, 0, 0);
+                    nodes[i] = node.AddComponent<PassNode>();
+                    foreach (string path in new[] { "Next", "Last" })
+                    {
+                        GameObject child = new GameObject(path);
+                        child.transform.SetParent(node.transform, false);
+                        child.AddComponent<WhiteCat.Paths.BezierPath>();
+                    }
+                }
+                EngineLoop.Tick(0.02f);
+                Collider player = Player.Self.actor.GetComponent<Collider>();
+                Actor companion = ActorMgr.Self.CreateActor(703, 4000001, Scenes.Main, false);
+                Collider follower = companion.GetComponent<Collider>();
+
+                Touch(gear, player);
+                Touch(gear, follower);
+                Assert.True(gear.HavePlayer);
+                Assert.Same(gear, companion.GearInfo.passGear);
+                Assert.Null(gear.GetNextPath(companion));
+                Touch(nodes[1], player);
+                Assert.Equal(1, gear.GetPlayerNodeIndex());
+
+                companion.gamePos = new Vector3(19, 0, 0);
+                Assert.Same(nodes[2].transform.Find("Last").GetComponent<WhiteCat.Paths.BezierPath>(), gear.GetNextPath(companion));
+                Touch(nodes[0], follower);
+                Assert.Same(nodes[0].Next, gear.GetNextPath(companion));
+                Assert.False(gear.IsInPlayerNode(companion));
+                Touch(nodes[0], follower, "OnTriggerExit");
+                Touch(nodes[1], follower);
+                Assert.True(gear.IsInPlayerNode(companion));
+                Assert.Null(gear.GetNextPath(companion));
+            }
+        }
+
+        // J25
+        [Fact]
+        public void AReflectionProbeNearTheCameraRefreshesOnceAnHourAndWhenEntered()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Vector3 eye = Camera.main.transform.position;
+                ReflectionProbeCtr near = new GameObject("Probe").AddComponent<ReflectionProbeCtr>();
+                near.transform.position = eye + new Vector3(50, 0, 0);
+                ReflectionProbeCtr far = new GameObject("FarProbe").AddComponent<ReflectionProbeCtr>();
+                far.transform.position = eye + new Vector3(500, 0, 0);
+                BoxCollider box = near.GetComponent<BoxCollider>();
+                Assert.True(box.isTrigger);
+                Assert.Equal(near.GetComponent<ReflectionProbe>().size, box.size);
+
+                // A refresh takes the probe's size again: that shows when it ran.
+                near.GetComponent<ReflectionProbe>().size = Vector3.one * 20;
+                far.GetComponent<ReflectionProbe>().size = Vector3.one * 20;
+                TimeManager.Self.JumpToTime(new GameDateTime(1, 1, 1, 9, 0, 0), TimeManager.JumpingType.System);
+                Assert.Equal(Vector3.one * 20, box.size);
+                Assert.Equal(Vector3.one * 10, far.GetComponent<BoxCollider>().size);
+
+                near.GetComponent<ReflectionProbe>().size = Vector3.one * 30;
+                Touch(near, Player.Self.actor.GetComponent<Collider>());
+                Assert.Equal(Vector3.one * 20, box.size);
+                TimeManager.Self.JumpToTime(new GameDateTime(1, 1, 1, 10, 0, 0), TimeManager.JumpingType.System);
+                Assert.Equal(Vector3.one * 30, box.size);
+                near.GetComponent<ReflectionProbe>().size = Vector3.one * 40;
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 1, 11, 0, 0), false, TimeManager.JumpingType.Test);
+                Touch(near, Player.Self.actor.GetComponent<Collider>());
+                Assert.Equal(Vector3.one * 40, box.size);
+            }
+        }
+
+        // J25
+        [Fact]
+        public void GrassChunksFarFromTheCameraAreHiddenAndWinterHidesThemAll()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Camera eye = Camera.main;
+                GameObject terrain = new GameObject("Terrain");
+                terrain.AddComponent<Terrain>();
+                GrassLodMgr lod = terrain.AddComponent<GrassLodMgr>();
+                MeshRenderer[] chunks = new MeshRenderer[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    GameObject chunk = new GameObject("Grass1_" + i);
+                    chunk.transform.SetParent(terrain.transform, false);
+                    chunk.transform.position = eye.transform.position + new Vector3(10 + 190 * i, 0, 10);
+                    chunks[i] = chunk.AddComponent<MeshRenderer>();
+                    chunks[i].sharedMaterial = new Material((Shader)null);
+                    lod.AddGrassChunk(chunks[i]);
+                }
+                EngineLoop.Tick(0.02f);
+                // The renderer culls the main camera's view each frame.
+                Camera.onPreCull(eye);
+                for (int i = 0; i < 6; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(chunks[0].enabled);
+                Assert.False(chunks[1].enabled);
+                Assert.Equal(15f, chunks[0].sharedMaterial.GetFloat("_EdgeLength"));
+                Assert.NotNull(terrain.transform.Find("Camera4grass").GetComponent<Camera>());
+
+                chunks[1].transform.position = eye.transform.position + new Vector3(100, 0, -100);
+                for (int i = 0; i < 6; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(chunks[1].enabled);
+
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 4, 1, 12, 0, 0), false, TimeManager.JumpingType.Test);
+                for (int i = 0; i < 6; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.False(chunks[0].enabled);
+                Assert.False(chunks[1].enabled);
+            }
+        }
+
+        // J25
+        [Fact]
+        public void GrassIsCutInARectangleOfItsChunksAndASortIsHiddenAndShownAgain()
+        {
+            GameObject terrain = new GameObject("Terrain");
+            terrain.SetActive(false);
+            GrassPainter painter = terrain.AddComponent<GrassPainter>();
+            painter._grassMat = new Material((Shader)null);
+            painter._grassMat.SetFloat("_MaxHeight03", 1.5f);
+            Texture2D colors = new Texture2D(256, 256, TextureFormat.ARGB32, false);
+            Color[] full = new Color[256 * 256];
+            for (int i = 0; i < full.Length; i++)
+            {
+                full[i] = Color.white;
+            }
+            colors.SetPixels(0, 0, 256, 256, full);
+            GameObject chunk = new GameObject("Grass1_0");
+            chunk.transform.SetParent(terrain.transform, false);
+            MeshRenderer grass = chunk.AddComponent<MeshRenderer>();
+            grass.sharedMaterial = new Material((Shader)null);
+            grass.sharedMaterial.SetTexture("_ColorMap", colors);
+            new GameObject("Rock").transform.SetParent(terrain.transform, false);
+            terrain.SetActive(true);
+
+            painter.HeightenGrass(new Rect(10, 10, 5, 5), 0f);
+            Assert.Equal(0f, colors.GetPixels(25, 25, 1, 1)[0].a);
+            Assert.Equal(0f, colors.GetPixels(20, 30, 1, 1)[0].a);
+            Assert.Equal(1f, colors.GetPixels(19, 25, 1, 1)[0].a);
+            Assert.Equal(1f, colors.GetPixels(25, 31, 1, 1)[0].a);
+            painter.HeightenGrass(new Rect(300, 300, 5, 5), 0f);
+
+            painter.SetGrassDispOnOff(3, false);
+            Assert.Equal(-99f, grass.sharedMaterial.GetFloat("_MaxHeight03"));
+            painter.SetGrassDispOnOff(3, true);
+            Assert.Equal(1.5f, grass.sharedMaterial.GetFloat("_MaxHeight03"));
+            Object.Destroy(terrain);
+            EngineLoop.Tick(0f);
         }
     }
 }
