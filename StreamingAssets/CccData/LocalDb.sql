@@ -646,3 +646,7 @@ INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');
 -- The choices of a villager's talk menu (ConversationManager.GetChoices).
 INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave'), (102040, 'Go out together'),
     (102041, 'Set off'), (102042, 'Call it off');
+-- w5-misc
+-- FavorManager's cues for a favor change (48 a rise, 49 a big rise, 51 a fall; AudioIndex).
+INSERT INTO Audio VALUES (48, 'Audio/UI/FavorUp', 'UI'), (49, 'Audio/UI/RelationshipUp', 'UI'),
+    (51, 'Audio/UI/RelationshipDown', 'UI');

@@ -49,6 +49,13 @@ public class GoTweenConfig
         properties.Add(target =>
         {
             PropertyInfo property = target.GetType().GetProperty(propertyName);
+            if (property == null)
+            {
+                // The engine stand-in keeps some of Unity's properties (a Graphic's color) as fields.
+                FieldInfo field = target.GetType().GetField(propertyName);
+                Color from = (Color)field.GetValue(target);
+                return t => field.SetValue(target, Color.Lerp(from, endValue, t));
+            }
             Color start = (Color)property.GetValue(target, null);
             return t => property.SetValue(target, Color.Lerp(start, endValue, t), null);
         });

@@ -5,16 +5,23 @@ using System.Reflection;
 using System.Xml.Linq;
 using System.Linq;
 using Cyrivan;
+using Ccc;
+using Cyrivan.ActorNs;
+using Cyrivan.ArchiveNs;
 using Cyrivan.AudioNs;
 using Cyrivan.ArtifactNs;
 using Cyrivan.BugReporterNs;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
+using Cyrivan.PKSystemNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.OptionNs;
+using Fenbemex;
 using InControl;
 using InterfaceMovement;
 using RedmineStandIn;
+using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -237,6 +244,97 @@ namespace Game.Tests
                 UnityEngine.Object.Destroy(bench);
                 EngineLoop.Tick(0.1f);
                 Environment.SetEnvironmentVariable("REDMINE_HOST", host);
+            }
+        }
+
+        const int Emily = 4000001;
+
+        static Actor EnterMain()
+        {
+            ScenarioModule.Self.LoadScenario(Scenes.Main);
+            EngineLoop.Tick(0.1f);
+            EngineLoop.Tick(0.1f);
+            return ActorMgr.Self.Get(Emily);
+        }
+
+        [Fact]
+        public void ADuelPutsBothInTheArenaCountsDownOnTheHudAndTheSurrenderingRivalLoses()
+        {
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                PKSystem pk = Module<PKSystem>.Self;
+                Module<PlotModule>.Self.SurvivalPk.Add(Emily, 30);
+                int started = 0;
+                pk.OnPKStartCB += id => started = id;
+                // The duel's UI state puts up its HUD when the duel asks for it.
+                GameObject hud = null;
+                Action<object[]> open = o => hud = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/PKSystemUI"));
+                MessageManager.Instance.Subscribe("MiniGame_PK", open);
+                try
+                {
+                    Assert.True(pk.DetectPKCondition(emily));
+                    pk.StartGame(emily);
+                    Frames(1f);
+                    Assert.True(pk.Running);
+                    Assert.Equal(1, pk.GetPKCount(Emily).TotalCount);
+                    CombatAreaConf arena = pk.PKContext.CombatAreaConf;
+                    Assert.Equal(arena.playerDummyPoint.position, Module<Player>.Self.actor.transform.position);
+                    Assert.Equal(arena.rivalDummyPoints[0].position, emily.transform.position);
+                    Assert.Equal(emily.actorName, hud.transform.Find("EnemyName").GetComponent<TextMeshProUGUI>().text);
+                    Assert.Equal(0, started);
+
+                    Frames(7f);
+                    Assert.Equal(Emily, started);
+                    Assert.Equal(PKFinishTypeEnum.Victory, pk.FinishType);
+                }
+                finally
+                {
+                    MessageManager.Instance.Unsubscribe("MiniGame_PK", open);
+                    UnityEngine.Object.Destroy(hud);
+                    EngineLoop.Tick(0f);
+                }
+            }
+        }
+
+        [Fact]
+        public void DuelsWithARivalStopAtThreeADayAreKeptInTheSaveWithTheSurvivalDuelsAndTheDayCountClearsOnWaking()
+        {
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                PKSystem pk = Module<PKSystem>.Self;
+                SurvivalPk survival = Module<PlotModule>.Self.SurvivalPk;
+                SurvivalPk_Test survivalTest = new GameObject("SurvivalPk_Test").AddComponent<SurvivalPk_Test>();
+                EngineLoop.Tick(0.1f);
+                Assert.True(survival.IsSurvival(4000014));
+                survivalTest.Remove();
+                Assert.False(survival.IsSurvival(4000014));
+                Assert.True(survival.IsSurvival(4000015));
+
+                pk.Accumulate(0);
+                Assert.Null(pk.GetPKCount(0));
+                for (int i = 0; i < PKSystem.PK_Count_Current_Day; i++)
+                {
+                    Assert.True(pk.DetectPKCondition(emily));
+                    pk.Accumulate(Emily);
+                }
+                Assert.False(pk.DetectPKCondition(emily));
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                pk.ResetCountOfCurDay();
+                survival.Remove(4000015);
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.False(pk.DetectPKCondition(emily));
+                Assert.True(survival.IsSurvival(4000015));
+
+                GameDateTime now = TimeManager.Self.DateTime;
+                TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
+                Frames(30f);
+                Assert.Equal(0, pk.GetPKCount(Emily).CurrentDayCount);
+                Assert.Equal(3, pk.GetPKCount(Emily).TotalCount);
+                Assert.True(pk.DetectPKCondition(emily));
+                UnityEngine.Object.Destroy(survivalTest.gameObject);
             }
         }
     }
