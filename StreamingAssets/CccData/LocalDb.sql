@@ -681,3 +681,7 @@ INSERT INTO Text VALUES (100337, 'Year {0}, month {1}, day {2}'), (100339, 'Spri
     (100341, 'Autumn'), (100342, 'Winter'), (100375, '{0}''s birthday');
 -- SpawnBox_Animal: chickens roam in spring, mornings and afternoons, as animals (faction 3).
 INSERT INTO Spawn_Animal VALUES (3100001, 1, 3, 3);
+-- w5-misc
+-- FavorManager's cues for a favor change (48 a rise, 49 a big rise, 51 a fall; AudioIndex).
+INSERT INTO Audio VALUES (48, 'Audio/UI/FavorUp', 'UI'), (49, 'Audio/UI/RelationshipUp', 'UI'),
+    (51, 'Audio/UI/RelationshipDown', 'UI');
