@@ -14,9 +14,14 @@ namespace TorroLin
         {
             public GameObject prefab;
 
+            /// <summary>
+            /// A copy of the template, shown.
+            /// </summary>
             public GameObject TakeOut()
             {
-                return prefab == null ? new GameObject("CrossStar") : Instantiate(prefab);
+                GameObject star = prefab == null ? new GameObject("CrossStar") : Instantiate(prefab);
+                star.SetActive(true);
+                return star;
             }
         }
 
@@ -50,6 +55,14 @@ namespace TorroLin
         public Material StarSphereMat;
         public float Underwater;
         public float WetCoef;
+
+        /// <summary>
+        /// Builds the sky's star field, which reads its settings from here.
+        /// </summary>
+        void Start()
+        {
+            Utils.CreateGameObject<Star>(null, "Star", transform).Executor = this;
+        }
 
         /// <summary>
         /// 0 midnight, 0.5 noon: the sun rises in the east at 0.25 and sets at 0.75; stars fade in

@@ -766,5 +766,36 @@ namespace Game.Tests
             Object.Destroy(terrain);
             EngineLoop.Tick(0f);
         }
+
+        // J25
+        [Fact]
+        public void TheSkyBuildsItsStarFieldAndStarsFlashInViewOnlyAtNight()
+        {
+            using (new StartedGame())
+            {
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 1, 12, 0, 0), false, TimeManager.JumpingType.Test);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Transform sky = Module<WeatherModule>.Self.TorroLinObj.transform;
+                TorroLin.Star stars = sky.GetComponentInChildren<TorroLin.Star>();
+                Assert.Equal(987 * 4, stars.GetComponent<MeshFilter>().mesh.vertices.Length);
+                for (int i = 0; i < 100; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(0, stars.transform.childCount);
+
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 1, 23, 0, 0), false, TimeManager.JumpingType.Test);
+                for (int i = 0; i < 600 && stars.transform.childCount == 0; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                TorroLin.CrossStar flash = stars.transform.GetChild(0).GetComponent<TorroLin.CrossStar>();
+                Assert.True(flash.gameObject.activeSelf);
+                Assert.True(flash.fade > 0);
+                Vector3 toFlash = flash.transform.position - Camera.main.transform.position;
+                Assert.True(Vector3.Angle(toFlash, Camera.main.transform.forward) < 45);
+            }
+        }
     }
 }
