@@ -15,12 +15,17 @@ namespace TorroLin
             public GameObject prefab;
 
             /// <summary>
-            /// A copy of the template, shown.
+            /// A copy of the template, shown, and taken back when its flash has lived.
             /// </summary>
             public GameObject TakeOut()
             {
                 GameObject star = prefab == null ? new GameObject("CrossStar") : Instantiate(prefab);
                 star.SetActive(true);
+                CrossStar flash = star.GetComponent<CrossStar>();
+                if (flash != null)
+                {
+                    Destroy(star, flash.life);
+                }
                 return star;
             }
         }
