@@ -797,5 +797,40 @@ namespace Game.Tests
                 Assert.True(Vector3.Angle(toFlash, Camera.main.transform.forward) < 45);
             }
         }
+
+        [Fact]
+        public void TreesAreShakenThriceADayAndNeitherProtectedNorFarmTreesAreTaken()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                object[] tip = null;
+                Singleton<TipsMgr>.Instance.TipsEvent += o => tip = o;
+                TreesManager trees = Module<TreesManager>.Self;
+                trees.InitTrees(new[] { Tree(new Vector3(10, 0, 0), 0), Tree(new Vector3(30, 0, 0), 0), Tree(new Vector3(50, 0, 0), 0) });
+                trees.LoadNoRegrowArea(1);
+                trees.SetPrototypes(new[] { new GameObject("Tree01") });
+
+                trees.TickTrees(new Vector3(31, 0, 0));
+                Assert.Null(trees.FocusTree);
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.True(trees.KickTree(2));
+                }
+                Assert.False(trees.KickTree(2));
+                Assert.Equal("Nothing more falls from this tree today.", tip[0]);
+
+                trees.ChangeHp(0, -100);
+                trees.ChangeHp(2, -100);
+                for (int d = 0; d < 4; d++)
+                {
+                    SleepTillMorning();
+                }
+                Assert.True(trees.IsStub(0));
+                Assert.True(trees.IsTrunk(2));
+                Assert.True(trees.KickTree(2));
+            }
+        }
     }
 }
