@@ -832,5 +832,31 @@ namespace Game.Tests
                 Assert.True(trees.KickTree(2));
             }
         }
+
+        // J22
+        [Fact]
+        public void TheConsoleFinishesOnlyTheCreationSiteThePlayerStandsAt()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemCreation site = CreationSite(Player.Self.GamePos + new Vector3(0, 0, 20));
+                EngineLoop.Tick(0.02f);
+
+                Assert.True(Cmd.Self.Execute("CheatCreationItem"));
+                Assert.Equal(new List<bool> { false, false }, site.SetStateInfo(new CreationStateDesc()).stateList);
+                Assert.True(Cmd.Self.Execute("AddCreationMaterial0"));
+                Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
+                Assert.Equal(1, Player.Self.bag.GetItemCount(2000001));
+
+                Player.Self.GamePos += new Vector3(0, 0, 19);
+                EngineLoop.Tick(0.02f);
+                Assert.True(Cmd.Self.Execute("CheatCreationItem"));
+                Assert.Equal(new List<bool> { true, true }, site.SetStateInfo(new CreationStateDesc()).stateList);
+                Assert.Null(SceneItemManager.Self.GetNearbyCreationPart());
+                Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
+            }
+        }
     }
 }
