@@ -665,3 +665,9 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
 INSERT INTO Text VALUES (100159, 'Not enough materials.');
 -- SpawnBox_Animal: chickens roam in spring, mornings and afternoons, as animals (faction 3).
 INSERT INTO Spawn_Animal VALUES (3100001, 1, 3, 3);
+-- SceneItemCreation: a creation that is published when finished (finish_type 1), and the question
+-- it asks then (segment 365, answered in choice dialog 557: 0 publishes, 1 starts over).
+INSERT INTO Creation_Ref VALUES (101, 0, 'Sprites/Creation/101', 2000001, 'Mission/Blueprint/101', 'Mission/Creation/101', 1, 1500000, '1500000,2000001');
+INSERT INTO Conv_Base VALUES (107, 0, 100600, '', ''), (108, 1, 100601, '', ''), (109, 1, 100602, '', '');
+INSERT INTO Conv_Segment VALUES (365, -2, -2, '107&108&109');
+INSERT INTO Text VALUES (100600, 'Publish the finished work?'), (100601, 'Publish'), (100602, 'Start over');

@@ -858,5 +858,47 @@ namespace Game.Tests
                 Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
             }
         }
+
+        [Fact]
+        public void AFinishedWorkIsPublishedOnlyWhenThePlayerSaysSoAndCanBeStartedOver()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemCreation site = CreationSite(Player.Self.GamePos + Player.Self.actor.Forward * 2);
+                site.RefId = 101;
+                List<int> published = new List<int>();
+                site.PublishEvent += (refId, id) => published.Add(refId);
+                Action<int> answer = null;
+                string[] choices = null;
+                MessageManager.Instance.Subscribe("ShowDialogChoice", a => { if (a[1] is string[]) { choices = (string[])a[1]; answer = (Action<int>)a[2]; } });
+                EngineLoop.Tick(0.02f);
+
+                foreach (int choice in new[] { 1, 0 })
+                {
+                    Assert.True(Cmd.Self.Execute("CheatCreationItem"));
+                    for (int i = 0; i < 25; i++)
+                    {
+                        EngineLoop.Tick(0.1f);
+                    }
+                    Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionInteract));
+                    EngineLoop.Tick(0.1f);
+                    Assert.Equal(new[] { "Publish", "Start over" }, choices);
+                    answer(choice);
+                    for (int i = 0; i < 15; i++)
+                    {
+                        EngineLoop.Tick(0.1f);
+                    }
+                    if (choice == 1)
+                    {
+                        Assert.Empty(published);
+                        Assert.NotNull(SceneItemManager.Self.GetNearbyCreationPart());
+                        SceneItemManager.Self.GetNearbyCreationPart().DoAbortGetBack();
+                    }
+                }
+                Assert.Equal(new List<int> { 101 }, published);
+            }
+        }
     }
 }
