@@ -900,5 +900,52 @@ namespace Game.Tests
                 Assert.Equal(new List<int> { 101 }, published);
             }
         }
+
+        // A plain scene item the scene holds (a gate, say), with its target.
+        static SceneItem PlacedItem(int id)
+        {
+            GameObject obj = new GameObject("Gate" + id);
+            obj.AddComponent<PlayerTarget>();
+            SceneItem item = obj.AddComponent<SceneItem>();
+            item.m_type = SceneItemType.Gate;
+            item.m_id = id;
+            EngineLoop.Tick(0.02f);
+            return item;
+        }
+
+        [Fact]
+        public void ScriptsSettingAnItemWhoseSceneIsNotLoadedReachItWhenItIsBuiltAgain()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemManager items = SceneItemManager.Self;
+                SceneItem gate = PlacedItem(1);
+                PlacedItem(2);
+                Assert.True(gate.GetComponent<PlayerTarget>().GetTargetEnable());
+                Object.Destroy(gate.gameObject);
+                EngineLoop.Tick(0f);
+                Assert.Null(items.GetSceneItem(SceneItemType.Gate, 1));
+
+                items.SetItemInteract(SceneItemType.Gate, -1, false);
+                items.SetItemShowIndicator(SceneItemType.Gate, 1, true);
+                items.AddOrRemoveIconStack(SceneItemType.Gate, 1, 0, 1, 7);
+                items.AddOrRemoveIconStack(SceneItemType.Gate, 1, 0, 1, 7);
+                items.AddOrRemoveIconStack(SceneItemType.Gate, 1, 1, 1, 7);
+                Assert.False(items.GetSceneItem(SceneItemType.Gate, 2).GetComponent<PlayerTarget>().GetTargetEnable());
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                gate = PlacedItem(1);
+                Assert.False(gate.CanInteract);
+                Assert.False(gate.GetComponent<PlayerTarget>().GetTargetEnable());
+                Assert.True(gate.EnableIndicator);
+                Assert.Equal(new List<IconStack> { new IconStack(HoverInfoType.Mission, 7) }, gate.IconStackList);
+                Assert.True(items.DeleteSceneItem(SceneItemType.Gate, 1));
+                Assert.False(items.DeleteSceneItem(SceneItemType.Gate, 1));
+                Assert.Equal(1, items.GetItemCount(SceneItemType.Gate));
+            }
+        }
     }
 }
