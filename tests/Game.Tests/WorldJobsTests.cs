@@ -947,5 +947,49 @@ namespace Game.Tests
                 Assert.Equal(1, items.GetItemCount(SceneItemType.Gate));
             }
         }
+
+        [Fact]
+        public void TheSkyStaysOffWhileAnyoneTurnsItOffUntilTheNextSceneAndTheDaysWeatherSurvivesTheSave()
+        {
+            byte[] save;
+            List<WeatherState> month = new List<WeatherState>();
+            using (new StartedGame())
+            {
+                WeatherModule weather = Module<WeatherModule>.Self;
+                BoolTrue editor = new BoolTrue(), menu = new BoolTrue();
+                weather.AddTurnOff(editor);
+                weather.AddTurnOff(menu);
+                Assert.False(weather.TorroLinObj.activeSelf);
+                weather.RemoveTurnOff(editor);
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.False(weather.TorroLinObj.activeSelf);
+                weather.RemoveTurnOff(menu);
+                Assert.False(weather.TorroLinObj.activeSelf);
+                ScenarioModule.Self.LoadScenario("PlayerHome");
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.True(weather.TorroLinObj.activeSelf);
+
+                for (int day = 1; day <= 28; day++)
+                {
+                    month.Add(weather.GetWeatherOfDay(Season.Summer, day, 2, 1));
+                }
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                save = File.ReadAllBytes(Archive.CurPlayerPath);
+            }
+            // Another session, with its own weather seed until the save is loaded.
+            using (new StartedGame())
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Archive.CurPlayerPath));
+                File.WriteAllBytes(Archive.CurPlayerPath, save);
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                for (int day = 1; day <= 28; day++)
+                {
+                    Assert.Equal(month[day - 1], Module<WeatherModule>.Self.GetWeatherOfDay(Season.Summer, day, 2, 1));
+                }
+            }
+        }
     }
 }
