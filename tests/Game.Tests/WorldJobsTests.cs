@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Commonder;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
-using Commonder;
 using Cyrivan.GearSystem;
 using Cyrivan.HoldNs;
 using Cyrivan.InputSolutionNs;
@@ -523,6 +523,7 @@ namespace Game.Tests
                 EngineLoop.Tick(1f);
                 Assert.True(lamp.activeSelf);
 
+                // Gone, it leaves the module, whose later checks don't reach it.
                 Object.Destroy(lamp);
                 EngineLoop.Tick(0f);
                 Player.Self.GamePos = Vector3.zero;
