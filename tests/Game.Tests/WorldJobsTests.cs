@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using Commonder;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
-using Commonder;
 using Cyrivan.GearSystem;
 using Cyrivan.HoldNs;
 using Cyrivan.InputSolutionNs;
@@ -523,6 +523,7 @@ namespace Game.Tests
                 EngineLoop.Tick(1f);
                 Assert.True(lamp.activeSelf);
 
+                // Gone, it leaves the module, whose later checks don't reach it.
                 Object.Destroy(lamp);
                 EngineLoop.Tick(0f);
                 Player.Self.GamePos = Vector3.zero;
@@ -765,6 +766,231 @@ namespace Game.Tests
             Assert.Equal(1.5f, grass.sharedMaterial.GetFloat("_MaxHeight03"));
             Object.Destroy(terrain);
             EngineLoop.Tick(0f);
+        }
+
+        // J25
+        [Fact]
+        public void TheSkyBuildsItsStarFieldAndStarsFlashInViewOnlyAtNight()
+        {
+            using (new StartedGame())
+            {
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 1, 12, 0, 0), false, TimeManager.JumpingType.Test);
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Transform sky = Module<WeatherModule>.Self.TorroLinObj.transform;
+                TorroLin.Star stars = sky.GetComponentInChildren<TorroLin.Star>();
+                Assert.Equal(987 * 4, stars.GetComponent<MeshFilter>().mesh.vertices.Length);
+                for (int i = 0; i < 100; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(0, stars.transform.childCount);
+
+                TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 1, 23, 0, 0), false, TimeManager.JumpingType.Test);
+                for (int i = 0; i < 600 && stars.transform.childCount == 0; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                TorroLin.CrossStar flash = stars.transform.GetChild(0).GetComponent<TorroLin.CrossStar>();
+                Assert.True(flash.gameObject.activeSelf);
+                Assert.True(flash.fade > 0);
+                Vector3 toFlash = flash.transform.position - Camera.main.transform.position;
+                Assert.True(Vector3.Angle(toFlash, Camera.main.transform.forward) < 45);
+            }
+        }
+
+        [Fact]
+        public void TreesAreShakenThriceADayAndNeitherProtectedNorFarmTreesAreTaken()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                object[] tip = null;
+                Singleton<TipsMgr>.Instance.TipsEvent += o => tip = o;
+                TreesManager trees = Module<TreesManager>.Self;
+                trees.InitTrees(new[] { Tree(new Vector3(10, 0, 0), 0), Tree(new Vector3(30, 0, 0), 0), Tree(new Vector3(50, 0, 0), 0) });
+                trees.LoadNoRegrowArea(1);
+                trees.SetPrototypes(new[] { new GameObject("Tree01") });
+
+                trees.TickTrees(new Vector3(31, 0, 0));
+                Assert.Null(trees.FocusTree);
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.True(trees.KickTree(2));
+                }
+                Assert.False(trees.KickTree(2));
+                Assert.Equal("Nothing more falls from this tree today.", tip[0]);
+
+                trees.ChangeHp(0, -100);
+                trees.ChangeHp(2, -100);
+                for (int d = 0; d < 4; d++)
+                {
+                    SleepTillMorning();
+                }
+                Assert.True(trees.IsStub(0));
+                Assert.True(trees.IsTrunk(2));
+                Assert.True(trees.KickTree(2));
+            }
+        }
+
+        // J22
+        [Fact]
+        public void TheConsoleFinishesOnlyTheCreationSiteThePlayerStandsAt()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemCreation site = CreationSite(Player.Self.GamePos + new Vector3(0, 0, 20));
+                EngineLoop.Tick(0.02f);
+
+                Assert.True(Cmd.Self.Execute("CheatCreationItem"));
+                Assert.Equal(new List<bool> { false, false }, site.SetStateInfo(new CreationStateDesc()).stateList);
+                Assert.True(Cmd.Self.Execute("AddCreationMaterial0"));
+                Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
+                Assert.Equal(1, Player.Self.bag.GetItemCount(2000001));
+
+                Player.Self.GamePos += new Vector3(0, 0, 19);
+                EngineLoop.Tick(0.02f);
+                Assert.True(Cmd.Self.Execute("CheatCreationItem"));
+                Assert.Equal(new List<bool> { true, true }, site.SetStateInfo(new CreationStateDesc()).stateList);
+                Assert.Null(SceneItemManager.Self.GetNearbyCreationPart());
+                Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
+            }
+        }
+
+        [Fact]
+        public void AFinishedWorkIsPublishedOnlyWhenThePlayerSaysSoAndCanBeStartedOver()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemCreation site = CreationSite(Player.Self.GamePos + Player.Self.actor.Forward * 2);
+                site.RefId = 101;
+                List<int> published = new List<int>();
+                site.PublishEvent += (refId, id) => published.Add(refId);
+                Action<int> answer = null;
+                string[] choices = null;
+                MessageManager.Instance.Subscribe("ShowDialogChoice", a => { if (a[1] is string[]) { choices = (string[])a[1]; answer = (Action<int>)a[2]; } });
+                EngineLoop.Tick(0.02f);
+
+                foreach (int choice in new[] { 1, 0 })
+                {
+                    Assert.True(Cmd.Self.Execute("CheatCreationItem"));
+                    for (int i = 0; i < 25; i++)
+                    {
+                        EngineLoop.Tick(0.1f);
+                    }
+                    Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionInteract));
+                    EngineLoop.Tick(0.1f);
+                    Assert.Equal(new[] { "Publish", "Start over" }, choices);
+                    answer(choice);
+                    for (int i = 0; i < 15; i++)
+                    {
+                        EngineLoop.Tick(0.1f);
+                    }
+                    if (choice == 1)
+                    {
+                        Assert.Empty(published);
+                        Assert.NotNull(SceneItemManager.Self.GetNearbyCreationPart());
+                        SceneItemManager.Self.GetNearbyCreationPart().DoAbortGetBack();
+                    }
+                }
+                Assert.Equal(new List<int> { 101 }, published);
+            }
+        }
+
+        // A plain scene item the scene holds (a gate, say), with its target.
+        static SceneItem PlacedItem(int id)
+        {
+            GameObject obj = new GameObject("Gate" + id);
+            obj.AddComponent<PlayerTarget>();
+            SceneItem item = obj.AddComponent<SceneItem>();
+            item.m_type = SceneItemType.Gate;
+            item.m_id = id;
+            EngineLoop.Tick(0.02f);
+            return item;
+        }
+
+        [Fact]
+        public void ScriptsSettingAnItemWhoseSceneIsNotLoadedReachItWhenItIsBuiltAgain()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                SceneItemManager items = SceneItemManager.Self;
+                SceneItem gate = PlacedItem(1);
+                PlacedItem(2);
+                Assert.True(gate.GetComponent<PlayerTarget>().GetTargetEnable());
+                Object.Destroy(gate.gameObject);
+                EngineLoop.Tick(0f);
+                Assert.Null(items.GetSceneItem(SceneItemType.Gate, 1));
+
+                items.SetItemInteract(SceneItemType.Gate, -1, false);
+                items.SetItemShowIndicator(SceneItemType.Gate, 1, true);
+                items.AddOrRemoveIconStack(SceneItemType.Gate, 1, 0, 1, 7);
+                items.AddOrRemoveIconStack(SceneItemType.Gate, 1, 0, 1, 7);
+                items.AddOrRemoveIconStack(SceneItemType.Gate, 1, 1, 1, 7);
+                Assert.False(items.GetSceneItem(SceneItemType.Gate, 2).GetComponent<PlayerTarget>().GetTargetEnable());
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Singleton<Archive>.Instance.LoadCurPlayer();
+                gate = PlacedItem(1);
+                Assert.False(gate.CanInteract);
+                Assert.False(gate.GetComponent<PlayerTarget>().GetTargetEnable());
+                Assert.True(gate.EnableIndicator);
+                Assert.Equal(new List<IconStack> { new IconStack(HoverInfoType.Mission, 7) }, gate.IconStackList);
+                Assert.True(items.DeleteSceneItem(SceneItemType.Gate, 1));
+                Assert.False(items.DeleteSceneItem(SceneItemType.Gate, 1));
+                Assert.Equal(1, items.GetItemCount(SceneItemType.Gate));
+            }
+        }
+
+        [Fact]
+        public void TheSkyStaysOffWhileAnyoneTurnsItOffUntilTheNextSceneAndTheDaysWeatherSurvivesTheSave()
+        {
+            byte[] save;
+            List<WeatherState> month = new List<WeatherState>();
+            using (new StartedGame())
+            {
+                WeatherModule weather = Module<WeatherModule>.Self;
+                BoolTrue editor = new BoolTrue(), menu = new BoolTrue();
+                weather.AddTurnOff(editor);
+                weather.AddTurnOff(menu);
+                Assert.False(weather.TorroLinObj.activeSelf);
+                weather.RemoveTurnOff(editor);
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.False(weather.TorroLinObj.activeSelf);
+                weather.RemoveTurnOff(menu);
+                Assert.False(weather.TorroLinObj.activeSelf);
+                ScenarioModule.Self.LoadScenario("PlayerHome");
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.True(weather.TorroLinObj.activeSelf);
+
+                for (int day = 1; day <= 28; day++)
+                {
+                    month.Add(weather.GetWeatherOfDay(Season.Summer, day, 2, 1));
+                }
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                save = File.ReadAllBytes(Archive.CurPlayerPath);
+            }
+            // Another session, with its own weather seed until the save is loaded.
+            using (new StartedGame())
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Archive.CurPlayerPath));
+                File.WriteAllBytes(Archive.CurPlayerPath, save);
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                for (int day = 1; day <= 28; day++)
+                {
+                    Assert.Equal(month[day - 1], Module<WeatherModule>.Self.GetWeatherOfDay(Season.Summer, day, 2, 1));
+                }
+            }
         }
     }
 }
