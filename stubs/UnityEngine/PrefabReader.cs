@@ -12,7 +12,8 @@
 //       + AudioSource
 //
 // - A line is a GameObject: its name, then optionally a JSON object with tag, layer, active and
-//   position (its local position, [x, y] or [x, y, z]).
+//   position (its local position, [x, y] or [x, y, z]) and rotation (its local Euler angles,
+//   [x, y, z]).
 //   The first one is the root; an object indented deeper than the one above is its child.
 // - A line "Name @Path" is a copy of the prefab at Resources path Path (a nested prefab), named
 //   Name; its own lines may follow it as for any object.
@@ -226,6 +227,11 @@ namespace UnityEngine
                 {
                     var xyz = ((List<object>)value).Select(v => float.Parse((string)v, System.Globalization.CultureInfo.InvariantCulture)).ToList();
                     go.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz.Count > 2 ? xyz[2] : 0f);
+                }
+                if (json != null && json.TryGetValue("rotation", out value))
+                {
+                    var xyz = ((List<object>)value).Select(v => float.Parse((string)v, System.Globalization.CultureInfo.InvariantCulture)).ToList();
+                    go.transform.localEulerAngles = new Vector3(xyz[0], xyz[1], xyz[2]);
                 }
                 if (owner != null)
                 {

@@ -9,11 +9,15 @@ using Ccc;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
 using Cyrivan.AudioNs;
+using Cyrivan.DungeonModuleNs;
+using Cyrivan.GearSystem;
+using Cyrivan.ItemBoxNs;
 using Cyrivan.ArtifactNs;
 using Cyrivan.BugReporterNs;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
+using Cyrivan.OverrideDunGenPackage;
 using Cyrivan.PKSystemNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.OptionNs;
@@ -335,6 +339,68 @@ namespace Game.Tests
                 Assert.Equal(3, pk.GetPKCount(Emily).TotalCount);
                 Assert.True(pk.DetectPKCondition(emily));
                 UnityEngine.Object.Destroy(survivalTest.gameObject);
+            }
+        }
+
+        [Fact]
+        public void ATrialFloorChainsItsRoomsDoorToDoorLocksADoorWithItsKeyInAnEarlierRoomAndFillsItsChests()
+        {
+            using (new StartedGame())
+            {
+                string dataPath = Application.dataPath;
+                Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");
+                GameObject scene = Resources.Load<GameObject>("Dev/TrialFloor");
+                Application.dataPath = dataPath;
+                TrialRandomDungeonRuleData.LoadDataBase();
+                TrialRandomDungeonManager mgr = Module<TrialRandomDungeonManager>.Self;
+                mgr.CreateDungeon(1);
+                // The first floor of a two-floor run: begin room, two middle rooms, end room.
+                mgr.floorCount = 2;
+                mgr.curMaxLength = 3;
+                Frames(0.5f);
+
+                // The TrialDungeon scene's controller, with the locker and the chest configurer beside it.
+                GameObject floor = new GameObject("TrialDungeon");
+                DunGenLocker_Callbacker locker = floor.AddComponent<DunGenLocker_Callbacker>();
+                locker.confArr = new[] { new DunGenLocker_Callbacker.Conf { id = 1, doorPrefab = scene.transform.Find("LockedDoor").gameObject, keyPrefab = scene.transform.Find("DoorKey").gameObject } };
+                locker.ignoreFlagArr = new string[0];
+                floor.AddComponent<RD_FixedTreasureSpawnPointConfigurer>();
+                TrialRandomDungeonController controller = floor.AddComponent<TrialRandomDungeonController>();
+                controller.beginRoom = scene.transform.Find("Start").GetComponent<OverrideDunGen_Room>();
+                controller.endRoom = scene.transform.Find("Exit").GetComponent<OverrideDunGen_Room>();
+                List<string> errors = Errors(() => Frames(0.5f));
+                Assert.Empty(errors);
+
+                List<OverrideDunGen_Room> rooms = controller.DunGen.MainPathRoomList;
+                Assert.Equal(new[] { 0, 1, 2, 3 }, rooms.Select(r => r.depth));
+                Assert.Equal("Exit", rooms[3].name);
+                Assert.NotEqual(rooms[1].name, rooms[2].name);
+                for (int i = 1; i < rooms.Count; i++)
+                {
+                    Assert.Same(rooms[i - 1], rooms[i].parent);
+                    Assert.Equal(10f, Vector3.Distance(rooms[i - 1].transform.position, rooms[i].transform.position), 3);
+                }
+                Assert.All(controller.DunGen.MainPathConnectedDoorList, d => Assert.Equal(0f, Vector3.Distance(d.transform.position, d.connectedAnotherDoor.transform.position), 3));
+
+                DunGenLocker_Callbacker.PlacedInfo placed = Assert.Single(locker.PlacedInfoList);
+                Assert.Same(placed.Key, rooms[1].GetComponentInChildren<DunGenLocker_KeyDummyPoint>().createdGO);
+                Assert.Same(placed.Locked, rooms[2].GetComponentInChildren<DunGenLocker_DoorDummyPoint>().createdGO);
+                Assert.Equal(rooms[2].GetComponentInChildren<DunGenLocker_DoorDummyPoint>().transform.position, placed.Locked.transform.position);
+                bool opened = false;
+                placed.Locked.GetComponent<Executor>().OnExecute += () => opened = true;
+                UnityEngine.Object.Destroy(placed.Key);
+                EngineLoop.Tick(0.1f);
+                Assert.True(opened);
+
+                ItemBox[] chests = UnityEngine.Object.FindObjectsOfType<ItemBox>();
+                Assert.Equal(2, chests.Length);
+                foreach (OverrideDunGen_Room hall in new[] { rooms[1], rooms[2] })
+                {
+                    ItemBox chest = Assert.Single(chests, c => Vector3.Distance(c.transform.position, hall.transform.Find("Chest").position) < 0.001f);
+                    Assert.Equal(1, chest.dropId);
+                }
+                UnityEngine.Object.Destroy(floor);
+                EngineLoop.Tick(0.1f);
             }
         }
     }

@@ -52,6 +52,10 @@ namespace Cyrivan.ScreenMaskNs
 
         void Begin(FadeState wait, float delay, float duration, string tips, int curveIndex)
         {
+            // A stopped runner clears UpdateMgr (a game ended and another started in the same
+            // process), so each fade registers the mask again, once.
+            Singleton<UpdateMgr>.Instance.Unregister(this);
+            Singleton<UpdateMgr>.Instance.Register(this);
             this.delay = delay;
             this.duration = duration;
             if (handler != null)
