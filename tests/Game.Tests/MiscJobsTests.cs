@@ -181,20 +181,25 @@ namespace Game.Tests
             return errors;
         }
 
-        // The test scene of the dev behaviours (tests/Game.Tests/Resources/Dev/TestBench), put up
-        // in the started game.
-        static GameObject Bench()
+        // A test scene's prefab under tests/Game.Tests/Resources.
+        static GameObject TestPrefab(string path)
         {
             string dataPath = Application.dataPath;
             Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");
             try
             {
-                return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Dev/TestBench"));
+                return Resources.Load<GameObject>(path);
             }
             finally
             {
                 Application.dataPath = dataPath;
             }
+        }
+
+        // The test scene of the dev behaviours, put up in the started game.
+        static GameObject Bench()
+        {
+            return UnityEngine.Object.Instantiate(TestPrefab("Dev/TestBench"));
         }
 
         [Fact]
@@ -347,10 +352,7 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
-                string dataPath = Application.dataPath;
-                Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");
-                GameObject scene = Resources.Load<GameObject>("Dev/TrialFloor");
-                Application.dataPath = dataPath;
+                GameObject scene = TestPrefab("Dev/TrialFloor");
                 TrialRandomDungeonRuleData.LoadDataBase();
                 TrialRandomDungeonManager mgr = Module<TrialRandomDungeonManager>.Self;
                 mgr.CreateDungeon(1);
@@ -401,6 +403,44 @@ namespace Game.Tests
                 }
                 UnityEngine.Object.Destroy(floor);
                 EngineLoop.Tick(0.1f);
+            }
+        }
+
+        [Fact]
+        public void RoomsAreNeverChainedToTheirOwnKindNorThroughDoorwaysOfAnotherSizeAndANewLayoutReplacesTheOld()
+        {
+            using (new StartedGame())
+            {
+                Transform scene = TestPrefab("Dev/TrialFloor").transform;
+                Transform halls = Resources.Load<GameObject>("TrialRandomDungeon/RoomGroup").transform;
+                OverrideDunGen_Room hallA = halls.Find("HallA").GetComponent<OverrideDunGen_Room>();
+                OverrideDunGen_Room hallB = halls.Find("HallB").GetComponent<OverrideDunGen_Room>();
+                GameObject root = new GameObject("Dungeon");
+                OverrideDunGen dunGen = new OverrideDunGen(root.transform);
+                OverrideDunGen.GenerateInfo info = new OverrideDunGen.GenerateInfo
+                {
+                    BeginRoom = scene.Find("Start").GetComponent<OverrideDunGen_Room>(),
+                    EndRoom = scene.Find("Exit").GetComponent<OverrideDunGen_Room>(),
+                    MiddleRooms = new[] { hallA },
+                    BranchMiddleRooms = new OverrideDunGen_Room[0],
+                    DungeonLength = 4,
+                    Seed = 1,
+                };
+                Assert.False(dunGen.Generate(info));
+
+                info.MiddleRooms = new[] { hallA, hallB };
+                Assert.True(dunGen.Generate(info));
+                Assert.Equal(4, root.transform.childCount);
+                Assert.Equal(4, dunGen.CreatedRoomList.Count);
+
+                OverrideDunGen_Room wideExit = UnityEngine.Object.Instantiate(info.EndRoom);
+                wideExit.GetComponentInChildren<OverrideDunGen_Door>().doorSize = new Vector2(3, 3);
+                info.EndRoom = wideExit;
+                Assert.False(dunGen.Generate(info));
+                Assert.Equal(3, root.transform.childCount);
+                UnityEngine.Object.Destroy(wideExit.gameObject);
+                UnityEngine.Object.Destroy(root);
+                EngineLoop.Tick(0f);
             }
         }
     }
