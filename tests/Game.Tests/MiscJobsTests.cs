@@ -1,26 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
-using System.Linq;
-using Cyrivan;
 using Ccc;
+using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
+using Cyrivan.ArtifactNs;
 using Cyrivan.AudioNs;
+using Cyrivan.BugReporterNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.GearSystem;
-using Cyrivan.ItemBoxNs;
-using Cyrivan.ArtifactNs;
-using Cyrivan.BugReporterNs;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.ItemBoxNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
+using Cyrivan.OptionNs;
 using Cyrivan.OverrideDunGenPackage;
 using Cyrivan.PKSystemNs;
 using Cyrivan.ScenarioNs;
-using Cyrivan.OptionNs;
 using Fenbemex;
 using InControl;
 using InterfaceMovement;
@@ -42,10 +42,11 @@ namespace Game.Tests
             }
         }
 
-        // The audio system's source under that name (an effect's source is named after its sound).
+        // The audio system's source: "Bgm", or the first of the 2D effects, 3D effects or voices.
         static AudioSource Source(string name)
         {
-            return AudioPlayer.Self.GetComponentsInChildren<AudioSource>().First(a => a.gameObject.name == name);
+            Transform t = AudioPlayer.Self.transform.Find(name);
+            return (t.childCount > 0 ? t.GetChild(0) : t).GetComponent<AudioSource>();
         }
 
         [Fact]
@@ -63,18 +64,18 @@ namespace Game.Tests
                 Assert.Equal("Start", bgm.clip.name);
                 Assert.True(bgm.isPlaying);
                 Assert.Equal(0.5f, bgm.volume, 3);
-                Assert.Equal("Open", Source("1").clip.name);
-                Assert.Equal(0.5f, Source("1").volume, 3);
-                AudioSource effect3D = Source("65-0");
+                Assert.Equal("Open", Source("Effect2D").clip.name);
+                Assert.Equal(0.5f, Source("Effect2D").volume, 3);
+                AudioSource effect3D = Source("Effect3D");
                 Assert.Equal("Switch", effect3D.clip.name);
                 Assert.Equal(new Vector3(1, 2, 3), effect3D.transform.position);
 
                 OptionsMgr.Instance.Sound_ApplySettings(0.5f, 0.8f, 0.6f, 0.4f, 1f);
                 OptionsMgr.Instance.OnVolumeChange();
                 Assert.Equal(0.4f, bgm.volume, 3);
-                Assert.Equal(0.3f, Source("1").volume, 3);
+                Assert.Equal(0.3f, Source("Effect2D").volume, 3);
                 Assert.Equal(0.2f, effect3D.volume, 3);
-                Assert.Equal(0.5f, AudioPlayer.Self.transform.Find("Voice").GetComponentInChildren<AudioSource>().volume, 3);
+                Assert.Equal(0.5f, Source("Voice").volume, 3);
                 OptionsMgr.Instance.Sound_ReversSettings();
             }
         }
@@ -98,7 +99,7 @@ namespace Game.Tests
 
                 audio.PlayEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one, true);
                 EngineLoop.Tick(0.1f);
-                AudioSource effect = Source("65-0");
+                AudioSource effect = Source("Effect3D");
                 audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.zero);
                 Assert.True(effect.isPlaying);
                 audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one);
@@ -251,6 +252,7 @@ namespace Game.Tests
                 Assert.Contains("Load failed:missing", errors);
                 Assert.Contains("OnChangeScene TestBench(Clone) SceneName: Main", errors);
                 UnityEngine.Object.Destroy(bench);
+                UnityEngine.Object.Destroy(drop.gameObject);
                 EngineLoop.Tick(0.1f);
                 Environment.SetEnvironmentVariable("REDMINE_HOST", host);
             }
@@ -394,7 +396,7 @@ namespace Game.Tests
                 EngineLoop.Tick(0.1f);
                 Assert.True(opened);
 
-                ItemBox[] chests = UnityEngine.Object.FindObjectsOfType<ItemBox>();
+                ItemBox[] chests = UnityEngine.Object.FindObjectsOfType<ItemBox>().Where(c => c.path == "TrialRandomDungeon/Chest").ToArray();
                 Assert.Equal(2, chests.Length);
                 foreach (OverrideDunGen_Room hall in new[] { rooms[1], rooms[2] })
                 {
