@@ -49,6 +49,12 @@ namespace Game.Tests
             return (t.childCount > 0 ? t.GetChild(0) : t).GetComponent<AudioSource>();
         }
 
+        // The source of that group (Effect2D, Effect3D) that holds the clip.
+        static AudioSource Playing(string group, string clip)
+        {
+            return AudioPlayer.Self.transform.Find(group).GetComponentsInChildren<AudioSource>().Single(a => a.clip != null && a.clip.name == clip);
+        }
+
         [Fact]
         public void MusicAndEffectsPlayThroughTheAudioModuleAtTheVolumesOfTheOptions()
         {
@@ -64,16 +70,15 @@ namespace Game.Tests
                 Assert.Equal("Start", bgm.clip.name);
                 Assert.True(bgm.isPlaying);
                 Assert.Equal(0.5f, bgm.volume, 3);
-                Assert.Equal("Open", Source("Effect2D").clip.name);
-                Assert.Equal(0.5f, Source("Effect2D").volume, 3);
-                AudioSource effect3D = Source("Effect3D");
-                Assert.Equal("Switch", effect3D.clip.name);
+                AudioSource effect2D = Playing("Effect2D", "Open");
+                Assert.Equal(0.5f, effect2D.volume, 3);
+                AudioSource effect3D = Playing("Effect3D", "Switch");
                 Assert.Equal(new Vector3(1, 2, 3), effect3D.transform.position);
 
                 OptionsMgr.Instance.Sound_ApplySettings(0.5f, 0.8f, 0.6f, 0.4f, 1f);
                 OptionsMgr.Instance.OnVolumeChange();
                 Assert.Equal(0.4f, bgm.volume, 3);
-                Assert.Equal(0.3f, Source("Effect2D").volume, 3);
+                Assert.Equal(0.3f, effect2D.volume, 3);
                 Assert.Equal(0.2f, effect3D.volume, 3);
                 Assert.Equal(0.5f, Source("Voice").volume, 3);
                 OptionsMgr.Instance.Sound_ReversSettings();
@@ -99,7 +104,7 @@ namespace Game.Tests
 
                 audio.PlayEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one, true);
                 EngineLoop.Tick(0.1f);
-                AudioSource effect = Source("Effect3D");
+                AudioSource effect = Playing("Effect3D", "Switch");
                 audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.zero);
                 Assert.True(effect.isPlaying);
                 audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one);
