@@ -274,7 +274,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADuelPutsBothInTheArenaCountsDownOnTheHudAndTheSurrenderingRivalLoses()
+        public void ADuelPutsBothInTheArenaSeatsOnlookersCountsDownOnTheHudAndTheSurrenderingRivalLoses()
         {
             using (new StartedGame())
             {
@@ -299,6 +299,13 @@ namespace Game.Tests
                     Assert.Equal(arena.rivalDummyPoints[0].position, emily.transform.position);
                     Assert.Equal(emily.actorName, hud.transform.Find("EnemyName").GetComponent<TextMeshProUGUI>().text);
                     Assert.Equal(0, started);
+                    Assert.True(pk.IsRivalContain(emily));
+                    Transform seat = pk.FetchAduiencePoint();
+                    Assert.NotSame(seat, pk.FetchAduiencePoint());
+                    Assert.Null(pk.FetchAduiencePoint());
+                    pk.TakeBackAduiencePoint(seat);
+                    Assert.Same(seat, pk.FetchAduiencePoint());
+                    Assert.True(pk.IsInAudienceRange(seat));
 
                     Frames(7f);
                     Assert.Equal(Emily, started);
