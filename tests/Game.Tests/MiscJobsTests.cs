@@ -1,22 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
-using System.Linq;
-using Cyrivan;
 using Ccc;
+using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
-using Cyrivan.AudioNs;
 using Cyrivan.ArtifactNs;
+using Cyrivan.AudioNs;
 using Cyrivan.BugReporterNs;
+using Cyrivan.DungeonModuleNs;
+using Cyrivan.GearSystem;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.ItemBoxNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
+using Cyrivan.OptionNs;
+using Cyrivan.OverrideDunGenPackage;
 using Cyrivan.PKSystemNs;
 using Cyrivan.ScenarioNs;
-using Cyrivan.OptionNs;
 using Fenbemex;
 using InControl;
 using InterfaceMovement;
@@ -38,10 +42,17 @@ namespace Game.Tests
             }
         }
 
-        // The audio system's source under that name (an effect's source is named after its sound).
+        // The audio system's source: "Bgm", or the first of the 2D effects, 3D effects or voices.
         static AudioSource Source(string name)
         {
-            return AudioPlayer.Self.GetComponentsInChildren<AudioSource>().First(a => a.gameObject.name == name);
+            Transform t = AudioPlayer.Self.transform.Find(name);
+            return (t.childCount > 0 ? t.GetChild(0) : t).GetComponent<AudioSource>();
+        }
+
+        // The source of that group (Effect2D, Effect3D) that holds the clip.
+        static AudioSource Playing(string group, string clip)
+        {
+            return AudioPlayer.Self.transform.Find(group).GetComponentsInChildren<AudioSource>().Single(a => a.clip != null && a.clip.name == clip);
         }
 
         [Fact]
@@ -59,18 +70,17 @@ namespace Game.Tests
                 Assert.Equal("Start", bgm.clip.name);
                 Assert.True(bgm.isPlaying);
                 Assert.Equal(0.5f, bgm.volume, 3);
-                Assert.Equal("Open", Source("1").clip.name);
-                Assert.Equal(0.5f, Source("1").volume, 3);
-                AudioSource effect3D = Source("65-0");
-                Assert.Equal("Switch", effect3D.clip.name);
+                AudioSource effect2D = Playing("Effect2D", "Open");
+                Assert.Equal(0.5f, effect2D.volume, 3);
+                AudioSource effect3D = Playing("Effect3D", "Switch");
                 Assert.Equal(new Vector3(1, 2, 3), effect3D.transform.position);
 
                 OptionsMgr.Instance.Sound_ApplySettings(0.5f, 0.8f, 0.6f, 0.4f, 1f);
                 OptionsMgr.Instance.OnVolumeChange();
                 Assert.Equal(0.4f, bgm.volume, 3);
-                Assert.Equal(0.3f, Source("1").volume, 3);
+                Assert.Equal(0.3f, effect2D.volume, 3);
                 Assert.Equal(0.2f, effect3D.volume, 3);
-                Assert.Equal(0.5f, AudioPlayer.Self.transform.Find("Voice").GetComponentInChildren<AudioSource>().volume, 3);
+                Assert.Equal(0.5f, Source("Voice").volume, 3);
                 OptionsMgr.Instance.Sound_ReversSettings();
             }
         }
@@ -94,7 +104,7 @@ namespace Game.Tests
 
                 audio.PlayEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one, true);
                 EngineLoop.Tick(0.1f);
-                AudioSource effect = Source("65-0");
+                AudioSource effect = Playing("Effect3D", "Switch");
                 audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.zero);
                 Assert.True(effect.isPlaying);
                 audio.StopEffect3D(AudioConfig.EffectUI.SwitchP, Vector3.one);
@@ -177,20 +187,25 @@ namespace Game.Tests
             return errors;
         }
 
-        // The test scene of the dev behaviours (tests/Game.Tests/Resources/Dev/TestBench), put up
-        // in the started game.
-        static GameObject Bench()
+        // A test scene's prefab under tests/Game.Tests/Resources.
+        static GameObject TestPrefab(string path)
         {
             string dataPath = Application.dataPath;
             Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");
             try
             {
-                return UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Dev/TestBench"));
+                return Resources.Load<GameObject>(path);
             }
             finally
             {
                 Application.dataPath = dataPath;
             }
+        }
+
+        // The test scene of the dev behaviours, put up in the started game.
+        static GameObject Bench()
+        {
+            return UnityEngine.Object.Instantiate(TestPrefab("Dev/TestBench"));
         }
 
         [Fact]
@@ -242,6 +257,7 @@ namespace Game.Tests
                 Assert.Contains("Load failed:missing", errors);
                 Assert.Contains("OnChangeScene TestBench(Clone) SceneName: Main", errors);
                 UnityEngine.Object.Destroy(bench);
+                UnityEngine.Object.Destroy(drop.gameObject);
                 EngineLoop.Tick(0.1f);
                 Environment.SetEnvironmentVariable("REDMINE_HOST", host);
             }
@@ -258,7 +274,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADuelPutsBothInTheArenaCountsDownOnTheHudAndTheSurrenderingRivalLoses()
+        public void ADuelPutsBothInTheArenaSeatsOnlookersCountsDownOnTheHudAndTheSurrenderingRivalLoses()
         {
             using (new StartedGame())
             {
@@ -283,6 +299,13 @@ namespace Game.Tests
                     Assert.Equal(arena.rivalDummyPoints[0].position, emily.transform.position);
                     Assert.Equal(emily.actorName, hud.transform.Find("EnemyName").GetComponent<TextMeshProUGUI>().text);
                     Assert.Equal(0, started);
+                    Assert.True(pk.IsRivalContain(emily));
+                    Transform seat = pk.FetchAduiencePoint();
+                    Assert.NotSame(seat, pk.FetchAduiencePoint());
+                    Assert.Null(pk.FetchAduiencePoint());
+                    pk.TakeBackAduiencePoint(seat);
+                    Assert.Same(seat, pk.FetchAduiencePoint());
+                    Assert.True(pk.IsInAudienceRange(seat));
 
                     Frames(7f);
                     Assert.Equal(Emily, started);
@@ -335,6 +358,103 @@ namespace Game.Tests
                 Assert.Equal(3, pk.GetPKCount(Emily).TotalCount);
                 Assert.True(pk.DetectPKCondition(emily));
                 UnityEngine.Object.Destroy(survivalTest.gameObject);
+            }
+        }
+
+        [Fact]
+        public void ATrialFloorChainsItsRoomsDoorToDoorLocksADoorWithItsKeyInAnEarlierRoomAndFillsItsChests()
+        {
+            using (new StartedGame())
+            {
+                GameObject scene = TestPrefab("Dev/TrialFloor");
+                TrialRandomDungeonRuleData.LoadDataBase();
+                TrialRandomDungeonManager mgr = Module<TrialRandomDungeonManager>.Self;
+                mgr.CreateDungeon(1);
+                // The first floor of a two-floor run: begin room, two middle rooms, end room.
+                mgr.floorCount = 2;
+                mgr.curMaxLength = 3;
+                Frames(0.5f);
+
+                // The TrialDungeon scene's controller, with the locker and the chest configurer beside it.
+                GameObject floor = new GameObject("TrialDungeon");
+                DunGenLocker_Callbacker locker = floor.AddComponent<DunGenLocker_Callbacker>();
+                locker.confArr = new[] { new DunGenLocker_Callbacker.Conf { id = 1, doorPrefab = scene.transform.Find("LockedDoor").gameObject, keyPrefab = scene.transform.Find("DoorKey").gameObject } };
+                locker.ignoreFlagArr = new string[0];
+                floor.AddComponent<RD_FixedTreasureSpawnPointConfigurer>();
+                TrialRandomDungeonController controller = floor.AddComponent<TrialRandomDungeonController>();
+                controller.beginRoom = scene.transform.Find("Start").GetComponent<OverrideDunGen_Room>();
+                controller.endRoom = scene.transform.Find("Exit").GetComponent<OverrideDunGen_Room>();
+                List<string> errors = Errors(() => Frames(0.5f));
+                Assert.Empty(errors);
+
+                List<OverrideDunGen_Room> rooms = controller.DunGen.MainPathRoomList;
+                Assert.Equal(new[] { 0, 1, 2, 3 }, rooms.Select(r => r.depth));
+                Assert.Equal("Exit", rooms[3].name);
+                Assert.NotEqual(rooms[1].name, rooms[2].name);
+                for (int i = 1; i < rooms.Count; i++)
+                {
+                    Assert.Same(rooms[i - 1], rooms[i].parent);
+                    Assert.Equal(10f, Vector3.Distance(rooms[i - 1].transform.position, rooms[i].transform.position), 3);
+                }
+                Assert.All(controller.DunGen.MainPathConnectedDoorList, d => Assert.Equal(0f, Vector3.Distance(d.transform.position, d.connectedAnotherDoor.transform.position), 3));
+
+                DunGenLocker_Callbacker.PlacedInfo placed = Assert.Single(locker.PlacedInfoList);
+                Assert.Same(placed.Key, rooms[1].GetComponentInChildren<DunGenLocker_KeyDummyPoint>().createdGO);
+                Assert.Same(placed.Locked, rooms[2].GetComponentInChildren<DunGenLocker_DoorDummyPoint>().createdGO);
+                Assert.Equal(rooms[2].GetComponentInChildren<DunGenLocker_DoorDummyPoint>().transform.position, placed.Locked.transform.position);
+                bool opened = false;
+                placed.Locked.GetComponent<Executor>().OnExecute += () => opened = true;
+                UnityEngine.Object.Destroy(placed.Key);
+                EngineLoop.Tick(0.1f);
+                Assert.True(opened);
+
+                ItemBox[] chests = UnityEngine.Object.FindObjectsOfType<ItemBox>().Where(c => c.path == "TrialRandomDungeon/Chest").ToArray();
+                Assert.Equal(2, chests.Length);
+                foreach (OverrideDunGen_Room hall in new[] { rooms[1], rooms[2] })
+                {
+                    ItemBox chest = Assert.Single(chests, c => Vector3.Distance(c.transform.position, hall.transform.Find("Chest").position) < 0.001f);
+                    Assert.Equal(1, chest.dropId);
+                }
+                UnityEngine.Object.Destroy(floor);
+                EngineLoop.Tick(0.1f);
+            }
+        }
+
+        [Fact]
+        public void RoomsAreNeverChainedToTheirOwnKindNorThroughDoorwaysOfAnotherSizeAndANewLayoutReplacesTheOld()
+        {
+            using (new StartedGame())
+            {
+                Transform scene = TestPrefab("Dev/TrialFloor").transform;
+                Transform halls = Resources.Load<GameObject>("TrialRandomDungeon/RoomGroup").transform;
+                OverrideDunGen_Room hallA = halls.Find("HallA").GetComponent<OverrideDunGen_Room>();
+                OverrideDunGen_Room hallB = halls.Find("HallB").GetComponent<OverrideDunGen_Room>();
+                GameObject root = new GameObject("Dungeon");
+                OverrideDunGen dunGen = new OverrideDunGen(root.transform);
+                OverrideDunGen.GenerateInfo info = new OverrideDunGen.GenerateInfo
+                {
+                    BeginRoom = scene.Find("Start").GetComponent<OverrideDunGen_Room>(),
+                    EndRoom = scene.Find("Exit").GetComponent<OverrideDunGen_Room>(),
+                    MiddleRooms = new[] { hallA },
+                    BranchMiddleRooms = new OverrideDunGen_Room[0],
+                    DungeonLength = 4,
+                    Seed = 1,
+                };
+                Assert.False(dunGen.Generate(info));
+
+                info.MiddleRooms = new[] { hallA, hallB };
+                Assert.True(dunGen.Generate(info));
+                Assert.Equal(4, root.transform.childCount);
+                Assert.Equal(4, dunGen.CreatedRoomList.Count);
+
+                OverrideDunGen_Room wideExit = UnityEngine.Object.Instantiate(info.EndRoom);
+                wideExit.GetComponentInChildren<OverrideDunGen_Door>().doorSize = new Vector2(3, 3);
+                info.EndRoom = wideExit;
+                Assert.False(dunGen.Generate(info));
+                Assert.Equal(3, root.transform.childCount);
+                UnityEngine.Object.Destroy(wideExit.gameObject);
+                UnityEngine.Object.Destroy(root);
+                EngineLoop.Tick(0f);
             }
         }
     }
