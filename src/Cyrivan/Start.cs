@@ -159,12 +159,12 @@ namespace Cyrivan
                 new GuideTipsManager(),
             });
             ModuleMgr.Instance.Load();
-            // The main scene's terrain hands the tree manager its trees as it loads; this build
-            // has no terrain, so it hands none.
+            // The main scene's terrain hands the tree manager its trees as it loads, or none (null)
+            // to keep those a save gave back; this build has no terrain, so it hands no trees.
             Module<ScenarioModule>.Self.EndLoadEventor += arg =>
             {
                 if (arg.IsMain)
-                    Module<Cyrivan.TreeNs.TreesManager>.Self.InitTrees(new Cyrivan.TreeNs.MyTreeInstance[0]);
+                    Module<Cyrivan.TreeNs.TreesManager>.Self.InitTrees(Module<Cyrivan.TreeNs.TreesManager>.Self.GetTreeCount() == 0 ? new Cyrivan.TreeNs.MyTreeInstance[0] : null);
             };
             Module<Ccc.GameMgr>.Self.NewGame();
         }
