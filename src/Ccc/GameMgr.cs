@@ -4,13 +4,15 @@ using Cyrivan;
 using Cyrivan.ArchiveNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.UISystemNs;
 
 namespace Ccc
 {
     /// <summary>
     /// The game session: a new game puts every module in its new-game state, makes the player's
     /// actor and enters play in the main scene; leaving play ends the session's modules and goes
-    /// back to the start scene. The archive keeps one character, which a new game replaces.
+    /// back to the start scene and its title screen. The archive keeps one character, which a new
+    /// game replaces.
     /// </summary>
     public class GameMgr : Module<GameMgr>
     {
@@ -55,10 +57,14 @@ namespace Ccc
             Module<ScenarioModule>.Self.LoadScenario(Scenes.Main);
         }
 
+        /// <summary>
+        /// Back to the title screen, the first screen under play, shown once the start scene is in.
+        /// </summary>
         public void ExitGaming()
         {
             ModuleMgr.Instance.Terminate();
             Module<ScenarioModule>.Self.LoadScenario(Scenes.Start);
+            UIStateMgr.Instance.PopToState(UIStateMgr.StateType.Start);
         }
     }
 }

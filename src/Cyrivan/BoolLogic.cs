@@ -4,7 +4,8 @@ namespace Cyrivan
 {
     /// <summary>
     /// Combines the values added to it into one Result; holders add and later remove the same
-    /// value object, so each holder's vote is counted once per Add.
+    /// value object, which counts once however often it is added (the UI state machine adds a
+    /// screen's time stop both as the change is asked and as it is played, and removes it once).
     /// </summary>
     public abstract class BoolLogic
     {
@@ -24,7 +25,10 @@ namespace Cyrivan
 
         public void Add(IValue value)
         {
-            values.Add(value);
+            if (!values.Contains(value))
+            {
+                values.Add(value);
+            }
             Evaluate();
         }
 

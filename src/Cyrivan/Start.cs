@@ -59,6 +59,8 @@ namespace Cyrivan
     {
         void Awake()
         {
+            // The first scene's UI root, whose screens change before the frame's input is read.
+            GameUtils.AddChild(gameObject, "Prefabs/UIRoot");
             SingletonRunner.Launch();
             gameObject.AddComponent<LoadLocalDb>();
             // The debug console, on the first scene's object as the scene holds it.
@@ -167,6 +169,10 @@ namespace Cyrivan
                     Module<Cyrivan.TreeNs.TreesManager>.Self.InitTrees(new Cyrivan.TreeNs.MyTreeInstance[0]);
             };
             Module<Ccc.GameMgr>.Self.NewGame();
+            // Its state machine opens its first screen, the title; the new game begun above is
+            // played over it as the title's new game plays it.
+            UISystemNs.UIStateMgr.Instance.StartUI();
+            UISystemNs.UIStateMgr.Instance.ChangeStateByType(UISystemNs.UIStateMgr.StateType.Play, true);
         }
     }
 }

@@ -43,7 +43,8 @@ namespace Game.Tests
             {
                 onDialog = a => { lines.Add((string)a[0]); if (a[2] != null) click = (Action<int>)a[2]; };
                 onMenu = a => { menu = (List<string>)a[0]; click = (Action<int>)a[2]; };
-                onGift = a => give = (Action<Cyrivan.ItemSystem.ItemObject>)a[0];
+                // A pick closes the gift screen, then hands the item on (GiveGiftUICtr.Give).
+                onGift = a => give = item => { Cyrivan.UISystemNs.UIStateMgr.Instance.PopState(); ((Action<Cyrivan.ItemSystem.ItemObject>)a[0])(item); };
                 MessageManager.Instance.Subscribe("ShowDialogChoice", onDialog);
                 MessageManager.Instance.Subscribe("ShowCommunicateChoice", onMenu);
                 MessageManager.Instance.Subscribe("GiveGiftUI", onGift);
@@ -235,6 +236,9 @@ namespace Game.Tests
                 Assert.Equal(11, Favor());
                 Assert.False(NpcRepository.Self.IsEnabledInteract(emily, InteractType.GiveGift));
                 Assert.False(Player.Self.TodayCanGiveGift(emily));
+                // Her reply closes the talk (time stands still while it is open).
+                EngineLoop.Tick(0.02f);
+                screens.click(0);
 
                 SleepTillMorning();
                 Assert.True(Player.Self.TodayCanGiveGift(emily));
