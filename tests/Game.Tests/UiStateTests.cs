@@ -1,6 +1,7 @@
 using Ccc;
 using Cyrivan;
 using Cyrivan.GameFlagNs;
+using Fenbemex;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
@@ -52,6 +53,66 @@ namespace Game.Tests
                 Assert.True(Screen("PlayUI").gameObject.activeSelf);
                 Assert.False(TimeManager.Self.TimeStoped);
                 Assert.Equal(Scenes.Main, ScenarioModule.Self.CurrentScenarioName);
+            }
+        }
+
+        [Fact]
+        public void EscOpensThePauseMenuOverPlayAndClosesItButNotAfterDeathAndAPausingScreenStopsTimeUntilPopped()
+        {
+            using (new StartedGame())
+            {
+                UIStateMgr ui = UIStateMgr.Instance;
+                InputSolutionModule input = InputSolutionModule.Self;
+                EngineLoop.Tick(0.02f);
+                GameObject hud = Screen("PlayUI").gameObject;
+
+                // Esc as the playing input sends it: the pause menu over play, input held off
+                // until the change is played.
+                MessageManager.Instance.Dispatch("EscState", null);
+                Assert.True(input.IsDisabled);
+                EngineLoop.Tick(0.02f);
+                Assert.False(input.IsDisabled);
+                Assert.Equal(StateType.EscPanel, ui.currentState.type);
+                GameObject menu = Screen("EscPanel").gameObject;
+                Assert.False(hud.activeSelf);
+                Assert.True(GameFlag.Instance.HasFlag(Flag.Pause));
+                Assert.Equal(SolutionType.UIBase, input.Current);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, ui.currentState.type);
+                Assert.True(menu == null);
+                Assert.True(hud.activeSelf);
+                Assert.False(GameFlag.Instance.HasFlag(Flag.Pause));
+                Assert.Equal(SolutionType.Gaming, input.Current);
+
+                // After death the menu keeps only what a dead player can do, and Esc keeps it.
+                MessageManager.Instance.Dispatch("EscPanel", new object[] { false, true });
+                EngineLoop.Tick(0.02f);
+                menu = Screen("EscPanel").gameObject;
+                Assert.False(menu.transform.Find("Resume").gameObject.activeSelf);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.EscPanel, ui.currentState.type);
+                MessageManager.Instance.Dispatch("PopUiState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, ui.currentState.type);
+
+                // A pausing screen stops time as soon as it is asked, until it is popped.
+                GameDateTime before = TimeManager.Self.DateTime;
+                MessageManager.Instance.Dispatch("UiEmptyState", new object[] { true });
+                Assert.True(TimeManager.Self.TimeStoped);
+                EngineLoop.Tick(1f);
+                Assert.Equal(before, TimeManager.Self.DateTime);
+                MessageManager.Instance.Dispatch("UiEmptyState", new object[] { false });
+                EngineLoop.Tick(1f);
+                Assert.False(TimeManager.Self.TimeStoped);
+                Assert.Equal(StateType.Play, ui.currentState.type);
+
+                // Pushed and popped before a frame plays it, it is never shown and stops nothing.
+                MessageManager.Instance.Dispatch("UiEmptyState", new object[] { true });
+                MessageManager.Instance.Dispatch("UiEmptyState", new object[] { false });
+                Assert.False(TimeManager.Self.TimeStoped);
+                Assert.False(ui.WaitingForStateChange);
             }
         }
     }
