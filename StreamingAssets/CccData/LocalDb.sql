@@ -646,3 +646,7 @@ INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');
 -- The choices of a villager's talk menu (ConversationManager.GetChoices).
 INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave'), (102040, 'Go out together'),
     (102041, 'Set off'), (102042, 'Call it off');
+
+-- w5-uistate
+-- A door's code pad (PasswordUI): its prompt and the wrong-code line.
+INSERT INTO Text VALUES (103015, 'Enter the code.'), (103016, 'Wrong code.');

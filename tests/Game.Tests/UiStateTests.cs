@@ -10,6 +10,7 @@ using Cyrivan.UISystemNs;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 using StateType = Cyrivan.UISystemNs.UIStateMgr.StateType;
 
 namespace Game.Tests
@@ -17,6 +18,25 @@ namespace Game.Tests
     // J30: the UI root the start adds, its state machine and the screens it opens.
     public class UiStateTests
     {
+        static GameObject TestPrefab(string path)
+        {
+            string dataPath = Application.dataPath;
+            string dir = System.AppContext.BaseDirectory;
+            while (!System.IO.File.Exists(System.IO.Path.Combine(dir, "Game.Tests.csproj")))
+            {
+                dir = System.IO.Path.GetDirectoryName(dir);
+            }
+            Application.dataPath = dir;
+            try
+            {
+                return Resources.Load<GameObject>(path);
+            }
+            finally
+            {
+                Application.dataPath = dataPath;
+            }
+        }
+
         static Transform Screen(string name)
         {
             return UIStateComm.Instance.uiRoot.transform.Find(name);
@@ -113,6 +133,49 @@ namespace Game.Tests
                 MessageManager.Instance.Dispatch("UiEmptyState", new object[] { false });
                 Assert.False(TimeManager.Self.TimeStoped);
                 Assert.False(ui.WaitingForStateChange);
+            }
+        }
+        [Fact]
+        public void ADoorsCodePadOpensTheDoorOnTheRightCodeAndClosesAfterAWrongOne()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                GameObject go = Object.Instantiate(TestPrefab("Ui/CodeDoor"));
+                PasswordDoor door = go.GetComponent<PasswordDoor>();
+                int opened = 0;
+                door.onOpen.AddListener(() => opened++);
+                EngineLoop.Tick(0.02f);
+
+                go.GetComponent<PlayerTarget>().DoObjectAction();
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.PasswordDoor, UIStateMgr.Instance.currentState.type);
+                Transform pad = Screen("PasswordUI");
+                Assert.Equal("Enter the code.", pad.Find("Image/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
+                pad.Find("Image/Pin2").GetComponent<Button>().onClick.Invoke();
+                pad.Find("Image/Confirm").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal("Wrong code.", pad.Find("Image/Label").GetComponent<TMPro.TextMeshProUGUI>().text);
+                EngineLoop.Tick(1f);
+                Assert.Equal(StateType.PasswordDoor, UIStateMgr.Instance.currentState.type);
+                EngineLoop.Tick(1f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.True(pad == null);
+                Assert.Equal(0, opened);
+
+                go.GetComponent<PlayerTarget>().DoObjectAction();
+                EngineLoop.Tick(0.02f);
+                pad = Screen("PasswordUI");
+                pad.Find("Image/Pin2").GetComponent<Button>().onClick.Invoke();
+                pad.Find("Image/Pin9").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal("1", pad.Find("Image/Pin9").GetComponent<TMPro.TextMeshProUGUI>().text);
+                pad.Find("Image/Confirm").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal(1, opened);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+                Object.Destroy(go);
             }
         }
     }
