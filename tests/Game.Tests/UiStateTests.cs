@@ -3,6 +3,7 @@ using Cyrivan;
 using Cyrivan.GameFlagNs;
 using Fenbemex;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.MapNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
@@ -176,6 +177,47 @@ namespace Game.Tests
                 Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
                 Object.Destroy(go);
+            }
+        }
+        [Fact]
+        public void TheMiniMapKeepsThePlayerInTheMiddleAndShowsAMarkInReachOnTheMapAndAFarOneAtItsEdge()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                for (int i = 0; i < 3; i++)
+                {
+                    EngineLoop.Tick(0.02f);
+                }
+                Transform mini = UIStateComm.Instance.miniMap.transform;
+                RectTransform map = (RectTransform)mini.Find("Map");
+                Assert.Equal("Main", UIStateComm.Instance.mapInfo.GetComponent<Text>().text);
+                // The main map is 1200 across, centred on the world's origin, one unit a unit.
+                Assert.Equal(new Vector2(1200f, 1200f), map.sizeDelta);
+                Vector3 player = Player.Self.GamePos;
+                Assert.Equal(new Vector3(-player.x, -player.z, 0f), map.localPosition);
+
+                MarkIcon near = new MarkIcon(player + new Vector3(30f, 0f, 40f), "Main");
+                Module<MapModule>.Self.AddMark(near);
+                for (int i = 0; i < 6; i++)
+                {
+                    EngineLoop.Tick(0.02f);
+                }
+                Transform icon = map.Find("Icons").GetChild(0);
+                Assert.True(icon.gameObject.activeSelf);
+                Assert.Equal(new Vector3(player.x + 30f, player.z + 40f, 0f), icon.localPosition);
+
+                Module<MapModule>.Self.AddMark(new MarkIcon(player + new Vector3(0f, 0f, 500f), "Main"));
+                for (int i = 0; i < 6; i++)
+                {
+                    EngineLoop.Tick(0.02f);
+                }
+                Assert.Equal(0, map.Find("Icons").childCount);
+                Transform arrow = icon;
+                Assert.Same(mini, arrow.parent);
+                // At the edge of reach (110) straight ahead of the player.
+                Assert.Equal(new Vector3(0f, 110f, 0f), arrow.localPosition);
             }
         }
     }
