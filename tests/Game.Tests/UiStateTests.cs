@@ -220,5 +220,25 @@ namespace Game.Tests
                 Assert.Equal(new Vector3(0f, 110f, 0f), arrow.localPosition);
             }
         }
+        [Fact]
+        public void TheHudShowsAnIconForEachBuffOfThePlayerWhileItLasts()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Transform list = Screen("PlayUI").Find("Buffs/List");
+                Assert.Equal(0, list.childCount);
+                Player.Self.actor.AddBuff(Singleton<Cyrivan.BuffNs.Factory>.Instance.Create(1));
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(1, list.childCount);
+                Assert.Equal("Invincible", list.GetChild(0).GetComponent<Image>().sprite.name);
+                // The buff lasts three seconds.
+                for (int i = 0; i < 4; i++)
+                {
+                    EngineLoop.Tick(1f);
+                }
+                Assert.Equal(0, list.childCount);
+            }
+        }
     }
 }
