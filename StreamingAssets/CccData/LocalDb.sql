@@ -650,3 +650,5 @@ INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave'), (102040,
 -- w5-uistate
 -- A door's code pad (PasswordUI): its prompt and the wrong-code line.
 INSERT INTO Text VALUES (103015, 'Enter the code.'), (103016, 'Wrong code.');
+-- The character creator's page titles (Prefabs/PlayerEditUI).
+INSERT INTO Text VALUES (100530, 'Hair'), (100531, 'Face');

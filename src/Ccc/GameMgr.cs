@@ -51,10 +51,15 @@ namespace Ccc
             Module<Cyrivan.NpcInstanceNs.NpcInstanceModule>.Self.CreateInitNpc();
         }
 
+        /// <summary>
+        /// The new game played from the HUD, over the title.
+        /// </summary>
         public void NewGameEnterGaming()
         {
             NewGame();
             Module<ScenarioModule>.Self.LoadScenario(Scenes.Main);
+            UIStateMgr.Instance.PopToState(UIStateMgr.StateType.Start);
+            UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.Play);
         }
 
         /// <summary>

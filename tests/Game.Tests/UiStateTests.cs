@@ -1,5 +1,6 @@
 using Ccc;
 using Cyrivan;
+using Cyrivan.AppearNs;
 using Cyrivan.GameFlagNs;
 using Fenbemex;
 using Cyrivan.InputSolutionNs;
@@ -44,7 +45,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheStartPlaysItsNewGameOverTheTitleWhichLeavingBringsBackAndItsNewGameButtonReachesTheHud()
+        public void TheStartPlaysItsNewGameOverTheTitleWhichLeavingBringsBackAndItsNewGameReachesTheHudThroughTheCharacterCreator()
         {
             using (new StartedGame())
             {
@@ -67,10 +68,17 @@ namespace Game.Tests
                 Assert.True(TimeManager.Self.TimeStoped);
                 Assert.Equal(SolutionType.UIBase, InputSolutionModule.Self.Current);
 
+                // The title's new game opens the character creator on the new game's player, whose
+                // confirm plays it.
                 title.transform.Find("NewGame").GetComponent<Button>().onClick.Invoke();
                 EngineLoop.Tick(0.02f);
-                Assert.Equal(StateType.Play, ui.currentState.type);
+                Assert.Equal(StateType.EditPlayer, ui.currentState.type);
                 Assert.True(title == null);
+                EngineLoop.Tick(0.02f);
+                Screen("PlayerEditUI").Find("Confirm").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, ui.currentState.type);
+                Assert.Null(Screen("PlayerEditUI"));
                 Assert.True(Screen("PlayUI").gameObject.activeSelf);
                 Assert.False(TimeManager.Self.TimeStoped);
                 Assert.Equal(Scenes.Main, ScenarioModule.Self.CurrentScenarioName);
@@ -238,6 +246,53 @@ namespace Game.Tests
                     EngineLoop.Tick(1f);
                 }
                 Assert.Equal(0, list.childCount);
+            }
+        }
+        [Fact]
+        public void TheCharacterCreatorStepsThePartsOfTheLookPageByPageAndSwitchesTheSex()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                MessageManager.Instance.Dispatch("PlayerEditUI", null);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.EditPlayer, UIStateMgr.Instance.currentState.type);
+                Assert.True(TimeManager.Self.TimeStoped);
+                Assert.Equal(SolutionType.PlayerEditUI, InputSolutionModule.Self.Current);
+                Transform creator = Screen("PlayerEditUI");
+                Assert.Equal("Hair", creator.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.True(creator.Find("Tabs/Hair/Lit").gameObject.activeSelf);
+                Assert.Equal("1/2", creator.Find("Pages/Hair/Index").GetComponent<TMPro.TextMeshProUGUI>().text);
+                creator.Find("Pages/Hair/Next").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal("2/2", creator.Find("Pages/Hair/Index").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.Equal("Appear/Male:Hair02", Module<CustomActorAppearArchiveModule>.Self.GetAppearUnit(AppearPartEnum.Hair, true));
+
+                // The next page shows once the last one has hidden and the camera has moved.
+                EngineLoop.Tick(0.6f);
+                creator.Find("Tabs/Head").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal("Face", creator.Find("Title").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.False(creator.Find("Pages/Hair").gameObject.activeSelf);
+                Assert.True(creator.Find("Pages/Head").gameObject.activeSelf);
+                Assert.False(creator.Find("Tabs/Hair/Lit").gameObject.activeSelf);
+
+                creator.Find("Sex/Woman").GetComponent<Button>().onClick.Invoke();
+                Assert.False(Player.Self.IsMan);
+                Assert.True(creator.Find("Sex/Woman").gameObject.activeSelf);
+                Assert.False(creator.Find("Sex/Man").gameObject.activeSelf);
+
+                // Esc does not leave the creator; confirm does, and gives back the motion blur it
+                // turned off.
+                Assert.False((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.EditPlayer, UIStateMgr.Instance.currentState.type);
+                creator.Find("Confirm").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.True((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
             }
         }
     }

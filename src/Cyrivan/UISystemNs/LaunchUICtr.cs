@@ -1,11 +1,13 @@
+using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using UnityEngine;
 
 namespace Cyrivan.UISystemNs
 {
     /// <summary>
-    /// The title screen: its new-game button starts a new game in the main scene, played from the
-    /// HUD; escape closes the sub-panel open over it (load, options), if any.
+    /// The title screen: its new-game button makes a new game and opens the character creator on
+    /// its player (whose confirm plays it); escape closes the sub-panel open over it (load,
+    /// options), if any.
     /// </summary>
     public class LaunchUICtr : MonoBehaviour
     {
@@ -14,8 +16,8 @@ namespace Cyrivan.UISystemNs
 
         public void NewGame()
         {
-            Module<Ccc.GameMgr>.Self.NewGameEnterGaming();
-            UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.Play);
+            Module<Ccc.GameMgr>.Self.NewGame();
+            MessageManager.Instance.Dispatch("PlayerEditUI", null);
         }
 
         public void canEsc()

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using Cyrivan.AppearNs;
 using Cyrivan.ModuleNs;
 using TMPro;
@@ -9,7 +10,8 @@ namespace Cyrivan.UISystemNs.CustomActor
     /// <summary>
     /// A page of the character creator choosing one part of the look (part): the arrows step its
     /// index through count choices, each step applied to the player at once and the mesh rebuilt.
-    /// It shows and hides at once, telling OnShow and OnEnd.
+    /// Showing and hiding take a frame; OnShow and OnEnd tell their end after it (the creator
+    /// listens once it has asked).
     /// </summary>
     public class CustomActorUISubPage : MonoBehaviour
     {
@@ -30,17 +32,21 @@ namespace Cyrivan.UISystemNs.CustomActor
         public void Show(bool isMan, AppearData data)
         {
             RenewData(isMan, data);
-            if (OnShow != null)
-            {
-                OnShow();
-            }
+            StartCoroutine(Ended(true));
         }
 
         public void Hide()
         {
-            if (OnEnd != null)
+            StartCoroutine(Ended(false));
+        }
+
+        IEnumerator Ended(bool shown)
+        {
+            yield return null;
+            Action end = shown ? OnShow : OnEnd;
+            if (end != null)
             {
-                OnEnd();
+                end();
             }
         }
 
