@@ -295,5 +295,48 @@ namespace Game.Tests
                 Assert.True((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
             }
         }
+        [Fact]
+        public void ThePauseMenusSaveOptionsAndGuidePanelsEachHideTheMenuUntilClosedOrEscaped()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                GameObject menu = Screen("EscPanel").gameObject;
+
+                menu.transform.Find("Options").GetComponent<Button>().onClick.Invoke();
+                Transform options = Screen("newoptionPanel");
+                Assert.False(menu.activeSelf);
+                // The language is not changed in game.
+                Assert.False(options.Find("Language").gameObject.activeSelf);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.True(options == null);
+                Assert.True(menu.activeSelf);
+
+                menu.transform.Find("Save").GetComponent<Button>().onClick.Invoke();
+                Transform archive = Screen("ArchiveUI");
+                Assert.False(menu.activeSelf);
+                archive.Find("Save").GetComponent<Button>().onClick.Invoke();
+                Assert.True(System.IO.File.Exists(Cyrivan.ArchiveNs.Archive.CurPlayerPath));
+                archive.Find("Close").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Assert.True(archive == null);
+                Assert.True(menu.activeSelf);
+
+                menu.transform.Find("Guide").GetComponent<Button>().onClick.Invoke();
+                Transform guide = Screen("GuideContent");
+                Assert.False(menu.activeSelf);
+                guide.Find("Cancel").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Assert.True(menu.activeSelf);
+                Assert.Equal(StateType.EscPanel, UIStateMgr.Instance.currentState.type);
+
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
+            }
+        }
     }
 }
