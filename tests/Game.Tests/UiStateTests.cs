@@ -9,6 +9,7 @@ using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.UISystemNs;
+using Cyrivan.UISystemNs.MainMenu;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -336,6 +337,53 @@ namespace Game.Tests
                 MessageManager.Instance.Dispatch("EscState", null);
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
+            }
+        }
+        [Fact]
+        public void TheMenuKeysOpenTheMainMenuOnTheirPageTheSameKeyOrEscClosesItAndAVillagersShopOpensOverPlay()
+        {
+            using (new StartedGame())
+            {
+                UIStateMgr ui = UIStateMgr.Instance;
+                EngineLoop.Tick(0.02f);
+                MessageManager.Instance.Dispatch("ShowMainMenu", new object[] { MainMenuPage.Synthesis });
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.InGameMenu, ui.currentState.type);
+                Transform menu = Screen("InGameMenu(Clone)");
+                Assert.True(menu.gameObject.activeInHierarchy);
+                Assert.True(menu.Find("Synthesis").gameObject.activeSelf);
+                Assert.False(menu.Find("Package").gameObject.activeSelf);
+                Assert.True(UIStateComm.Instance.bg.activeSelf);
+                Assert.True(GameFlag.Instance.HasFlag(Flag.Pause));
+
+                MessageManager.Instance.Dispatch("ShowMainMenu", new object[] { MainMenuPage.Synthesis });
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, ui.currentState.type);
+                Assert.False(menu.gameObject.activeSelf);
+                Assert.Null(Screen("InGameMenu(Clone)"));
+                Assert.False(UIStateComm.Instance.bg.activeSelf);
+
+                // Kept, it opens again on the page asked for.
+                MessageManager.Instance.Dispatch("ShowMainMenu", new object[] { MainMenuPage.Package });
+                EngineLoop.Tick(0.02f);
+                Assert.Same(menu, Screen("InGameMenu(Clone)"));
+                Assert.True(menu.Find("Package").gameObject.activeSelf);
+                Assert.False(menu.Find("Synthesis").gameObject.activeSelf);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, ui.currentState.type);
+
+                // A villager's shop, asked from play.
+                MessageManager.Instance.Dispatch("ToggleStore", new object[] { 1 });
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.NpcMarket, ui.currentState.type);
+                Transform shop = Screen("StoreUI_NPC");
+                Assert.True(shop.gameObject.activeSelf);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, ui.currentState.type);
+                Assert.True(shop == null);
+                Assert.False(GameFlag.Instance.HasFlag(Flag.Pause));
             }
         }
     }

@@ -5,7 +5,8 @@ namespace Cyrivan.UISystemNs
 {
     /// <summary>
     /// Screens made once and kept: a state's screen (Prefabs/&lt;its StateType&gt;) is made on its
-    /// first use, and given back it waits hidden under this object for the next.
+    /// first use, and given back it waits hidden under this object for the next. It is handed out
+    /// hidden: the state sets it up, then shows it as it comes on top.
     /// </summary>
     public class UIStatePreload : MonoBehaviour
     {
@@ -24,9 +25,9 @@ namespace Cyrivan.UISystemNs
             if (!preloads.TryGetValue(type, out ui) || ui == null)
             {
                 ui = Instantiate(ResManager.Load("Prefabs/" + type), transform, false);
+                ui.SetActive(false);
                 preloads[type] = ui;
             }
-            ui.SetActive(true);
             return ui;
         }
 
