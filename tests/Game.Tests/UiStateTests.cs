@@ -386,5 +386,25 @@ namespace Game.Tests
                 Assert.False(GameFlag.Instance.HasFlag(Flag.Pause));
             }
         }
+        [Fact]
+        public void UsingAnAutomataOpensItsMenuWithItsOwnInputUntilEsc()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Cyrivan.HomeNs.UnitObjInfo placed = Module<Cyrivan.HomeNs.FarmModule>.Self.PutUnit(Cyrivan.ItemSystem.ItemObject.CreateItem(8000001), new Cyrivan.HomeViewerNs.CeilIndex(0, 0), Cyrivan.HomeNs.Rotation.Up);
+                Module<AutomataMgr>.Self.UseMachine(((Cyrivan.HomeNs.AutomataMachine)placed.unit).MachineId, 1);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.AutomataMachine, UIStateMgr.Instance.currentState.type);
+                Transform menu = Screen("AutomataMachine");
+                Assert.True(menu.gameObject.activeSelf);
+                Assert.Equal(SolutionType.AutomataMachine, InputSolutionModule.Self.Current);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.True(menu == null);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+            }
+        }
     }
 }
