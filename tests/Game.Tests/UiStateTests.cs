@@ -406,5 +406,30 @@ namespace Game.Tests
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
             }
         }
+        [Fact]
+        public void AConsoleCutsceneTakesThePlayersInputAndTheHudUntilSkipped()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                GameObject hud = Screen("PlayUI").gameObject;
+                Assert.True(Commonder.Cmd.Self.Execute("ShowCG"));
+                // The minimap fades out (0.2 s) and is then hidden.
+                EngineLoop.Tick(0.3f);
+                Assert.Equal(StateType.CutScene, UIStateMgr.Instance.currentState.type);
+                Assert.Equal(SolutionType.CutScene, InputSolutionModule.Self.Current);
+                Assert.False(hud.activeSelf);
+                Assert.False(UIStateComm.Instance.miniMap.activeSelf);
+                Assert.False((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
+
+                MessageManager.Instance.Dispatch("OnCutSceneSkip", null);
+                EngineLoop.Tick(0.3f);
+                Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+                Assert.True(hud.activeSelf);
+                Assert.True(UIStateComm.Instance.miniMap.activeSelf);
+                Assert.True((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
+            }
+        }
     }
 }
