@@ -431,5 +431,31 @@ namespace Game.Tests
                 Assert.True((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
             }
         }
+        [Fact]
+        public void ThePlayersDeathUnwindsToPlayAndOpensThePauseMenuWhichEscCannotClose()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                MessageManager.Instance.Dispatch("ShowMainMenu", new object[] { MainMenuPage.Package });
+                EngineLoop.Tick(0.02f);
+                Assert.True(Commonder.Cmd.Self.Execute("KillActor 0"));
+                // The player dies on the next frame; the menu comes the frame after.
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.EscPanel, UIStateMgr.Instance.currentState.type);
+                Assert.Null(Screen("InGameMenu(Clone)"));
+                Transform menu = Screen("EscPanel");
+                Assert.False(menu.Find("Resume").gameObject.activeSelf);
+                Assert.True(menu.Find("Save").gameObject.activeSelf);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.EscPanel, UIStateMgr.Instance.currentState.type);
+                Assert.Equal(0f, Time.timeScale);
+                MessageManager.Instance.Dispatch("PopUiState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(1f, Time.timeScale);
+            }
+        }
     }
 }
