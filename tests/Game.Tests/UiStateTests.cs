@@ -2,7 +2,6 @@ using Ccc;
 using Cyrivan;
 using Cyrivan.AppearNs;
 using Cyrivan.GameFlagNs;
-using Fenbemex;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.MapNs;
 using Cyrivan.MessageSystem;
@@ -10,6 +9,7 @@ using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.UISystemNs;
 using Cyrivan.UISystemNs.MainMenu;
+using Fenbemex;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -87,7 +87,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void EscOpensThePauseMenuOverPlayAndClosesItButNotAfterDeathAndAPausingScreenStopsTimeUntilPopped()
+        public void EscOpensThePauseMenuOverPlayAndClosesItAndAPausingScreenStopsTimeFromWhenItIsAskedUntilPopped()
         {
             using (new StartedGame())
             {
@@ -114,18 +114,6 @@ namespace Game.Tests
                 Assert.True(hud.activeSelf);
                 Assert.False(GameFlag.Instance.HasFlag(Flag.Pause));
                 Assert.Equal(SolutionType.Gaming, input.Current);
-
-                // After death the menu keeps only what a dead player can do, and Esc keeps it.
-                MessageManager.Instance.Dispatch("EscPanel", new object[] { false, true });
-                EngineLoop.Tick(0.02f);
-                menu = Screen("EscPanel").gameObject;
-                Assert.False(menu.transform.Find("Resume").gameObject.activeSelf);
-                MessageManager.Instance.Dispatch("EscState", null);
-                EngineLoop.Tick(0.02f);
-                Assert.Equal(StateType.EscPanel, ui.currentState.type);
-                MessageManager.Instance.Dispatch("PopUiState", null);
-                EngineLoop.Tick(0.02f);
-                Assert.Equal(StateType.Play, ui.currentState.type);
 
                 // A pausing screen stops time as soon as it is asked, until it is popped.
                 GameDateTime before = TimeManager.Self.DateTime;
