@@ -9,10 +9,10 @@ using Cyrivan.UISystemNs;
 namespace Ccc
 {
     /// <summary>
-    /// The game session: a new game puts every module in its new-game state, makes the player's
-    /// actor and enters play in the main scene; leaving play ends the session's modules and goes
-    /// back to the start scene and its title screen. The archive keeps one character, which a new
-    /// game replaces.
+    /// The game session: a new game puts every module in its new-game state and makes the player's
+    /// actor, which the character creator then shapes; entering play takes it to the main scene;
+    /// leaving play ends the session's modules and goes back to the start scene and its title
+    /// screen. The archive keeps one character, which a new game replaces.
     /// </summary>
     public class GameMgr : Module<GameMgr>
     {
@@ -52,11 +52,11 @@ namespace Ccc
         }
 
         /// <summary>
-        /// The new game played from the HUD, over the title.
+        /// The new game made (NewGame, then the character creator on its player) played in the
+        /// main scene from the HUD, over the title.
         /// </summary>
         public void NewGameEnterGaming()
         {
-            NewGame();
             Module<ScenarioModule>.Self.LoadScenario(Scenes.Main);
             UIStateMgr.Instance.PopToState(UIStateMgr.StateType.Start);
             UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.Play);

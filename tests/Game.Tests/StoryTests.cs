@@ -367,6 +367,7 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 TimeManager.Self.SetDateTime(new GameDateTime(1, 2, 3, 14, 30, 0), false, TimeManager.JumpingType.Test);
+                Module<GameMgr>.Self.NewGame();
                 Module<GameMgr>.Self.NewGameEnterGaming();
                 EngineLoop.Tick(0f);
                 EngineLoop.Tick(0f);

@@ -272,8 +272,8 @@ namespace Game.Tests
                 Assert.True(creator.Find("Sex/Woman").gameObject.activeSelf);
                 Assert.False(creator.Find("Sex/Man").gameObject.activeSelf);
 
-                // Esc does not leave the creator; confirm does, and gives back the motion blur it
-                // turned off.
+                // Esc does not leave the creator; confirm plays the game, giving back the motion blur
+                // it turned off.
                 Assert.False((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
                 MessageManager.Instance.Dispatch("EscState", null);
                 EngineLoop.Tick(0.02f);
@@ -282,6 +282,9 @@ namespace Game.Tests
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.True((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
+                // The game is played with the look made.
+                Assert.False(Player.Self.IsMan);
+                Assert.Equal("Appear/Male:Hair02", Module<CustomActorAppearArchiveModule>.Self.GetAppearUnit(AppearPartEnum.Hair, true));
             }
         }
         [Fact]
