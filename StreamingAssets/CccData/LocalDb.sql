@@ -691,3 +691,9 @@ INSERT INTO Creation_Ref VALUES (101, 0, 'Sprites/Creation/101', 2000001, 'Missi
 INSERT INTO Conv_Base VALUES (107, 0, 100600, '', ''), (108, 1, 100601, '', ''), (109, 1, 100602, '', '');
 INSERT INTO Conv_Segment VALUES (365, -2, -2, '107&108&109');
 INSERT INTO Text VALUES (100600, 'Publish the finished work?'), (100601, 'Publish'), (100602, 'Start over');
+
+-- w5-uistate
+-- A door's code pad (PasswordUI): its prompt and the wrong-code line.
+INSERT INTO Text VALUES (103015, 'Enter the code.'), (103016, 'Wrong code.');
+-- The character creator's page titles (Prefabs/PlayerEditUI).
+INSERT INTO Text VALUES (100530, 'Hair'), (100531, 'Face');

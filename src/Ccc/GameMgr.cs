@@ -4,13 +4,15 @@ using Cyrivan;
 using Cyrivan.ArchiveNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.UISystemNs;
 
 namespace Ccc
 {
     /// <summary>
-    /// The game session: a new game puts every module in its new-game state, makes the player's
-    /// actor and enters play in the main scene; leaving play ends the session's modules and goes
-    /// back to the start scene. The archive keeps one character, which a new game replaces.
+    /// The game session: a new game puts every module in its new-game state and makes the player's
+    /// actor, which the character creator then shapes; entering play takes it to the main scene;
+    /// leaving play ends the session's modules and goes back to the start scene and its title
+    /// screen. The archive keeps one character, which a new game replaces.
     /// </summary>
     public class GameMgr : Module<GameMgr>
     {
@@ -49,16 +51,25 @@ namespace Ccc
             Module<Cyrivan.NpcInstanceNs.NpcInstanceModule>.Self.CreateInitNpc();
         }
 
+        /// <summary>
+        /// The new game made (NewGame, then the character creator on its player) played in the
+        /// main scene from the HUD, over the title.
+        /// </summary>
         public void NewGameEnterGaming()
         {
-            NewGame();
             Module<ScenarioModule>.Self.LoadScenario(Scenes.Main);
+            UIStateMgr.Instance.PopToState(UIStateMgr.StateType.Start);
+            UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.Play);
         }
 
+        /// <summary>
+        /// Back to the title screen, the first screen under play, shown once the start scene is in.
+        /// </summary>
         public void ExitGaming()
         {
             ModuleMgr.Instance.Terminate();
             Module<ScenarioModule>.Self.LoadScenario(Scenes.Start);
+            UIStateMgr.Instance.PopToState(UIStateMgr.StateType.Start);
         }
     }
 }
