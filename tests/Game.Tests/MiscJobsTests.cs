@@ -231,6 +231,11 @@ namespace Game.Tests
                 SkinnedMeshRenderer built = bench.transform.Find("Appear").GetComponent<SkinnedMeshRenderer>();
                 Assert.Equal(new[] { "Skin" }, built.materials.Select(m => m.name));
 
+                typeof(TestFollow).GetMethod("DropItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bench.GetComponentInChildren<TestFollow>(), null);
+                Frames(1f);
+                AutoFollow drop = UnityEngine.Object.FindObjectsOfType<AutoFollow>().Single(a => a.target != null);
+                Assert.InRange(drop.transform.position.z, 15f, 25f);
+
                 GUILayout.Click("kill");
                 GUILayout.Click("Listen");
                 GUILayout.Click("report to redmine");
@@ -242,11 +247,6 @@ namespace Game.Tests
                 GUILayout.Click("revive");
                 EngineLoop.Tick(0.1f);
                 Assert.True(player.actor.alive);
-
-                typeof(TestFollow).GetMethod("DropItem", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(bench.GetComponentInChildren<TestFollow>(), null);
-                Frames(1f);
-                AutoFollow drop = UnityEngine.Object.FindObjectsOfType<AutoFollow>().Single(a => a.target != null);
-                Assert.InRange(drop.transform.position.z, 15f, 25f);
 
                 errors = Errors(() =>
                 {
@@ -283,15 +283,12 @@ namespace Game.Tests
                 Module<PlotModule>.Self.SurvivalPk.Add(Emily, 30);
                 int started = 0;
                 pk.OnPKStartCB += id => started = id;
-                // The duel's UI state puts up its HUD when the duel asks for it.
-                GameObject hud = null;
-                Action<object[]> open = o => hud = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Prefabs/PKSystemUI"));
-                MessageManager.Instance.Subscribe("MiniGame_PK", open);
-                try
+                Assert.True(pk.DetectPKCondition(emily));
+                pk.StartGame(emily);
+                Frames(1f);
+                // The duel's UI state has put up its HUD.
+                GameObject hud = Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<Cyrivan.UISystemNs.PKSystemCtr>().gameObject;
                 {
-                    Assert.True(pk.DetectPKCondition(emily));
-                    pk.StartGame(emily);
-                    Frames(1f);
                     Assert.True(pk.Running);
                     Assert.Equal(1, pk.GetPKCount(Emily).TotalCount);
                     CombatAreaConf arena = pk.PKContext.CombatAreaConf;
@@ -310,12 +307,6 @@ namespace Game.Tests
                     Frames(7f);
                     Assert.Equal(Emily, started);
                     Assert.Equal(PKFinishTypeEnum.Victory, pk.FinishType);
-                }
-                finally
-                {
-                    MessageManager.Instance.Unsubscribe("MiniGame_PK", open);
-                    UnityEngine.Object.Destroy(hud);
-                    EngineLoop.Tick(0f);
                 }
             }
         }

@@ -32,11 +32,21 @@ namespace Game.Tests
 
         public void Dispose()
         {
+            // The scene's objects go first, while the modules they read still stand.
+            Object.Destroy(start);
+            EngineLoop.Tick(0f);
             ModuleMgr.Instance.Terminate();
             ModuleMgr.Instance.Release();
             SingletonRunner.Terminate();
-            Object.Destroy(start);
             EngineLoop.Tick(0f);
+            // A screen or flag left on pauses time, input and the game in statics; the next run
+            // starts afresh.
+            Time.timeScale = 1f;
+            InControl.InputManager.Enabled = true;
+            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner) })
+            {
+                typeof(Singleton<>).MakeGenericType(type).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            }
             if (Directory.Exists(Application.persistentDataPath))
             {
                 Directory.Delete(Application.persistentDataPath, true);
