@@ -691,3 +691,28 @@ INSERT INTO Creation_Ref VALUES (101, 0, 'Sprites/Creation/101', 2000001, 'Missi
 INSERT INTO Conv_Base VALUES (107, 0, 100600, '', ''), (108, 1, 100601, '', ''), (109, 1, 100602, '', '');
 INSERT INTO Conv_Segment VALUES (365, -2, -2, '107&108&109');
 INSERT INTO Text VALUES (100600, 'Publish the finished work?'), (100601, 'Publish'), (100602, 'Start over');
+-- w6-missions
+-- The research institute (BlueprintResearchManager): its scientist (villager 4000094, who may
+-- research: Interact talk | 0x100, in the institute's scene, science), the disc research is paid in (2060001) and the
+-- item ten discs trade for (2060003), a choice of 3 discs for creation 100 (count 0: nothing need
+-- be learned first), which advances 0.4 a day and sends letters 3 (started, {0} days) and 7 (the
+-- blueprint); the talk menu's Research, and the institute's lines (88 the offer, 89 a choice of
+-- {0} discs, 94 leave, 91 under way, 98 too few discs, 99 begun, 100 done).
+INSERT INTO NpcRepository VALUES (4000094, 4000094, 102003, 102002, 0, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1, 1,
+    '08:00:00-10:00:00', 1, 1, 1, '', '', 257, '2/10', '', '');
+INSERT INTO Actor VALUES (4000094, 102003, 'Actor/Npc', 'headIcon/4000001', 'npc', 1, 1, '', '1');
+INSERT INTO Npc_resource_table VALUES (4000094, 'science', '10,0,6', '0,180,0');
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman, level)
+    VALUES (2060001, 900600, 0, 'Sprites/Item/2060001', '4', 99, '', '', '10_1', 20, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '',
+    0, 0, 1, 3, 50, '', '', 0),
+    (2060003, 900601, 0, 'Sprites/Item/2060003', '4', 99, '', '', '10_1', 20, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '',
+    0, 0, 1, 3, 50, '', '', 0);
+INSERT INTO research_choice VALUES (2, 3, '100_0');
+INSERT INTO research_list VALUES (100, '0.4', '0', '1500000_1', 3, 7);
+INSERT INTO Conv_Base VALUES (88, 0, 900602, '', ''), (89, 1, 900603, '', ''), (94, 1, 900604, '', ''),
+    (91, 0, 900605, '', ''), (98, 0, 900606, '', ''), (99, 0, 900607, '', ''), (100, 0, 900608, '', '');
+INSERT INTO Text VALUES (13, 'Research'), (102003, 'Professor'), (900600, 'Data disc'), (900601, 'Research kit'),
+    (900602, 'What shall we study?'), (900603, '{0} discs'), (900604, 'Not now'), (900605, 'The research is under way.'),
+    (900606, 'You have too few discs.'), (900607, 'Then we begin.'), (900608, 'It is done: read your letter.');

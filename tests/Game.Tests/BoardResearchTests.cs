@@ -2,8 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Cyrivan;
+using Cyrivan.ActorNs;
+using Cyrivan.ArchiveNs;
+using Cyrivan.Conversations;
+using Cyrivan.FavorSystemNs;
+using Cyrivan.MailNs;
 using Cyrivan.Missions;
 using Cyrivan.MessageSystem;
+using Cyrivan.ModuleNs;
+using Cyrivan.NotebookSystem;
 using Cyrivan.ScenarioNs;
 using Fenbemex;
 using RensaTia;
@@ -16,6 +23,34 @@ namespace Game.Tests
     // The mission board in town and the research institute, from a new game.
     public class BoardResearchTests
     {
+        const int Professor = 4000094;
+        const int Disc = 2060001;
+
+        // What the dialogue screen is handed, and the callback a click on it calls.
+        class Screens : IDisposable
+        {
+            public readonly List<string> lines = new List<string>();
+            public List<string> menu;
+            public string[] choices;
+            public Action<int> click;
+            readonly Action<object[]> onDialog;
+            readonly Action<object[]> onMenu;
+
+            public Screens()
+            {
+                onDialog = a => { lines.Add((string)a[0]); choices = a[1] as string[]; if (a[2] != null) click = (Action<int>)a[2]; };
+                onMenu = a => { menu = (List<string>)a[0]; click = (Action<int>)a[2]; };
+                MessageManager.Instance.Subscribe("ShowDialogChoice", onDialog);
+                MessageManager.Instance.Subscribe("ShowCommunicateChoice", onMenu);
+            }
+
+            public void Dispose()
+            {
+                MessageManager.Instance.Unsubscribe("ShowDialogChoice", onDialog);
+                MessageManager.Instance.Unsubscribe("ShowCommunicateChoice", onMenu);
+            }
+        }
+
         static void EnterMain()
         {
             ScenarioModule.Self.LoadScenario(Scenes.Main);
@@ -88,6 +123,86 @@ namespace Game.Tests
                 {
                     MessageManager.Instance.Unsubscribe("OpenMissionBoardPage", pages.Add);
                     Object.Destroy(board.gameObject);
+                }
+            }
+        }
+    
+        // The institute opens once its mission (1100329) is done.
+        static void OpenInstitute()
+        {
+            MissionManager missions = MissionManager.Self;
+            missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1100329, MissionNO = 1100329, ReceiveNpc = Professor });
+            missions.DeliverMission(missions.GetmissionBaseInfo(1100329), 0, "", 0, "");
+            missions.ShowMissionReceiveDialog(1100329);
+            Assert.True(missions.SubmitMission(1100329));
+        }
+
+        // The institute's scene root with the flag where a research shows its model.
+        static GameObject Institute()
+        {
+            GameObject institute = new GameObject("science");
+            GameObject flag = new GameObject("research");
+            flag.transform.SetParent(institute.transform, false);
+            flag.transform.localPosition = new Vector3(3, 0, 4);
+            return institute;
+        }
+
+        // The player, who has met the professor, talks to him and picks Research in the menu.
+        static void AskForResearch(Screens screens)
+        {
+            FavorManager.Self.DebutProcess(Professor);
+            ConversationManager.Self.Talk2Npc(ActorMgr.Self.Get(Professor));
+            screens.click(screens.menu.IndexOf("Research"));
+        }
+
+        // J20
+        [Fact]
+        public void ResearchPaidInDiscsAdvancesEachMorningAndItsLetterTeachesTheBlueprint()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                EnterMain();
+                GameObject institute = Institute();
+                try
+                {
+                    OpenInstitute();
+                    Player.Self.bag.AddItem(Disc, 5, true);
+                    BlueprintResearchManager research = BlueprintResearchManager.Self;
+
+                    AskForResearch(screens);
+                    Assert.Equal("What shall we study?", screens.lines[screens.lines.Count - 1]);
+                    Assert.Equal(new[] { "3 discs", "Not now" }, screens.choices);
+                    screens.click(0);
+                    Assert.Equal(2, Player.Self.bag.GetItemCount(Disc));
+                    Assert.Equal(BlueprintResearchManager.ResearchState.Prepare, research.curState);
+                    Assert.Equal(100, research.curCreationId);
+
+                    SleepTillMorning();
+                    Assert.Equal(BlueprintResearchManager.ResearchState.Running, research.curState);
+                    Assert.Equal(0.4f, research.CurShowProgress, 3);
+                    SceneItemCreation model = (SceneItemCreation)RensaTia.SceneItemManager.Self.GetSceneItem(SceneItemType.Creation, 100);
+                    Assert.True(model.IsPreviewModel);
+                    Assert.Equal(new Vector3(3, 0, 4), model.transform.position);
+                    Singleton<Archive>.Instance.SaveCurPlayer();
+                    Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                    research = BlueprintResearchManager.Self;
+                    Assert.Equal(0.8f, research.curProgress, 3);
+                    SleepTillMorning();
+                    Assert.Equal(BlueprintResearchManager.ResearchState.Finish, research.curState);
+                    SleepTillMorning();
+
+                    Assert.Equal(BlueprintResearchManager.ResearchState.None, research.curState);
+                    Assert.Null(RensaTia.SceneItemManager.Self.GetSceneItem(SceneItemType.Creation, 100));
+                    MailItemBase[] mails = MailManager.Self.MailList;
+                    MailLearnBlueprint letter = (MailLearnBlueprint)mails[mails.Length - 1];
+                    Assert.False(NotebookManager.Self.HasLearnedBlueprint(100));
+                    letter.LearnCreation();
+                    Assert.True(NotebookManager.Self.HasLearnedBlueprint(100));
+                }
+                finally
+                {
+                    Object.Destroy(institute);
                 }
             }
         }
