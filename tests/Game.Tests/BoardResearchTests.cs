@@ -127,6 +127,39 @@ namespace Game.Tests
             }
         }
     
+        [Fact]
+        public void ThePapersComeBackWithTheSaveAndAnOrderLeftOnTheBoardIsTakenDownNextMorning()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                SceneItemMissionBoard board = Board();
+                try
+                {
+                    MissionManager missions = MissionManager.Self;
+                    SleepTillMorning();
+                    int order = missions.recentDeliverOrder[0].missionIdNo;
+                    Singleton<Archive>.Instance.SaveCurPlayer();
+                    Object.Destroy(board.gameObject);
+                    EngineLoop.Tick(0f);
+                    Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                    board = Board();
+                    BoardItemSeat seat = board.GetMissionBoardItem(order)[0];
+                    Assert.Equal("Mission/boardPaper/BoardPaper_commerce", seat.boardItem.ModelPath);
+                    Assert.Same(board.transform, seat.boardItem.transform.parent);
+
+                    SleepTillMorning();
+                    Assert.Empty(board.AllBoardItemSeat.FindAll(it => it.boardItem != null));
+                    Assert.Null(missions.GetMissionActived().Find(it => it.InstanceID == order));
+                    Assert.Null(missions.GetMissionRunning().Find(it => it.InstanceID == order));
+                }
+                finally
+                {
+                    Object.Destroy(board.gameObject);
+                }
+            }
+        }
+
         // The institute opens once its mission (1100329) is done.
         static void OpenInstitute()
         {
@@ -199,6 +232,44 @@ namespace Game.Tests
                     Assert.False(NotebookManager.Self.HasLearnedBlueprint(100));
                     letter.LearnCreation();
                     Assert.True(NotebookManager.Self.HasLearnedBlueprint(100));
+                }
+                finally
+                {
+                    Object.Destroy(institute);
+                }
+            }
+        }
+
+        [Fact]
+        public void TooFewDiscsStartNothingAndTheProfessorSaysARunningResearchIsUnderWay()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                EnterMain();
+                GameObject institute = Institute();
+                try
+                {
+                    OpenInstitute();
+                    Player.Self.bag.AddItem(Disc, 2, true);
+                    AskForResearch(screens);
+                    screens.click(0);
+                    for (int i = 0; i < 5; i++)
+                    {
+                        EngineLoop.Tick(0.02f);
+                    }
+                    Assert.Equal("You have too few discs.", screens.lines[screens.lines.Count - 1]);
+                    Assert.Equal(2, Player.Self.bag.GetItemCount(Disc));
+                    Assert.Equal(BlueprintResearchManager.ResearchState.None, BlueprintResearchManager.Self.curState);
+                    screens.click(0);
+
+                    Player.Self.bag.AddItem(Disc, 1, true);
+                    AskForResearch(screens);
+                    screens.click(0);
+                    screens.click(0);
+                    SleepTillMorning();
+                    AskForResearch(screens);
+                    Assert.Equal("The research is under way.", screens.lines[screens.lines.Count - 1]);
                 }
                 finally
                 {
