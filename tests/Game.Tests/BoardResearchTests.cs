@@ -4,6 +4,7 @@ using System.IO;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
+using Cyrivan.ClashNs;
 using Cyrivan.Conversations;
 using Cyrivan.FavorSystemNs;
 using Cyrivan.MailNs;
@@ -276,6 +277,45 @@ namespace Game.Tests
                     Object.Destroy(institute);
                 }
             }
+        }
+
+        // J18: a goal of killing monsters, for mission 1 (received from villager 4000001).
+        [Fact]
+        public void AKillGoalCountsOnlyThePlayersKillsOfItsMonsterUpToItsNumberAndIsSaved()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                MissionManager missions = MissionManager.Self;
+                missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, ReceiveNpc = 4000001 });
+                missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
+                missions.ShowMissionReceiveDialog(1);
+                Assert.True(missions.AddMissionTarget(1, 1, (int)MissionTargetType.KillMonster, 0, 0, "3000001_2", 4000001));
+                MissionTargetKillMonster goal = (MissionTargetKillMonster)missions.GetMissionRunning()[0].MissionTargetList[0];
+
+                Kill(500, null);
+                Kill(501, Player.Self.actor);
+                Assert.Equal(1, goal.GetCurState()[0].count);
+                Assert.False(missions.CheckTargetCanSubmit(1, 1));
+                Kill(502, Player.Self.actor);
+                Kill(503, Player.Self.actor);
+                Assert.Equal(2, goal.GetCurState()[0].count);
+                Assert.True(missions.CheckTargetCanSubmit(1, 1));
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                Assert.True(MissionManager.Self.CheckTargetCanSubmit(1, 1));
+            }
+        }
+
+        // A slime (3000001) dies by the hand of the killer given.
+        static void Kill(int id, Actor killer)
+        {
+            Actor monster = ActorMgr.Self.CreateActor(id, 3000001, Scenes.Main, false);
+            EngineLoop.Tick(0.02f);
+            monster.HpChange(killer, new HpChange { value = -500f });
+            EngineLoop.Tick(0.02f);
+            ActorMgr.Self.Destroy(monster);
         }
     }
 }
