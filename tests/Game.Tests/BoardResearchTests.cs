@@ -308,6 +308,39 @@ namespace Game.Tests
             }
         }
 
+        // Goals a story script moves: a counter stepped up and down, a villager to find.
+        [Fact]
+        public void ACounterGoalNeverGoesBelowZeroAndHoldsOnceFullAndAFindGoalIsDoneByOneVisit()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                MissionManager missions = MissionManager.Self;
+                missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, ReceiveNpc = 4000001 });
+                missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
+                missions.ShowMissionReceiveDialog(1);
+                missions.AddMissionTarget(1, 1, (int)MissionTargetType.Counter, 0, 0, "7_2", 4000001);
+                MissionTargetBase counter = missions.GetMissionRunning()[0].MissionTargetList[0];
+
+                missions.ChangeTargetCounter(1, 1, 7, false);
+                Assert.Equal(0, counter.GetCurState()[0].count);
+                missions.ChangeTargetCounter(1, 1, 7);
+                missions.ChangeTargetCounter(1, 1, 8);
+                Assert.Equal(1, counter.GetCurState()[0].count);
+                Assert.False(missions.CheckTargetCanSubmit(1, 1));
+                missions.ChangeTargetCounter(1, 1, 7);
+                missions.ChangeTargetCounter(1, 1, 7, false);
+                Assert.Equal(2, counter.GetCurState()[0].count);
+                Assert.True(missions.CheckTargetCanSubmit(1, 1));
+
+                missions.AddMissionTarget(1, 2, (int)MissionTargetType.FindNPC, 0, 0, "4000001_2", 4000001);
+                Assert.Equal(MissionTargetState.Accomplished, counter.state);
+                MissionTargetBase find = missions.GetMissionRunning()[0].MissionTargetList[1];
+                Assert.True(missions.SetFinishFindNpc(4000001, 1, 2));
+                Assert.Equal(2, find.GetCurState()[0].count);
+            }
+        }
+
         // A slime (3000001) dies by the hand of the killer given.
         static void Kill(int id, Actor killer)
         {
