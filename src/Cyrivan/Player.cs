@@ -1201,6 +1201,8 @@ namespace Cyrivan
         IEnumerator RunCache()
         {
             ActionPara para;
+            // The queue starts empty; what the caller queues in this frame is run from the next.
+            yield return null;
 
             while ((para = actor.GetCommand()) != null)
             {

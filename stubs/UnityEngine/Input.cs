@@ -1,6 +1,9 @@
 // Stand-in for Unity's legacy input (Input, KeyCode): there is no keyboard, mouse or pad, so no
-// key or button is ever down and axes rest at 0. The host hands typed lines to the game's debug
-// console instead.
+// button is down and axes rest at 0; a key is down only while a test holds it with SetKey (not
+// Unity API: called between two frames, GetKeyDown answers true in the next frame alone). The
+// host hands typed lines to the game's debug console instead.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum KeyCode
@@ -28,9 +31,31 @@ namespace UnityEngine
             get { return false; }
         }
 
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        // By key: down or not, and the frame count when it last changed.
+        private static readonly Dictionary<KeyCode, KeyValuePair<bool, int>> keys = new Dictionary<KeyCode, KeyValuePair<bool, int>>();
+
+        public static void SetKey(KeyCode key, bool down)
+        {
+            if (GetKey(key) != down)
+            {
+                keys[key] = new KeyValuePair<bool, int>(down, Time.frameCount);
+            }
+        }
+
+        public static bool GetKey(KeyCode key)
+        {
+            KeyValuePair<bool, int> state;
+            return keys.TryGetValue(key, out state) && state.Key;
+        }
+
+        public static bool GetKeyDown(KeyCode key) { return Changed(key, true); }
+        public static bool GetKeyUp(KeyCode key) { return Changed(key, false); }
+
+        private static bool Changed(KeyCode key, bool down)
+        {
+            KeyValuePair<bool, int> state;
+            return keys.TryGetValue(key, out state) && state.Key == down && state.Value == Time.frameCount - 1;
+        }
         public static bool GetButton(string buttonName) { return false; }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }

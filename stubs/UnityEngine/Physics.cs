@@ -1,6 +1,8 @@
 // Stand-in for Unity's physics (colliders, rigidbodies, the character controller, raycasts):
 // plain objects that keep what is set on them. Nothing is simulated; raycasts and overlap
-// queries hit nothing. CharacterController.Move moves its transform without collisions.
+// queries hit nothing, but RaycastNonAlloc, which hits the enabled box colliders of active
+// objects on the mask's layers (as their world bounds). CharacterController.Move moves its
+// transform without collisions.
 using System;
 
 namespace UnityEngine
@@ -220,7 +222,46 @@ namespace UnityEngine
 
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return 0;
+            int count = 0;
+            foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+            {
+                float distance;
+                if (count < results.Length && box.enabled && (layerMask & (1 << box.gameObject.layer)) != 0
+                    && HitDistance(ray, box.bounds, out distance) && distance <= maxDistance)
+                {
+                    results[count++] = new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = box };
+                }
+            }
+            return count;
+        }
+
+        // Where the ray enters the box (0 when it starts inside), by the slab method.
+        static bool HitDistance(Ray ray, Bounds bounds, out float distance)
+        {
+            float near = 0f;
+            float far = float.PositiveInfinity;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float origin = ray.origin[axis];
+                float dir = ray.direction[axis];
+                float min = bounds.min[axis];
+                float max = bounds.max[axis];
+                if (Mathf.Abs(dir) < 1e-6f)
+                {
+                    if (origin < min || origin > max)
+                    {
+                        distance = 0f;
+                        return false;
+                    }
+                    continue;
+                }
+                float t1 = (min - origin) / dir;
+                float t2 = (max - origin) / dir;
+                near = Mathf.Max(near, Mathf.Min(t1, t2));
+                far = Mathf.Min(far, Mathf.Max(t1, t2));
+            }
+            distance = near;
+            return near <= far;
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

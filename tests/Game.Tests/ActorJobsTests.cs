@@ -1,0 +1,153 @@
+using System.Collections.Generic;
+using Commonder;
+using Cyrivan;
+using Cyrivan.ACT;
+using Cyrivan.ActorNs;
+using Cyrivan.GameFlagNs;
+using Cyrivan.GearSystem;
+using Cyrivan.MessageSystem;
+using Cyrivan.ScenarioNs;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // The player's rescue, treasure cut and action queue; actors' mounts, expressions and commands;
+    // the spring pad.
+    public class ActorJobsTests
+    {
+        static void Frames(int count, float dt = 0.1f)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Tick(dt);
+            }
+        }
+
+        static void EnterMain()
+        {
+            ScenarioModule.Self.LoadScenario(Scenes.Main);
+            Frames(2, 0.02f);
+        }
+
+        static GameObject Box(string name, int layer, Vector3 center, Vector3 size)
+        {
+            GameObject obj = new GameObject(name);
+            obj.layer = layer;
+            obj.transform.position = center;
+            obj.AddComponent<BoxCollider>().size = size;
+            return obj;
+        }
+
+        [Fact]
+        public void APlayerFallenUnderTheGroundIsFadedBackToTheLastSafePlace()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                // The terrain: what the feet stand on (layer 8) and the ground surface (layer 4).
+                GameObject floor = Box("Floor", 8, new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f));
+                GameObject ground = Box("Ground", 4, new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f));
+                ground.tag = "Ground";
+                try
+                {
+                    Actor actor = Player.Self.actor;
+                    actor.gamePos = new Vector3(3f, 0f, 4f);
+                    Frames(3);
+                    actor.gamePos = new Vector3(3f, -20f, 4f);
+                    Frames(3);
+                    Assert.True(GameFlag.Instance.HasFlag(Flag.CutScene));
+                    Frames(10);
+                    Assert.Equal(new Vector3(3f, 0f, 4f), actor.gamePos);
+                    Frames(11);
+                    Assert.False(GameFlag.Instance.HasFlag(Flag.CutScene));
+                }
+                finally
+                {
+                    Object.Destroy(floor);
+                    Object.Destroy(ground);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheTreasureCommandHoldsTheCutSceneWhileThePlayerShowsTheFind()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Assert.True(Cmd.Self.Execute("ShowTreasureAnim"));
+                EngineLoop.Tick(0.1f);
+                // The find's id waits for the treasure screen to take it.
+                object[] shown = null;
+                MessageManager.Instance.PullsMM("TreasureData", (found, args) => shown = args, true);
+                Assert.Equal(new object[] { 1 }, shown);
+                Assert.True(GameFlag.Instance.HasFlag(Flag.CutScene));
+                Assert.True(Player.Self.IsActionRunning(ACType.Animation));
+                Frames(12);
+                Assert.False(GameFlag.Instance.HasFlag(Flag.CutScene));
+            }
+        }
+
+        [Fact]
+        public void TheActionQueueRunsTheQueuedMoveThenTheAnimationInTurn()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Player player = Player.Self;
+                player.StartActionQueue();
+                player.DoMove(player.GamePos + new Vector3(0f, 0f, 3f));
+                player.DoAnimation("Wave");
+                player.EndActionQueue();
+                EngineLoop.Tick(0.1f);
+                Assert.True(player.IsActionRunning(ACType.Move));
+                Assert.False(player.IsActionRunning(ACType.Animation));
+                int frames = 0;
+                while (player.IsActionRunning(ACType.Move) && frames++ < 50)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.InRange(player.GamePos.z, 2.8f, 3.2f);
+                EngineLoop.Tick(0.1f);
+                Assert.True(player.IsActionRunning(ACType.Animation));
+                Frames(12);
+                Assert.False(player.IsActionRunning(ACType.Animation));
+            }
+        }
+
+        [Fact]
+        public void TheSpringPadLaunchesWhatEnteredItOnlyOnceSpaceGoesDown()
+        {
+            GameObject pad = new GameObject("Spring");
+            GameObject crate = new GameObject("Crate");
+            try
+            {
+                Spring spring = pad.AddComponent<Spring>();
+                spring.closeGravity = true;
+                Rigidbody body = crate.AddComponent<Rigidbody>();
+                spring.OnTriggerEnter(crate.AddComponent<BoxCollider>());
+                Frames(5);
+                Assert.Equal(Vector3.zero, crate.transform.position);
+
+                Input.SetKey(KeyCode.Space, true);
+                EngineLoop.Tick(0.1f);
+                Input.SetKey(KeyCode.Space, false);
+                Assert.False(body.useGravity);
+                Frames(15);
+                Assert.InRange(crate.transform.position.y, 10f, 15f);
+                Assert.True(crate.transform.position.z > 3f);
+                Frames(16);
+                Assert.True(body.useGravity);
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.Space, false);
+                Object.Destroy(pad);
+                Object.Destroy(crate);
+                EngineLoop.Tick(0f);
+            }
+        }
+    }
+}
