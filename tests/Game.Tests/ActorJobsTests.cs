@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Commonder;
 using Cyrivan;
@@ -5,7 +6,9 @@ using Cyrivan.ACT;
 using Cyrivan.ActorNs;
 using Cyrivan.GameFlagNs;
 using Cyrivan.GearSystem;
+using Cyrivan.ItemSystem;
 using Cyrivan.MessageSystem;
+using Cyrivan.NpcRepositoryNs;
 using Cyrivan.ScenarioNs;
 using UnityEngine;
 using Xunit;
@@ -72,6 +75,42 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePlayerIsRescuedOnlyInTheMainSceneAndOnlyToAPlaceWithFootingOnTheFloor()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                GameObject floor = Box("Floor", 8, new Vector3(0f, -0.5f, 0f), new Vector3(20f, 1f, 20f));
+                GameObject ground = Box("Ground", 4, new Vector3(0f, -0.5f, 0f), new Vector3(400f, 1f, 400f));
+                ground.tag = "Ground";
+                try
+                {
+                    Actor actor = Player.Self.actor;
+                    actor.gamePos = new Vector3(3f, 0f, 4f);
+                    Frames(3);
+                    // Off the floor: above the ground but with nothing to stand on, so not safe.
+                    actor.gamePos = new Vector3(30f, 0f, 4f);
+                    Frames(3);
+                    actor.gamePos = new Vector3(30f, -20f, 4f);
+                    Frames(25);
+                    Assert.Equal(new Vector3(3f, 0f, 4f), actor.gamePos);
+
+                    ScenarioModule.Self.LoadScenario("PlayerHome");
+                    Frames(2, 0.02f);
+                    actor.gamePos = new Vector3(3f, -20f, 4f);
+                    Frames(25);
+                    Assert.Equal(new Vector3(3f, -20f, 4f), actor.gamePos);
+                    Assert.False(GameFlag.Instance.HasFlag(Flag.CutScene));
+                }
+                finally
+                {
+                    Object.Destroy(floor);
+                    Object.Destroy(ground);
+                }
+            }
+        }
+
+        [Fact]
         public void TheTreasureCommandHoldsTheCutSceneWhileThePlayerShowsTheFind()
         {
             using (new StartedGame())
@@ -118,6 +157,70 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AQueuedCommandTheActorRefusesIsTriedAgainEachFrameUntilTaken()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Player player = Player.Self;
+                player.StartActionQueue();
+                player.DoAnimation("Wave");
+                player.EndActionQueue();
+                player.actor.TryDoAction(ACType.Stun, null);
+                Frames(3);
+                Assert.False(player.IsActionRunning(ACType.Animation));
+                player.DoStopAction(ACType.Stun);
+                EngineLoop.Tick(0.1f);
+                Assert.True(player.IsActionRunning(ACType.Animation));
+            }
+        }
+
+        [Fact]
+        public void AVillagerSentHomeWaitsOutAStunThenGoesAndANewCommandCallsItOff()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                Actor npc = NpcRepository.Self.CreateNpc(Scenes.Main, 4000001, Vector3.zero, Vector3.zero);
+                EngineLoop.Tick(0.02f);
+                npc.TryDoAction(ACType.Stun, null);
+                npc.ReturnHome("PlayerHome", new Vector3(5f, 0f, 5f));
+                Frames(3);
+                Assert.Equal(Scenes.Main, npc.SceneName);
+                npc.StopAction(ACType.Stun);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal("PlayerHome", npc.SceneName);
+                Assert.Equal(new Vector3(5f, 0f, 5f), npc.gamePos);
+
+                // A command given while it waits ends the trip home.
+                npc.TryDoAction(ACType.Stun, null);
+                npc.ReturnHome(Scenes.Main, Vector3.zero);
+                npc.DoCommand(ACType.Bubble, null);
+                npc.StopAction(ACType.Stun);
+                Frames(3);
+                Assert.Equal("PlayerHome", npc.SceneName);
+            }
+        }
+
+        [Fact]
+        public void AToolTakenFromTheBarHangsOnThePlayersBackAndGoesWhenTheSlotIsEmpty()
+        {
+            using (new StartedGame())
+            {
+                Player.Self.bag.AddItem(ItemObject.CreateItem(1004001), false);
+                ItemBar bar = Player.Self.bag.itemBar;
+                Player.Self.SetItembarIndex(Array.FindIndex(bar.itemBarItems, item => item != null));
+                GameObject axe = Player.Self.HoldingObj;
+                Assert.Equal("Back", axe.transform.parent.name);
+                Assert.Same(Player.Self.actor.transform, axe.transform.parent.parent.parent);
+
+                Player.Self.SetItembarIndex(Array.FindIndex(bar.itemBarItems, item => item == null));
+                EngineLoop.Tick(0.02f);
+                Assert.True(axe == null);
+            }
+        }
+
+        [Fact]
         public void TheSpringPadLaunchesWhatEnteredItOnlyOnceSpaceGoesDown()
         {
             GameObject pad = new GameObject("Spring");
@@ -140,6 +243,43 @@ namespace Game.Tests
                 Assert.True(crate.transform.position.z > 3f);
                 Frames(16);
                 Assert.True(body.useGravity);
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.Space, false);
+                Object.Destroy(pad);
+                Object.Destroy(crate);
+                EngineLoop.Tick(0f);
+            }
+        }
+
+        [Fact]
+        public void TheSpringPadLeavesGravityAloneUnlessToldAndALandedCrateWaitsForSpaceAgain()
+        {
+            GameObject pad = new GameObject("Spring");
+            GameObject crate = new GameObject("Crate");
+            try
+            {
+                Spring spring = pad.AddComponent<Spring>();
+                Rigidbody body = crate.AddComponent<Rigidbody>();
+                BoxCollider box = crate.AddComponent<BoxCollider>();
+                spring.OnTriggerEnter(box);
+                Input.SetKey(KeyCode.Space, true);
+                EngineLoop.Tick(0.1f);
+                Frames(3);
+                Assert.True(body.useGravity);
+                Assert.True(crate.transform.position.y > 0f);
+                Input.SetKey(KeyCode.Space, false);
+                Frames(30);
+
+                // Back on the pad, it rests until Space goes down again.
+                crate.transform.position = Vector3.zero;
+                spring.OnTriggerEnter(box);
+                Frames(3);
+                Assert.Equal(Vector3.zero, crate.transform.position);
+                Input.SetKey(KeyCode.Space, true);
+                Frames(2);
+                Assert.True(crate.transform.position.y > 0f);
             }
             finally
             {
