@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using Commonder;
 using Cyrivan;
 using Cyrivan.ACT;
@@ -16,7 +15,7 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    // The player's rescue, treasure cut and action queue; actors' mounts, expressions and commands;
+    // The player's fall rescue, treasure cut and action queue; held tools and orders to villagers;
     // the spring pad.
     public class ActorJobsTests
     {
