@@ -1,5 +1,6 @@
 using System;
 using Cyrivan.ActorNs;
+using Cyrivan.EngagementsNs.GameNs;
 using Cyrivan.ModuleNs;
 using UnityEngine;
 
@@ -7,7 +8,8 @@ namespace Cyrivan.MiniGameNs
 {
     /// <summary>
     /// The seesaw game: the player's and the villager's seats take their looks, then they jump in
-    /// turns, each landing sending the other up, for jumpCount jumps; OnGameEnd gets the jumps done.
+    /// turns, each landing sending the other up, for jumpCount jumps; OnGameEnd gets the jumps done,
+    /// and a date's seesaw game (TeeterGameRunner) then ends.
     /// </summary>
     public class TeeterGameCtr : MonoBehaviour
     {
@@ -44,6 +46,11 @@ namespace Cyrivan.MiniGameNs
                 if (OnGameEnd != null)
                 {
                     OnGameEnd(jumps);
+                }
+                TeeterGameRunner runner = Module<EngagementGameManager>.Self.CurRunningGame as TeeterGameRunner;
+                if (runner != null)
+                {
+                    runner.EndGame();
                 }
                 return;
             }
