@@ -4,9 +4,13 @@ using System.Reflection;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.EngagementsNs.GameNs;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.MiniGameNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.NminiGamesNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.UISystemNs;
+using InControl;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -30,6 +34,44 @@ namespace Game.Tests
         static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+        }
+
+        // The physics engine tells a trigger that a collider entered it.
+        static void Touch(MonoBehaviour trigger, Collider other)
+        {
+            trigger.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(trigger, new object[] { other });
+        }
+
+        static void Click()
+        {
+            InputManager.SetMouse(Mouse.LeftButton, true);
+            EngineLoop.Tick(0.02f);
+            InputManager.SetMouse(Mouse.LeftButton, false);
+            EngineLoop.Tick(0.02f);
+        }
+
+        static void Frames(int count, float dt = 0.05f)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Tick(dt);
+            }
+        }
+
+        // The UI root of the first scene, as far as the mini-games use it: the parent of their
+        // screens (ScreensTests makes the same one while the start has none).
+        static GameObject UiRoot(StartedGame game)
+        {
+            if (UIStateComm.Instance == null)
+            {
+                GameObject root = new GameObject("UIRoot");
+                root.transform.SetParent(game.start.transform, false);
+                root.AddComponent<RectTransform>();
+                UIStateComm comm = root.AddComponent<UIStateComm>();
+                comm.enabled = false;
+                comm.uiRoot = root;
+            }
+            return UIStateComm.Instance.uiRoot;
         }
 
         // The seesaw of the scene: its board (hidden while the game is up), the camera's pivot and
@@ -82,6 +124,56 @@ namespace Game.Tests
                 finally
                 {
                     Object.Destroy(seesaw);
+                }
+            }
+        }
+    
+        // J29
+        [Fact]
+        public void ACowLassoedIsPulledInCountedAndPaidWhenTheRopesAreUsedUp()
+        {
+            using (StartedGame game = new StartedGame())
+            {
+                EnterMain();
+                GameObject ui = UiRoot(game);
+                GameObject spots = new GameObject("CatchCow");
+                GameObject rope = new GameObject("Rope");
+                rope.transform.SetParent(spots.transform, false);
+                rope.transform.position = new Vector3(0f, 0f, -10f);
+                GameObject pull = new GameObject("Pull");
+                pull.transform.SetParent(spots.transform, false);
+                pull.transform.position = new Vector3(10f, 0f, -10f);
+                int before = Player.Self.bag.GetItemCount(1500000);
+                try
+                {
+                    // The catch-cow input, as the round's fade pushes it with the UI state the
+                    // start's UI root has.
+                    InputSolutionModule.Self.Push(SolutionType.MiniCatchCow);
+                    CatchCowAdaptor.Instance.EnterGame(rope, pull);
+                    Frames(2);
+                    SnorterCtr lasso = rope.GetComponentInChildren<SnorterCtr>();
+                    Click();
+                    Assert.True(lasso.IsThowing);
+                    RunAnimal cow = MiniGameMgr.Self.MiniGamesRoot.GetComponentInChildren<RunAnimal>();
+                    Touch(cow.GetComponentInChildren<HeadTrigger>(), lasso.transform.Find("circle").GetComponent<Collider>());
+                    Assert.True(lasso.Dragging);
+                    Frames(60);
+                    Assert.True(cow == null);
+
+                    Click();
+                    Frames(30);
+                    CatchCowUI screen = ui.GetComponentInChildren<CatchCowUI>();
+                    Assert.Equal("10", screen.transform.Find("SumUp/Total").GetComponent<TMPro.TextMeshProUGUI>().text);
+                    Assert.Equal(before, Player.Self.bag.GetItemCount(1500000));
+                    CatchCowAdaptor.Instance.ExitGame();
+                    Assert.Null(MiniGameMgr.Self.CurGame);
+                    Assert.Equal(before + 2, Player.Self.bag.GetItemCount(1500000));
+                }
+                finally
+                {
+                    InputManager.SetMouse(Mouse.LeftButton, false);
+                    MiniGameMgr.Self.Exit();
+                    Object.Destroy(spots);
                 }
             }
         }

@@ -22,8 +22,19 @@ namespace Cyrivan.InputSolutionNs
     {
     }
 
+    /// <summary>
+    /// The catch-cow game: a click throws the rope.
+    /// </summary>
     public class MiniCatchCowSolution : UiSolution
     {
+        protected override void Update()
+        {
+            base.Update();
+            if (ModuleNs.Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed)
+            {
+                NminiGamesNs.CatchCowAdaptor.Instance.MouseLeftDown();
+            }
+        }
     }
 
     public class PKGameSolution : UiSolution
