@@ -5,6 +5,7 @@ using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.EngagementsNs.GameNs;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.MessageSystem;
 using Cyrivan.MiniGameNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.NminiGamesNs;
@@ -174,6 +175,88 @@ namespace Game.Tests
                     InputManager.SetMouse(Mouse.LeftButton, false);
                     MiniGameMgr.Self.Exit();
                     Object.Destroy(spots);
+                }
+            }
+        }
+    
+        [Fact]
+        public void RopesThatMissAreUsedUpOneThrowAtATimeAndARoundWithNoCatchPaysNothing()
+        {
+            using (StartedGame game = new StartedGame())
+            {
+                EnterMain();
+                GameObject ui = UiRoot(game);
+                GameObject rope = new GameObject("Rope");
+                rope.transform.position = new Vector3(0f, 0f, -10f);
+                int before = Player.Self.bag.GetItemCount(1500000);
+                try
+                {
+                    InputSolutionModule.Self.Push(SolutionType.MiniCatchCow);
+                    CatchCowAdaptor.Instance.EnterGame(rope, rope);
+                    Frames(2);
+                    Click();
+                    Click();
+                    Frames(30);
+                    Assert.False(CatchCowAdaptor.Instance.IsNormalEnd());
+                    Click();
+                    Frames(30);
+                    Assert.True(CatchCowAdaptor.Instance.IsNormalEnd());
+                    CatchCowUI screen = ui.GetComponentInChildren<CatchCowUI>();
+                    Assert.Equal("0", screen.transform.Find("SumUp/Total").GetComponent<TMPro.TextMeshProUGUI>().text);
+                    Assert.Equal(string.Empty, screen.transform.Find("SumUp/Rewards").GetComponent<TMPro.TextMeshProUGUI>().text);
+                    CatchCowAdaptor.Instance.ExitGame();
+                    Assert.Equal(before, Player.Self.bag.GetItemCount(1500000));
+                }
+                finally
+                {
+                    InputManager.SetMouse(Mouse.LeftButton, false);
+                    MiniGameMgr.Self.Exit();
+                    Object.Destroy(rope);
+                }
+            }
+        }
+
+        // J16
+        [Fact]
+        public void TheStarGameShowsItsSkyOnTheGameScreenAndLeavesItWhenTheDatesGameEnds()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                List<object[]> shown = new List<object[]>();
+                int popped = 0;
+                Action<object[]> pop = o => popped++;
+                MessageManager.Instance.Subscribe("EngagementGameUI", shown.Add);
+                MessageManager.Instance.Subscribe("PopUiState", pop);
+                try
+                {
+                    List<int> ended = new List<int>();
+                    EngagementGameManager games = EngagementGameManager.Self;
+                    games.EndGameAction += ended.Add;
+                    object[] sky = { new Vector3(-5f, 10f, 20f), new Vector3(5f, 10f, 20f), new Vector3(-5f, 20f, 20f), new Vector3(5f, 20f, 20f) };
+
+                    games.StartGame(EngagementGameManager.GameType.Constellation, Emily, sky);
+                    ConstellationGameRunner stars = Assert.IsType<ConstellationGameRunner>(games.CurRunningGame);
+                    Assert.Equal(EngagementGameManager.GameType.Constellation, shown[0][0]);
+                    Assert.Same(stars, shown[0][1]);
+                    Assert.Equal(new Vector3(5f, 20f, 20f), stars.SkyCorners[3]);
+                    Assert.Same(ActorMgr.Self.Get(Emily), stars.NpcActor);
+
+                    // One game at a time; a game with no runner (rock-paper-scissors) starts nothing.
+                    games.StartGame(EngagementGameManager.GameType.TeeterGame, Emily);
+                    Assert.Same(stars, games.CurRunningGame);
+                    games.ForceEndGame();
+                    Assert.Equal(new[] { 0 }, ended);
+                    Assert.Equal(1, popped);
+                    Assert.False(games.HasGameRunning);
+                    games.StartGame(EngagementGameManager.GameType.CaiQuan, Emily);
+                    Assert.False(games.HasGameRunning);
+                    Assert.Single(shown);
+                }
+                finally
+                {
+                    MessageManager.Instance.Unsubscribe("EngagementGameUI", shown.Add);
+                    MessageManager.Instance.Unsubscribe("PopUiState", pop);
                 }
             }
         }
