@@ -129,6 +129,41 @@ namespace Game.Tests
             }
         }
     
+        [Fact]
+        public void ASeesawStartedWithNoVillagerSeatsTheNearestOneAndTheNextRideBuildsAFreshGame()
+        {
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                GameObject board;
+                GameObject seesaw = Seesaw(out board);
+                seesaw.transform.position = emily.gamePos + new Vector3(1f, 0f, 0f);
+                try
+                {
+                    EngineLoop.Tick(0.02f);
+                    TeetGameStarterCtr starter = seesaw.GetComponent<TeetGameStarterCtr>();
+                    starter.StartGame();
+                    TeeterGameCtr first = seesaw.GetComponentInChildren<TeeterGameCtr>();
+                    Assert.NotNull(first.transform.Find("NpcSeat/Rider").GetComponentInChildren<SkinnedMeshRenderer>());
+                    Frames(200);
+                    Assert.True(first == null);
+                    Assert.True(board.activeSelf);
+
+                    starter.StartGame(emily);
+                    TeeterGameCtr second = seesaw.GetComponentInChildren<TeeterGameCtr>();
+                    Assert.NotNull(second);
+                    Assert.False(board.activeSelf);
+                    Frames(200);
+                    Assert.True(second == null);
+                    Assert.True(board.activeSelf);
+                }
+                finally
+                {
+                    Object.Destroy(seesaw);
+                }
+            }
+        }
+
         // J29
         [Fact]
         public void ACowLassoedIsPulledInCountedAndPaidWhenTheRopesAreUsedUp()
