@@ -182,8 +182,9 @@ namespace Game.Tests
                 int before = Player.Self.bag.GetItemCount(1500000);
                 try
                 {
-                    // The catch-cow input, as the round's fade pushes it with the UI state the
-                    // start's UI root has.
+                    // The round as the catch-cow spot's fade starts it (CatchCowInteraction):
+                    // ReadyEnterGame pushes the catch-cow input (and sets a UI state: the start has
+                    // no UI state machine yet), then EnterGame.
                     InputSolutionModule.Self.Push(SolutionType.MiniCatchCow);
                     CatchCowAdaptor.Instance.EnterGame(rope, pull);
                     Frames(2);
