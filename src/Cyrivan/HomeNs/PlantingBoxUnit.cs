@@ -277,8 +277,8 @@ namespace Cyrivan.HomeNs
             base.OnDeserialize(r);
             BoxSize = (PlantingBoxSize)r.ReadInt32();
 
-            totalNutrientValue = r.ReadSingle();
-            totalPerfectGrowNutrientValue = r.ReadSingle();
+            var total = r.ReadSingle();
+            var totalPerfect = r.ReadSingle();
             var hasPlant = r.ReadBoolean();
             if (hasPlant)
             {
@@ -290,6 +290,8 @@ namespace Cyrivan.HomeNs
                 // not grown.
                 plant.Deserialize(r);
             }
+            totalNutrientValue = total;
+            totalPerfectGrowNutrientValue = totalPerfect;
         }
 
         SeedTypeEnum IWaterConsumer.GetSeedType()

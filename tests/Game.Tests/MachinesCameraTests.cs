@@ -1,0 +1,98 @@
+using Cyrivan;
+using Cyrivan.ArchiveNs;
+using Cyrivan.HomeNs;
+using Cyrivan.HomeViewerNs;
+using Cyrivan.ItemSystem;
+using Cyrivan.ModuleNs;
+using Fenbemex;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The home's machines placed on the farm and run over the game clock, and the camera's
+    // controllers as the game pushes them.
+    public class MachinesCameraTests
+    {
+        static Unit Put(int itemId, int x, int y)
+        {
+            return Module<FarmModule>.Self.PutUnit(ItemObject.CreateItem(itemId), new CeilIndex(x, y), Rotation.Up).unit;
+        }
+
+        static void SetDate(GameDateTime date)
+        {
+            TimeManager.Self.SetDateTime(date, false, TimeManager.JumpingType.Test);
+            EngineLoop.Tick(0f);
+        }
+
+        static void PassSeconds(int seconds)
+        {
+            SetDate(TimeManager.Self.DateTime.AddSeconds(seconds));
+        }
+
+        static ItemSeedCmpt Seed(int id)
+        {
+            return ItemObject.CreateItem(id).GetComponent<ItemSeedCmpt>();
+        }
+
+        [Fact]
+        public void APlantingBoxGrowsItsSeedOnNutrientOverTheClockAndHarvestsWithThePerfectBonus()
+        {
+            using (new StartedGame())
+            {
+                SetDate(new GameDateTime(1, 1, 1, 8, 0, 0));
+                PlantingBoxUnit box = (PlantingBoxUnit)Put(8000003, 0, 0);
+                Assert.True(box.TryAddNutrient(100f, true));
+                Assert.False(box.TryAddNutrient(1f));
+                box.SetPlant(Seed(6000001));
+
+                PassSeconds(60);
+                Assert.Equal(0.6f, box.CurrentGrowingPercent, 3);
+                Assert.Equal(99.4f, box.CurrentNutrient, 3);
+                Assert.Equal("Plant/Grown", box.PlantPath);
+                Assert.False(box.PlantRiped);
+                PassSeconds(60);
+                Assert.True(box.PlantRiped);
+                Assert.Equal(99f, box.CurrentNutrient, 3);
+
+                // The seed's harvest drop (two 1500000) and, all nutrient taken above the perfect
+                // level, its perfect drop again.
+                ItemBag bag = Module<Player>.Self.bag;
+                int before = bag.GetItemCount(1500000);
+                box.HarvestPlant();
+                Assert.Equal(before + 4, bag.GetItemCount(1500000));
+                Assert.False(box.HasPlant);
+            }
+        }
+
+        [Fact]
+        public void APlantingBoxKeepsItsPerfectGrowthThroughTheSaveAndGrowsNothingOutOfSeason()
+        {
+            using (new StartedGame())
+            {
+                SetDate(new GameDateTime(1, 1, 1, 8, 0, 0));
+                PlantingBoxUnit box = (PlantingBoxUnit)Put(8000003, 0, 0);
+                box.TryAddNutrient(100f, true);
+                box.SetPlant(Seed(6000001));
+                PassSeconds(120);
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+
+                box = (PlantingBoxUnit)Module<FarmModule>.Self.GetUnitInfo(new CeilIndex(0, 0)).unit;
+                Assert.True(box.PlantRiped);
+                ItemBag bag = Module<Player>.Self.bag;
+                int before = bag.GetItemCount(1500000);
+                box.HarvestPlant();
+                Assert.Equal(before + 4, bag.GetItemCount(1500000));
+
+                // Winter's rate is zero: the seed stands still and takes no nutrient.
+                SetDate(new GameDateTime(1, 4, 1, 8, 0, 0));
+                box.SetPlant(Seed(6000001));
+                PassSeconds(600);
+                Assert.True(box.IsBadSeason);
+                Assert.Equal(0f, box.CurrentGrowingPercent);
+                Assert.Equal(99f, box.CurrentNutrient, 3);
+            }
+        }
+    }
+}
