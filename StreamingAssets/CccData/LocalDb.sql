@@ -691,3 +691,16 @@ INSERT INTO Creation_Ref VALUES (101, 0, 'Sprites/Creation/101', 2000001, 'Missi
 INSERT INTO Conv_Base VALUES (107, 0, 100600, '', ''), (108, 1, 100601, '', ''), (109, 1, 100602, '', '');
 INSERT INTO Conv_Segment VALUES (365, -2, -2, '107&108&109');
 INSERT INTO Text VALUES (100600, 'Publish the finished work?'), (100601, 'Publish'), (100602, 'Start over');
+
+-- w6-home
+-- A heater on the power grid (Farm_Machine 2, FarmNormalItemType 5) and a drying machine burning
+-- fuel (Farm_Machine 3, type 7); the prompts at a machine: start, stop, put in or take out.
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman)
+    VALUES (8000006, 0, 0, 'Sprites/Item/8000006', '9', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (8000007, 0, 0, 'Sprites/Item/8000007', '9', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', '');
+INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 3, 'Home/DryingMachine');
+INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');

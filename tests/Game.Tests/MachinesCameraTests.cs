@@ -1,7 +1,10 @@
 using Cyrivan;
 using Cyrivan.ArchiveNs;
+using Cyrivan.FarmNs;
 using Cyrivan.HomeNs;
 using Cyrivan.HomeViewerNs;
+using Cyrivan.IndicatorNs;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ItemSystem;
 using Cyrivan.ModuleNs;
 using Fenbemex;
@@ -92,6 +95,43 @@ namespace Game.Tests
                 Assert.True(box.IsBadSeason);
                 Assert.Equal(0f, box.CurrentGrowingPercent);
                 Assert.Equal(99f, box.CurrentNutrient, 3);
+            }
+        }
+
+        // The prompts the object shows, in order.
+        static string Prompts(IInteractBtn target)
+        {
+            return string.Join(",", System.Array.ConvertAll(target.GetTooltipItems(), item => item.description));
+        }
+
+        [Fact]
+        public void AHeaterIsSwitchedOnAtItsObjectDrawsALoadOnThePowerGridAndStaysOnThroughTheSave()
+        {
+            using (new StartedGame())
+            {
+                FarmModule farm = Module<FarmModule>.Self;
+                UnitObjInfo info = farm.PutUnit(ItemObject.CreateItem(8000006), new CeilIndex(0, 0), Rotation.Up);
+                BufferMachine heater = (BufferMachine)info.unit;
+                IInteractBtn target = info.viewer.GetComponent<PlayerTargetMultiAction>();
+                Assert.Equal(BuffType.Temperature_Plus, heater.Machine.Buff);
+                Assert.Equal("Start", Prompts(target));
+
+                Assert.True(target.TryDoAction(ActionType.ActionInteract));
+                Assert.True(heater.Working);
+                Assert.True(((BufferMachineCtr)info.viewer).IsWorking);
+                Assert.Equal("Stop", Prompts(target));
+                farm.PutFloor(new CeilIndex(0, 0), FarmFloorType.Power);
+                farm.PutFloor(new CeilIndex(1, 0), FarmFloorType.Power);
+                Put(8000005, 1, 0);
+                Assert.Equal(2, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(heater)));
+
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                info = farm.GetUnitInfo(new CeilIndex(0, 0));
+                Assert.True(((BufferMachine)info.unit).Working);
+                target = info.viewer.GetComponent<PlayerTargetMultiAction>();
+                Assert.True(target.TryDoAction(ActionType.ActionInteract));
+                Assert.False(((BufferMachine)info.unit).Working);
             }
         }
     }

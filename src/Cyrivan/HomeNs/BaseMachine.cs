@@ -18,7 +18,11 @@ namespace Cyrivan.HomeNs
         /// </summary>
         public Action OnNeedFresh;
 
-        private BaseMachineData data;
+        /// <summary>
+        /// Its row, with the working flag and fuel time; a kind that reads its own row (the
+        /// heater's BuffMachineData) puts that one here before OnInit, so both share them.
+        /// </summary>
+        protected BaseMachineData data;
         private double lastMinutes;
 
         public bool Working

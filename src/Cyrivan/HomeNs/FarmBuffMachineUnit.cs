@@ -23,6 +23,17 @@ namespace Cyrivan.HomeNs
         #region Machine Management
         public BuffMachineData Machine { get; private set; }
 
+        protected override void OnInit()
+        {
+            if (Machine == null)
+            {
+                Machine = BuffMachineData.GetMachineData(SystemId);
+                Machine.machineId = MachineId;
+                data = Machine;
+            }
+            base.OnInit();
+        }
+
         /// <summary>
         /// 检查机器是否可以加工
         /// </summary>
