@@ -704,3 +704,5 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     1, 3, 50, '', '');
 INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 3, 'Home/DryingMachine');
 INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');
+-- A big fish (100 hp, eight days unfed, breeds every 30 days) beside fish 3 (10 hp, seven days).
+INSERT INTO Fish_Att VALUES (4, 100, 8, 30, '', '1,1');

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.IO;
 using Cyrivan;
 using Cyrivan.ArchiveNs;
 using Cyrivan.FarmNs;
@@ -132,6 +134,84 @@ namespace Game.Tests
                 target = info.viewer.GetComponent<PlayerTargetMultiAction>();
                 Assert.True(target.TryDoAction(ActionType.ActionInteract));
                 Assert.False(((BufferMachine)info.unit).Working);
+            }
+        }
+
+        // Game days passing hour by hour, each hour's change raised as the clock raises it.
+        static void PassDays(int days)
+        {
+            for (int i = 0; i < days * 24; i++)
+            {
+                TimeManager.Self.SetDateTime(TimeManager.Self.DateTime.AddHours(1), true, TimeManager.JumpingType.Test);
+            }
+        }
+
+        [Fact]
+        public void FishInABowlGoHungryOverTheDaysBreedInPairsAreFedAndComeBackFromTheSave()
+        {
+            using (new StartedGame())
+            {
+                List<FishChangeType> changes = new List<FishChangeType>();
+                FishBowl bowl = new FishBowl(1, (type, fish) => changes.Add(type));
+                try
+                {
+                    Assert.True(bowl.AddFish(3));
+                    Assert.True(bowl.AddFish(3));
+                    Assert.False(bowl.AddFish(3));
+
+                    // Three daily meals of 10/7 each, and the pair breeds on the third day.
+                    PassDays(3);
+                    Assert.Equal(3, bowl.FishCount);
+                    Assert.Equal(10f - 30f / 7f, bowl.GetFishHp(0), 3);
+                    List<IdCount> taken = bowl.RemoveFish();
+                    Assert.Equal(3, taken[0].id);
+                    Assert.Equal(2, bowl.FishCount);
+
+                    PassDays(1);
+                    Assert.True(bowl.IsHunger(0));
+                    Assert.Contains(FishChangeType.Hunger, changes);
+                    bowl.FeedFish(20f);
+                    Assert.False(bowl.IsHunger(0));
+                    Assert.Equal(10f + (20f - 2 * 40f / 7f) / 2f, bowl.GetFishHp(1), 3);
+
+                    MemoryStream stream = new MemoryStream();
+                    bowl.Serialize(new BinaryWriter(stream));
+                    FishBowl loaded = new FishBowl(1, null);
+                    stream.Position = 0;
+                    loaded.Deserialize(new BinaryReader(stream));
+                    loaded.OnDestroy();
+                    Assert.Equal(2, loaded.FishCount);
+                    Assert.Equal(bowl.GetFishHp(1), loaded.GetFishHp(1));
+                }
+                finally
+                {
+                    bowl.OnDestroy();
+                }
+            }
+        }
+
+        [Fact]
+        public void FeedSharedAmongHungryFishGivesNoMoreThanWasPutIn()
+        {
+            using (new StartedGame())
+            {
+                FishBowl bowl = new FishBowl(1, null);
+                try
+                {
+                    bowl.AddFish(3);
+                    bowl.AddFish(4);
+                    PassDays(5);
+                    Assert.True(bowl.IsHunger(0) && bowl.IsHunger(1));
+
+                    // The small fish lacks 50/7 of its 40 share; the big one gets the other 40 - 50/7.
+                    bowl.FeedFish(40f);
+                    Assert.Equal(10f, bowl.GetFishHp(0), 3);
+                    Assert.Equal(100f - 62.5f + 40f - 50f / 7f, bowl.GetFishHp(1), 3);
+                }
+                finally
+                {
+                    bowl.OnDestroy();
+                }
             }
         }
     }

@@ -255,12 +255,13 @@ namespace Cyrivan.FarmNs
                 totalMax += fish.MaxHp;
             }
             // Example: need 30 and 20, feed 40, perFeed 20. The second fish is topped up fully,
-            // the first gets 20, and the loop repeats until feed or the backlog runs out.
+            // the first gets 20, and each round shares what is left until feed or the backlog
+            // runs out.
             if (totalLask >= feedValue)
             {
-                float perFeed = feedValue / backlog.Count;
                 while (backlog.Count > 0 && feedValue > 0)
                 {
+                    float perFeed = feedValue / backlog.Count;
                     for(int i = backlog.Count - 1; i >= 0; --i)
                     {
                         float lack = backlog[i].MaxHp - backlog[i].CurHp;
