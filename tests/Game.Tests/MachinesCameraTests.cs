@@ -214,5 +214,34 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ADryingMachineDriesWhatThePlayerPutsInTenMinutesEachAndHandsItAllOver()
+        {
+            using (new StartedGame())
+            {
+                UnitObjInfo info = Module<FarmModule>.Self.PutUnit(ItemObject.CreateItem(8000007), new CeilIndex(0, 0), Rotation.Up);
+                DryingMachine machine = (DryingMachine)info.unit;
+                IInteractBtn target = info.viewer.GetComponent<PlayerTargetMultiAction>();
+                ItemBag bag = Module<Player>.Self.bag;
+                bag.AddItem(1500000, 1);
+                bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == 1500000));
+                for (int i = 0; i < 3; i++)
+                {
+                    Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                }
+                int before = bag.GetItemCount(1500000);
+
+                EngineLoop.Tick(0f);
+                PassSeconds(10 * 60);
+                Assert.True(machine.CheckHasDryedMats());
+                Assert.True(machine.CheckHasNeedDryingMats());
+                PassSeconds(25 * 60);
+                Assert.False(machine.CheckHasNeedDryingMats());
+                Assert.True(target.TryDoAction(ActionType.ActionInteract));
+                Assert.Equal(before + 3, bag.GetItemCount(1500000));
+                Assert.False(machine.CheckHasDryedMats());
+            }
+        }
     }
 }

@@ -132,23 +132,22 @@ namespace Cyrivan.HomeNs
 
             foreach (var k in keys)
             {
-                // A value that is not a multiple of 10 means an item is part way through its
-                // 10-minute cycle.
-                bool lastReadly = dryingMats[k] % 10 != 0;
+                // Items still drying: one per started 10 minutes left.
+                int lastReadly = Mathf.CeilToInt(dryingMats[k] / 10);
 
                 Debug.Log(dryingMats[k] + "/" + deltaTime);
                 dryingMats[k] = Mathf.Clamp(dryingMats[k] - deltaTime, 0, float.MaxValue);
 
-                // Crossing back onto a multiple of 10, e.g. 15 to 10 or 5 to 0, marks one item
+                // Each multiple of 10 crossed, e.g. 25 to 5 crosses 20 and 10, marks one item
                 // finished.
-                var readly = dryingMats[k] % 10 == 0;
-                if (lastReadly && readly)
+                var readly = lastReadly - Mathf.CeilToInt(dryingMats[k] / 10);
+                if (readly > 0)
                 {
                     Debug.LogError("晾干完成 " + k);
                     if (dryedMats.ContainsKey(k))
-                        dryedMats[k]++;
+                        dryedMats[k] += readly;
                     else
-                        dryedMats.Add(k, 1);
+                        dryedMats.Add(k, readly);
 
                     // Entries are removed only once fully drained, so remaining queued items keep
                     // drying.
