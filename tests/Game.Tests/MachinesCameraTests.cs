@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Cyrivan;
 using Cyrivan.ArchiveNs;
+using Cyrivan.CameraSystemNs;
 using Cyrivan.FarmNs;
 using Cyrivan.HomeNs;
 using Cyrivan.HomeViewerNs;
@@ -12,6 +14,7 @@ using Cyrivan.ModuleNs;
 using Fenbemex;
 using UnityEngine;
 using Xunit;
+using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
@@ -241,6 +244,158 @@ namespace Game.Tests
                 Assert.True(target.TryDoAction(ActionType.ActionInteract));
                 Assert.Equal(before + 3, bag.GetItemCount(1500000));
                 Assert.False(machine.CheckHasDryedMats());
+            }
+        }
+
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Tick(0.02f);
+            }
+        }
+
+        // The physics engine tells a trigger that a collider entered (or left) it.
+        static void Touch(MonoBehaviour trigger, Collider other, string message = "OnTriggerEnter")
+        {
+            trigger.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(trigger, new object[] { other });
+        }
+
+        // The player's object (tagged as the boxes look for it), followed by the camera.
+        static Collider FollowedPlayer(Vector3 position)
+        {
+            GameObject player = GameObject.FindGameObjectWithTag("Player");
+            player.transform.position = position;
+            CameraManagerLoader.Self.InitFocus(player.transform);
+            Frames(1);
+            return player.GetComponent<Collider>() ?? player.AddComponent<BoxCollider>();
+        }
+
+        static bool LooksAt(Transform camera, Vector3 point)
+        {
+            return Vector3.Angle(camera.forward, point - camera.position) < 0.5f;
+        }
+
+        [Fact]
+        public void AFirstPersonBoxPutsTheCameraAtThePlayerKeepingItsViewAndLeavingItGivesTheViewBack()
+        {
+            using (new StartedGame())
+            {
+                CameraManager cameras = CameraManager.Instance;
+                Collider player = FollowedPlayer(new Vector3(4f, 0f, 2f));
+                GameObject boxObject = new GameObject("FirstPersonBox");
+                try
+                {
+                    StandardFirstPersonCameraBox box = boxObject.AddComponent<StandardFirstPersonCameraBox>();
+                    Vector3 view = cameras.SourceTransform.forward;
+                    Touch(box, player);
+                    Frames(1);
+                    Assert.Equal("StandardFirstPersonCamera", cameras.CurrentCameraControllerName);
+                    Assert.Equal(player.transform.position, cameras.SourceTransform.position);
+                    Assert.True(Vector3.Angle(view, cameras.SourceTransform.forward) < 0.5f);
+
+                    Touch(box, player, "OnTriggerExit");
+                    Frames(1);
+                    Assert.Equal("StandardThirdPersonCamera", cameras.CurrentCameraControllerName);
+                }
+                finally
+                {
+                    Object.Destroy(boxObject);
+                }
+            }
+        }
+
+        [Fact]
+        public void ABattleBoxFramesThePlayerAndItsEnemyAndLeavingItGivesTheViewBack()
+        {
+            using (new StartedGame())
+            {
+                CameraManager cameras = CameraManager.Instance;
+                Collider player = FollowedPlayer(Vector3.zero);
+                GameObject enemy = new GameObject("Enemy");
+                enemy.transform.position = new Vector3(10f, 0f, 0f);
+                GameObject boxObject = new GameObject("BattleBox");
+                try
+                {
+                    // The box's enemy is set in the scene before it wakes.
+                    boxObject.SetActive(false);
+                    BattleLockedCameraBox box = boxObject.AddComponent<BattleLockedCameraBox>();
+                    box.focusTransform = enemy.transform;
+                    boxObject.SetActive(true);
+                    Touch(box, player);
+                    Frames(1);
+                    Assert.Equal("BattleLockedCamera", cameras.CurrentCameraControllerName);
+                    Transform camera = cameras.SourceTransform;
+                    // On the line from the enemy towards the player, looking at the enemy.
+                    Assert.True(LooksAt(camera, enemy.transform.position));
+                    Assert.Equal(0f, camera.position.z, 3);
+                    Assert.True(camera.position.x < 10f);
+
+                    Touch(box, player, "OnTriggerExit");
+                    Frames(1);
+                    Assert.Equal("StandardThirdPersonCamera", cameras.CurrentCameraControllerName);
+                }
+                finally
+                {
+                    Object.Destroy(boxObject);
+                    Object.Destroy(enemy);
+                }
+            }
+        }
+
+        [Fact]
+        public void AFixedCameraStaysWhereItIsAndTurnsToItsTarget()
+        {
+            using (new StartedGame())
+            {
+                CameraManager cameras = CameraManager.Instance;
+                Collider player = FollowedPlayer(Vector3.zero);
+                GameObject target = new GameObject("Target");
+                target.transform.position = new Vector3(20f, 0f, 0f);
+                try
+                {
+                    Vector3 place = cameras.SourceTransform.position;
+                    cameras.PushStackActiveController("FixedPointCamera", new CameraFocusArg { FocusTransform = target.transform });
+                    Frames(1);
+                    Assert.Equal("FixedPointCamera", cameras.CurrentCameraControllerName);
+                    Assert.False(LooksAt(cameras.SourceTransform, target.transform.position));
+                    Frames(100);
+                    Assert.Equal(place, cameras.SourceTransform.position);
+                    Assert.True(LooksAt(cameras.SourceTransform, target.transform.position));
+                }
+                finally
+                {
+                    Object.Destroy(target);
+                }
+            }
+        }
+
+        [Fact]
+        public void AKilledEnemyLeftInTheBattleListDoesNotTurnTheViewAwayFromTheLivingOne()
+        {
+            using (new StartedGame())
+            {
+                CameraManager cameras = CameraManager.Instance;
+                Collider player = FollowedPlayer(new Vector3(0f, 0f, 10f));
+                GameObject enemy = new GameObject("Enemy");
+                GameObject killed = new GameObject("Killed");
+                enemy.transform.position = new Vector3(10f, 0f, 10f);
+                try
+                {
+                    AroundEnemyMediator enemies = new AroundEnemyMediator();
+                    enemies.EnemiesList.Add(killed.transform);
+                    enemies.EnemiesList.Add(enemy.transform);
+                    Object.Destroy(killed);
+                    Frames(1);
+                    cameras.PushStackActiveController("BattleLockedCamera", new BattleLockedCameraArg { AroundEnemyMediator = enemies },
+                        new CameraFocusArg { FocusTransform = player.transform });
+                    Frames(1);
+                    Assert.True(LooksAt(cameras.SourceTransform, enemy.transform.position));
+                }
+                finally
+                {
+                    Object.Destroy(enemy);
+                }
             }
         }
     }

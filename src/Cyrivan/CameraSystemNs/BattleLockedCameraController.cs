@@ -308,6 +308,7 @@ namespace Cyrivan.CameraSystemNs
         protected Vector3 GetAveragePosition()
         {
             Vector3 result = Vector3.zero;
+            int count = 0;
             for (int i = 0; i < mAroundEnemyMediator.EnemiesList.Count; i++)
             {
                 Transform enemy = mAroundEnemyMediator.EnemiesList[i];
@@ -317,10 +318,11 @@ namespace Cyrivan.CameraSystemNs
                 }
 
                 result += enemy.position;
+                count++;
             }
 
-            // The divisor counts every list entry, including the null entries skipped above.
-            result /= mAroundEnemyMediator.EnemiesList.Count;
+            // The divisor counts the enemies added above, not the null entries skipped.
+            result /= count;
 
             return result;
         }
