@@ -38,6 +38,19 @@ namespace Game.Tests
             SetDate(TimeManager.Self.DateTime.AddSeconds(seconds));
         }
 
+        // The farm's shown pieces stay in the scene after the game; a test takes its own away.
+        static void DestroyViewers()
+        {
+            foreach (UnitObjInfo info in Module<FarmModule>.Self.Units)
+            {
+                if (info.viewer != null)
+                {
+                    Object.Destroy(info.viewer.gameObject);
+                }
+            }
+            EngineLoop.Tick(0f);
+        }
+
         static ItemSeedCmpt Seed(int id)
         {
             return ItemObject.CreateItem(id).GetComponent<ItemSeedCmpt>();
@@ -114,29 +127,36 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
-                FarmModule farm = Module<FarmModule>.Self;
-                UnitObjInfo info = farm.PutUnit(ItemObject.CreateItem(8000006), new CeilIndex(0, 0), Rotation.Up);
-                BufferMachine heater = (BufferMachine)info.unit;
-                IInteractBtn target = info.viewer.GetComponent<PlayerTargetMultiAction>();
-                Assert.Equal(BuffType.Temperature_Plus, heater.Machine.Buff);
-                Assert.Equal("Start", Prompts(target));
+                try
+                {
+                    FarmModule farm = Module<FarmModule>.Self;
+                    UnitObjInfo info = farm.PutUnit(ItemObject.CreateItem(8000006), new CeilIndex(0, 0), Rotation.Up);
+                    BufferMachine heater = (BufferMachine)info.unit;
+                    IInteractBtn target = info.viewer.GetComponent<PlayerTargetMultiAction>();
+                    Assert.Equal(BuffType.Temperature_Plus, heater.Machine.Buff);
+                    Assert.Equal("Start", Prompts(target));
 
-                Assert.True(target.TryDoAction(ActionType.ActionInteract));
-                Assert.True(heater.Working);
-                Assert.True(((BufferMachineCtr)info.viewer).IsWorking);
-                Assert.Equal("Stop", Prompts(target));
-                farm.PutFloor(new CeilIndex(0, 0), FarmFloorType.Power);
-                farm.PutFloor(new CeilIndex(1, 0), FarmFloorType.Power);
-                Put(8000005, 1, 0);
-                Assert.Equal(2, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(heater)));
+                    Assert.True(target.TryDoAction(ActionType.ActionInteract));
+                    Assert.True(heater.Working);
+                    Assert.True(((BufferMachineCtr)info.viewer).IsWorking);
+                    Assert.Equal("Stop", Prompts(target));
+                    farm.PutFloor(new CeilIndex(0, 0), FarmFloorType.Power);
+                    farm.PutFloor(new CeilIndex(1, 0), FarmFloorType.Power);
+                    Put(8000005, 1, 0);
+                    Assert.Equal(2, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(heater)));
 
-                Singleton<Archive>.Instance.SaveCurPlayer();
-                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
-                info = farm.GetUnitInfo(new CeilIndex(0, 0));
-                Assert.True(((BufferMachine)info.unit).Working);
-                target = info.viewer.GetComponent<PlayerTargetMultiAction>();
-                Assert.True(target.TryDoAction(ActionType.ActionInteract));
-                Assert.False(((BufferMachine)info.unit).Working);
+                    Singleton<Archive>.Instance.SaveCurPlayer();
+                    Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                    info = farm.GetUnitInfo(new CeilIndex(0, 0));
+                    Assert.True(((BufferMachine)info.unit).Working);
+                    target = info.viewer.GetComponent<PlayerTargetMultiAction>();
+                    Assert.True(target.TryDoAction(ActionType.ActionInteract));
+                    Assert.False(((BufferMachine)info.unit).Working);
+                }
+                finally
+                {
+                    DestroyViewers();
+                }
             }
         }
 
@@ -223,27 +243,34 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
-                UnitObjInfo info = Module<FarmModule>.Self.PutUnit(ItemObject.CreateItem(8000007), new CeilIndex(0, 0), Rotation.Up);
-                DryingMachine machine = (DryingMachine)info.unit;
-                IInteractBtn target = info.viewer.GetComponent<PlayerTargetMultiAction>();
-                ItemBag bag = Module<Player>.Self.bag;
-                bag.AddItem(1500000, 1);
-                bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == 1500000));
-                for (int i = 0; i < 3; i++)
+                try
                 {
-                    Assert.True(target.TryDoAction(ActionType.ActionAttack));
-                }
-                int before = bag.GetItemCount(1500000);
+                    UnitObjInfo info = Module<FarmModule>.Self.PutUnit(ItemObject.CreateItem(8000007), new CeilIndex(0, 0), Rotation.Up);
+                    DryingMachine machine = (DryingMachine)info.unit;
+                    IInteractBtn target = info.viewer.GetComponent<PlayerTargetMultiAction>();
+                    ItemBag bag = Module<Player>.Self.bag;
+                    bag.AddItem(1500000, 1);
+                    bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == 1500000));
+                    for (int i = 0; i < 3; i++)
+                    {
+                        Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                    }
+                    int before = bag.GetItemCount(1500000);
 
-                EngineLoop.Tick(0f);
-                PassSeconds(10 * 60);
-                Assert.True(machine.CheckHasDryedMats());
-                Assert.True(machine.CheckHasNeedDryingMats());
-                PassSeconds(25 * 60);
-                Assert.False(machine.CheckHasNeedDryingMats());
-                Assert.True(target.TryDoAction(ActionType.ActionInteract));
-                Assert.Equal(before + 3, bag.GetItemCount(1500000));
-                Assert.False(machine.CheckHasDryedMats());
+                    EngineLoop.Tick(0f);
+                    PassSeconds(10 * 60);
+                    Assert.True(machine.CheckHasDryedMats());
+                    Assert.True(machine.CheckHasNeedDryingMats());
+                    PassSeconds(25 * 60);
+                    Assert.False(machine.CheckHasNeedDryingMats());
+                    Assert.True(target.TryDoAction(ActionType.ActionInteract));
+                    Assert.Equal(before + 3, bag.GetItemCount(1500000));
+                    Assert.False(machine.CheckHasDryedMats());
+                }
+                finally
+                {
+                    DestroyViewers();
+                }
             }
         }
 
