@@ -722,3 +722,17 @@ INSERT INTO Conv_Base VALUES (88, 0, 900602, '', ''), (89, 1, 900603, '', ''), (
 INSERT INTO Text VALUES (13, 'Research'), (102003, 'Professor'), (900600, 'Data disc'), (900601, 'Research kit'),
     (900602, 'What shall we study?'), (900603, '{0} discs'), (900604, 'Not now'), (900605, 'The research is under way.'),
     (900606, 'You have too few discs.'), (900607, 'Then we begin.'), (900608, 'It is done: read your letter.');
+-- w6-home
+-- A heater on the power grid (Farm_Machine 2, FarmNormalItemType 5) and a drying machine burning
+-- fuel (Farm_Machine 3, type 7); the prompts at a machine: start, stop, put in or take out.
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman)
+    VALUES (8000006, 0, 0, 'Sprites/Item/8000006', '9', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (8000007, 0, 0, 'Sprites/Item/8000007', '9', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', '');
+INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 3, 'Home/DryingMachine');
+INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');
+-- A big fish (100 hp, eight days unfed, breeds every 30 days) beside fish 3 (10 hp, seven days).
+INSERT INTO Fish_Att VALUES (4, 100, 8, 30, '', '1,1');
