@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
@@ -13,6 +14,7 @@ using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.NotebookSystem;
 using Cyrivan.ScenarioNs;
+using Cyrivan.UISystemNs;
 using Fenbemex;
 using RensaTia;
 using UnityEngine;
@@ -97,8 +99,6 @@ namespace Game.Tests
             {
                 EnterMain();
                 SceneItemMissionBoard board = Board();
-                List<object[]> pages = new List<object[]>();
-                MessageManager.Instance.Subscribe("OpenMissionBoardPage", pages.Add);
                 try
                 {
                     SleepTillMorning();
@@ -109,20 +109,25 @@ namespace Game.Tests
                     Assert.Equal(0, seat.priority);
 
                     board.GetComponent<PlayerTarget>().DoObjectAction();
+                    EngineLoop.Tick(0.02f);
                     Assert.Same(board, RensaTia.SceneItemManager.Self.curMissionBoard);
                     Assert.Same(seat.boardItem, board.selectBoardItem);
+                    // The board's screen is up and shows the paper's page.
+                    MissionBoardUICtr screen = UIStateComm.Instance.UiRoot.GetComponentInChildren<MissionBoardUICtr>();
                     board.OnClick();
-                    List<MissionContentBrief> page = (List<MissionContentBrief>)pages[0][0];
+                    List<MissionContentBrief> page = (List<MissionContentBrief>)typeof(MissionBoardUICtr).GetField("missions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
                     Assert.Equal(order.missionIdNo, page[0].missionId);
-                    ((Action<MissionContentBrief>)pages[0][1])(page[0]);
+                    screen.OpenPage(0);
+                    screen.Accept();
                     board.Exit();
+                    EngineLoop.Tick(0.02f);
 
                     Assert.Same(order, missions.runningOrder[0]);
                     Assert.Empty(board.GetMissionBoardItem(order.missionIdNo));
+                    Assert.Null(UIStateComm.Instance.UiRoot.GetComponentInChildren<MissionBoardUICtr>());
                 }
                 finally
                 {
-                    MessageManager.Instance.Unsubscribe("OpenMissionBoardPage", pages.Add);
                     Object.Destroy(board.gameObject);
                 }
             }
@@ -211,6 +216,13 @@ namespace Game.Tests
                     Assert.Equal(2, Player.Self.bag.GetItemCount(Disc));
                     Assert.Equal(BlueprintResearchManager.ResearchState.Prepare, research.curState);
                     Assert.Equal(100, research.curCreationId);
+                    // The professor's last line stays on the talk screen until the player goes on.
+                    EngineLoop.Tick(0.02f);
+                    Assert.Equal("Then we begin.", UIStateComm.Instance.dialogChoice.transform.Find("Content").GetComponent<TMPro.TextMeshProUGUI>().text);
+                    UIStateComm.Instance.dialogChoice.transform.Find("Next").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    EngineLoop.Tick(0.02f);
+                    Assert.NotEqual(UIStateMgr.StateType.DialogChoice, UIStateMgr.Instance.currentState.type);
+                    EngineLoop.Tick(0.02f);
 
                     SleepTillMorning();
                     Assert.Equal(BlueprintResearchManager.ResearchState.Running, research.curState);

@@ -259,10 +259,8 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 EnterMain();
-                List<object[]> shown = new List<object[]>();
                 int popped = 0;
                 Action<object[]> pop = o => popped++;
-                MessageManager.Instance.Subscribe("EngagementGameUI", shown.Add);
                 MessageManager.Instance.Subscribe("PopUiState", pop);
                 try
                 {
@@ -272,9 +270,13 @@ namespace Game.Tests
                     object[] sky = { new Vector3(-5f, 10f, 20f), new Vector3(5f, 10f, 20f), new Vector3(-5f, 20f, 20f), new Vector3(5f, 20f, 20f) };
 
                     games.StartGame(EngagementGameManager.GameType.Constellation, Emily, sky);
+                    Frames(1);
                     ConstellationGameRunner stars = Assert.IsType<ConstellationGameRunner>(games.CurRunningGame);
-                    Assert.Equal(EngagementGameManager.GameType.Constellation, shown[0][0]);
-                    Assert.Same(stars, shown[0][1]);
+                    // The game screen is up with the star game's panel, which holds the runner.
+                    Assert.Equal(UIStateMgr.StateType.EngagementGame, UIStateMgr.Instance.currentState.type);
+                    ConstellationGameUICtr panel = UIStateComm.Instance.UiRoot.GetComponentInChildren<EngagementGameUICtr>().GetComponentInChildren<ConstellationGameUICtr>();
+                    Assert.True(panel.gameObject.activeSelf);
+                    Assert.Same(stars, typeof(ConstellationGameUICtr).GetField("runner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel));
                     Assert.Equal(new Vector3(5f, 20f, 20f), stars.SkyCorners[3]);
                     Assert.Same(ActorMgr.Self.Get(Emily), stars.NpcActor);
 
@@ -282,16 +284,21 @@ namespace Game.Tests
                     games.StartGame(EngagementGameManager.GameType.TeeterGame, Emily);
                     Assert.Same(stars, games.CurRunningGame);
                     games.ForceEndGame();
+                    Frames(1);
                     Assert.Equal(new[] { 0 }, ended);
                     Assert.Equal(1, popped);
                     Assert.False(games.HasGameRunning);
+                    Assert.Null(UIStateComm.Instance.UiRoot.GetComponentInChildren<EngagementGameUICtr>());
+                    UIStateMgr.StateType back = UIStateMgr.Instance.currentState.type;
+                    Assert.NotEqual(UIStateMgr.StateType.EngagementGame, back);
                     games.StartGame(EngagementGameManager.GameType.CaiQuan, Emily);
+                    Frames(1);
                     Assert.False(games.HasGameRunning);
-                    Assert.Single(shown);
+                    Assert.Equal(back, UIStateMgr.Instance.currentState.type);
+                    Assert.Null(UIStateComm.Instance.UiRoot.GetComponentInChildren<EngagementGameUICtr>());
                 }
                 finally
                 {
-                    MessageManager.Instance.Unsubscribe("EngagementGameUI", shown.Add);
                     MessageManager.Instance.Unsubscribe("PopUiState", pop);
                 }
             }

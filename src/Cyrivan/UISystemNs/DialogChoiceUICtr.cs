@@ -31,9 +31,12 @@ namespace Cyrivan.UISystemNs
             }
         }
 
+        /// <summary>
+        /// The screen comes up a frame after the line it opens for is shown, so that line's
+        /// callback is kept.
+        /// </summary>
         public void BeforeEnable()
         {
-            callBack = null;
         }
 
         public void BeforeDisable()

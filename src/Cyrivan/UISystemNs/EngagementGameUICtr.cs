@@ -5,7 +5,8 @@ namespace Cyrivan.UISystemNs
 {
     /// <summary>
     /// The engagement mini-games' screen: one panel per game type (gameUIs, by
-    /// EngagementGameManager.GameType); the game shown gets its runner.
+    /// EngagementGameManager.GameType, none where a game has no screen); the game shown gets its
+    /// runner.
     /// </summary>
     public class EngagementGameUICtr : MonoBehaviour
     {
@@ -18,7 +19,10 @@ namespace Cyrivan.UISystemNs
         {
             for (int i = 0; i < gameUIs.Length; i++)
             {
-                gameUIs[i].gameObject.SetActive(i == (int)type);
+                if (gameUIs[i] != null)
+                {
+                    gameUIs[i].gameObject.SetActive(i == (int)type);
+                }
             }
             cur = gameUIs[(int)type];
             cur.StartGame(runner);
