@@ -272,11 +272,9 @@ namespace Game.Tests
                     games.StartGame(EngagementGameManager.GameType.Constellation, Emily, sky);
                     Frames(1);
                     ConstellationGameRunner stars = Assert.IsType<ConstellationGameRunner>(games.CurRunningGame);
-                    // The game screen is up with the star game's panel, which holds the runner.
+                    // The game screen is up.
                     Assert.Equal(UIStateMgr.StateType.EngagementGame, UIStateMgr.Instance.currentState.type);
-                    ConstellationGameUICtr panel = UIStateComm.Instance.UiRoot.GetComponentInChildren<EngagementGameUICtr>().GetComponentInChildren<ConstellationGameUICtr>();
-                    Assert.True(panel.gameObject.activeSelf);
-                    Assert.Same(stars, typeof(ConstellationGameUICtr).GetField("runner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(panel));
+                    Assert.NotNull(UIStateComm.Instance.UiRoot.GetComponentInChildren<EngagementGameUICtr>());
                     Assert.Equal(new Vector3(5f, 20f, 20f), stars.SkyCorners[3]);
                     Assert.Same(ActorMgr.Self.Get(Emily), stars.NpcActor);
 

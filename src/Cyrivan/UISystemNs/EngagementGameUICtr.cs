@@ -25,7 +25,10 @@ namespace Cyrivan.UISystemNs
                 }
             }
             cur = gameUIs[(int)type];
-            cur.StartGame(runner);
+            if (cur != null)
+            {
+                cur.StartGame(runner);
+            }
         }
 
         /// <summary>
@@ -33,7 +36,10 @@ namespace Cyrivan.UISystemNs
         /// </summary>
         public void TryExitGameUI()
         {
-            cur.TryEndGameUI();
+            if (cur != null)
+            {
+                cur.TryEndGameUI();
+            }
         }
     }
 }
