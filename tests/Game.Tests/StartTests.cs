@@ -26,6 +26,11 @@ namespace Game.Tests
             Application.dataPath = dir;
             Application.streamingAssetsPath = Path.Combine(dir, "StreamingAssets");
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            // The engine's quality level and the LOD biases that options set are statics: they
+            // start as a fresh run of the program has them.
+            QualitySettings.SetQualityLevel(3);
+            Cyrivan.CccLodNs.CccLod.DistanceBias = 1f;
+            Cyrivan.CccLodNs.CccLod.LevelBias = 0;
             start = new GameObject("Start");
             start.AddComponent<Start>();
         }
