@@ -84,7 +84,7 @@ namespace UnityEngine
                 && File.Exists(file + ".prefab"))
             {
                 GameObject prefab;
-                if (!s_Prefabs.TryGetValue(path, out prefab) || prefab == null)
+                if (!s_Prefabs.TryGetValue(file, out prefab) || prefab == null)
                 {
                     EngineLoop.s_AssetScope++;
                     try
@@ -95,7 +95,7 @@ namespace UnityEngine
                     {
                         EngineLoop.s_AssetScope--;
                     }
-                    s_Prefabs[path] = prefab;
+                    s_Prefabs[file] = prefab;
                 }
                 result = typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : (Object)prefab;
                 return;

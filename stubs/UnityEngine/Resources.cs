@@ -23,7 +23,8 @@ namespace UnityEngine
 
         public static Object Load(string path, Type systemTypeInstance)
         {
-            KeyValuePair<string, Type> key = new KeyValuePair<string, Type>(path, systemTypeInstance);
+            // Kept per data folder: a test may point Application.dataPath at its own assets for a while.
+            KeyValuePair<string, Type> key = new KeyValuePair<string, Type>(Application.dataPath + "|" + path, systemTypeInstance);
             Object obj;
             if (s_Loaded.TryGetValue(key, out obj) && obj != null)
             {
