@@ -19,6 +19,7 @@ using Fenbemex;
 using RensaTia;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.StartedGame;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -59,17 +60,6 @@ namespace Game.Tests
             ScenarioModule.Self.LoadScenario(Scenes.Main);
             EngineLoop.Tick(0.02f);
             EngineLoop.Tick(0.02f);
-        }
-
-        // The player sleeps (forced at three) and wakes the next morning.
-        static void SleepTillMorning()
-        {
-            GameDateTime now = TimeManager.Self.DateTime;
-            TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
-            for (int i = 0; i < 30; i++)
-            {
-                EngineLoop.Tick(1f);
-            }
         }
 
         // The board as the town scene holds it.

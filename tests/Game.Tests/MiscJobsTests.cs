@@ -49,10 +49,11 @@ namespace Game.Tests
             return (t.childCount > 0 ? t.GetChild(0) : t).GetComponent<AudioSource>();
         }
 
-        // The source of that group (Effect2D, Effect3D) that holds the clip.
+        // The first source of that group (Effect2D, Effect3D) that holds the clip (a screen the
+        // game opens meanwhile may play the same one).
         static AudioSource Playing(string group, string clip)
         {
-            return AudioPlayer.Self.transform.Find(group).GetComponentsInChildren<AudioSource>().Single(a => a.clip != null && a.clip.name == clip);
+            return AudioPlayer.Self.transform.Find(group).GetComponentsInChildren<AudioSource>().First(a => a.clip != null && a.clip.name == clip);
         }
 
         [Fact]

@@ -19,6 +19,7 @@ using Cyrivan.ScenarioNs;
 using Fenbemex;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.StartedGame;
 using InteractType = Cyrivan.NpcRepositoryNs.InteractType;
 
 namespace Game.Tests
@@ -64,17 +65,6 @@ namespace Game.Tests
             EngineLoop.Tick(0.02f);
             EngineLoop.Tick(0.02f);
             return ActorMgr.Self.Get(Emily);
-        }
-
-        // The player sleeps (forced at three) and wakes the next morning.
-        static void SleepTillMorning()
-        {
-            GameDateTime now = TimeManager.Self.DateTime;
-            TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
-            for (int i = 0; i < 30; i++)
-            {
-                EngineLoop.Tick(1f);
-            }
         }
 
         static int Favor()

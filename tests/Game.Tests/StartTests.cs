@@ -58,6 +58,17 @@ namespace Game.Tests
             }
         }
 
+        // The player sleeps (forced at three) and wakes the next morning.
+        public static void SleepTillMorning()
+        {
+            GameDateTime now = Cyrivan.TimeManager.Self.DateTime;
+            Cyrivan.TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, Cyrivan.TimeManager.JumpingType.Test);
+            for (int i = 0; i < 30; i++)
+            {
+                EngineLoop.Tick(1f);
+            }
+        }
+
         public static List<IModule> Registered()
         {
             FieldInfo field = typeof(ModuleMgr).GetField("modules", BindingFlags.NonPublic | BindingFlags.Instance);

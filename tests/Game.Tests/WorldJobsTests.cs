@@ -20,6 +20,7 @@ using Fenbemex;
 using RensaTia;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.StartedGame;
 using Object = UnityEngine.Object;
 
 namespace Game.Tests
@@ -50,17 +51,6 @@ namespace Game.Tests
         static void Touch(MonoBehaviour trigger, Collider other, string message = "OnTriggerEnter")
         {
             trigger.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(trigger, new object[] { other });
-        }
-
-        // The player sleeps (forced at three) and wakes the next morning.
-        static void SleepTillMorning()
-        {
-            GameDateTime now = TimeManager.Self.DateTime;
-            TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
-            for (int i = 0; i < 30; i++)
-            {
-                EngineLoop.Tick(1f);
-            }
         }
 
         // J25
