@@ -170,9 +170,9 @@ namespace Cyrivan
             };
             Module<Ccc.GameMgr>.Self.NewGame();
             // Its state machine opens its first screen, the title; the new game begun above is
-            // played over it as the title's new game plays it.
+            // played in the main scene over it as the title's new game plays it.
             UISystemNs.UIStateMgr.Instance.StartUI();
-            UISystemNs.UIStateMgr.Instance.ChangeStateByType(UISystemNs.UIStateMgr.StateType.Play, true);
+            Module<Ccc.GameMgr>.Self.NewGameEnterGaming();
         }
     }
 }

@@ -135,6 +135,7 @@ namespace Game.Tests
             {
                 EngineLoop.Tick(0.02f);
                 Player player = Player.Self;
+                float z = player.GamePos.z;
                 player.StartActionQueue();
                 player.DoMove(player.GamePos + new Vector3(0f, 0f, 3f));
                 player.DoAnimation("Wave");
@@ -147,7 +148,7 @@ namespace Game.Tests
                 {
                     EngineLoop.Tick(0.1f);
                 }
-                Assert.InRange(player.GamePos.z, 2.8f, 3.2f);
+                Assert.InRange(player.GamePos.z - z, 2.8f, 3.2f);
                 EngineLoop.Tick(0.1f);
                 Assert.True(player.IsActionRunning(ACType.Animation));
                 Frames(12);

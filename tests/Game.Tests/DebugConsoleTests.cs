@@ -28,6 +28,7 @@ namespace Game.Tests
         {
             StartedGame game = new StartedGame();
             EngineLoop.Tick(0.02f);
+            EngineLoop.Tick(0.02f);
             return game;
         }
 

@@ -122,8 +122,10 @@ namespace Game.Tests
                 EffectCtr ctr = new GameObject("effects").AddComponent<EffectCtr>();
                 SetField(ctr, "mainSceneFx", new[] { fx });
                 EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
 
                 ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
+                EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Assert.False(fx.activeSelf);

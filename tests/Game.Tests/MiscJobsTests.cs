@@ -221,7 +221,7 @@ namespace Game.Tests
                 GameObject bench = null;
                 List<string> errors = Errors(() =>
                 {
-                    ScenarioModule.Self.LoadScenario(Scenes.Main);
+                    EngineLoop.Tick(0.1f);
                     EngineLoop.Tick(0.1f);
                     bench = Bench();
                     Frames(0.5f);

@@ -192,9 +192,11 @@ namespace Game.Tests
                 Player player = Player.Self;
                 Assert.NotNull(player.actor);
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+                EngineLoop.Tick(0.1f);
+                float z = player.GamePos.z;
 
                 Hold(Key.W, 10);
-                Assert.InRange(player.GamePos.z, 5f, 10f);
+                Assert.InRange(player.GamePos.z - z, 5f, 10f);
 
                 InputManager.SetKey(Key.Space, true);
                 EngineLoop.Tick(0.1f);
@@ -285,6 +287,8 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
+                EngineLoop.Tick(0.1f);
+                Player.Self.GamePos = Vector3.zero;
                 Actor near = Monster(50, 3f);
                 Actor next = Monster(51, 8f);
                 Monster(52, 30f);

@@ -267,7 +267,10 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 ScenarioModule scenario = Module<ScenarioModule>.Self;
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
                 scenario.LoadScenario(Scenes.Voxeldungeon);
+                EngineLoop.Tick(0.1f);
                 EngineLoop.Tick(0.1f);
                 EngineLoop.Tick(0.1f);
                 Assert.Equal(Scenes.Voxeldungeon, scenario.CurSceneCfg.sceneName);

@@ -60,6 +60,7 @@ namespace Game.Tests
 
                 Module<GameMgr>.Self.ExitGaming();
                 EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
                 Assert.Equal(StateType.Start, ui.currentState.type);
                 Assert.True(hud == null);
                 // Shown once the start scene is in; time stands still on the title.
@@ -77,6 +78,7 @@ namespace Game.Tests
                 Assert.True(title == null);
                 EngineLoop.Tick(0.02f);
                 Screen("PlayerEditUI").Find("Confirm").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(StateType.Play, ui.currentState.type);
                 Assert.Null(Screen("PlayerEditUI"));
@@ -181,8 +183,6 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
-                EngineLoop.Tick(0.02f);
-                ScenarioModule.Self.LoadScenario(Scenes.Main);
                 for (int i = 0; i < 3; i++)
                 {
                     EngineLoop.Tick(0.02f);

@@ -109,7 +109,9 @@ namespace Cyrivan.ScenarioNs
             {
                 BeginLoadEventor(arg);
             }
-            // The scene's own objects come up in the frame the load takes.
+            // The scene's own objects come up over the frames the load takes, after the screens
+            // opened with it have started.
+            yield return null;
             yield return null;
             CurrentScenarioName = arg.toScenarioName;
             Loading = false;
