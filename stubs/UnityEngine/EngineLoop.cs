@@ -1,7 +1,8 @@
 // The stand-in's frame loop (not Unity API): the host calls EngineLoop.Tick(deltaTime) once per
 // frame. A frame runs as Unity's player runs one: advance Time; Start for scripts not yet started;
-// FixedUpdate steps; Update; due Invokes; coroutines waiting for a frame or for seconds;
-// LateUpdate; one OnGUI pass; objects whose Destroy is due; end-of-frame coroutines.
+// FixedUpdate steps, each followed by the physics step's trigger messages; Update; due Invokes;
+// coroutines waiting for a frame or for seconds; LateUpdate; one OnGUI pass; objects whose Destroy
+// is due; end-of-frame coroutines.
 using System;
 using System.Collections.Generic;
 
@@ -58,6 +59,10 @@ namespace UnityEngine
             {
                 s_Behaviours.Add(mb);
             }
+            if (c is Collider && !c.gameObject.m_IsAsset)
+            {
+                Physics.s_Colliders.Add((Collider)c);
+            }
         }
 
         internal static void Unregister(GameObject go)
@@ -71,6 +76,10 @@ namespace UnityEngine
             if (mb != null)
             {
                 s_Behaviours.Remove(mb);
+            }
+            if (c is Collider)
+            {
+                Physics.s_Colliders.Remove((Collider)c);
             }
         }
 
@@ -136,6 +145,7 @@ namespace UnityEngine
                 try
                 {
                     Send("FixedUpdate");
+                    Physics.Step();
                 }
                 finally
                 {

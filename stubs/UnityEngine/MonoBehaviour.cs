@@ -65,6 +65,37 @@ namespace UnityEngine
             }
         }
 
+        // Calls a message that takes one argument (OnTriggerEnter(Collider)) if the script has it.
+        internal void Call(string name, object arg)
+        {
+            KeyValuePair<Type, string> key = new KeyValuePair<Type, string>(GetType(), name + "(1)");
+            MethodInfo method;
+            lock (s_Messages)
+            {
+                if (!s_Messages.TryGetValue(key, out method))
+                {
+                    for (Type t = GetType(); t != null && method == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                    {
+                        method = Array.Find(t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
+                            m => m.Name == name && m.GetParameters().Length == 1);
+                    }
+                    s_Messages[key] = method;
+                }
+            }
+            if (method == null || !method.GetParameters()[0].ParameterType.IsInstanceOfType(arg))
+            {
+                return;
+            }
+            try
+            {
+                method.Invoke(this, new[] { arg });
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e, this);
+            }
+        }
+
         internal override void OnGameObjectActivated()
         {
             if (!m_Awoken)

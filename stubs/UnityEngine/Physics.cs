@@ -1,9 +1,15 @@
-// Stand-in for Unity's physics (colliders, rigidbodies, the character controller, raycasts):
-// plain objects that keep what is set on them. Nothing is simulated; raycasts and overlap
-// queries hit nothing, but RaycastNonAlloc, which hits the enabled box colliders of active
-// objects on the mask's layers (as their world bounds). CharacterController.Move moves its
-// transform without collisions.
+// Stand-in for Unity's physics (colliders, rigidbodies, the character controller, casts and
+// triggers): nothing is simulated (no forces, solver or joints), but colliders meet. A collider's
+// shape is its world bounds (an axis-aligned box); the enabled colliders of active objects are
+// the ones that count. After each FixedUpdate step the trigger messages (OnTriggerEnter, Stay,
+// Exit) go to the scripts of both colliders of each pair whose bounds meet, as Unity sends them:
+// one of the two is a trigger and one has a Rigidbody or is a CharacterController; a collider
+// disabled, deactivated or destroyed inside a trigger gets no exit. Raycast, RaycastNonAlloc,
+// Linecast, CheckSphere, OverlapSphere and OverlapBoxNonAlloc answer over the colliders on the
+// mask's layers (triggers unless asked to ignore them); a ray starting inside a collider does not
+// hit it. CharacterController.Move moves its transform without collisions.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -41,6 +47,18 @@ namespace UnityEngine
         {
             return bounds.ClosestPoint(position);
         }
+
+        // The world box around a local box of the transform (turned and scaled).
+        internal Bounds WorldBounds(Vector3 center, Vector3 size)
+        {
+            Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+            {
+                Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
+                b.Encapsulate(new Bounds(transform.TransformPoint(center + Vector3.Scale(corner, size)), Vector3.zero));
+            }
+            return b;
+        }
     }
 
     public class BoxCollider : Collider
@@ -50,7 +68,7 @@ namespace UnityEngine
 
         public override Bounds bounds
         {
-            get { return new Bounds(transform.TransformPoint(center), Vector3.Scale(size, transform.lossyScale)); }
+            get { return WorldBounds(center, size); }
         }
     }
 
@@ -58,12 +76,29 @@ namespace UnityEngine
     {
         public Vector3 center;
         public float radius = 0.5f;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * r));
+            }
+        }
     }
 
+    // Along the local Y axis.
     public class CapsuleCollider : Collider
     {
         public Vector3 center;
+        public float radius = 0.5f;
         public float height = 2f;
+
+        public override Bounds bounds
+        {
+            get { return WorldBounds(center, new Vector3(2f * radius, Mathf.Max(height, 2f * radius), 2f * radius)); }
+        }
     }
 
     public class MeshCollider : Collider
@@ -200,42 +235,79 @@ namespace UnityEngine
     public static class Physics
     {
         const int DefaultRaycastLayers = -5;
+        const int AllLayers = -1;
 
         public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
+        public static bool queriesHitTriggers = true;
+
+        // The colliders of the scene (EngineLoop registers them) and the trigger pairs in touch.
+        internal static readonly List<Collider> s_Colliders = new List<Collider>();
+        static List<KeyValuePair<Collider, Collider>> s_Touching = new List<KeyValuePair<Collider, Collider>>();
+
+        static bool Counts(Collider c)
+        {
+            return !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy;
+        }
+
+        // The colliders a query sees: on the mask's layers, triggers unless asked to ignore them.
+        static List<Collider> Candidates(int layerMask, QueryTriggerInteraction query)
+        {
+            bool triggers = query == QueryTriggerInteraction.UseGlobal ? queriesHitTriggers : query != QueryTriggerInteraction.Ignore;
+            return s_Colliders.FindAll(c => Counts(c) && (layerMask & (1 << c.gameObject.layer)) != 0 && (triggers || !c.isTrigger));
+        }
+
+        static List<RaycastHit> Hits(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction query)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            foreach (Collider c in Candidates(layerMask, query))
+            {
+                float distance;
+                Bounds b = c.bounds;
+                if (!b.Contains(ray.origin) && HitDistance(ray, b, out distance) && distance <= maxDistance)
+                {
+                    hits.Add(new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = c });
+                }
+            }
+            return hits;
+        }
+
         public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return false;
+            RaycastHit hit;
+            return Raycast(new Ray(origin, direction), out hit, maxDistance, layerMask, queryTriggerInteraction);
         }
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, queryTriggerInteraction);
         }
 
+        // The nearest hit.
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = new RaycastHit();
-            return false;
+            bool found = false;
+            foreach (RaycastHit hit in Hits(ray, maxDistance, layerMask, queryTriggerInteraction))
+            {
+                if (!found || hit.distance < hitInfo.distance)
+                {
+                    hitInfo = hit;
+                    found = true;
+                }
+            }
+            return found;
         }
 
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            int count = 0;
-            foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
-            {
-                float distance;
-                if (count < results.Length && box.enabled && (layerMask & (1 << box.gameObject.layer)) != 0
-                    && HitDistance(ray, box.bounds, out distance) && distance <= maxDistance)
-                {
-                    results[count++] = new RaycastHit { point = ray.GetPoint(distance), distance = distance, collider = box };
-                }
-            }
+            List<RaycastHit> hits = Hits(ray, maxDistance, layerMask, queryTriggerInteraction);
+            int count = Mathf.Min(hits.Count, results.Length);
+            hits.CopyTo(0, results, 0, count);
             return count;
         }
 
-        // Where the ray enters the box (0 when it starts inside), by the slab method.
+        // Where the ray enters the box, by the slab method.
         static bool HitDistance(Ray ray, Bounds bounds, out float distance)
         {
             float near = 0f;
@@ -266,32 +338,97 @@ namespace UnityEngine
 
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return false;
+            RaycastHit hit;
+            return Linecast(start, end, out hit, layerMask, queryTriggerInteraction);
         }
 
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Raycast(new Ray(start, end - start), out hitInfo, Vector3.Distance(start, end), layerMask, queryTriggerInteraction);
         }
 
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return false;
+            return OverlapSphere(position, radius, layerMask, queryTriggerInteraction).Length > 0;
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = -1, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
         {
-            return new Collider[0];
+            return Candidates(layerMask, queryTriggerInteraction).FindAll(c => (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius).ToArray();
         }
 
         public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results)
         {
-            return 0;
+            Bounds box = new Bounds(center, halfExtents * 2f);
+            List<Collider> found = Candidates(AllLayers, QueryTriggerInteraction.UseGlobal).FindAll(c => c.bounds.Intersects(box));
+            int count = Mathf.Min(found.Count, results.Length);
+            found.CopyTo(0, results, 0, count);
+            return count;
         }
 
         public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore = true)
         {
+        }
+
+        // A Rigidbody on the collider's object or above it, or a CharacterController, moves it.
+        static bool Moves(Collider c)
+        {
+            return c is CharacterController || c.GetComponentInParent<Rigidbody>() != null;
+        }
+
+        // One physics step's trigger messages (EngineLoop runs it after each FixedUpdate).
+        internal static void Step()
+        {
+            List<Collider> live = s_Colliders.FindAll(Counts);
+            Bounds[] bounds = live.ConvertAll(c => c.bounds).ToArray();
+            bool[] moves = live.ConvertAll(Moves).ToArray();
+            bool[] triggers = live.ConvertAll(c => c.isTrigger && !(c is CharacterController)).ToArray();
+            List<KeyValuePair<Collider, Collider>> touching = new List<KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < live.Count; i++)
+            {
+                for (int j = i + 1; j < live.Count; j++)
+                {
+                    if ((triggers[i] || triggers[j]) && (moves[i] || moves[j]) && bounds[i].Intersects(bounds[j]))
+                    {
+                        touching.Add(new KeyValuePair<Collider, Collider>(live[i], live[j]));
+                    }
+                }
+            }
+            List<KeyValuePair<Collider, Collider>> before = s_Touching;
+            s_Touching = touching;
+            foreach (KeyValuePair<Collider, Collider> pair in before)
+            {
+                if (!touching.Contains(pair) && Counts(pair.Key) && Counts(pair.Value))
+                {
+                    Send(pair, "OnTriggerExit");
+                }
+            }
+            foreach (KeyValuePair<Collider, Collider> pair in touching)
+            {
+                Send(pair, before.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter");
+            }
+        }
+
+        static void Send(KeyValuePair<Collider, Collider> pair, string message)
+        {
+            Send(pair.Key, pair.Value, message);
+            Send(pair.Value, pair.Key, message);
+        }
+
+        // To the scripts of the collider's object and of its Rigidbody's, enabled or not.
+        static void Send(Collider self, Collider other, string message)
+        {
+            Rigidbody body = self.GetComponentInParent<Rigidbody>();
+            foreach (GameObject go in body != null && body.gameObject != self.gameObject ? new[] { self.gameObject, body.gameObject } : new[] { self.gameObject })
+            {
+                foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                {
+                    if (Counts(self) && Counts(other) && !mb.m_Destroyed)
+                    {
+                        mb.Call(message, other);
+                    }
+                }
+            }
         }
     }
 }

@@ -398,9 +398,17 @@ namespace UnityEngine
             set { sharedMaterials = new[] { value }; }
         }
 
+        // With none set, a blank one is made for this renderer, as Unity hands out an instance.
         public Material material
         {
-            get { return sharedMaterial; }
+            get
+            {
+                if (sharedMaterial == null)
+                {
+                    sharedMaterial = new Material((Shader)null) { name = "Default-Material (Instance)" };
+                }
+                return sharedMaterial;
+            }
             set { sharedMaterial = value; }
         }
 
