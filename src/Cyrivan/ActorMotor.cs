@@ -7,7 +7,7 @@ namespace Cyrivan
     /// <summary>
     /// Moves an actor's character controller. Gravity holds unless an effector (a jet pack, a
     /// spring, a scene being loaded) turns it off; with it off the actor flies by the offsets it
-    /// is given, and once gravity is back it is on the ground again. It tells the observers of
+    /// is given, and once gravity is back it falls to the ground again. It tells the observers of
     /// animation messages and falls, and notes how long the actor has not moved.
     /// </summary>
     public class ActorMotor : MonoBehaviour
@@ -26,6 +26,8 @@ namespace Cyrivan
         private bool haveGravity = true;
         private bool flying;
         private float flyStartHeight;
+        private float flyTopHeight;
+        private float fallSpeed;
         private Vector3? targetDir;
         private Vector3 lastPos;
         private float lastMoveTime;
@@ -94,6 +96,33 @@ namespace Cyrivan
             {
                 flying = true;
                 flyStartHeight = transform.position.y;
+                flyTopHeight = flyStartHeight;
+            }
+        }
+
+        /// <summary>
+        /// Gravity back: the actor falls, faster each frame, until it lands on the ground below it
+        /// (layers 8 and 26, as the actor's ground check has it) or, with none, on the height it
+        /// took off from; it tells how far it fell from its highest point.
+        /// </summary>
+        private void Fall()
+        {
+            flyTopHeight = Mathf.Max(flyTopHeight, transform.position.y);
+            fallSpeed -= Physics.gravity.y * Time.deltaTime;
+            RaycastHit hit;
+            float ground = Physics.Raycast(transform.position + Vector3.up * 0.1f, Vector3.down, out hit, float.PositiveInfinity, 1 << 8 | 1 << 26, QueryTriggerInteraction.Ignore)
+                ? hit.point.y : Mathf.Min(flyStartHeight, transform.position.y);
+            float step = Mathf.Min(fallSpeed * Time.deltaTime, transform.position.y - ground);
+            FlyBySpeed(Vector3.down * step);
+            if (transform.position.y <= ground + 0.0001f)
+            {
+                flying = false;
+                fallSpeed = 0f;
+                float height = flyTopHeight - transform.position.y;
+                if (height > 0f)
+                {
+                    observers.ForEach(o => o.OnFallDownMsg(height));
+                }
             }
         }
 
@@ -164,6 +193,7 @@ namespace Cyrivan
         public void Revive()
         {
             flying = false;
+            fallSpeed = 0f;
             SetFatigue(0f);
         }
 
@@ -194,14 +224,11 @@ namespace Cyrivan
             }
             if (flying && haveGravity)
             {
-                // Gravity back: the flight ends where the actor came down, having fallen from its
-                // highest point.
-                flying = false;
-                float height = flyStartHeight - transform.position.y;
-                if (height > 0f)
-                {
-                    observers.ForEach(o => o.OnFallDownMsg(height));
-                }
+                Fall();
+            }
+            else if (flying)
+            {
+                flyTopHeight = Mathf.Max(flyTopHeight, transform.position.y);
             }
             if ((transform.position - lastPos).sqrMagnitude > 0.0001f)
             {

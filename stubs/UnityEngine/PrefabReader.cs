@@ -2,7 +2,8 @@
 // UnloadUnusedAssets, TextAsset). Assets are plain files under Application.dataPath + "/Resources/":
 // a TextAsset is any <path>.txt/.json/.xml/.csv/.bytes file there, a ScriptableObject asked by its
 // type is a <path>.asset file of its serialized fields as JSON (an Object field by its Resources
-// path), a prefab is a <path>.prefab text file in this format:
+// path; a Mesh likewise, its blend-shape names as "blendShapeNames"), a prefab is a
+// <path>.prefab text file in this format:
 //
 //   # Prefabs/Example.prefab: lines starting with # are comments
 //   Example {"tag":"Player","layer":5,"active":true}
@@ -100,10 +101,10 @@ namespace UnityEngine
                 result = typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : (Object)prefab;
                 return;
             }
-            if (typeof(ScriptableObject).IsAssignableFrom(type) && File.Exists(file + ".asset"))
+            if ((typeof(ScriptableObject).IsAssignableFrom(type) || type == typeof(Mesh)) && File.Exists(file + ".asset"))
             {
-                // A ScriptableObject asset: its serialized fields as JSON in <path>.asset; an Object
-                // field takes a Resources path.
+                // A ScriptableObject (or a Mesh) asset: its serialized fields as JSON in
+                // <path>.asset; an Object field takes a Resources path.
                 Object asset = (Object)Activator.CreateInstance(type, true);
                 asset.name = Path.GetFileName(path);
                 SerializedFields.Read(asset, (Dictionary<string, object>)MiniJson.Parse(File.ReadAllText(file + ".asset", Encoding.UTF8)), Load, false);

@@ -295,7 +295,10 @@ namespace UnityEngine
         public int subMeshIndex;
     }
 
-    /// <summary>A mesh keeps the arrays set on it; nothing is computed from them.</summary>
+    /// <summary>
+    /// A mesh keeps the arrays set on it; nothing is computed from them. Its blend shapes are
+    /// names only, as its asset file gives them (Resources' "blendShapeNames").
+    /// </summary>
     public class Mesh : Object
     {
         public Vector3[] vertices = new Vector3[0];
@@ -306,14 +309,17 @@ namespace UnityEngine
         public Bounds bounds;
         public int subMeshCount = 1;
 
+        [SerializeField]
+        string[] blendShapeNames = new string[0];
+
         public int blendShapeCount
         {
-            get { return 0; }
+            get { return blendShapeNames.Length; }
         }
 
         public int GetBlendShapeIndex(string blendShapeName)
         {
-            return -1;
+            return Array.IndexOf(blendShapeNames, blendShapeName);
         }
 
         public void Clear(bool keepVertexLayout = true)
@@ -323,6 +329,7 @@ namespace UnityEngine
             uv = new Vector2[0];
             colors = new Color[0];
             triangles = new int[0];
+            blendShapeNames = new string[0];
         }
 
         public void SetTriangles(int[] triangles, int submesh)

@@ -229,14 +229,22 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 Player player = Player.Self;
+                float ground = player.GamePos.y;
                 player.ToggleJetPack();
                 Assert.True(player.IsEquipedJetPack);
                 Hold(Key.Space, 10);
-                Assert.True(player.GamePos.y > 1f);
+                Assert.True(player.GamePos.y > ground + 1f);
 
                 player.ToggleJetPack();
                 EngineLoop.Tick(0.1f);
                 Assert.False(player.IsEquipedJetPack);
+                // Without it the player falls back to the ground it took off from.
+                for (int i = 0; i < 20; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(ground, player.GamePos.y, 3);
+                Assert.True(player.actor.IsGround());
             }
         }
 
