@@ -157,7 +157,7 @@ CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT,
 INSERT INTO Item VALUES (1500000, 0, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
     1, '', 30, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
-    0, '', 0, 0, 0, 2, '', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+    0, '', 0, 0, 0, 2, '3', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 6, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
@@ -417,8 +417,9 @@ INSERT INTO Appear_Unit VALUES (0, 0, 'Appear/Male:Head01'), (1, 0, 'Appear/Male
 -- FactionMgr: the factions each faction attacks (',' list): 0 the player and villagers, 2 monsters
 -- and duel rivals, 3 animals, 6 voxel blocks, 10 villagers angry at a carried chicken. A
 -- Faction_Rule row (Attack 1 attacks, 0 doesn't) decides for its pair once FactionModifier adds it.
+-- 4 is a breakable scene item's (DynamicItemTarget) and a tree's.
 CREATE TABLE Faction (ID INTEGER, Attack TEXT);
-INSERT INTO Faction VALUES (0, '2,3,6'), (2, '0'), (3, ''), (10, '');
+INSERT INTO Faction VALUES (0, '2,3,4,6'), (2, '0'), (3, ''), (10, '');
 CREATE TABLE Faction_Rule (ID INTEGER, Faction INTEGER, Target INTEGER, Attack INTEGER);
 INSERT INTO Faction_Rule VALUES (220601, 10, 0, 1), (220701, 0, 10, 1), (220702, 10, 3, 0), (220703, 3, 10, 0);
 -- MatEffectMgr: the Effect a hit makes where a material (Attack_Mat) strikes another (Hit_Mat).

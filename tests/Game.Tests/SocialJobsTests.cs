@@ -197,6 +197,26 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AVillagersTalkFaceOpensHerMouthWhileSheSpeaksAndClosesIt()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                Actor emily = EnterMain();
+                SkinnedMeshRenderer face = emily.GetComponentInChildren<SkinnedMeshRenderer>();
+                int mouth = face.sharedMesh.GetBlendShapeIndex("Mouth_Open");
+                ConversationManager.Self.Talk2Npc(emily);
+                EngineLoop.Tick(0.02f);
+                Assert.True(face.GetBlendShapeWeight(mouth) > 0f);
+                for (int i = 0; i < 30; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(0f, face.GetBlendShapeWeight(mouth));
+            }
+        }
+
         // J15
         [Fact]
         public void AGiftSheLikesRaisesFavorUntilTheDailyCapAndHerReplyFollows()

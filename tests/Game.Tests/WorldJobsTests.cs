@@ -28,7 +28,7 @@ namespace Game.Tests
     public class WorldJobsTests
     {
         // A tree as the terrain hands it: where it stands, its prototype, untouched.
-        static MyTreeInstance Tree(Vector3 pos, int prototype)
+        internal static MyTreeInstance Tree(Vector3 pos, int prototype)
         {
             MemoryStream s = new MemoryStream();
             BinaryWriter w = new BinaryWriter(s);

@@ -2,6 +2,8 @@ using Commonder;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.FavorSystemNs;
+using Cyrivan.ModuleNs;
+using Cyrivan.TreeNs;
 using Cyrivan.ScenarioNs;
 using InControl;
 using UnityEngine;
@@ -12,7 +14,7 @@ namespace Game.Tests
 {
     // What rests on colliders meeting: blows, tool strokes, the console's gifts, the laser; the
     // engine's contact and cast rules they follow.
-    public class CollidersTests
+    public class CollisionJobsTests
     {
         static StartedGame Start()
         {
@@ -36,9 +38,7 @@ namespace Game.Tests
             using (Start())
             {
                 // A spawn point of the scene puts a slime in front of the player.
-                GameObject room = new GameObject("Room");
                 GameObject point = new GameObject("Point");
-                point.transform.SetParent(room.transform);
                 point.transform.position = Player.Self.GamePos + Player.Self.actor.transform.forward;
                 point.SetActive(false);
                 Actor slime = null;
@@ -53,6 +53,7 @@ namespace Game.Tests
                 Assert.Equal(hp, slime.hp);
                 Click();
                 Assert.True(slime.hp < hp);
+                Object.Destroy(point);
             }
         }
 
@@ -66,6 +67,32 @@ namespace Game.Tests
                 int favor = FavorManager.Self.GetFavorObject(4000001).FavorValue;
                 Assert.True(Cmd.Self.Execute("ForceGiveGift_Like"));
                 Assert.True(FavorManager.Self.GetFavorObject(4000001).FavorValue > favor);
+            }
+        }
+
+        [Fact]
+        public void HoldingAttackWithTheAxeBesideATreeFellsIt()
+        {
+            using (Start())
+            {
+                // The terrain's tree in front of the player, near enough to be its focus.
+                TreesManager trees = Module<TreesManager>.Self;
+                Vector3 at = Player.Self.GamePos + Player.Self.actor.transform.forward * 1.5f;
+                trees.InitTrees(new[] { WorldJobsTests.Tree(at, 0) });
+                GameObject model = new GameObject("Tree01");
+                trees.SetPrototypes(new[] { model });
+                trees.TickTrees(Player.Self.GamePos);
+
+                Assert.True(Cmd.Self.Execute("AddToolItem"));
+                Assert.NotNull(Player.Self.HoldingObj.GetComponent<Cyrivan.EquipmentNs.Axe>());
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                for (int i = 0; i < 50 && trees.IsTrunk(0); i++)
+                {
+                    EngineLoop.Tick(0.2f);
+                }
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                Assert.True(trees.IsStub(0));
+                Object.Destroy(model);
             }
         }
     }
