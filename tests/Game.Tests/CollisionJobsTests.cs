@@ -1,7 +1,9 @@
+using System.Collections.Generic;
 using Commonder;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.FavorSystemNs;
+using Cyrivan.GearSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.TreeNs;
 using Cyrivan.ScenarioNs;
@@ -93,6 +95,79 @@ namespace Game.Tests
                 InputManager.SetMouse(Mouse.LeftButton, false);
                 Assert.True(trees.IsStub(0));
                 Object.Destroy(model);
+            }
+        }
+
+        [Fact]
+        public void TheLaserChecksThePlayerOnItsLineUnlessAWallStandsBetween()
+        {
+            using (Start())
+            {
+                // A laser of the level shoots across the player's place, at the height of the chest.
+                Vector3 chest = Player.Self.GamePos + Vector3.up;
+                GameObject go = new GameObject("Laser");
+                go.transform.position = chest + Vector3.left * 3f;
+                GameObject end = new GameObject("End");
+                end.transform.position = chest + Vector3.right * 3f;
+                RayChecking laser = go.AddComponent<RayChecking>();
+                laser._target = new[] { end.transform };
+                laser._checkTarget = RayChecking.CheckTarget.Player;
+                laser._layer = 1;
+                int checks = 0;
+                laser._OnCheckSuccess.AddListener(() => checks++);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(1, checks);
+
+                GameObject wall = new GameObject("Wall");
+                wall.transform.position = chest + Vector3.left * 1.5f;
+                wall.AddComponent<BoxCollider>();
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(1, checks);
+
+                Object.Destroy(wall);
+                Player.Self.GamePos += Vector3.forward * 2f;
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(1, checks);
+                Object.Destroy(go);
+                Object.Destroy(end);
+            }
+        }
+
+        // Unity's rules: a pair is told when one is a trigger and one moves (a Rigidbody or a
+        // CharacterController); once on entering, once on leaving; a collider switched off inside
+        // gets no exit, and a fresh enter when it is back.
+        [Fact]
+        public void ATriggerHearsThePlayerComeAndGoButNotAStillCrateNorASwitchOff()
+        {
+            using (Start())
+            {
+                GameObject area = new GameObject("Area");
+                area.transform.position = Player.Self.GamePos;
+                BoxCollider box = area.AddComponent<BoxCollider>();
+                box.isTrigger = true;
+                box.size = Vector3.one * 4f;
+                TriggerInvoker invoker = area.AddComponent<TriggerInvoker>();
+                List<string> heard = new List<string>();
+                invoker.event_OnTriggerEnter.AddListener(() => heard.Add("enter"));
+                invoker.event_OnTriggerExit.AddListener(() => heard.Add("exit"));
+                GameObject crate = new GameObject("Crate");
+                crate.transform.position = Player.Self.GamePos + Vector3.right;
+                crate.AddComponent<BoxCollider>();
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(new[] { "enter" }, heard);
+
+                Player.Self.GamePos += Vector3.forward * 5f;
+                EngineLoop.Tick(0.1f);
+                Player.Self.GamePos -= Vector3.forward * 5f;
+                EngineLoop.Tick(0.1f);
+                box.enabled = false;
+                EngineLoop.Tick(0.1f);
+                box.enabled = true;
+                EngineLoop.Tick(0.1f);
+                Assert.Equal(new[] { "enter", "exit", "enter", "enter" }, heard);
+                Object.Destroy(area);
+                Object.Destroy(crate);
             }
         }
     }
