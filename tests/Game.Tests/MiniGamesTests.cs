@@ -11,6 +11,7 @@ using Cyrivan.NotebookSystem;
 using Cyrivan.ArchiveNs;
 using System.IO;
 using Fenbemex;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -57,6 +58,47 @@ namespace Game.Tests
             }
         }
     
+        static UnityEngine.UI.Button SlotButton(string name)
+        {
+            return Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<SlotMachineUI>().transform.Find(name).GetComponent<UnityEngine.UI.Button>();
+        }
+
+        // J29: a slot machine of the scene, used with the interact key: the stake spins the reels,
+        // three presses of Start stop them, and what they show is paid.
+        [Fact]
+        public void TheSlotMachineOpensOnInteractSpinsAtAStakeAndPaysWhatItsReelsShow()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Player player = Module<Player>.Self;
+                player.bag.ChangeMoney(100, false);
+                GameObject machine = UnityEngine.Object.Instantiate(MiscJobsTests.TestPrefab("World/SlotMachine"));
+                machine.transform.position = player.GamePos + player.actor.transform.forward * 2f;
+                EngineLoop.Tick(0.02f);
+                InControl.InputManager.SetKey(InControl.Key.F, true);
+                EngineLoop.Tick(0.02f);
+                InControl.InputManager.SetKey(InControl.Key.F, false);
+                EngineLoop.Tick(0.02f);
+
+                SlotButton("A").onClick.Invoke();
+                Assert.Equal(95, player.bag.Money);
+                for (int i = 0; i < 3; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                    SlotButton("Start").onClick.Invoke();
+                }
+                for (int i = 0; i < 15; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                // Each reel stops on the symbol after where it ran to: "111" pays 2 at stake A.
+                Assert.Equal(2, player.bag.GetItemCount(1500000));
+                UnityEngine.Object.Destroy(machine);
+            }
+        }
+
         // J29: the console's and the villagers' Gobang through the mini-game manager.
         [Fact]
         public void GobangShowsItsScreenAndLeavingTakesItDown()

@@ -189,7 +189,7 @@ namespace Game.Tests
         }
 
         // A test scene's prefab under tests/Game.Tests/Resources.
-        static GameObject TestPrefab(string path)
+        internal static GameObject TestPrefab(string path)
         {
             string dataPath = Application.dataPath;
             Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");

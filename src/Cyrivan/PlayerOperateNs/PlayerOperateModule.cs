@@ -128,11 +128,12 @@ namespace Cyrivan.PlayerOperateNs
         }
 
         /// <summary>
-        /// Pays the money from the bag; false, and nothing paid, when the bag holds less.
+        /// Changes the bag's money by the amount, a payment given negative (the slot machine's
+        /// stakes); false, and nothing paid, when the bag holds less.
         /// </summary>
         public bool ConsumeMoney(int money)
         {
-            return Module<Player>.Self.bag.ChangeMoney(-money);
+            return Module<Player>.Self.bag.ChangeMoney(money);
         }
 
         public void SendLackStaminaTooltip()
