@@ -24,7 +24,8 @@ INSERT INTO Weather VALUES (3, '0_4,1_2,2_0,3_1,4_2,5_1', '0_4,1_2,2_0,3_1,4_2,5
 -- SwingGameData.GetDrawLinePatternById (SwingGameRunner): bubble and dialog ids split on ','.
 CREATE TABLE SwingGame (SwingGame_ID INTEGER, BubbleBegin TEXT, BubbleSecondRound TEXT, DialogEndHappy TEXT, DialogEndUnHappy TEXT,
     ForceMin REAL, ForceMax REAL, FlyAngle REAL, MatchAngleDelta REAL, MatchTime REAL, GameTime REAL);
-INSERT INTO SwingGame VALUES (1, '1', '2', '3', '4', 10, 50, 75, 7, 5, 120);
+-- The angles are the rope's from the swing's forward, 90 at rest: FlyAngle is past it, backwards.
+INSERT INTO SwingGame VALUES (1, '1', '2', '3', '4', 10, 50, 165, 7, 5, 120);
 
 -- Place-item data (PlaceItemData, read by PlaceItemDataMgr, which looks rows up by the layout's
 -- prefab name and group).
