@@ -28,4 +28,13 @@ public class GobangGameState : StateComponent
 	{
         Module<InputSolutionModule>.Self.Pop();
 	}
+
+    /// <summary>
+    /// Esc leaves the game, which takes this state down (the board, with its own way out, is not
+    /// in the source).
+    /// </summary>
+    public override void OnEsc()
+    {
+        Module<Cyrivan.NminiGamesNs.MiniGameMgr>.Self.Exit();
+    }
 }

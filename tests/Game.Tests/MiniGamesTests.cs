@@ -121,6 +121,17 @@ namespace Game.Tests
                 games.Exit();
                 Assert.Null(games.CurGame);
                 Assert.Equal(4, sent.Count);
+
+                // The console's game has no board: Esc leaves it.
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.True(Commonder.Cmd.Self.Execute("Gobang"));
+                InControl.InputManager.SetKey(InControl.Key.Escape, true);
+                EngineLoop.Tick(0.02f);
+                InControl.InputManager.SetKey(InControl.Key.Escape, false);
+                EngineLoop.Tick(0.02f);
+                Assert.Null(games.CurGame);
+                Assert.IsNotType<GobangGameState>(Cyrivan.UISystemNs.UIStateMgr.Instance.currentState);
             }
         }
 
