@@ -24,6 +24,7 @@ public class PostProcessingCtr : PostProcessingBehaviour
         {
             profile = GameObject.Instantiate(profile);
         }
+        Module<ScenarioModule>.Self.EndLoadEventor += OnSceneChange;
     }
 
     void OnSceneChange(ScenarioModule.Arg arg)
@@ -66,5 +67,7 @@ public class PostProcessingCtr : PostProcessingBehaviour
     void OnDestroy()
     {
         profile.hideFlags = HideFlags.None;
+        if (Module<ScenarioModule>.Self != null)
+            Module<ScenarioModule>.Self.EndLoadEventor -= OnSceneChange;
     }
 }

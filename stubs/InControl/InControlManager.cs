@@ -1,5 +1,5 @@
-// Stand-in for InControl's InControlManager: keeps the native input options set on it; there are
-// no devices to read.
+// Stand-in for InControl's InControlManager: keeps the native input options set on it; each frame
+// it updates the input (the player action sets).
 using UnityEngine;
 
 namespace InControl
@@ -8,5 +8,10 @@ namespace InControl
     {
         public bool enableNativeInput;
         public bool nativeInputEnableXInput;
+
+        void Update()
+        {
+            InputManager.UpdateInternal();
+        }
     }
 }

@@ -1,8 +1,10 @@
-// Stand-in for InControl's InputManager, InputDevice and InputControl: no device is attached, so
-// the active device is the null device, whose buttons are up. Keys and mouse buttons are put down
-// and up by SetKey/SetMouse, its left stick is moved by SetLeftStick (the stand-in's own entries
-// for a host or a test, between two frames); the player actions bound to keys read them, and the
-// device's Direction (its left stick) counts a side as pressed past 0.5, as InControl's does.
+// Stand-in for InControl's InputManager, InputDevice and InputControl: one device stands for the
+// attached gamepad, whose controls are let go until set. Keys and mouse buttons are put down and
+// up by SetKey/SetMouse, the gamepad's buttons by SetButton and its left stick by SetLeftStick (the
+// stand-in's own entries for a host or a test, between two frames); the player actions bound to
+// them read them, and a stick side (as the device's Direction) counts as pressed past 0.5, as
+// InControl's does. Each frame InControlManager updates the action sets, which may be listening for
+// a new binding.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -28,13 +30,20 @@ namespace InControl
 
         internal static Vector2 leftStick;
 
+        private static readonly List<PlayerActionSet> playerActionSets = new List<PlayerActionSet>();
+
         public static void SetLeftStick(Vector2 value)
         {
             leftStick = value;
-            Set("Direction.Up", value.y > 0.5f);
-            Set("Direction.Down", value.y < -0.5f);
-            Set("Direction.Left", value.x < -0.5f);
-            Set("Direction.Right", value.x > 0.5f);
+            Set("LeftStickUp", value.y > 0.5f);
+            Set("LeftStickDown", value.y < -0.5f);
+            Set("LeftStickLeft", value.x < -0.5f);
+            Set("LeftStickRight", value.x > 0.5f);
+        }
+
+        public static void SetButton(InputControlType button, bool down)
+        {
+            Set(button.ToString(), down);
         }
 
         public static void SetKey(Key key, bool down)
@@ -62,6 +71,39 @@ namespace InControl
         }
 
         /// <summary>
+        /// A stick side's push (0 to 1), else 1 while down.
+        /// </summary>
+        internal static float Value(string id)
+        {
+            switch (id)
+            {
+                case "LeftStickUp": return Mathf.Max(0f, leftStick.y);
+                case "LeftStickDown": return Mathf.Max(0f, -leftStick.y);
+                case "LeftStickLeft": return Mathf.Max(0f, -leftStick.x);
+                case "LeftStickRight": return Mathf.Max(0f, leftStick.x);
+                default: return IsDown(id) ? 1f : 0f;
+            }
+        }
+
+        internal static void AttachPlayerActionSet(PlayerActionSet set)
+        {
+            playerActionSets.Add(set);
+        }
+
+        internal static void DetachPlayerActionSet(PlayerActionSet set)
+        {
+            playerActionSets.Remove(set);
+        }
+
+        internal static void UpdateInternal()
+        {
+            foreach (PlayerActionSet set in playerActionSets.ToArray())
+            {
+                set.Update();
+            }
+        }
+
+        /// <summary>
         /// Went down (or up) just before the frame now running.
         /// </summary>
         internal static bool Changed(string id, bool down)
@@ -75,18 +117,29 @@ namespace InControl
     {
         public static readonly InputDevice Null = new InputDevice();
 
-        public readonly TwoAxisInputControl Direction = new TwoAxisInputControl("Direction");
+        public readonly TwoAxisInputControl Direction = new TwoAxisInputControl();
 
         public float LeftStickX { get { return InputManager.leftStick.x; } }
         public float LeftStickY { get { return InputManager.leftStick.y; } }
-        public InputControl Action1 { get { return InputControl.Null; } }
-        public InputControl Action2 { get { return InputControl.Null; } }
+        public InputControl Action1 { get { return new InputControl("Action1"); } }
+        public InputControl Action2 { get { return new InputControl("Action2"); } }
+    }
+
+    /// <summary>
+    /// The gamepad controls the game binds or presses.
+    /// </summary>
+    public enum InputControlType
+    {
+        LeftStickUp,
+        LeftStickDown,
+        LeftStickLeft,
+        LeftStickRight,
+        Action1,
+        Action2,
     }
 
     public class InputControl
     {
-        public static readonly InputControl Null = new InputControl(null);
-
         readonly string id;
 
         internal InputControl(string id)
@@ -94,20 +147,20 @@ namespace InControl
             this.id = id;
         }
 
-        public bool IsPressed { get { return id != null && InputManager.IsDown(id); } }
-        public bool WasPressed { get { return id != null && InputManager.Changed(id, true); } }
+        public bool IsPressed { get { return InputManager.IsDown(id); } }
+        public bool WasPressed { get { return InputManager.Changed(id, true); } }
     }
 
     public class TwoAxisInputControl
     {
         public readonly InputControl Up, Down, Left, Right;
 
-        internal TwoAxisInputControl(string id)
+        internal TwoAxisInputControl()
         {
-            Up = new InputControl(id + ".Up");
-            Down = new InputControl(id + ".Down");
-            Left = new InputControl(id + ".Left");
-            Right = new InputControl(id + ".Right");
+            Up = new InputControl("LeftStickUp");
+            Down = new InputControl("LeftStickDown");
+            Left = new InputControl("LeftStickLeft");
+            Right = new InputControl("LeftStickRight");
         }
     }
 

@@ -1,7 +1,9 @@
 // Stand-in for InControl's player actions (PlayerActionSet, PlayerAction, one- and two-axis
-// actions, key and mouse bindings): actions keep their bindings, listen for a new one, save and
-// load them as text; an action is pressed while a key or mouse button bound to it is down
-// (InputManager.SetKey/SetMouse), and its value is then 1.
+// actions, key, mouse and gamepad bindings): actions keep their bindings, listen for a new one,
+// save and load them as text; an action is pressed while a key, mouse button or stick side bound
+// to it is down (InputManager.SetKey/SetMouse/SetLeftStick), and its value is then 1 (a stick
+// side's push for the stick). While an action of a set listens, the next key or mouse button that
+// goes down becomes its binding, in place of those it had.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -82,6 +84,64 @@ namespace InControl
         }
     }
 
+    public class DeviceBindingSource : BindingSource
+    {
+        public readonly InputControlType Control;
+
+        public DeviceBindingSource(InputControlType control)
+        {
+            Control = control;
+        }
+
+        public override string Name
+        {
+            get { return Control.ToString(); }
+        }
+
+        internal override string Id
+        {
+            get { return Control.ToString(); }
+        }
+    }
+
+    internal class KeyBindingSourceListener : BindingSourceListener
+    {
+        public void Reset()
+        {
+        }
+
+        public BindingSource Listen(BindingListenOptions listenOptions, InputDevice device)
+        {
+            foreach (Key key in Enum.GetValues(typeof(Key)))
+            {
+                if (InputManager.Changed("Key." + key, true))
+                {
+                    return new KeyBindingSource(key);
+                }
+            }
+            return null;
+        }
+    }
+
+    internal class MouseBindingSourceListener : BindingSourceListener
+    {
+        public void Reset()
+        {
+        }
+
+        public BindingSource Listen(BindingListenOptions listenOptions, InputDevice device)
+        {
+            foreach (Mouse mouse in Enum.GetValues(typeof(Mouse)))
+            {
+                if (InputManager.Changed("Mouse." + mouse, true))
+                {
+                    return new MouseBindingSource(mouse);
+                }
+            }
+            return null;
+        }
+    }
+
     public abstract partial class BindingSource
     {
         public virtual string Name
@@ -134,9 +194,23 @@ namespace InControl
         public bool IsPressed { get { return bindings.Exists(b => InputManager.IsDown(b.Id)); } }
         public bool WasPressed { get { return bindings.Exists(b => InputManager.Changed(b.Id, true)); } }
         public bool WasReleased { get { return bindings.Exists(b => InputManager.Changed(b.Id, false)) && !IsPressed; } }
-        public float Value { get { return IsPressed ? 1f : 0f; } }
+        public float Value
+        {
+            get
+            {
+                float value = 0f;
+                foreach (BindingSource binding in bindings)
+                {
+                    value = Math.Max(value, InputManager.Value(binding.Id));
+                }
+                return value;
+            }
+        }
 
-        public bool IsListeningForBinding { get; private set; }
+        public bool IsListeningForBinding
+        {
+            get { return Owner.listenWithAction == this; }
+        }
 
         public ReadOnlyCollection<BindingSource> Bindings
         {
@@ -151,6 +225,11 @@ namespace InControl
         public void AddDefaultBinding(Mouse mouse)
         {
             AddDefaultBinding(new MouseBindingSource(mouse));
+        }
+
+        public void AddDefaultBinding(InputControlType control)
+        {
+            AddDefaultBinding(new DeviceBindingSource(control));
         }
 
         private void AddDefaultBinding(BindingSource binding)
@@ -176,17 +255,20 @@ namespace InControl
         }
 
         /// <summary>
-        /// Waits for the next key or button to become this action's binding; with no device none
-        /// comes, so the action stays listening until StopListeningForBinding.
+        /// Waits for the next key or mouse button to become this action's binding; another action
+        /// of the set that was listening stops.
         /// </summary>
         public void ListenForBinding()
         {
-            IsListeningForBinding = true;
+            Owner.listenWithAction = this;
         }
 
         public void StopListeningForBinding()
         {
-            IsListeningForBinding = false;
+            if (IsListeningForBinding)
+            {
+                Owner.listenWithAction = null;
+            }
         }
     }
 
@@ -221,6 +303,15 @@ namespace InControl
     public abstract class PlayerActionSet
     {
         private readonly List<PlayerAction> actions = new List<PlayerAction>();
+        private readonly BindingSourceListener[] listeners = { new KeyBindingSourceListener(), new MouseBindingSourceListener() };
+        private readonly BindingListenOptions listenOptions = new BindingListenOptions();
+
+        internal PlayerAction listenWithAction;
+
+        protected PlayerActionSet()
+        {
+            InputManager.AttachPlayerActionSet(this);
+        }
 
         public bool Enabled { get; set; } = true;
 
@@ -265,6 +356,29 @@ namespace InControl
         public void Destroy()
         {
             Enabled = false;
+            InputManager.DetachPlayerActionSet(this);
+        }
+
+        /// <summary>
+        /// Each frame: the listening action takes the key or mouse button that went down.
+        /// </summary>
+        internal void Update()
+        {
+            if (listenWithAction == null)
+            {
+                return;
+            }
+            foreach (BindingSourceListener listener in listeners)
+            {
+                BindingSource binding = listener.Listen(listenOptions, InputManager.ActiveDevice);
+                if (binding != null)
+                {
+                    listenWithAction.ClearBindings();
+                    listenWithAction.AddBinding(binding);
+                    listenWithAction = null;
+                    return;
+                }
+            }
         }
 
         /// <summary>

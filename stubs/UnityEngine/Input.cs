@@ -3,6 +3,7 @@
 // Unity API: called between two frames, GetKeyDown answers true in the next frame alone). The
 // host hands typed lines to the game's debug console instead.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -28,7 +29,7 @@ namespace UnityEngine
 
         public static bool anyKey
         {
-            get { return false; }
+            get { return keys.Values.Any(state => state.Key); }
         }
 
         // By key: down or not, and the frame count when it last changed.

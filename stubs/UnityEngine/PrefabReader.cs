@@ -2,7 +2,8 @@
 // UnloadUnusedAssets, TextAsset). Assets are plain files under Application.dataPath + "/Resources/":
 // a TextAsset is any <path>.txt/.json/.xml/.csv/.bytes file there, a ScriptableObject asked by its
 // type is a <path>.asset file of its serialized fields as JSON (an Object field by its Resources
-// path), a prefab is a <path>.prefab text file in this format:
+// path; "m_Script" names a derived class by its full name), a prefab is a <path>.prefab text file
+// in this format:
 //
 //   # Prefabs/Example.prefab: lines starting with # are comments
 //   Example {"tag":"Player","layer":5,"active":true}
@@ -103,10 +104,17 @@ namespace UnityEngine
             if (typeof(ScriptableObject).IsAssignableFrom(type) && File.Exists(file + ".asset"))
             {
                 // A ScriptableObject asset: its serialized fields as JSON in <path>.asset; an Object
-                // field takes a Resources path.
+                // field takes a Resources path; "m_Script" names its class (full name) when it is
+                // derived from the type asked.
+                var json = (Dictionary<string, object>)MiniJson.Parse(File.ReadAllText(file + ".asset", Encoding.UTF8));
+                object script;
+                if (json.TryGetValue("m_Script", out script))
+                {
+                    type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType((string)script)).First(t => t != null);
+                }
                 Object asset = (Object)Activator.CreateInstance(type, true);
                 asset.name = Path.GetFileName(path);
-                SerializedFields.Read(asset, (Dictionary<string, object>)MiniJson.Parse(File.ReadAllText(file + ".asset", Encoding.UTF8)), Load, false);
+                SerializedFields.Read(asset, json, Load, false);
                 result = asset;
                 return;
             }

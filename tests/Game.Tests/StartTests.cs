@@ -16,7 +16,8 @@ namespace Game.Tests
     {
         public readonly GameObject start;
 
-        public StartedGame()
+        // playerPrefs: the PlayerPrefs file a former run left, for a restart.
+        public StartedGame(string playerPrefs = null)
         {
             string dir = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "Game.csproj")))
@@ -26,6 +27,11 @@ namespace Game.Tests
             Application.dataPath = dir;
             Application.streamingAssetsPath = Path.Combine(dir, "StreamingAssets");
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            if (playerPrefs != null)
+            {
+                Directory.CreateDirectory(Application.persistentDataPath);
+                File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"), playerPrefs);
+            }
             // The engine's quality level and the LOD biases that options set are statics: they
             // start as a fresh run of the program has them.
             QualitySettings.SetQualityLevel(3);
@@ -44,11 +50,11 @@ namespace Game.Tests
             ModuleMgr.Instance.Release();
             SingletonRunner.Terminate();
             EngineLoop.Tick(0f);
-            // A screen or flag left on pauses time, input and the game in statics; the next run
-            // starts afresh.
+            // A screen or flag left on pauses time, input and the game in statics, and the device
+            // detector sits in the last run's update list; the next run starts afresh.
             Time.timeScale = 1f;
             InControl.InputManager.Enabled = true;
-            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner) })
+            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.InputSolutionNs.InputDeviceDetector) })
             {
                 typeof(Singleton<>).MakeGenericType(type).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }

@@ -105,6 +105,10 @@ namespace Cyrivan.CameraSystemNs
             {
                 ((ICameraComponent)componentList[i]).Init();
             }
+
+            // The effect components get what they drive: the camera's depth of field and lookup.
+            SendArgumentsToComponent("DOF", new DOFComponent());
+            SendArgumentsToComponent("LUT", new LUTComponent());
         }
 
         private void OnDestroy()
@@ -128,7 +132,7 @@ namespace Cyrivan.CameraSystemNs
 
         /// <summary>
         /// Starts the camera on the player: the third-person controller around the focus, with the
-        /// mouse as its input.
+        /// mouse as its input, and the depth of field on the focus.
         /// </summary>
         public void InitFocus(Transform focus)
         {
@@ -136,6 +140,7 @@ namespace Cyrivan.CameraSystemNs
             mStack.Clear();
             PushStackActiveController("StandardThirdPersonCamera", new CameraFocusArg { FocusTransform = focus },
                 new BaseMouseInputCameraArg { InputSource = MouseInputSource.Instance });
+            SendArgumentsToComponent("DOF", new CameraFocusArg { FocusTransform = focus });
         }
 
         public void PushStackActiveController(string name, params object[] args)
@@ -144,8 +149,8 @@ namespace Cyrivan.CameraSystemNs
         }
 
         /// <summary>
-        /// Puts the named controller on top: the old top leaves its active state, the new one is
-        /// pushed and entered with the arguments; with isLerp the view blends over.
+        /// Puts the named controller on top: the old top leaves its active state and is told it is
+        /// covered, the new one is entered with the arguments; with isLerp the view blends over.
         /// </summary>
         public void PushStackActiveController(string name, bool isLerp, params object[] args)
         {
@@ -160,10 +165,10 @@ namespace Cyrivan.CameraSystemNs
             if (last != null)
             {
                 last.OnActiveExit();
+                last.OnPushToStack(args);
             }
 
             mStack.Add(controller);
-            controller.OnPushToStack(args);
             controller.OnActiveEnter(args);
             ChangeController(last, isLerp, args);
         }
@@ -174,9 +179,9 @@ namespace Cyrivan.CameraSystemNs
         }
 
         /// <summary>
-        /// Takes the top controller off and enters the one below it with the arguments. A name
-        /// among the arguments pops only while that controller is on top. The last controller
-        /// stays.
+        /// Takes the top controller off and enters the one below it, told it is uncovered, with
+        /// the arguments. A name among the arguments pops only while that controller is on top.
+        /// The last controller stays.
         /// </summary>
         public void PopStackActiveController(bool isLerp, params object[] args)
         {
@@ -193,8 +198,8 @@ namespace Cyrivan.CameraSystemNs
             }
 
             last.OnActiveExit();
-            last.OnPopFromStack(args);
             mStack.RemoveAt(mStack.Count - 1);
+            CurrentController.OnPopFromStack(args);
             CurrentController.OnActiveEnter(args);
             ChangeController(last, isLerp, args);
         }

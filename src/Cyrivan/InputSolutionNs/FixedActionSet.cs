@@ -57,6 +57,10 @@ namespace Cyrivan.InputSolutionNs
             set.moveRight.AddDefaultBinding(Key.D);
             set.moveDown.AddDefaultBinding(Key.S);
             set.moveUp.AddDefaultBinding(Key.W);
+            set.moveLeft.AddDefaultBinding(InputControlType.LeftStickLeft);
+            set.moveRight.AddDefaultBinding(InputControlType.LeftStickRight);
+            set.moveDown.AddDefaultBinding(InputControlType.LeftStickDown);
+            set.moveUp.AddDefaultBinding(InputControlType.LeftStickUp);
             return set;
         }
     }

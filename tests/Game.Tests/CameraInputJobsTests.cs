@@ -1,0 +1,252 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Commonder;
+using Cyrivan;
+using Cyrivan.ACT;
+using Cyrivan.ActorNs;
+using Cyrivan.CameraSystemNs;
+using Cyrivan.Conversations;
+using Cyrivan.InputSolutionNs;
+using Cyrivan.MessageSystem;
+using Cyrivan.ScenarioNs;
+using Cyrivan.UISystemNs;
+using InControl;
+using Pelnorex.PostEffect;
+using UnityEngine;
+using UnityEngine.PostProcessing;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+using Xunit;
+using Device = Cyrivan.InputSolutionNs.InputDevice;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // The camera and the input as the player meets them: the follow camera, the talk view, the
+    // menu's blur, the stick, rebinding and the gamepad.
+    public class CameraInputJobsTests
+    {
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Tick(0.1f);
+            }
+        }
+
+        static void Tap(Key key)
+        {
+            InputManager.SetKey(key, true);
+            Frames(1);
+            InputManager.SetKey(key, false);
+            Frames(1);
+        }
+
+        static void AssertBehind(Transform camera, Transform player, Vector3 walked)
+        {
+            Vector3 back = camera.position - (player.position + new Vector3(0f, 1.5f, 0f));
+            Assert.InRange(back.magnitude, 7.9f, 8.1f);
+            Assert.True(Vector3.Dot(new Vector3(back.x, 0f, back.z).normalized, walked.normalized) < -0.9f);
+        }
+
+        [Fact]
+        public void WalkingWithWOrTheStickTakesTheCameraAlongBehindThePlayer()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Transform camera = CameraManager.Instance.SourceTransform;
+                Transform player = Player.Self.actor.transform;
+                Vector3 from = player.position;
+                InputManager.SetKey(Key.W, true);
+                Frames(10);
+                InputManager.SetKey(Key.W, false);
+                Frames(1);
+                AssertBehind(camera, player, player.position - from);
+
+                from = player.position;
+                InputManager.SetLeftStick(new Vector2(0f, 1f));
+                Frames(10);
+                InputManager.SetLeftStick(Vector2.zero);
+                Frames(1);
+                Assert.True(Vector3.Distance(from, player.position) > 5f);
+                AssertBehind(camera, player, player.position - from);
+            }
+        }
+
+        // The villager's interact will start the talk through Talk2Npc (joined elsewhere).
+        [Fact]
+        public void TalkingToAVillagerTurnsTheCameraAndTheFocusToHerUntilTheTalkEnds()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                // The talk screen's answer: the line's next, then the menu's Leave.
+                Action<int> answer = null;
+                Action<object[]> onScreen = a => answer = (Action<int>)a[2];
+                MessageManager.Instance.Subscribe("ShowDialogChoice", onScreen);
+                MessageManager.Instance.Subscribe("ShowCommunicateChoice", onScreen);
+                Actor emily = ActorMgr.Self.Get(4000001);
+                Transform camera = CameraManager.Instance.SourceTransform;
+                DepthOfField dof = camera.GetComponent<DepthOfField>();
+                Assert.Same(Player.Self.actor.transform, dof.focalTransform);
+
+                ConversationManager.Self.Talk2Npc(emily);
+                Frames(30);
+                Assert.Equal("FocusTargetCamera", CameraManager.Instance.CurrentCameraControllerName);
+                Vector3 head = emily.transform.position + new Vector3(0f, 1.7f, 0f);
+                Assert.InRange(Vector3.Distance(camera.position, head), 2.9f, 3.1f);
+                Assert.True(Vector3.Dot(camera.forward, (head - camera.position).normalized) > 0.99f);
+                Assert.Same(emily.transform, dof.focalTransform);
+
+                answer(0);
+                answer(2);
+                Frames(30);
+                Assert.Equal("StandardThirdPersonCamera", CameraManager.Instance.CurrentCameraControllerName);
+                Assert.Same(Player.Self.actor.transform, dof.focalTransform);
+                MessageManager.Instance.Unsubscribe("ShowDialogChoice", onScreen);
+                MessageManager.Instance.Unsubscribe("ShowCommunicateChoice", onScreen);
+            }
+        }
+
+        // Whether the main camera's post effect T is on.
+        static bool EffectOn<T>()
+        {
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            object asset = typeof(PostEffectCtr).GetField("asset", flags).GetValue(PostEffectCtr.PostEffect);
+            IList effects = (IList)typeof(PostEffectAsset).GetField("effectList", flags).GetValue(asset);
+            return (bool)typeof(EffectBase).GetField("enable", flags).GetValue(effects.OfType<T>().Single());
+        }
+
+        [Fact]
+        public void TheEscMenuBlursTheViewAndClosingItClearsIt()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Assert.Same(CameraManager.Instance.SourceCamera.GetComponent<PostEffectCtr>(), PostEffectCtr.PostEffect);
+                Assert.False(EffectOn<Blur>());
+                // Esc counts when let go; the menu comes up the frame after.
+                Tap(Key.Escape);
+                Frames(1);
+                Assert.Equal(UIStateMgr.StateType.EscPanel, UIStateMgr.Instance.currentState.type);
+                Assert.True(EffectOn<Blur>());
+                Assert.False(EffectOn<GrayScale>());
+                Tap(Key.Escape);
+                Frames(1);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.False(EffectOn<Blur>());
+            }
+        }
+
+        [Fact]
+        public void BloomIsOffInTheVoxelDungeonAndBackOnInMain()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                PostProcessingProfile profile = CameraManager.Instance.SourceCamera.GetComponent<PostProcessingCtr>().profile;
+                Assert.True(profile.bloom.enabled);
+                ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
+                Frames(2);
+                Assert.False(profile.bloom.enabled);
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                Frames(2);
+                Assert.True(profile.bloom.enabled);
+            }
+        }
+
+        [Fact]
+        public void JumpReboundToGOnTheBindingsPanelJumpsOnGAndStaysSoAfterARestart()
+        {
+            string prefs;
+            using (new StartedGame())
+            {
+                Frames(2);
+                // The dev bindings panel as a test scene holds it: a Listen button per action, Jump's
+                // the fourth.
+                GameObject panel = new GameObject("Bindings");
+                panel.AddComponent<TestPlayerActionModule>();
+                Frames(1);
+                for (int i = 0; i < 4; i++)
+                {
+                    GUILayout.Click("Listen");
+                }
+                Frames(1);
+                Assert.True(PlayerActionModule.Self.IsListeningForBinding(ActionType.ActionJump));
+                Tap(Key.G);
+                Assert.False(PlayerActionModule.Self.IsListeningForBinding(ActionType.ActionJump));
+                Assert.Contains("ActionJump->G:not pressing", GUILayout.Texts);
+                GUILayout.Click("Save");
+                Frames(1);
+                prefs = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
+                Object.Destroy(panel);
+            }
+            using (new StartedGame(prefs))
+            {
+                Frames(2);
+                InputManager.SetKey(Key.Space, true);
+                Frames(1);
+                Assert.False(Player.Self.IsActionRunning(ACType.Jump));
+                InputManager.SetKey(Key.Space, false);
+                InputManager.SetKey(Key.G, true);
+                Frames(1);
+                Assert.True(Player.Self.IsActionRunning(ACType.Jump));
+                InputManager.SetKey(Key.G, false);
+            }
+        }
+
+        [Fact]
+        public void AGamepadButtonSwitchesToTheGamepadWhichHidesTheMenusCursorAndAKeySwitchesBack()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Tap(Key.Escape);
+                Frames(1);
+                Assert.True(Cursor.visible);
+                InputManager.SetButton(InputControlType.Action1, true);
+                Frames(1);
+                InputManager.SetButton(InputControlType.Action1, false);
+                Assert.Equal(Device.XboxJoystick, Singleton<InputDeviceDetector>.Instance.CurDevice);
+                Frames(1);
+                Assert.False(Cursor.visible);
+                Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+
+                Input.SetKey(KeyCode.E, true);
+                Frames(1);
+                Input.SetKey(KeyCode.E, false);
+                Assert.Equal(Device.MouseKeyboard, Singleton<InputDeviceDetector>.Instance.CurDevice);
+                Frames(1);
+                Assert.True(Cursor.visible);
+            }
+        }
+
+        [Fact]
+        public void AfterTheCharacterCreatorTheAxeChosenInTheBarIsHeld()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                // The starting tools go to the bar, the axe first, in its chosen slot.
+                Assert.True(Cmd.Self.Execute("AddToolItem"));
+                Assert.Equal(1004001, Player.Self.GetHoldItem().ItemDataId);
+
+                // The creator as the launch screen opens it; switching the sex there holds nothing.
+                MessageManager.Instance.Dispatch("PlayerEditUI", null);
+                Frames(2);
+                Transform creator = UIStateComm.Instance.uiRoot.transform.Find("PlayerEditUI");
+                Assert.Null(Player.Self.GetHoldItem());
+                creator.Find("Sex/Woman").GetComponent<Button>().onClick.Invoke();
+                creator.Find("Confirm").GetComponent<Button>().onClick.Invoke();
+                Frames(2);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.Equal(1004001, Player.Self.GetHoldItem().ItemDataId);
+                Assert.NotNull(Player.Self.HoldingObj);
+            }
+        }
+    }
+}
