@@ -1,8 +1,9 @@
 using System.Collections.Concurrent;
 using UnityEngine;
 
-// The debug console's input: each frame it hands the lines typed since the last one to the game's
-// debug console (Commonder.Cmd, which CCC_Cmd registers its commands with).
+// The debug console's input: each frame it hands the next line typed to the game's debug console
+// (Commonder.Cmd, which CCC_Cmd registers its commands with), one line a frame as a player enters
+// them, so what a line starts has had its frame before the next line runs.
 class ConsoleInput : MonoBehaviour
 {
     public BlockingCollection<string> lines;
@@ -10,7 +11,7 @@ class ConsoleInput : MonoBehaviour
     void Update()
     {
         string line;
-        while (lines.TryTake(out line))
+        if (lines.TryTake(out line))
         {
             Commonder.Cmd.Self.Execute(line);
         }

@@ -13,6 +13,8 @@ using Cyrivan.ModuleNs;
 using Cyrivan.NminiGamesNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.TreeNs;
+using Cyrivan.UISystemNs;
+using InControl;
 using MiniGame.DrawLine;
 using UnityEngine;
 using Xunit;
@@ -64,6 +66,59 @@ namespace Game.Tests
                 Assert.Equal(2, TimeManager.Self.DateTime.Year);
                 Assert.Equal(3, TimeManager.Self.DateTime.Month);
                 Assert.Equal(4, TimeManager.Self.DateTime.Day);
+            }
+        }
+
+        [Fact]
+        public void ACutsceneFromTheConsoleEndsAndGivesPlayBackAndTwoInARowLeaveEscWorking()
+        {
+            using (Start())
+            {
+                UIStateMgr ui = UIStateMgr.Instance;
+                Assert.True(Cmd.Self.Execute("ShowCG"));
+                Assert.Equal(UIStateMgr.StateType.CutScene, ui.currentState.type);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(UIStateMgr.StateType.Play, ui.currentState.type);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+
+                // Typed one after the other, a line a frame as the console takes them.
+                Assert.True(Cmd.Self.Execute("ShowCG"));
+                EngineLoop.Tick(0.02f);
+                Assert.True(Cmd.Self.Execute("ShowCG002"));
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(UIStateMgr.StateType.Play, ui.currentState.type);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+                InputManager.SetKey(Key.Escape, true);
+                EngineLoop.Tick(0.02f);
+                InputManager.SetKey(Key.Escape, false);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(UIStateMgr.StateType.EscPanel, ui.currentState.type);
+            }
+        }
+
+        [Fact]
+        public void TheUiTogglesHideAndShowTheirRoots()
+        {
+            using (Start())
+            {
+                Transform root = UIStateComm.Instance.transform;
+                Assert.True(Cmd.Self.Execute("SetAllUIActive false"));
+                Assert.Equal(0f, root.GetComponent<CanvasGroup>().alpha);
+                Assert.True(Cmd.Self.Execute("SetAllUIActive true"));
+                Assert.Equal(1f, root.GetComponent<CanvasGroup>().alpha);
+
+                Assert.True(Cmd.Self.Execute("SetIndicatorUIActive false"));
+                Assert.Equal(0f, root.Find("FocusUI").GetComponent<CanvasGroup>().alpha);
+                Assert.False(root.Find("Actor3DUI").gameObject.activeSelf);
+                Assert.True(Cmd.Self.Execute("SetIndicatorUIActive true"));
+                Assert.Equal(1f, root.Find("FocusUI").GetComponent<CanvasGroup>().alpha);
+                Assert.True(root.Find("Actor3DUI").gameObject.activeSelf);
+
+                Assert.True(Cmd.Self.Execute("SetInteractHintUIActive false"));
+                Assert.Equal(0f, root.Find("FocusUI/Tooltips").GetComponent<CanvasGroup>().alpha);
             }
         }
 

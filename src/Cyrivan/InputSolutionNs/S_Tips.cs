@@ -27,7 +27,7 @@ namespace Cyrivan.InputSolutionNs
         {
             if (Module<PlayerActionModule>.Self.FixedActionSet.globalEsc.WasReleased)
             {
-                MessageManager.Instance.Dispatch("OnCutSceneSkip", null);
+                Singleton<CutScene.CutSceneMngr>.Instance.Skip();
             }
         }
     }
