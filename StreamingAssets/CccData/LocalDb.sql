@@ -154,7 +154,7 @@ CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT,
     is_gift INTEGER, gift_model TEXT, energy INTEGER, both_hands INTEGER, always_on_hand INTEGER, intend INTEGER,
     skills TEXT, mount TEXT, equip_type INTEGER, durability REAL, rate REAL, dig_grid INTEGER, dig_intensity REAL,
     equip_man TEXT, equip_woman TEXT);
-INSERT INTO Item VALUES (1500000, 0, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
+INSERT INTO Item VALUES (1500000, 110100, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
     1, '', 30, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 2, '', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
@@ -202,7 +202,7 @@ CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Ident
 INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1, 1,
     '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 14339, '3/15', '', '');
 -- NpcTalkData (NpcRepository, by Talk_ID): dialog units for confessing, proposing, breaking up;
--- base ids picked at random for each turn of a date or play meeting, ',' lists.
+-- text ids picked at random for each turn of a date or play meeting (EGMgr), ',' lists.
 CREATE TABLE Date_Dialog (Talk_ID INTEGER, Confess_Accept TEXT, Confess_Refuse TEXT, Confess_LackItem TEXT,
     Propose_Accept TEXT, Propose_Refuse TEXT, Propose_LackItem TEXT, BreakUp TEXT, Date_Start TEXT, Play_Start TEXT,
     Date_MissedContract TEXT, Play_MissedContract TEXT, Date_GiveUpHappy TEXT, Play_GiveUpHappy TEXT,
@@ -210,15 +210,16 @@ CREATE TABLE Date_Dialog (Talk_ID INTEGER, Confess_Accept TEXT, Confess_Refuse T
     Date_ActionValueUnHappy TEXT, Play_ActionValueUnHappy TEXT, Date_TimeOutHappy TEXT, Play_TimeOutHappy TEXT,
     Date_TimeOutUnHappy TEXT, Play_TimeOutUnHappy TEXT, Date_MoodValue TEXT, Play_MoodValue TEXT,
     Date_Interrupt TEXT, Play_Interrupt TEXT, Date_Jealous TEXT, Play_Jealous TEXT);
-INSERT INTO Date_Dialog VALUES (1, '103', '104', '104', '103', '104', '104', '104', '101', '101', '104', '104', '103', '103',
-    '104', '104', '103', '103', '104', '104', '103', '103', '104', '104', '103', '103', '104', '104', '104', '104');
+INSERT INTO Date_Dialog VALUES (1, '103', '104', '104', '103', '104', '104', '104', '102111', '102111', '102112', '102112',
+    '102113', '102113', '102114', '102114', '102113', '102113', '102114', '102114', '102113', '102113', '102114', '102114',
+    '102113', '102113', '102114', '102114', '102115', '102115');
 -- FavorRelationshipData: the tier (FavorRelationshipId) and its favor band [Min_Value, Max_Value);
 -- Up_ID and Down_ID the tier a value past the band moves to, -1 none; Type 1 friend, 2 lover,
 -- 3 couple; chances "low,high" across the band.
 CREATE TABLE Favor_Relationship (ID INTEGER, Name_ID INTEGER, Type INTEGER, Min_Value INTEGER, Max_Value INTEGER,
     Up_ID INTEGER, Down_ID INTEGER, Can_Express INTEGER, Express_Chance TEXT, Can_Propose INTEGER, Propose_Chance TEXT,
     Upgrade_Tips INTEGER, Downgrade_Tips INTEGER);
-INSERT INTO Favor_Relationship VALUES (1, 101001, 1, -51, -30, 2, -1, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (1, 101017, 1, -51, -30, 2, -1, 0, '', 0, '', 100548, 100547);
 INSERT INTO Favor_Relationship VALUES (2, 101002, 1, -30, 0, 3, 1, 0, '', 0, '', 100548, 100547);
 INSERT INTO Favor_Relationship VALUES (3, 101003, 1, 0, 50, 4, 2, 0, '', 0, '', 100548, 100547);
 INSERT INTO Favor_Relationship VALUES (4, 101004, 1, 50, 150, 5, 3, 0, '', 0, '', 100548, 100547);
@@ -272,7 +273,7 @@ INSERT INTO Mission_Rewards VALUES (1, 100, 10, 0, '1500000_1', '4000001_5');
 -- Texts of the rows above.
 INSERT INTO Text VALUES (100547, '{0} is no longer your {1}, now {2}.');
 INSERT INTO Text VALUES (100548, '{0} is now your {1}.');
-INSERT INTO Text VALUES (101001, 'enemy');
+INSERT INTO Text VALUES (101017, 'enemy');
 INSERT INTO Text VALUES (101002, 'cold acquaintance');
 INSERT INTO Text VALUES (101003, 'stranger');
 INSERT INTO Text VALUES (101004, 'companion');
@@ -736,3 +737,42 @@ INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 
 INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');
 -- A big fish (100 hp, eight days unfed, breeds every 30 days) beside fish 3 (10 hp, seven days).
 INSERT INTO Fish_Att VALUES (4, 100, 8, 30, '', '1,1');
+-- The console's packs (CCC_Cmd: AddToolItem, AddFarmItemPack, AddFishingItem, AddCompoundBook), the
+-- confession item (Player.Confession), the level-up sound (Actor), the texts the newsstand, the gift
+-- and the calendar show, and the date's lines.
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman)
+    VALUES (1000001, 110101, 0, 'Sprites/Item/1000001', '0', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0,
+    0, 1, 3, 50, '', ''),
+    (1000005, 110102, 0, 'Sprites/Item/1000005', '0', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (1000007, 110103, 0, 'Sprites/Item/1000007', '0', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (1001001, 110104, 0, 'Sprites/Item/1001001', '0', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (1005001, 110105, 0, 'Sprites/Item/1005001', '0', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (1005002, 110106, 0, 'Sprites/Item/1005002', '0', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (2030001, 110107, 0, 'Sprites/Item/2030001', '1', 999, '', '', '1_1', 1, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (5000110, 110108, 0, 'Sprites/Item/5000110', '4', 1, '', '', '10_1', 20, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (5000113, 110108, 0, 'Sprites/Item/5000113', '4', 1, '', '', '10_1', 20, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (5000135, 110108, 0, 'Sprites/Item/5000135', '4', 1, '', '', '10_1', 20, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (5000137, 110108, 0, 'Sprites/Item/5000137', '4', 1, '', '', '10_1', 20, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (5000138, 110108, 0, 'Sprites/Item/5000138', '4', 1, '', '', '10_1', 20, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', ''),
+    (7000016, 110109, 0, 'Sprites/Item/7000016', '5', 1, '', '', '100_1', 500, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    1, 3, 50, '', '');
+INSERT INTO Audio VALUES (5, 'Audio/UI/LevelUp', 'UI');
+INSERT INTO Text VALUES (110100, 'Apple'), (110101, 'Hoe'), (110102, 'Watering can'), (110103, 'Sickle'), (110104, 'Sword'),
+    (110105, 'Fishing rod'), (110106, 'Fine fishing rod'), (110107, 'Bait'), (110108, 'Design book'), (110109, 'Ring'),
+    (101001, 'Buy an ad in the newspaper for {0} gold?'), (101065, 'Name your home before buying an ad.'),
+    (91100009, 'They will not take this.'), (102090, 'Date with {0}'),
+    (102111, 'Shall we go?'), (102112, 'You did not come.'), (102113, 'That was lovely.'), (102114, 'I am not happy.'),
+    (102115, 'Who was that?');

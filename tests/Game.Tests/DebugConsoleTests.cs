@@ -70,18 +70,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ACutsceneFromTheConsoleEndsAndGivesPlayBackAndTwoInARowLeaveEscWorking()
+        public void TwoConsoleCutscenesInARowEachEndAndLeaveEscWorking()
         {
             using (Start())
             {
                 UIStateMgr ui = UIStateMgr.Instance;
-                Assert.True(Cmd.Self.Execute("ShowCG"));
-                Assert.Equal(UIStateMgr.StateType.CutScene, ui.currentState.type);
-                EngineLoop.Tick(0.02f);
-                EngineLoop.Tick(0.02f);
-                Assert.Equal(UIStateMgr.StateType.Play, ui.currentState.type);
-                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
-
                 // Typed one after the other, a line a frame as the console takes them.
                 Assert.True(Cmd.Self.Execute("ShowCG"));
                 EngineLoop.Tick(0.02f);
@@ -96,6 +89,26 @@ namespace Game.Tests
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(UIStateMgr.StateType.EscPanel, ui.currentState.type);
+            }
+        }
+
+        [Fact]
+        public void TheConsolesItemPacksPutTheirItemsInTheBag()
+        {
+            using (Start())
+            {
+                ItemBag bag = Module<Player>.Self.bag;
+                foreach (string line in new[] { "AddToolItem", "AddFarmItemPack", "AddFishingItem", "AddCompoundBook" })
+                {
+                    Assert.True(Cmd.Self.Execute(line));
+                }
+                foreach (int id in new[] { 1004001, 1007001, 1001001, 1000001, 1000005, 1000007, 1005002, 5000110, 5000113, 5000135, 5000137, 5000138 })
+                {
+                    Assert.Equal(1, bag.GetItemCount(id));
+                }
+                Assert.Equal(2, bag.GetItemCount(1005001));
+                Assert.Equal(20, bag.GetItemCount(6000001));
+                Assert.Equal(999, bag.GetItemCount(2030001));
             }
         }
 

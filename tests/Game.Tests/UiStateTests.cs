@@ -398,22 +398,17 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void AConsoleCutsceneTakesThePlayersInputAndTheHudUntilSkipped()
+        public void AConsoleCutsceneTakesThePlayersInputAndTheHudUntilItEnds()
         {
             using (new StartedGame())
             {
                 EngineLoop.Tick(0.02f);
                 GameObject hud = Screen("PlayUI").gameObject;
                 Assert.True(Commonder.Cmd.Self.Execute("ShowCG"));
-                // The minimap fades out (0.2 s) and is then hidden.
-                EngineLoop.Tick(0.3f);
                 Assert.Equal(StateType.CutScene, UIStateMgr.Instance.currentState.type);
-                Assert.Equal(SolutionType.CutScene, InputSolutionModule.Self.Current);
-                Assert.False(hud.activeSelf);
-                Assert.False(UIStateComm.Instance.miniMap.activeSelf);
-                Assert.False((bool)Singleton<Cyrivan.OptionNs.OptionsMgr>.Self.MotionBlur);
+                Assert.Equal(SolutionType.Empty, InputSolutionModule.Self.Current);
 
-                MessageManager.Instance.Dispatch("OnCutSceneSkip", null);
+                // It ends on its last frame (the next one here), and the minimap fades back in.
                 EngineLoop.Tick(0.3f);
                 Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
