@@ -54,6 +54,7 @@ namespace Game.Tests
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(StateType.Play, ui.currentState.type);
+                Assert.Equal(Scenes.Main, ScenarioModule.Self.CurrentScenarioName);
                 GameObject hud = Screen("PlayUI").gameObject;
                 Assert.True(hud.activeSelf);
                 Assert.Null(Screen("StartUI"));
