@@ -299,6 +299,8 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
+                EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
                 CccLod lod = new GameObject("House").AddComponent<CccLod>();
                 lod.SetPath(0, "Lod/HouseNear");
                 lod.SetDistance(0, 20);
