@@ -299,7 +299,10 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
+                // The player stands at the origin once the main scene's load has placed him.
                 EngineLoop.Tick(0.1f);
+                EngineLoop.Tick(0.1f);
+                Module<Player>.Self.GamePos = Vector3.zero;
                 EngineLoop.Tick(0.1f);
                 CccLod lod = new GameObject("House").AddComponent<CccLod>();
                 lod.SetPath(0, "Lod/HouseNear");
