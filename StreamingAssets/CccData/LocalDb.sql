@@ -53,6 +53,9 @@ CREATE TABLE Trial_Dungeon (id INTEGER, description INTEGER, game_rules INTEGER,
     grade TEXT, picture TEXT, life INTEGER);
 INSERT INTO Trial_Dungeon VALUES (1, 0, 0, '1_3', '3_5', 'TrialRandomDungeon/OtherRooms/roomcenter', '1_1', '1_1', 1, 1, 600,
     '1500000_1', '1_1', '', 3);
+-- The level select offers every difficulty of a row; the second is unlocked by clearing the first.
+INSERT INTO Trial_Dungeon VALUES (2, 0, 1, '1_2', '3_5', 'TrialRandomDungeon/OtherRooms/roomcenter', '1_1', '1_1', 1, 1, 300,
+    '1500000_2', '3_3', '', 2);
 
 -- OrderDishedGameDataLoader (DishesTagDialog, NpcOrderDishesGameInfo): Food_GameMode is
 -- "mode,chance" entries split on ';'.

@@ -271,15 +271,15 @@ namespace Game.Tests
             {
                 TrialRandomDungeonRuleData.LoadDataBase();
                 TrialRandomDungeonRuleData rule = TrialRandomDungeonRuleData.GetRefData(1);
-                Assert.Equal(1, TrialRandomDungeonRuleData.maxId);
+                Assert.Equal(2, TrialRandomDungeonRuleData.maxId);
                 Assert.Equal(1, rule.floorCount.id0);
                 Assert.Equal(3, rule.floorCount.id1);
                 Assert.Equal(1, rule.PickOneMonster("NormalEnemy"));
                 Assert.Equal(1, rule.PickOneMonster("UltimateBOSS"));
                 Assert.Equal(-1, rule.PickOneMonster("Player"));
                 Assert.Equal(600, TrialRandomDungeonRuleData.GetNeedTime(1));
-                Assert.Equal(-1, TrialRandomDungeonRuleData.GetNeedTime(2));
-                Assert.Null(TrialRandomDungeonRuleData.GetRefData(2));
+                Assert.Equal(-1, TrialRandomDungeonRuleData.GetNeedTime(3));
+                Assert.Null(TrialRandomDungeonRuleData.GetRefData(3));
 
                 TrialDungeonMonsterConfInfo monster = Module<DungeonConfCreator>.Self.RandomDungeonMonsterConfList.Find(m => m.ID == 1);
                 Assert.Equal(4000001, monster.ActorID);

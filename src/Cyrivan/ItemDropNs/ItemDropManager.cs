@@ -77,12 +77,19 @@ namespace Cyrivan.ItemDropNs
         }
 
         /// <summary>
-        /// Drops for one scene, spread within radius; they stay until ClearDropItem(sceneName).
+        /// Drops for one scene, spread within radius, each showing the model at modelPath if one is
+        /// given; they stay until ClearDropItem(sceneName).
         /// </summary>
         public ItemDrop[] DropItemListById(int dropId, Vector3 pos, string sceneName, float radius, bool autoDisappear,
             string audioPath, string modelPath, bool keepAnim, float disThrottle, bool pickable, float scale)
         {
-            return Drop(GetDropItemList(dropId, scale), pos, radius, autoDisappear, pickable, sceneName);
+            ItemDrop[] result = Drop(GetDropItemList(dropId, scale), pos, radius, autoDisappear, pickable, sceneName);
+            foreach (ItemDrop drop in result)
+            {
+                if (!string.IsNullOrEmpty(modelPath))
+                    Object.Instantiate(Resources.Load<GameObject>(modelPath), drop.transform, false).name = "Model";
+            }
+            return result;
         }
 
         public ItemDrop[] DropItemListByIdWithScale(int dropId, Vector3 pos, float scale)

@@ -1,0 +1,138 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Commonder;
+using Cyrivan;
+using Cyrivan.DungeonModuleNs;
+using Cyrivan.ItemDropNs;
+using Cyrivan.ModuleNs;
+using Cyrivan.ScenarioNs;
+using Cyrivan.UISystemNs;
+using InControl;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // The trial dungeon run, the sky's snow and the voxel artifacts, from the start as the player
+    // meets them.
+    public class DungeonWeatherTests
+    {
+        static GameObject TestPrefab(string path)
+        {
+            string dataPath = Application.dataPath;
+            Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");
+            try
+            {
+                return Resources.Load<GameObject>(path);
+            }
+            finally
+            {
+                Application.dataPath = dataPath;
+            }
+        }
+
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Tick(0.1f);
+            }
+        }
+
+        // The player steps up to a target and presses the interact key.
+        static void Interact(Transform target)
+        {
+            Player.Self.GamePos = target.position - Player.Self.actor.Forward * 1.5f;
+            Frames(1);
+            InputManager.SetKey(Key.F, true);
+            Frames(1);
+            InputManager.SetKey(Key.F, false);
+            Frames(3);
+        }
+
+        // The player walks into a trigger: the engine's message to its behaviours (the stand-in
+        // sends none until colliders meet).
+        static void WalkInto(Transform trigger)
+        {
+            Player.Self.GamePos = trigger.position;
+            foreach (MonoBehaviour behaviour in trigger.GetComponents<MonoBehaviour>())
+            {
+                MethodInfo enter = behaviour.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (enter != null)
+                {
+                    enter.Invoke(behaviour, new object[] { Player.Self.actor.GetComponent<Collider>() });
+                }
+            }
+            Frames(3);
+        }
+
+        [Fact]
+        public void ThePlayerChoosesADifficultyClearsTheTrialFloorsToTheBossRoomLeavesForTheTownAndTravelsOn()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                List<string> errors = new List<string>();
+                Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+                TrialRandomDungeonManager trial = Module<TrialRandomDungeonManager>.Self;
+                // The trial dungeon scene's objects come with each load of it and go with the next load.
+                GameObject dungeon = null;
+                ScenarioModule.Self.BeginLoadEventor += arg =>
+                {
+                    Object.Destroy(dungeon);
+                    dungeon = arg.toScenarioName == "TrialDungeon" ? Object.Instantiate(TestPrefab("Dev/TrialDungeon")) : null;
+                };
+                GameObject entrance = Object.Instantiate(TestPrefab("Dev/TrialEntrance"));
+
+                Interact(entrance.transform);
+                Button[] levels = UIStateComm.Instance.UiRoot.GetComponentInChildren<LevelSelectorUI>().GetComponentsInChildren<Button>();
+                Assert.False(levels[1].interactable);
+                levels[0].onClick.Invoke();
+                Frames(4);
+                Assert.Equal("TrialDungeon", ScenarioModule.Self.CurrentScenarioName);
+                Assert.Equal(1, trial.CurDifficulty);
+                while (!trial.IsBossFloor())
+                {
+                    int floor = trial.CurFloor;
+                    Assert.True(Cmd.Self.Execute("KillAllCurFloorMonster"));
+                    Frames(2);
+                    Interact(dungeon.GetComponentInChildren<NextFloorPlayerTargetInteract>().transform);
+                    Assert.Equal(floor + 1, trial.CurFloor);
+                }
+                // The boss room: the boss, herbs to pick, and once the boss is down the next difficulty.
+                Assert.Single(trial.monsterList);
+                Assert.Contains(Object.FindObjectsOfType<ItemDrop>(), d => d.transform.Find("Model") != null);
+                Assert.True(Cmd.Self.Execute("KillAllCurFloorMonster"));
+                Frames(2);
+                Assert.Equal(2, trial.MaxLevel);
+
+                // The way on from the last floor is the level select, which must be answered.
+                Interact(dungeon.GetComponentInChildren<NextFloorPlayerTargetInteract>().transform);
+                InputManager.SetKey(Key.Escape, true);
+                Frames(1);
+                InputManager.SetKey(Key.Escape, false);
+                Frames(2);
+                Assert.Equal(UIStateMgr.StateType.LevelSelect, UIStateMgr.Instance.currentState.type);
+                levels = UIStateComm.Instance.UiRoot.GetComponentInChildren<LevelSelectorUI>().GetComponentsInChildren<Button>();
+                levels[1].onClick.Invoke();
+                Frames(4);
+                Assert.Equal(2, trial.CurDifficulty);
+                Assert.Equal(1, trial.CurFloor);
+
+                WalkInto(trial.controller.DunGen.StartRoom.GetComponentInChildren<TRD_OnTriggerExitDoor>().transform);
+                Assert.Equal(Scenes.Main, ScenarioModule.Self.CurrentScenarioName);
+                Assert.Null(trial.rule);
+                Assert.True(Cmd.Self.Execute("GoHome"));
+                Frames(3);
+                Assert.Equal(Scenes.Playerhome, ScenarioModule.Self.CurrentScenarioName);
+                Assert.Empty(errors);
+                Object.Destroy(entrance);
+            }
+        }
+    }
+}
