@@ -3,9 +3,10 @@ using UnityEngine;
 namespace TorroLin
 {
     /// <summary>
-    /// The sky system: the sun's course over a day, how bright the stars are, wetness and
-    /// whether the camera is under water, and the settings its parts (stars, snow) read. The
-    /// weather controller sets the time of day and the weather; nothing is rendered here.
+    /// The sky system: the sun's course over a day, how bright the stars are, wetness, snow, the
+    /// background clouds, thunder and whether the camera is under water, and the settings its parts
+    /// (stars, snow, clouds) read. The weather controller sets the time of day and the weather;
+    /// nothing is rendered here.
     /// </summary>
     public class Executor : MonoBehaviour
     {
@@ -39,6 +40,17 @@ namespace TorroLin
             public float starFlashIntensity = 1;
             public Camera MainCamera;
             public CrossStarPool starCrossPool = new CrossStarPool();
+            /// <summary>
+            /// Templates of the sky's snow (Snow with its particles) and background clouds
+            /// (BGCloud with its renderer), copied under the sky at start.
+            /// </summary>
+            public GameObject snowPrefab;
+            public GameObject cloudPrefab;
+            /// <summary>
+            /// The strikes thunder picks from, one every thunderInterval seconds.
+            /// </summary>
+            public ThunderPrototype[] thunders = new ThunderPrototype[0];
+            public float thunderInterval = 15;
         }
 
         public class SunData
@@ -52,6 +64,10 @@ namespace TorroLin
         public class OutputData
         {
             public float StarPower;
+            /// <summary>
+            /// A strike's flash: its light curve until its sound comes, else 0.
+            /// </summary>
+            public float ThunderLight;
         }
 
         public SettingsData Settings = new SettingsData();
@@ -60,13 +76,70 @@ namespace TorroLin
         public Material StarSphereMat;
         public float Underwater;
         public float WetCoef;
+        /// <summary>
+        /// How hard it snows (0: no snow).
+        /// </summary>
+        public float SnowStrength;
+        /// <summary>
+        /// The cloud layer the background clouds blend to.
+        /// </summary>
+        public int CloudIndex;
+        /// <summary>
+        /// Whether thunder strikes.
+        /// </summary>
+        public bool Thunder;
 
         /// <summary>
-        /// Builds the sky's star field, which reads its settings from here.
+        /// The sky's look, run each frame; the only theme there is, a cave's, sets nothing.
+        /// </summary>
+        [System.NonSerialized]
+        public Theme Theme = new CaveTheme();
+
+        Snow snow;
+        BGCloud cloud;
+        ThunderPrototype strike;
+        float strikeTime;
+        float nextStrike;
+
+        /// <summary>
+        /// Builds the sky's star field, snow and clouds, which read their settings from here.
         /// </summary>
         void Start()
         {
             Utils.CreateGameObject<Star>(null, "Star", transform).Executor = this;
+            snow = Utils.CreateGameObject<Snow>(Settings.snowPrefab, "Snow", transform);
+            snow.Executor = this;
+            cloud = Utils.CreateGameObject<BGCloud>(Settings.cloudPrefab, "BGCloud", transform);
+            cloud.gameObject.SetActive(true);
+        }
+
+        /// <summary>
+        /// Snow shows while it snows; a strike's sound comes its Delay after the flash began.
+        /// </summary>
+        void Update()
+        {
+            snow.Strength = SnowStrength;
+            snow.gameObject.SetActive(SnowStrength > 0);
+            cloud.cloudIndex = CloudIndex;
+            Theme.Execute(this);
+
+            if (strike != null)
+            {
+                strikeTime += Time.deltaTime;
+                Output.ThunderLight = strike.LightIntensityChange.Evaluate(strikeTime);
+                if (strikeTime >= strike.Delay)
+                {
+                    AudioSource.PlayClipAtPoint(strike.Sound, transform.position);
+                    Output.ThunderLight = 0;
+                    strike = null;
+                }
+            }
+            else if (Thunder && Settings.thunders.Length > 0 && (nextStrike -= Time.deltaTime) <= 0)
+            {
+                strike = Settings.thunders[Random.Range(0, Settings.thunders.Length)];
+                strikeTime = 0;
+                nextStrike = Settings.thunderInterval;
+            }
         }
 
         /// <summary>

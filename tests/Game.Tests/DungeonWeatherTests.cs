@@ -10,6 +10,7 @@ using Cyrivan.ItemDropNs;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.UISystemNs;
+using Cyrivan.WeatherNs;
 using InControl;
 using UnityEngine;
 using UnityEngine.UI;
@@ -132,6 +133,30 @@ namespace Game.Tests
                 Assert.Equal(Scenes.Playerhome, ScenarioModule.Self.CurrentScenarioName);
                 Assert.Empty(errors);
                 Object.Destroy(entrance);
+            }
+        }
+
+        [Fact]
+        public void OnASnowDayTheSkyShowsSnowAndAfterItNone()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Transform sky = WeatherModule.Self.TorroLinObj.transform;
+                // The first of April snows (Weather_Config).
+                Assert.True(Cmd.Self.Execute("SetDate 1 4 1"));
+                Frames(2);
+                Assert.Equal(WeatherState.SnowDay, WeatherModule.Self.CurWeatherState);
+                TorroLin.Snow snow = sky.GetComponentsInChildren<TorroLin.Snow>().Single();
+                Assert.True(snow.snowDropsNear.gameObject.activeInHierarchy);
+                Assert.True(snow.snowDropsFar.gameObject.activeInHierarchy);
+                Assert.Equal(0.5f, snow.snowDropsNear.GetComponent<ParticleSystemRenderer>().sharedMaterial.GetFloat("_Intensity"));
+                Assert.Equal(75f, snow.snowDropsNear.emission.rateOverTime.constant);
+
+                Assert.True(Cmd.Self.Execute("SetDate 1 4 2"));
+                Frames(2);
+                Assert.NotEqual(WeatherState.SnowDay, WeatherModule.Self.CurWeatherState);
+                Assert.False(snow.gameObject.activeSelf);
             }
         }
     }

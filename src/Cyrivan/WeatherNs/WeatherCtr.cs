@@ -82,6 +82,9 @@ namespace Cyrivan.WeatherNs
         {
             CurWeatherState = weather;
             executor.WetCoef = weather == WeatherState.RainDay ? 1 : 0;
+            executor.SnowStrength = weather == WeatherState.HeavySnowDay ? 1 : weather == WeatherState.SnowDay ? 0.5f : 0;
+            executor.CloudIndex = (int)weather;
+            executor.Thunder = weather == WeatherState.RainDay && OptionNs.OptionsMgr.Instance.ShowThunder;
             if (WeatherChangedEvent != null)
             {
                 WeatherChangedEvent(weather);
