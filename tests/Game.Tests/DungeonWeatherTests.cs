@@ -5,9 +5,11 @@ using System.Linq;
 using System.Reflection;
 using Commonder;
 using Cyrivan;
+using Cyrivan.ArtifactNs;
 using Cyrivan.DungeonModuleNs;
 using Cyrivan.ItemDropNs;
 using Cyrivan.ModuleNs;
+using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.UISystemNs;
 using Cyrivan.WeatherNs;
@@ -45,6 +47,28 @@ namespace Game.Tests
             }
         }
 
+        // A scene's objects come with each load of it and go with the next load.
+        static void SceneObjects(string scenario, string prefab)
+        {
+            GameObject objects = null;
+            ScenarioModule.Self.BeginLoadEventor += arg =>
+            {
+                Object.Destroy(objects);
+                objects = arg.toScenarioName == scenario ? Object.Instantiate(TestPrefab(prefab)) : null;
+            };
+        }
+
+        static List<string> Errors()
+        {
+            List<string> errors = new List<string>();
+            Application.logMessageReceived += (text, stack, type) =>
+            {
+                if (type == LogType.Error || type == LogType.Exception)
+                    errors.Add(text);
+            };
+            return errors;
+        }
+
         // The player steps up to a target and presses the interact key.
         static void Interact(Transform target)
         {
@@ -78,16 +102,9 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 Frames(2);
-                List<string> errors = new List<string>();
-                Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+                List<string> errors = Errors();
                 TrialRandomDungeonManager trial = Module<TrialRandomDungeonManager>.Self;
-                // The trial dungeon scene's objects come with each load of it and go with the next load.
-                GameObject dungeon = null;
-                ScenarioModule.Self.BeginLoadEventor += arg =>
-                {
-                    Object.Destroy(dungeon);
-                    dungeon = arg.toScenarioName == "TrialDungeon" ? Object.Instantiate(TestPrefab("Dev/TrialDungeon")) : null;
-                };
+                SceneObjects("TrialDungeon", "Dev/TrialDungeon");
                 GameObject entrance = Object.Instantiate(TestPrefab("Dev/TrialEntrance"));
 
                 Interact(entrance.transform);
@@ -102,7 +119,7 @@ namespace Game.Tests
                     int floor = trial.CurFloor;
                     Assert.True(Cmd.Self.Execute("KillAllCurFloorMonster"));
                     Frames(2);
-                    Interact(dungeon.GetComponentInChildren<NextFloorPlayerTargetInteract>().transform);
+                    Interact(trial.controller.GetComponentInChildren<NextFloorPlayerTargetInteract>().transform);
                     Assert.Equal(floor + 1, trial.CurFloor);
                 }
                 // The boss room: the boss, herbs to pick, and once the boss is down the next difficulty.
@@ -113,7 +130,7 @@ namespace Game.Tests
                 Assert.Equal(2, trial.MaxLevel);
 
                 // The way on from the last floor is the level select, which must be answered.
-                Interact(dungeon.GetComponentInChildren<NextFloorPlayerTargetInteract>().transform);
+                Interact(trial.controller.GetComponentInChildren<NextFloorPlayerTargetInteract>().transform);
                 InputManager.SetKey(Key.Escape, true);
                 Frames(1);
                 InputManager.SetKey(Key.Escape, false);
@@ -157,6 +174,38 @@ namespace Game.Tests
                 Frames(2);
                 Assert.NotEqual(WeatherState.SnowDay, WeatherModule.Self.CurWeatherState);
                 Assert.False(snow.gameObject.activeSelf);
+            }
+        }
+
+        [Fact]
+        public void ThroughItsPortalThePlayerEntersTheVoxelDungeonWhoseMapShowsAndWhoseStoneIsStamped()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                List<string> errors = Errors();
+                SceneObjects(Scenes.Voxeldungeon, "Dev/VoxelDungeon");
+                GameObject portal = new GameObject("ToVoxelDungeon");
+                portal.AddComponent<BoxCollider>().isTrigger = true;
+                portal.AddComponent<Portal>().sceneName = Scenes.Voxeldungeon;
+                portal.AddComponent<PortalAutoEnter>();
+                Frames(1);
+
+                WalkInto(portal.transform);
+                Assert.Equal(Scenes.Voxeldungeon, ScenarioModule.Self.CurrentScenarioName);
+                Transform drawn = Object.FindObjectsOfType<MiniMapViewer>().Single().transform.Find("Map/Manual");
+                Assert.True(drawn.gameObject.activeSelf);
+                Assert.Equal(1, drawn.childCount);
+                // v_stone01 (3 by 2 by 3) centred on the stone's point, its base there.
+                Assert.Equal(255, VoxelTerrainUtils.ReadVoxel(4, 10, 0).Volume);
+                Assert.Equal(1, VoxelTerrainUtils.ReadVoxel(4, 11, 0).Type);
+                Assert.Equal(0, VoxelTerrainUtils.ReadVoxel(4, 12, 0).Volume);
+                Assert.Empty(errors);
+                foreach (string art in new[] { "111", "222", "v_stone02", "v_stone03", "v_stone04" })
+                {
+                    Assert.NotNull(ArtifactUtil.Load(art));
+                }
+                Object.Destroy(portal);
             }
         }
     }
