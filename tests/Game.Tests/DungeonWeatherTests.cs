@@ -58,15 +58,26 @@ namespace Game.Tests
             };
         }
 
-        static List<string> Errors()
+        // The errors logged while it is held.
+        sealed class ErrorLog : IDisposable
         {
-            List<string> errors = new List<string>();
-            Application.logMessageReceived += (text, stack, type) =>
+            public readonly List<string> errors = new List<string>();
+
+            public ErrorLog()
+            {
+                Application.logMessageReceived += Log;
+            }
+
+            void Log(string text, string stack, LogType type)
             {
                 if (type == LogType.Error || type == LogType.Exception)
                     errors.Add(text);
-            };
-            return errors;
+            }
+
+            public void Dispose()
+            {
+                Application.logMessageReceived -= Log;
+            }
         }
 
         // The player steps up to a target and presses the interact key.
@@ -81,7 +92,7 @@ namespace Game.Tests
         }
 
         // The player walks into a trigger: the engine's message to its behaviours (the stand-in
-        // sends none until colliders meet).
+        // sends none until colliders meet, issue 13).
         static void WalkInto(Transform trigger)
         {
             Player.Self.GamePos = trigger.position;
@@ -100,9 +111,9 @@ namespace Game.Tests
         public void ThePlayerChoosesADifficultyClearsTheTrialFloorsToTheBossRoomLeavesForTheTownAndTravelsOn()
         {
             using (new StartedGame())
+            using (ErrorLog log = new ErrorLog())
             {
                 Frames(2);
-                List<string> errors = Errors();
                 TrialRandomDungeonManager trial = Module<TrialRandomDungeonManager>.Self;
                 SceneObjects("TrialDungeon", "Dev/TrialDungeon");
                 GameObject entrance = Object.Instantiate(TestPrefab("Dev/TrialEntrance"));
@@ -148,7 +159,7 @@ namespace Game.Tests
                 Assert.True(Cmd.Self.Execute("GoHome"));
                 Frames(3);
                 Assert.Equal(Scenes.Playerhome, ScenarioModule.Self.CurrentScenarioName);
-                Assert.Empty(errors);
+                Assert.Empty(log.errors);
                 Object.Destroy(entrance);
             }
         }
@@ -181,9 +192,9 @@ namespace Game.Tests
         public void ThroughItsPortalThePlayerEntersTheVoxelDungeonWhoseMapShowsAndWhoseStoneIsStamped()
         {
             using (new StartedGame())
+            using (ErrorLog log = new ErrorLog())
             {
                 Frames(2);
-                List<string> errors = Errors();
                 SceneObjects(Scenes.Voxeldungeon, "Dev/VoxelDungeon");
                 GameObject portal = new GameObject("ToVoxelDungeon");
                 portal.AddComponent<BoxCollider>().isTrigger = true;
@@ -200,7 +211,7 @@ namespace Game.Tests
                 Assert.Equal(255, VoxelTerrainUtils.ReadVoxel(4, 10, 0).Volume);
                 Assert.Equal(1, VoxelTerrainUtils.ReadVoxel(4, 11, 0).Type);
                 Assert.Equal(0, VoxelTerrainUtils.ReadVoxel(4, 12, 0).Volume);
-                Assert.Empty(errors);
+                Assert.Empty(log.errors);
                 foreach (string art in new[] { "111", "222", "v_stone02", "v_stone03", "v_stone04" })
                 {
                     Assert.NotNull(ArtifactUtil.Load(art));
