@@ -13,6 +13,8 @@ using Cyrivan.ModuleNs;
 using Cyrivan.NminiGamesNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.TreeNs;
+using Cyrivan.UISystemNs;
+using InControl;
 using MiniGame.DrawLine;
 using UnityEngine;
 using Xunit;
@@ -64,6 +66,72 @@ namespace Game.Tests
                 Assert.Equal(2, TimeManager.Self.DateTime.Year);
                 Assert.Equal(3, TimeManager.Self.DateTime.Month);
                 Assert.Equal(4, TimeManager.Self.DateTime.Day);
+            }
+        }
+
+        [Fact]
+        public void TwoConsoleCutscenesInARowEachEndAndLeaveEscWorking()
+        {
+            using (Start())
+            {
+                UIStateMgr ui = UIStateMgr.Instance;
+                // Typed one after the other, a line a frame as the console takes them.
+                Assert.True(Cmd.Self.Execute("ShowCG"));
+                EngineLoop.Tick(0.02f);
+                Assert.True(Cmd.Self.Execute("ShowCG002"));
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(UIStateMgr.StateType.Play, ui.currentState.type);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+                InputManager.SetKey(Key.Escape, true);
+                EngineLoop.Tick(0.02f);
+                InputManager.SetKey(Key.Escape, false);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(UIStateMgr.StateType.EscPanel, ui.currentState.type);
+            }
+        }
+
+        [Fact]
+        public void TheConsolesItemPacksPutTheirItemsInTheBag()
+        {
+            using (Start())
+            {
+                ItemBag bag = Module<Player>.Self.bag;
+                foreach (string line in new[] { "AddToolItem", "AddFarmItemPack", "AddFishingItem", "AddCompoundBook" })
+                {
+                    Assert.True(Cmd.Self.Execute(line));
+                }
+                foreach (int id in new[] { 1004001, 1007001, 1001001, 1000001, 1000005, 1000007, 1005002, 5000110, 5000113, 5000135, 5000137, 5000138 })
+                {
+                    Assert.Equal(1, bag.GetItemCount(id));
+                }
+                Assert.Equal(2, bag.GetItemCount(1005001));
+                Assert.Equal(20, bag.GetItemCount(6000001));
+                Assert.Equal(999, bag.GetItemCount(2030001));
+            }
+        }
+
+        [Fact]
+        public void TheUiTogglesHideAndShowTheirRoots()
+        {
+            using (Start())
+            {
+                Transform root = UIStateComm.Instance.transform;
+                Assert.True(Cmd.Self.Execute("SetAllUIActive false"));
+                Assert.Equal(0f, root.GetComponent<CanvasGroup>().alpha);
+                Assert.True(Cmd.Self.Execute("SetAllUIActive true"));
+                Assert.Equal(1f, root.GetComponent<CanvasGroup>().alpha);
+
+                Assert.True(Cmd.Self.Execute("SetIndicatorUIActive false"));
+                Assert.Equal(0f, root.Find("FocusUI").GetComponent<CanvasGroup>().alpha);
+                Assert.False(root.Find("Actor3DUI").gameObject.activeSelf);
+                Assert.True(Cmd.Self.Execute("SetIndicatorUIActive true"));
+                Assert.Equal(1f, root.Find("FocusUI").GetComponent<CanvasGroup>().alpha);
+                Assert.True(root.Find("Actor3DUI").gameObject.activeSelf);
+
+                Assert.True(Cmd.Self.Execute("SetInteractHintUIActive false"));
+                Assert.Equal(0f, root.Find("FocusUI/Tooltips").GetComponent<CanvasGroup>().alpha);
             }
         }
 
