@@ -193,10 +193,11 @@ namespace Game.Tests
                 Assert.NotNull(player.actor);
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
                 EngineLoop.Tick(0.1f);
-                float z = player.GamePos.z;
+                Vector3 from = player.GamePos;
 
+                // W walks the way the following camera looks.
                 Hold(Key.W, 10);
-                Assert.InRange(player.GamePos.z - z, 5f, 10f);
+                Assert.InRange(Vector3.Distance(player.GamePos, from), 5f, 10f);
 
                 InputManager.SetKey(Key.Space, true);
                 EngineLoop.Tick(0.1f);
