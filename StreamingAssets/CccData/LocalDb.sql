@@ -736,3 +736,18 @@ INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 
 INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');
 -- A big fish (100 hp, eight days unfed, breeds every 30 days) beside fish 3 (10 hp, seven days).
 INSERT INTO Fish_Att VALUES (4, 100, 8, 30, '', '1,1');
+-- i16
+-- The storage chest (8000010) is a farm piece too: a plain piece (FarmNormalItemType 0) becomes a
+-- chest of system_id slots. A nutrient (type 12) that pours its energy into a planting box; the
+-- prompts at a chest, a box, a bed and the workshop's bench. The generator's row has the working
+-- effect its object shows (PowerMachineCtr).
+UPDATE Item SET type = '6,9' WHERE id = 8000010;
+UPDATE Farm_Machine SET Effect_Working = 1000017 WHERE ID = 3;
+INSERT INTO Item_FarmNormal VALUES (8000010, 0, 16, 'Home/Storage');
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman)
+    VALUES (6100001, 901605, 0, 'Sprites/Item/6100001', '12', 99, '', '', '1_1', 2, 1, 1, 0, 0, '', 50, 0, 0, 0, '', '',
+    0, 0, 1, 3, 50, '', '');
+INSERT INTO Text VALUES (901600, 'Open'), (901601, 'Plant'), (901602, 'Harvest'), (901603, 'Sleep'), (901604, 'Craft'),
+    (901605, 'Nutrient');

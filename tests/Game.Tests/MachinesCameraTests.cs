@@ -249,7 +249,7 @@ namespace Game.Tests
                     DryingMachine machine = (DryingMachine)info.unit;
                     IInteractBtn target = info.viewer.GetComponent<PlayerTargetMultiAction>();
                     ItemBag bag = Module<Player>.Self.bag;
-                    bag.AddItem(1500000, 1);
+                    bag.AddItem(1500000, 3);
                     bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == 1500000));
                     for (int i = 0; i < 3; i++)
                     {

@@ -73,7 +73,10 @@ namespace Cyrivan.HomeNs
 			if (type == ActionType.ActionAttack) {
 				ItemObject item = Module<Player>.Self.bag.itemBar.GetCurUseItem();
 				if (item != null)
+				{
 					Machine.AddMat(item.ItemDataId);
+					Module<Player>.Self.bag.RemoveItem(item.ItemDataId, 1, true, true);
+				}
 			}
 			else if (type == ActionType.ActionInteract) {
 				dryMachine.ClearDriedMats();

@@ -5,7 +5,8 @@ namespace Cyrivan.HomeNs
     public partial class FarmModule
     {
         /// <summary>
-        /// The unit of the machine and planting box pieces; other kinds make none.
+        /// The unit of the machine, planting box and chest (a plain piece) pieces; other kinds make
+        /// none.
         /// </summary>
         partial void CreateUnit(ItemObject item, ItemFarmNormalItemCmpt farmItem, ref Unit unit)
         {
@@ -19,6 +20,9 @@ namespace Cyrivan.HomeNs
                     break;
                 case FarmNormalItemType.DryingMachine:
                     unit = new DryingMachine();
+                    break;
+                case FarmNormalItemType.Normal:
+                    unit = new StorageUnit();
                     break;
                 case FarmNormalItemType.PlantingBox:
                     unit = new PlantingBoxUnit(farmItem, item.GetComponent<ItemNutrientContainerCmpt>());

@@ -256,6 +256,10 @@ namespace Cyrivan.UISystemNs.MainMenu.PackageUI
                             Destroy(viewer.gameObject);
                         };
                         break;
+                    case ItemType.FarmNormalItem:
+                        // A farm piece is put down in building mode.
+                        MessageManager.Instance.Dispatch("FarmBuildingState", new object[] { item.ItemDataId, null, null, false });
+                        break;
                     default:
                         Debug.Log("背包使用");
                         break;
