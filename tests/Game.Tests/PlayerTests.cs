@@ -332,7 +332,7 @@ namespace Game.Tests
                 operate.ConsumeStamina(OperateType.Compound, 2);
                 Assert.Equal(90f, Player.Self.Stamina);
                 Assert.False(operate.HaveEnoughStamina(OperateType.PK, 10));
-                Assert.False(operate.ConsumeMoney(10));
+                Assert.False(operate.ConsumeMoney(-10));
 
                 operate.SetStaminaZeroValue();
                 Assert.Equal(int.MaxValue, operate.MaxTimeOf(OperateType.Compound));
