@@ -48,8 +48,11 @@ namespace Game.Tests
                 spawn.monsterID = 1;
                 spawn.SpawnedEvent += go => slime = go.GetComponent<Actor>();
                 point.SetActive(true);
-                EngineLoop.Tick(0.1f);
-                EngineLoop.Tick(0.2f);
+                // Points spawn in turn from one queue, each after its delay.
+                for (int i = 0; i < 20 && slime == null; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
                 float hp = slime.hp;
                 Click();
                 Assert.Equal(hp, slime.hp);
