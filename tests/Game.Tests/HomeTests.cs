@@ -201,6 +201,8 @@ namespace Game.Tests
                 string dir = System.AppContext.BaseDirectory;
                 while (!System.IO.File.Exists(System.IO.Path.Combine(dir, "Game.Tests.csproj")))
                     dir = System.IO.Path.GetDirectoryName(dir);
+                // The first frame loads the UI's tips canvas, from the game's own data.
+                EngineLoop.Tick(0f);
                 string dataPath = Application.dataPath;
                 Application.dataPath = dir;
                 try
