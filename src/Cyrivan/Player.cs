@@ -2126,10 +2126,12 @@ namespace Cyrivan
 
         //砍伐
         private void OnSucceedCuttree(ISkillReceivable target) {
+            MessageManager.Instance.Dispatch("ChopTree", null);
         }
 
         //开日
         private void OnSucceedQuarrying(ISkillReceivable target) {
+            MessageManager.Instance.Dispatch("DigStone", null);
         }
 
         //钻挖

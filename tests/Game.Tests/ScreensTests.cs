@@ -385,33 +385,41 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewspaperAdNeedsAHomeNameAndItsGold()
+        public void ANewspaperAdNeedsAHomeNameAndItsGoldAndIsAskedWhileThePaperPausesTheGame()
         {
-            using (StartedGame game = new StartedGame())
+            using (new StartedGame())
             {
                 Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, 2, 4), false, TimeManager.JumpingType.Test);
-                List<Action> offers = new List<Action>();
-                MessageManager.Instance.Subscribe("ChoiceTipsUI", o => offers.Add((Action)o[0]));
-                NewsstandState state = StateObject(game).AddComponent<NewsstandState>();
-                state.NewsstandUI();
                 Frames(2);
+                UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.Newsstand);
+                Frames(2);
+                Assert.Equal(0f, Time.timeScale);
                 NewsstandUICtr screen = Screen<NewsstandUICtr>();
+                GameObject box = UIStateComm.Instance.transform.Find("ChoiceTips/Box").gameObject;
+                Button yes = box.transform.Find("Confirm").GetComponent<Button>();
                 screen.ShowInfo(1);
                 Frames(10);
-                Assert.Empty(offers);
+                Assert.False(box.activeSelf);
 
                 Module<HomeModule>.Self.HomeName = "Sunny Farm";
                 Bag.ChangeMoney(100);
                 screen.ShowInfo(1);
                 Frames(10);
-                offers[0]();
+                Assert.True(box.activeSelf);
+                yes.onClick.Invoke();
+                Assert.False(box.activeSelf);
                 Assert.Equal(0, Module<NewsstandMgr>.Self.AdvertisementID);
                 Assert.Equal(100, Bag.Money);
 
                 Bag.ChangeMoney(400);
-                offers[0]();
+                screen.ShowInfo(1);
+                Frames(10);
+                yes.onClick.Invoke();
                 Assert.Equal(8001, Module<NewsstandMgr>.Self.AdvertisementID);
                 Assert.Equal(0, Bag.Money);
+                // Once the ad is bought the slot tells so in a banner.
+                screen.ShowInfo(1);
+                Assert.Equal(TextMgr.GetStr(101002), GameObject.Find("Tips(Clone)").transform.Find("Tips").GetComponent<TMPro.TextMeshProUGUI>().text);
             }
         }
 

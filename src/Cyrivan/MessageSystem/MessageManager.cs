@@ -5,7 +5,8 @@ namespace Cyrivan.MessageSystem
 {
     /// <summary>
     /// Named messages between parts that do not know each other. IMME reaches the subscribers at
-    /// once; TIMER reaches them after the given seconds; MANUAL waits, for the given seconds or
+    /// once; TIMER reaches them after the given seconds of real time (so a screen that pauses the
+    /// game still gets what it timed); MANUAL waits, for the given seconds or
     /// (with 0) until taken, for a receiver to pull it with PullsMM.
     /// </summary>
     public class MessageManager : Singleton<MessageManager>
@@ -51,7 +52,7 @@ namespace Cyrivan.MessageSystem
                     break;
                 case DispatchType.TIMER:
                     timers.Add(msg);
-                    msg.task = Singleton<TaskRunner>.Instance.RunDelayTask(time, false, () =>
+                    msg.task = Singleton<TaskRunner>.Instance.RunDelayTask(time, true, () =>
                     {
                         timers.Remove(msg);
                         Send(name, args);
