@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Ccc;
 using Cyrivan;
@@ -112,22 +113,30 @@ namespace Game.Tests
                 missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, MissionNameId = 102001 });
                 missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", (int)MissionTimeLimitMode.AfterDayBeforeSleep, "1");
                 missions.ShowMissionReceiveDialog(1);
+                string warning = string.Format(TextMgr.GetStr(100563), TextMgr.GetStr(102001));
                 List<object> tips = new List<object>();
-                Singleton<TipsMgr>.Instance.TipsEvent += o => tips.Add(o[2]);
-
-                GameObject mask = Hud("WakeUpMask/Mask").gameObject;
-                GameDateTime now = TimeManager.Self.DateTime;
-                TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
-                for (int i = 0; i < 30 && !mask.activeSelf; i++)
+                Action<object[]> heard = o => tips.Add(o[0]);
+                Singleton<TipsMgr>.Instance.TipsEvent += heard;
+                try
                 {
+                    GameObject mask = Hud("WakeUpMask/Mask").gameObject;
+                    GameDateTime now = TimeManager.Self.DateTime;
+                    TimeManager.Self.SetDateTime(new GameDateTime(now.Year, now.Month, now.Day + 1, 2, 59, 30), false, TimeManager.JumpingType.Test);
+                    for (int i = 0; i < 30 && !mask.activeSelf; i++)
+                    {
+                        EngineLoop.Tick(1f);
+                    }
+                    Assert.True(mask.activeSelf);
+                    Assert.DoesNotContain(warning, tips);
                     EngineLoop.Tick(1f);
+                    EngineLoop.Tick(1f);
+                    Assert.False(mask.activeSelf);
+                    Assert.Contains(warning, tips);
                 }
-                Assert.True(mask.activeSelf);
-                Assert.DoesNotContain(MessageUITipImageAssets.ImageType.MissionNearlyOutOfDate, tips);
-                EngineLoop.Tick(1f);
-                EngineLoop.Tick(1f);
-                Assert.False(mask.activeSelf);
-                Assert.Contains(MessageUITipImageAssets.ImageType.MissionNearlyOutOfDate, tips);
+                finally
+                {
+                    Singleton<TipsMgr>.Instance.TipsEvent -= heard;
+                }
             }
         }
 
