@@ -779,3 +779,18 @@ INSERT INTO Text VALUES (110100, 'Apple'), (110101, 'Hoe'), (110102, 'Watering c
     (91100009, 'They will not take this.'), (102090, 'Date with {0}'),
     (102111, 'Shall we go?'), (102112, 'You did not come.'), (102113, 'That was lovely.'), (102114, 'I am not happy.'),
     (102115, 'Who was that?');
+-- i16
+-- The storage chest (8000010) is a farm piece too: a plain piece (FarmNormalItemType 0) becomes a
+-- chest of system_id slots. A nutrient (type 12) that pours its energy into a planting box; the
+-- prompts at a chest, a box, a bed and the workshop's bench. The generator's row has the working
+-- effect its object shows (PowerMachineCtr).
+UPDATE Item SET type = '6,9' WHERE id = 8000010;
+UPDATE Farm_Machine SET Effect_Working = 1000017 WHERE ID = 3;
+INSERT INTO Item_FarmNormal VALUES (8000010, 0, 16, 'Home/Storage');
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman)
+    VALUES (6100001, 901605, 0, 'Sprites/Item/6100001', '12', 99, '', '', '1_1', 2, 1, 1, 0, 0, '', 50, 0, 0, 0, '', '',
+    0, 0, 1, 3, 50, '', '');
+INSERT INTO Text VALUES (901600, 'Open'), (901601, 'Plant'), (901602, 'Harvest'), (901603, 'Sleep'), (901604, 'Craft'),
+    (901605, 'Nutrient');
