@@ -278,6 +278,10 @@ namespace Game.Tests
                 Assert.Equal(1, Module<Player>.Self.bag.GetItemCount(1004001));
                 Assert.Equal(0, Module<Player>.Self.bag.GetItemCount(2000001));
                 Assert.False(create.interactable);
+                // What was made shows in the reward box; Esc closes it, and then the bench.
+                Assert.True(UIStateComm.Instance.transform.Find("Reward/Box").gameObject.activeSelf);
+                Tap(Key.Escape);
+                Assert.Equal(UIStateMgr.StateType.SythnesGame, UIStateMgr.Instance.currentState.type);
                 Tap(Key.Escape);
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Null(Screen("SythnesGameUI"));

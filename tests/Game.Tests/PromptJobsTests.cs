@@ -99,6 +99,8 @@ namespace Game.Tests
                 Tap(Key.Return);
                 Assert.False(Hud("Reward/Box").gameObject.activeSelf);
                 Assert.Equal(SolutionType.AutomataMachine, InputSolutionModule.Self.Current);
+                // FarmModule leaves its pieces in the scene.
+                UnityEngine.Object.Destroy(placed.viewer.gameObject);
             }
         }
 
