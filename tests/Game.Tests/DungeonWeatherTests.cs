@@ -181,7 +181,8 @@ namespace Game.Tests
                 Assert.Equal(0.5f, snow.snowDropsNear.GetComponent<ParticleSystemRenderer>().sharedMaterial.GetFloat("_Intensity"));
                 Assert.Equal(75f, snow.snowDropsNear.emission.rateOverTime.constant);
 
-                Assert.True(Cmd.Self.Execute("SetDate 1 4 2"));
+                // Spring (the next year's first month) has no snow in its rolls.
+                Assert.True(Cmd.Self.Execute("SetDate 2 1 1"));
                 Frames(2);
                 Assert.NotEqual(WeatherState.SnowDay, WeatherModule.Self.CurWeatherState);
                 Assert.False(snow.gameObject.activeSelf);
