@@ -736,3 +736,8 @@ INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 
 INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');
 -- A big fish (100 hp, eight days unfed, breeds every 30 days) beside fish 3 (10 hp, seven days).
 INSERT INTO Fish_Att VALUES (4, 100, 8, 30, '', '1,1');
+-- i14
+-- The professor's everyday free talk (Free_Talk type 1: social).
+INSERT INTO Free_Talk VALUES (4000094, 1, '', '4094');
+INSERT INTO Conv_Base VALUES (4094, 0, 409401, '', '');
+INSERT INTO Text VALUES (409401, 'Science waits for no one.');

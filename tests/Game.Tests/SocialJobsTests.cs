@@ -16,8 +16,12 @@ using Cyrivan.ModuleNs;
 using Cyrivan.NpcInstanceNs;
 using Cyrivan.NpcRepositoryNs;
 using Cyrivan.ScenarioNs;
+using Cyrivan.UISystemNs;
 using Fenbemex;
+using InControl;
+using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using static Game.Tests.StartedGame;
 using InteractType = Cyrivan.NpcRepositoryNs.InteractType;
@@ -29,33 +33,27 @@ namespace Game.Tests
     {
         const int Emily = 4000001;
 
-        // What the dialogue and gift screens are handed, and the callback a click on them calls.
+        // What the dialogue screens are handed, and the callback a click on them calls.
         class Screens : IDisposable
         {
             public readonly List<string> lines = new List<string>();
             public List<string> menu;
             public Action<int> click;
-            public Action<Cyrivan.ItemSystem.ItemObject> give;
             readonly Action<object[]> onDialog;
             readonly Action<object[]> onMenu;
-            readonly Action<object[]> onGift;
 
             public Screens()
             {
                 onDialog = a => { lines.Add((string)a[0]); if (a[2] != null) click = (Action<int>)a[2]; };
                 onMenu = a => { menu = (List<string>)a[0]; click = (Action<int>)a[2]; };
-                // A pick closes the gift screen, then hands the item on (GiveGiftUICtr.Give).
-                onGift = a => give = item => { Cyrivan.UISystemNs.UIStateMgr.Instance.PopState(); ((Action<Cyrivan.ItemSystem.ItemObject>)a[0])(item); };
                 MessageManager.Instance.Subscribe("ShowDialogChoice", onDialog);
                 MessageManager.Instance.Subscribe("ShowCommunicateChoice", onMenu);
-                MessageManager.Instance.Subscribe("GiveGiftUI", onGift);
             }
 
             public void Dispose()
             {
                 MessageManager.Instance.Unsubscribe("ShowDialogChoice", onDialog);
                 MessageManager.Instance.Unsubscribe("ShowCommunicateChoice", onMenu);
-                MessageManager.Instance.Unsubscribe("GiveGiftUI", onGift);
             }
         }
 
@@ -70,6 +68,62 @@ namespace Game.Tests
         static int Favor()
         {
             return FavorManager.Self.GetFavorObject(Emily).FavorValue;
+        }
+
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Tick(0.02f);
+            }
+        }
+
+        static void Tap(Key key)
+        {
+            InputManager.SetKey(key, true);
+            Frames(1);
+            InputManager.SetKey(key, false);
+            Frames(2);
+        }
+
+        // The player stands before the villager, facing her, and presses the interact key.
+        static Actor Interact(int npcId)
+        {
+            Actor npc = ActorMgr.Self.Get(npcId);
+            Actor player = Player.Self.actor;
+            player.gamePos = npc.gamePos - player.Forward * 1.5f;
+            // Done with what he was doing (the gift's bow takes a second).
+            EngineLoop.Tick(1f);
+            Tap(Key.F);
+            return npc;
+        }
+
+        // The buttons of the screen now up under the UI root's part at path.
+        static List<Button> Buttons(string path)
+        {
+            return UIStateComm.Instance.transform.Find(path).GetComponentsInChildren<Button>().ToList();
+        }
+
+        static string Label(Button button)
+        {
+            return button.GetComponent<TextMeshProUGUI>().text;
+        }
+
+        static void Click(string path, string label)
+        {
+            Buttons(path).Find(b => Label(b) == label).onClick.Invoke();
+            Frames(2);
+        }
+
+        static string Line()
+        {
+            return UIStateComm.Instance.transform.Find("DialogChoice/Content").GetComponent<TextMeshProUGUI>().text;
+        }
+
+        static void Next()
+        {
+            UIStateComm.Instance.transform.Find("DialogChoice/Next").GetComponent<Button>().onClick.Invoke();
+            Frames(2);
         }
 
         // J13
@@ -117,31 +171,48 @@ namespace Game.Tests
 
         // J14
         [Fact]
-        public void TalkingToAVillagerGreetsHimThenChatPlaysADaysLineAndLeaveEndsIt()
+        public void TheInteractBesideAVillagerOpensTheTalkMenuWhoseChoicesWorkAndEscLeaves()
         {
             using (new StartedGame())
-            using (Screens screens = new Screens())
             {
-                Actor emily = EnterMain();
-                List<ConversationManager.Args.EType> events = new List<ConversationManager.Args.EType>();
-                ConversationManager.Self.Eventor += a => events.Add(a.type);
+                Frames(2);
+                Interact(Emily);
+                Assert.Equal("Hello there.", Line());
+                Next();
+                List<Button> menu = Buttons("Communicate");
+                Assert.Equal(new[] { "Chat", "Give a gift", "Leave" }, menu.Select(Label));
 
-                ConversationManager.Self.Talk2Npc(emily);
-                Assert.Equal("Hello there.", screens.lines[0]);
-                screens.click(0);
-                Assert.Equal(new List<string> { "Chat", "Give a gift", "Leave" }, screens.menu);
+                menu[0].onClick.Invoke();
+                Frames(2);
+                Assert.Contains(Line(), new[] { "Nice weather today, is it not?", "I think so too." });
+                // A click left over from the menu that closed does nothing.
+                menu[2].onClick.Invoke();
+                Assert.Equal(UIStateMgr.StateType.DialogChoice, UIStateMgr.Instance.currentState.type);
+                Next();
+                Assert.Equal(3, Buttons("Communicate").Count);
 
-                screens.click(0);
-                Assert.Contains(screens.lines[1], new[] { "Nice weather today, is it not?", "I think so too." });
-                screens.click(0);
-                Assert.Equal(3, screens.menu.Count);
-                screens.click(2);
-                Assert.Equal(ConversationManager.Args.EType.End, events[events.Count - 1]);
+                Tap(Key.Escape);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(ConvDialogType.None, ConversationManager.Self.currentDialogType);
-                Assert.False(FavorManager.Self.IsDebut(Emily));
+                Assert.Empty(Buttons("Communicate"));
+                Interact(Emily);
+                Assert.Equal(3, Buttons("Communicate").Count);
             }
         }
 
+        [Fact]
+        public void TheProfessorOutOfHisInstituteChatsAtOnceWithHisEverydayLine()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                ActorMgr.Self.MoveToScenario(ActorMgr.Self.Get(4000094), Scenes.Main, new Vector3(10f, 0f, 6f));
+                Interact(4000094);
+                Assert.Equal("Science waits for no one.", Line());
+                Next();
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+            }
+        }
         [Fact]
         public void AOneOffLineIsSavedAndSaidOnTheNextChatAndAQueuedDialoguePlaysOnceIdle()
         {
@@ -199,42 +270,41 @@ namespace Game.Tests
 
         // J15
         [Fact]
-        public void AGiftSheLikesRaisesFavorUntilTheDailyCapAndHerReplyFollows()
+        public void AGiftPickedOnTheGiftScreenRaisesHerFavorOnceAndTheDaysCapHolds()
         {
             using (new StartedGame())
-            using (Screens screens = new Screens())
             {
-                Actor emily = EnterMain();
+                Frames(2);
                 Player.Self.bag.AddItem(1500000, 5, true);
-                ConversationManager.Self.Talk2Npc(emily);
-                Assert.Equal(1, Favor());
-                screens.click(0);
-                screens.click(1);
-                screens.give(Player.Self.bag.GetItemByID(1500000));
-                Assert.Equal(6, Favor());
-                Assert.Equal(4, Player.Self.bag.GetItemCount(1500000));
-                EngineLoop.Tick(0.02f);
-                Assert.Equal("I think so too.", screens.lines[screens.lines.Count - 1]);
-                screens.click(0);
-
-                // The chat of the same day adds nothing more.
-                ConversationManager.Self.Talk2Npc(emily);
-                screens.click(0);
-                screens.click(0);
-                screens.click(1);
-                screens.give(Player.Self.bag.GetItemByID(1500000));
+                Player.Self.bag.AddItem(2000001, 1, true);
+                Interact(Emily);
+                Next();
+                for (int gift = 1; gift <= 2; gift++)
+                {
+                    Click("Communicate", "Give a gift");
+                    List<Button> gifts = Buttons("UI");
+                    Assert.Single(gifts);
+                    gifts[0].onClick.Invoke();
+                    Frames(2);
+                    Assert.Equal(1 + 5 * gift, Favor());
+                    Assert.Equal(5 - gift, Player.Self.bag.GetItemCount(1500000));
+                    Assert.Equal("I think so too.", Line());
+                    Next();
+                    Interact(Emily);
+                }
+                Button giveGift = Buttons("Communicate").Find(b => Label(b) == "Give a gift");
+                Assert.False(giveGift.interactable);
+                giveGift.onClick.Invoke();
+                Frames(2);
+                Assert.Equal(UIStateMgr.StateType.CommunicateUI, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(11, Favor());
-                Assert.False(NpcRepository.Self.IsEnabledInteract(emily, InteractType.GiveGift));
-                Assert.False(Player.Self.TodayCanGiveGift(emily));
-                // Her reply closes the talk (time stands still while it is open).
-                EngineLoop.Tick(0.02f);
-                screens.click(0);
+                Tap(Key.Escape);
 
                 SleepTillMorning();
-                Assert.True(Player.Self.TodayCanGiveGift(emily));
+                Assert.True(Player.Self.TodayCanGiveGift(ActorMgr.Self.Get(Emily)));
             }
         }
-
+    
         [Fact]
         public void FavorPastABandMovesTheTierWhichGrantsItsFeatureModifiersAndIsSaved()
         {

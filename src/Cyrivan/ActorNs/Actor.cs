@@ -3184,6 +3184,12 @@ namespace Cyrivan.ActorNs
             InitActorType();
             InitAi();
             InitIk();
+            // A villager's player target: its interact talks to the villager.
+            PlayerTarget target = GetComponent<PlayerTarget>();
+            if (target != null)
+            {
+                target.eventor += arg => { if (Module<NpcRepositoryNs.NpcRepository>.Self.CanDoInteract(this, NpcRepositoryNs.InteractType.Talk)) Module<Conversations.ConversationManager>.Self.Talk2Npc(this); };
+            }
         }
         private void Update()
         {
