@@ -741,3 +741,7 @@ INSERT INTO Fish_Att VALUES (4, 100, 8, 30, '', '1,1');
 INSERT INTO Free_Talk VALUES (4000094, 1, '', '4094');
 INSERT INTO Conv_Base VALUES (4094, 0, 409401, '', '');
 INSERT INTO Text VALUES (409401, 'Science waits for no one.');
+-- The professor's jealous talk (Free_Talk type 3), said while he is jealous of the player.
+INSERT INTO Free_Talk VALUES (4000094, 3, '', '4095');
+INSERT INTO Conv_Base VALUES (4095, 0, 409501, '', '');
+INSERT INTO Text VALUES (409501, 'So you were out with someone else.');

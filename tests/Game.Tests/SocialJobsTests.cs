@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Commonder;
 using Cyrivan;
 using Cyrivan.ActorNs;
 using Cyrivan.ArchiveNs;
@@ -23,6 +24,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 using static Game.Tests.StartedGame;
 using InteractType = Cyrivan.NpcRepositoryNs.InteractType;
 
@@ -383,6 +385,101 @@ namespace Game.Tests
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(0, dates.GetDateNpcID());
                 Assert.False(dates.CanEngagement(Emily));
+            }
+        }
+
+        // A date's spot in town (EGTrigger), before the player, who has the villager behind him.
+        static EGTrigger Spot(EGType type)
+        {
+            Actor player = Player.Self.actor;
+            player.gamePos = ActorMgr.Self.Get(Emily).gamePos + player.Forward;
+            GameObject spot = new GameObject(type.ToString());
+            spot.transform.position = player.gamePos + player.Forward * 1.5f;
+            EGTrigger trigger = spot.AddComponent<EGTrigger>();
+            trigger.type = type;
+            trigger.sceneName = Scenes.Main;
+            trigger.interact = spot.AddComponent<PlayerTarget>();
+            trigger.distance = 5f;
+            return trigger;
+        }
+
+        // Emily, asked out through the talk menu, sets off with the player in her window the next
+        // day.
+        static EGMgr SetOffWithEmily()
+        {
+            Frames(2);
+            FavorManager.Self.GainFavorValue(Emily, 350, false);
+            Interact(Emily);
+            Next();
+            Click("Communicate", "Go out together");
+            Click("DialogChoice", "Wishing tree");
+            Buttons("DialogChoice")[0].onClick.Invoke();
+            SleepTillMorning();
+            TimeManager.Self.SetDateTime(TimeManager.Self.DateTime.AddHours(1.5), false, TimeManager.JumpingType.Test);
+            EnterMain();
+            Interact(Emily);
+            Click("Communicate", "Set off");
+            Next();
+            Assert.True(EGMgr.Self.IsDateStart());
+            return EGMgr.Self;
+        }
+
+        [Fact]
+        public void AnOutingToTheRestaurantPlaysItsGameWhichCanBeLeftAndTheDayEndsTheDateEvenInAnEvent()
+        {
+            using (new StartedGame())
+            {
+                EGMgr dates = SetOffWithEmily();
+
+                EGTrigger restaurant = Spot(EGType.Eating_Restaurant);
+                Frames(1);
+                Tap(Key.F);
+                Assert.Equal(UIStateMgr.StateType.EngagementGame, UIStateMgr.Instance.currentState.type);
+                OrderDishesGameResult order = (OrderDishesGameResult)EngagementGameManager.Self.CurRunningGame.Result;
+                Assert.NotEmpty(order.orderedDishes);
+                Assert.DoesNotContain(order.orderedDishes, d => d.id == 2);
+                Tap(Key.Escape);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.False(EngagementGameManager.Self.HasGameRunning);
+                Assert.False(dates.IsDateEvent());
+                Assert.Equal(20, dates.GetMood());
+                Object.Destroy(restaurant.gameObject);
+
+                // The chat at the wishing tree has no game: it goes on until the date's day ends.
+                Spot(EGType.Chat_WishingTree);
+                Frames(1);
+                Tap(Key.F);
+                Assert.True(dates.IsDateEvent());
+                TimeManager.Self.SetDateTime(dates.GetStopTimer().AddHours(1), false, TimeManager.JumpingType.Test);
+                Frames(2);
+                Next();
+                Assert.Equal(0, dates.GetDateNpcID());
+            }
+        }
+
+        [Fact]
+        public void APartnerWhoSeesThePlayerOutWithAnotherStopsTheOutingAndIsJealousTillMorning()
+        {
+            using (new StartedGame())
+            {
+                EGMgr dates = SetOffWithEmily();
+                Assert.True(Cmd.Self.Execute("SetNpcRelation 4000094 10"));
+                Actor professor = ActorMgr.Self.Get(4000094);
+                ActorMgr.Self.MoveToScenario(professor, Scenes.Main, Player.Self.actor.gamePos + new Vector3(20f, 0f, 0f));
+                Frames(2);
+                Assert.True(dates.IsDateStart());
+
+                professor.gamePos = Player.Self.actor.gamePos + new Vector3(5f, 0f, 0f);
+                Frames(2);
+                Next();
+                Assert.Equal(0, dates.GetDateNpcID());
+                Interact(4000094);
+                Assert.Equal("So you were out with someone else.", Line());
+                Next();
+                Assert.False(NpcRepository.Self.IsEnabledInteract(professor, InteractType.GiveGift));
+
+                SleepTillMorning();
+                Assert.True(NpcRepository.Self.IsEnabledInteract(professor, InteractType.GiveGift));
             }
         }
 

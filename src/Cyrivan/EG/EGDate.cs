@@ -165,11 +165,14 @@ namespace Cyrivan.EG
             Cancel(EGStopType.None);
         }
 
+        /// <summary>
+        /// Starts the event through EGMgr, which tells of it (OnEventStart).
+        /// </summary>
         public void TryStarEvent(int eventId)
         {
             if (CanDoEvent(eventId) && IsEventTimeOut(eventId))
             {
-                StartEvent(eventId);
+                Module<EGMgr>.Self.StartEvent(eventId);
             }
         }
 

@@ -589,6 +589,36 @@ namespace Cyrivan.EG
 			EGData.LoadData();
 			Module<FestivalMgr>.Self.OnActivityEnter += OnFestivalActivityStart;
 			Module<SleepModule>.Self.PlayerWakeUpAfterArchiveEvent += OnPlayerWakeup;
+			OnEventStart += StartEventGame;
+			Module<EngagementsNs.GameNs.EngagementGameManager>.Self.EndGameAction += OnEventGameEnd;
+		}
+
+		/// <summary>
+		/// The event types that have a game start it with the dated villager.
+		/// </summary>
+		void StartEventGame(int npcID, int id)
+		{
+			switch ((EGType)id)
+			{
+				case EGType.Eating_Restaurant:
+					Module<EngagementsNs.GameNs.EngagementGameManager>.Self.StartGame(EngagementsNs.GameNs.EngagementGameManager.GameType.OrderDishesGame, npcID);
+					break;
+				case EGType.Teeterboard:
+					Module<EngagementsNs.GameNs.EngagementGameManager>.Self.StartGame(EngagementsNs.GameNs.EngagementGameManager.GameType.TeeterGame, npcID);
+					break;
+			}
+		}
+
+		/// <summary>
+		/// The event's game is over: its outcome moves the mood and the event ends.
+		/// </summary>
+		void OnEventGameEnd(int value)
+		{
+			if (IsDateEvent())
+			{
+				mDate.SetMood(mDate.GetMood() + value);
+				StopEvent();
+			}
 		}
 
 		protected override void OnTerminate()
@@ -619,13 +649,13 @@ namespace Cyrivan.EG
 
 
 		/// <summary>
-		/// Stop reasons are checked in priority order and only one is raised per frame; dates in an
-		/// event or finished are never cancelled here.
+		/// Stop reasons are checked in priority order and only one is raised per frame; finished
+		/// dates are never cancelled here.
 		/// </summary>
 		protected override void Update()
 		{
 			// Cancel engagement
-			if (mDate != null && mDate.state != EGState.Event && mDate.state != EGState.Finish)
+			if (mDate != null && mDate.state != EGState.Finish)
 			{
 				// A pending stop type is applied before any new reason can overwrite it.
 				if (mStopType > EGStopType.None)

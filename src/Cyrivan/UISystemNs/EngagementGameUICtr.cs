@@ -1,4 +1,5 @@
 using Cyrivan.EngagementsNs.GameNs;
+using Cyrivan.ModuleNs;
 using UnityEngine;
 
 namespace Cyrivan.UISystemNs
@@ -32,13 +33,18 @@ namespace Cyrivan.UISystemNs
         }
 
         /// <summary>
-        /// The game's panel decides whether to leave (it may ask first).
+        /// The game's panel decides whether to leave (it may ask first); a game with no panel is
+        /// left at once.
         /// </summary>
         public void TryExitGameUI()
         {
             if (cur != null)
             {
                 cur.TryEndGameUI();
+            }
+            else
+            {
+                Module<EngagementGameManager>.Self.ForceEndGame();
             }
         }
     }

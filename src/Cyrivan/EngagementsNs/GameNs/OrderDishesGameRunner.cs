@@ -27,7 +27,7 @@ namespace Cyrivan.EngagementsNs.GameNs
         {
             NpcOrderDishesGameInfo info = OrderDishedGameDataLoader.GetNpcOrderInfo(NpcId);
             int count = info == null ? 1 : UnityEngine.Random.Range(info.foodMinimum, info.foodMaximum + 1);
-            result.orderedDishes = OrderDishedGameDataLoader.GetRandomDishes(NpcId, count);
+            result.orderedDishes = OrderDishedGameDataLoader.GetRandomDishes(NpcId, count, (OrderDishesDishesData.OrderDishesType[])System.Enum.GetValues(typeof(OrderDishesDishesData.OrderDishesType)));
             MessageManager.Instance.Dispatch("EngagementGameUI", new object[] { GameType, this }, DispatchType.IMME);
         }
 
