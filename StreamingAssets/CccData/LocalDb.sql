@@ -745,3 +745,7 @@ INSERT INTO Text VALUES (409401, 'Science waits for no one.');
 INSERT INTO Free_Talk VALUES (4000094, 3, '', '4095');
 INSERT INTO Conv_Base VALUES (4095, 0, 409501, '', '');
 INSERT INTO Text VALUES (409501, 'So you were out with someone else.');
+-- A gift letter's items (MailItemBase: "id_count" pairs split on ','): letter 4 brings an axe and
+-- two of item 1500000.
+ALTER TABLE Mail ADD COLUMN items TEXT DEFAULT '';
+UPDATE Mail SET items = '1004001_1,1500000_2' WHERE id = 4;

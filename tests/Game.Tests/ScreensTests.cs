@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Cyrivan;
+using Cyrivan.ActorNs;
 using Cyrivan.CompoundSystem;
 using Cyrivan.FavorSystemNs;
 using Cyrivan.HomeNs;
@@ -123,6 +124,31 @@ namespace Game.Tests
             state.Show(true);
             Frames(2);
             return state.inGameUI;
+        }
+
+        // A town object as the scene holds it (a test prefab), before the player; then the
+        // interact key.
+        static GameObject UseKiosk(string path)
+        {
+            string dataPath = Application.dataPath;
+            Application.dataPath = System.IO.Path.Combine(dataPath, "tests", "Game.Tests");
+            GameObject kiosk;
+            try
+            {
+                kiosk = UnityEngine.Object.Instantiate(Resources.Load<GameObject>(path));
+            }
+            finally
+            {
+                Application.dataPath = dataPath;
+            }
+            Actor player = Module<Player>.Self.actor;
+            kiosk.transform.position = player.gamePos + player.Forward * 1.5f;
+            Frames(2);
+            InControl.InputManager.SetKey(InControl.Key.F, true);
+            Frames(1);
+            InControl.InputManager.SetKey(InControl.Key.F, false);
+            Frames(2);
+            return kiosk;
         }
 
         [Fact]
@@ -266,6 +292,55 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGiftLettersItemsShownAtTheMailboxGoToTheBagOnceAndStayTakenInTheSave()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Assert.True(Commonder.Cmd.Self.Execute("AddMailByID 4"));
+                UseKiosk("World/Mailbox");
+                for (int open = 0; open < 2; open++)
+                {
+                    MailUICtr screen = Screen<MailUICtr>();
+                    // Read once, the letter is under the read tab.
+                    screen.transform.Find(open == 0 ? "Overview/Tabs/New" : "Overview/Tabs/Read").GetComponent<Button>().onClick.Invoke();
+                    screen.transform.Find("Overview/Scroll/Viewport/Content").GetChild(0).GetComponent<GridMail>().selectableBg.onClick.Invoke();
+                    Assert.Equal("Hello from the village.", Text(screen, "GiftPage/Text"));
+                    Assert.Equal("Axe(Clone)", UnityEngine.Object.FindObjectsOfType<MailItemPreviewShow>()[0].transform.Find("Stand").GetChild(0).name);
+                    screen.transform.Find("GiftPage/Confirm").GetComponent<Button>().onClick.Invoke();
+                    Assert.Equal(1, Bag.GetItemCount(1004001));
+                    Assert.Equal(2, Bag.GetItemCount(1500000));
+                    MessageManager.Instance.Dispatch("EscState");
+                    Frames(2);
+                    Assert.Null(Screen<MailUICtr>());
+
+                    Singleton<Cyrivan.ArchiveNs.Archive>.Instance.SaveCurPlayer();
+                    Assert.True(Singleton<Cyrivan.ArchiveNs.Archive>.Instance.LoadCurPlayer());
+                    Frames(2);
+                    UseKiosk("World/Mailbox");
+                }
+            }
+        }
+
+        [Fact]
+        public void TheNewsstandInTownOpensTheNewspaperAndEscClosesIt()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                UseKiosk("World/Newsstand");
+                Assert.Equal(UIStateMgr.StateType.Newsstand, UIStateMgr.Instance.currentState.type);
+                Assert.NotNull(Screen<NewsstandUICtr>());
+                InControl.InputManager.SetKey(InControl.Key.Escape, true);
+                Frames(1);
+                InControl.InputManager.SetKey(InControl.Key.Escape, false);
+                Frames(2);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.Null(Screen<NewsstandUICtr>());
+            }
+        }
+
+        [Fact]
         public void TheCalendarPageMarksTodayAndShowsTheMonthsFestivalAndAFriendsBirthday()
         {
             using (StartedGame game = new StartedGame())
@@ -282,7 +357,7 @@ namespace Game.Tests
                 page.NextMonth(true);
                 Assert.False(days.Find("Day3/Today").gameObject.activeSelf);
                 Assert.True(days.Find("Day14/Event1").gameObject.activeSelf);
-                days.Find("Day14").GetComponent<GridCalender>().SelectBg();
+                days.Find("Day14/Bg").GetComponent<Button>().onClick.Invoke();
                 Assert.Equal("Year 1, month 3, day 15  Autumn", Text(page, "Date"));
                 Assert.Contains("Emily's birthday", page.transform.Find("Info").GetComponentsInChildren<GridCalendarInfo>().Select(i => i.text.text));
             }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using Cyrivan.ModuleNs;
 using Fenbemex;
@@ -6,8 +7,9 @@ namespace Cyrivan.MailNs
 {
     /// <summary>
     /// One letter in the mailbox: a row of the Mail table (type, title, body and sender texts,
-    /// icon) with the date it came and whether it was opened and read. A read letter is "Empty":
-    /// the mailbox lists it under the read tab.
+    /// icon, a gift letter's items) with the date it came, whether it was opened and read, and
+    /// whether its items were taken. A read letter is "Empty": the mailbox lists it under the read
+    /// tab.
     /// </summary>
     public class MailItemBase
     {
@@ -23,9 +25,15 @@ namespace Cyrivan.MailNs
         private int sender;
         [DbReader.DbField("icon", ',')]
         private string icon;
+        /// <summary>
+        /// "id_count" pairs split on ','.
+        /// </summary>
+        [DbReader.DbField("items", ' ')]
+        private string items;
 
         private GameDateTime sendDate;
         private bool readed;
+        private bool taken;
 
         /// <summary>
         /// Opened on screen at least once; saved with the letter.
@@ -54,6 +62,23 @@ namespace Cyrivan.MailNs
         public virtual bool Empty
         {
             get { return readed; }
+        }
+
+        public List<IdCount> Items
+        {
+            get { return IdCount.GetIdCountList(items); }
+        }
+
+        /// <summary>
+        /// The letter's items go to the bag, once.
+        /// </summary>
+        public void TakeItems()
+        {
+            if (!taken)
+            {
+                taken = true;
+                Module<Player>.Self.bag.AddItemList(Items);
+            }
         }
 
         public void SetReaded(bool readed)
@@ -94,6 +119,7 @@ namespace Cyrivan.MailNs
             w.Write(sendDate.Ticks);
             w.Write(readed);
             w.Write(isOpened);
+            w.Write(taken);
         }
 
         public virtual void Deserialize(BinaryReader r)
@@ -101,6 +127,7 @@ namespace Cyrivan.MailNs
             sendDate = new GameDateTime(r.ReadInt64());
             readed = r.ReadBoolean();
             isOpened = r.ReadBoolean();
+            taken = r.ReadBoolean();
         }
     }
 }

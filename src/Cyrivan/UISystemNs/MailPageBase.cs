@@ -19,7 +19,7 @@ namespace Cyrivan.UISystemNs
         Button confirmButton;
 
         Action<MailItemBase> closeCB;
-        MailItemBase mail;
+        protected MailItemBase mail;
 
         void Awake()
         {

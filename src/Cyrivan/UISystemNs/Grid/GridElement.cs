@@ -33,9 +33,13 @@ namespace Cyrivan.UISystemNs.Grid
         public event Action<int> onDrag;
         public event Action<int> onDragEnd;
 
+        /// <summary>
+        /// A click on the background selects the cell first, as the event system selects the
+        /// button it clicks.
+        /// </summary>
         protected virtual void Awake()
         {
-            selectableBg.onClick.AddListener(() => Raise(onClick));
+            selectableBg.onClick.AddListener(() => { SelectBg(); Raise(onClick); });
         }
 
         /// <summary>
