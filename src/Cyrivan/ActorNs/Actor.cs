@@ -3188,7 +3188,13 @@ namespace Cyrivan.ActorNs
             PlayerTarget target = GetComponent<PlayerTarget>();
             if (target != null)
             {
-                target.eventor += arg => { if (Module<NpcRepositoryNs.NpcRepository>.Self.CanDoInteract(this, NpcRepositoryNs.InteractType.Talk)) Module<Conversations.ConversationManager>.Self.Talk2Npc(this); };
+                target.eventor += arg =>
+                {
+                    if (Module<NpcRepositoryNs.NpcRepository>.Self.CanDoInteract(this, NpcRepositoryNs.InteractType.Talk))
+                    {
+                        Module<Conversations.ConversationManager>.Self.Talk2Npc(this);
+                    }
+                };
             }
         }
         private void Update()
