@@ -3190,7 +3190,8 @@ namespace Cyrivan.ActorNs
             {
                 target.eventor += arg =>
                 {
-                    if (Module<NpcRepositoryNs.NpcRepository>.Self.CanDoInteract(this, NpcRepositoryNs.InteractType.Talk))
+                    if (Module<NpcInstanceNs.NpcInstanceModule>.Self.IsNpc(id)
+                        && Module<NpcRepositoryNs.NpcRepository>.Self.CanDoInteract(this, NpcRepositoryNs.InteractType.Talk))
                     {
                         Module<Conversations.ConversationManager>.Self.Talk2Npc(this);
                     }
