@@ -796,3 +796,16 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     0, 0, 1, 3, 50, '', '');
 INSERT INTO Text VALUES (901600, 'Open'), (901601, 'Plant'), (901602, 'Harvest'), (901603, 'Sleep'), (901604, 'Craft'),
     (901605, 'Nutrient');
+-- i14
+-- The professor's everyday free talk (Free_Talk type 1: social).
+INSERT INTO Free_Talk VALUES (4000094, 1, '', '4094');
+INSERT INTO Conv_Base VALUES (4094, 0, 409401, '', '');
+INSERT INTO Text VALUES (409401, 'Science waits for no one.');
+-- The professor's jealous talk (Free_Talk type 3), said while he is jealous of the player.
+INSERT INTO Free_Talk VALUES (4000094, 3, '', '4095');
+INSERT INTO Conv_Base VALUES (4095, 0, 409501, '', '');
+INSERT INTO Text VALUES (409501, 'So you were out with someone else.');
+-- A gift letter's items (MailItemBase: "id_count" pairs split on ','): letter 4 brings an axe and
+-- two of item 1500000.
+ALTER TABLE Mail ADD COLUMN items TEXT DEFAULT '';
+UPDATE Mail SET items = '1004001_1,1500000_2' WHERE id = 4;
