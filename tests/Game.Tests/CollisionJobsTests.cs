@@ -75,19 +75,24 @@ namespace Game.Tests
             }
         }
 
+        // The terrain's tree (0) in front of the player, near enough to be its focus; its model.
+        internal static GameObject TreeAhead()
+        {
+            TreesManager trees = Module<TreesManager>.Self;
+            trees.InitTrees(new[] { WorldJobsTests.Tree(Player.Self.GamePos + Player.Self.actor.transform.forward * 1.5f, 0) });
+            GameObject model = new GameObject("Tree01");
+            trees.SetPrototypes(new[] { model });
+            trees.TickTrees(Player.Self.GamePos);
+            return model;
+        }
+
         [Fact]
         public void HoldingAttackWithTheAxeBesideATreeFellsIt()
         {
             using (Start())
             {
-                // The terrain's tree in front of the player, near enough to be its focus.
                 TreesManager trees = Module<TreesManager>.Self;
-                Vector3 at = Player.Self.GamePos + Player.Self.actor.transform.forward * 1.5f;
-                trees.InitTrees(new[] { WorldJobsTests.Tree(at, 0) });
-                GameObject model = new GameObject("Tree01");
-                trees.SetPrototypes(new[] { model });
-                trees.TickTrees(Player.Self.GamePos);
-
+                GameObject model = TreeAhead();
                 Assert.True(Cmd.Self.Execute("AddToolItem"));
                 Assert.NotNull(Player.Self.HoldingObj.GetComponent<Cyrivan.EquipmentNs.Axe>());
                 InputManager.SetMouse(Mouse.LeftButton, true);

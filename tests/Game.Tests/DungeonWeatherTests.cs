@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Commonder;
 using Cyrivan;
 using Cyrivan.ArtifactNs;
@@ -91,19 +90,10 @@ namespace Game.Tests
             Frames(3);
         }
 
-        // The player walks into a trigger: the engine's message to its behaviours (the stand-in
-        // sends none until colliders meet, issue 13).
+        // The player walks into a trigger, which the engine's physics step tells.
         static void WalkInto(Transform trigger)
         {
             Player.Self.GamePos = trigger.position;
-            foreach (MonoBehaviour behaviour in trigger.GetComponents<MonoBehaviour>())
-            {
-                MethodInfo enter = behaviour.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (enter != null)
-                {
-                    enter.Invoke(behaviour, new object[] { Player.Self.actor.GetComponent<Collider>() });
-                }
-            }
             Frames(3);
         }
 

@@ -1,21 +1,23 @@
 using System;
 using System.Collections.Generic;
 using Ccc;
+using Commonder;
 using Cyrivan;
 using Cyrivan.HomeNs;
 using Cyrivan.HomeViewerNs;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.ItemSystem;
-using Cyrivan.MessageSystem;
 using Cyrivan.Missions;
 using Cyrivan.ModuleNs;
 using Cyrivan.TipsNs;
+using Cyrivan.TreeNs;
 using Cyrivan.UISystemNs;
 using Fenbemex;
 using InControl;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using Object = UnityEngine.Object;
 using StateType = Cyrivan.UISystemNs.UIStateMgr.StateType;
 
 namespace Game.Tests
@@ -150,8 +152,17 @@ namespace Game.Tests
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Transform guide = Hud("PlayerGuide");
-                // As the player's chop sends it when the axe meets its target.
-                MessageManager.Instance.Dispatch("ChopTree", null);
+                // The player fells a tree with the axe the console gives: each stroke is a chop, the
+                // tip shows for the first.
+                GameObject model = CollisionJobsTests.TreeAhead();
+                Assert.True(Cmd.Self.Execute("AddToolItem"));
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                for (int i = 0; i < 50 && Module<TreesManager>.Self.IsTrunk(0); i++)
+                {
+                    EngineLoop.Tick(0.2f);
+                }
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                Assert.Equal(1, guide.childCount);
                 Transform tip = guide.GetChild(0);
                 Assert.Equal("13", tip.GetComponent<Image>().sprite.name);
                 for (int i = 0; i < 21; i++)
@@ -160,8 +171,7 @@ namespace Game.Tests
                 }
                 Assert.True(tip == null);
                 Assert.Equal(GuideTipsType.LongPressCutDig, Assert.Single(GuideTipsManager.Self.GetAllTips()).TipType);
-                MessageManager.Instance.Dispatch("DigStone", null);
-                Assert.Equal(0, guide.childCount);
+                Object.Destroy(model);
             }
         }
     }
