@@ -227,10 +227,10 @@ namespace Game.Tests
             GameObject crate = new GameObject("Crate");
             try
             {
-                Spring spring = pad.AddComponent<Spring>();
-                spring.closeGravity = true;
+                pad.AddComponent<BoxCollider>().isTrigger = true;
+                pad.AddComponent<Spring>().closeGravity = true;
                 Rigidbody body = crate.AddComponent<Rigidbody>();
-                spring.OnTriggerEnter(crate.AddComponent<BoxCollider>());
+                crate.AddComponent<BoxCollider>();
                 Frames(5);
                 Assert.Equal(Vector3.zero, crate.transform.position);
 
@@ -260,10 +260,10 @@ namespace Game.Tests
             GameObject crate = new GameObject("Crate");
             try
             {
-                Spring spring = pad.AddComponent<Spring>();
+                pad.AddComponent<BoxCollider>().isTrigger = true;
+                pad.AddComponent<Spring>();
                 Rigidbody body = crate.AddComponent<Rigidbody>();
-                BoxCollider box = crate.AddComponent<BoxCollider>();
-                spring.OnTriggerEnter(box);
+                crate.AddComponent<BoxCollider>();
                 Input.SetKey(KeyCode.Space, true);
                 EngineLoop.Tick(0.1f);
                 Frames(3);
@@ -274,7 +274,6 @@ namespace Game.Tests
 
                 // Back on the pad, it rests until Space goes down again.
                 crate.transform.position = Vector3.zero;
-                spring.OnTriggerEnter(box);
                 Frames(3);
                 Assert.Equal(Vector3.zero, crate.transform.position);
                 Input.SetKey(KeyCode.Space, true);

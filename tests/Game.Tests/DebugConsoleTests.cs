@@ -480,6 +480,8 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
                 Dictionary<int, string> scripts = new Dictionary<int, string>
                 {
                     { 1, @"<Script><Trigger name='area' repeat='true'>
@@ -493,17 +495,21 @@ namespace Game.Tests
                     mgr.Vars["entered"] = new Variable(0);
                     mgr.AddToLoadList(1);
                     mgr.Tick();
+                    // The scene's area around the player; the player walks out and back in once it
+                    // is another area.
                     GameObject go = new GameObject("Area");
+                    go.transform.position = Player.Self.GamePos;
+                    go.AddComponent<BoxCollider>().isTrigger = true;
                     InteractArea area = go.AddComponent<InteractArea>();
                     area.id = 7;
-                    Collider player = Module<Player>.Self.actor.GetComponent<Collider>();
-
-                    area.OnTriggerEnter(player);
+                    EngineLoop.Tick(0.1f);
                     mgr.Tick();
-                    area.OnTriggerExit(player);
+                    Player.Self.GamePos += Vector3.forward * 5f;
+                    EngineLoop.Tick(0.1f);
                     mgr.Tick();
                     area.id = 8;
-                    area.OnTriggerEnter(player);
+                    Player.Self.GamePos -= Vector3.forward * 5f;
+                    EngineLoop.Tick(0.1f);
                     mgr.Tick();
                     Assert.Equal(1, (int)mgr.Vars["entered"].Value);
                 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using Cyrivan;
 using Cyrivan.ArchiveNs;
 using Cyrivan.CameraSystemNs;
@@ -282,10 +281,22 @@ namespace Game.Tests
             }
         }
 
-        // The physics engine tells a trigger that a collider entered (or left) it.
-        static void Touch(MonoBehaviour trigger, Collider other, string message = "OnTriggerEnter")
+        // A camera box of the scene (a trigger) around the player, its script to be added; the
+        // player is in it from the physics step after it is switched on.
+        static GameObject Box(Collider player)
         {
-            trigger.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(trigger, new object[] { other });
+            GameObject box = new GameObject("Box");
+            box.SetActive(false);
+            box.transform.position = player.transform.position;
+            box.AddComponent<BoxCollider>().isTrigger = true;
+            return box;
+        }
+
+        // The player walks out of the box (a physics step is 0.02 s).
+        static void Leave(Collider player)
+        {
+            player.transform.position += Vector3.forward * 5f;
+            Frames(2);
         }
 
         // The player's object (tagged as the boxes look for it), followed by the camera.
@@ -310,19 +321,18 @@ namespace Game.Tests
             {
                 CameraManager cameras = CameraManager.Instance;
                 Collider player = FollowedPlayer(new Vector3(4f, 0f, 2f));
-                GameObject boxObject = new GameObject("FirstPersonBox");
+                GameObject boxObject = Box(player);
                 try
                 {
-                    StandardFirstPersonCameraBox box = boxObject.AddComponent<StandardFirstPersonCameraBox>();
+                    boxObject.AddComponent<StandardFirstPersonCameraBox>();
                     Vector3 view = cameras.SourceTransform.forward;
-                    Touch(box, player);
-                    Frames(1);
+                    boxObject.SetActive(true);
+                    Frames(2);
                     Assert.Equal("StandardFirstPersonCamera", cameras.CurrentCameraControllerName);
                     Assert.Equal(player.transform.position, cameras.SourceTransform.position);
                     Assert.True(Vector3.Angle(view, cameras.SourceTransform.forward) < 0.5f);
 
-                    Touch(box, player, "OnTriggerExit");
-                    Frames(1);
+                    Leave(player);
                     Assert.Equal("StandardThirdPersonCamera", cameras.CurrentCameraControllerName);
                 }
                 finally
@@ -341,16 +351,13 @@ namespace Game.Tests
                 Collider player = FollowedPlayer(Vector3.zero);
                 GameObject enemy = new GameObject("Enemy");
                 enemy.transform.position = new Vector3(10f, 0f, 0f);
-                GameObject boxObject = new GameObject("BattleBox");
+                GameObject boxObject = Box(player);
                 try
                 {
                     // The box's enemy is set in the scene before it wakes.
-                    boxObject.SetActive(false);
-                    BattleLockedCameraBox box = boxObject.AddComponent<BattleLockedCameraBox>();
-                    box.focusTransform = enemy.transform;
+                    boxObject.AddComponent<BattleLockedCameraBox>().focusTransform = enemy.transform;
                     boxObject.SetActive(true);
-                    Touch(box, player);
-                    Frames(1);
+                    Frames(2);
                     Assert.Equal("BattleLockedCamera", cameras.CurrentCameraControllerName);
                     Transform camera = cameras.SourceTransform;
                     // On the line from the enemy towards the player, looking at the enemy.
@@ -358,14 +365,39 @@ namespace Game.Tests
                     Assert.Equal(0f, camera.position.z, 3);
                     Assert.True(camera.position.x < 10f);
 
-                    Touch(box, player, "OnTriggerExit");
-                    Frames(1);
+                    Leave(player);
                     Assert.Equal("StandardThirdPersonCamera", cameras.CurrentCameraControllerName);
                 }
                 finally
                 {
                     Object.Destroy(boxObject);
                     Object.Destroy(enemy);
+                }
+            }
+        }
+
+        [Fact]
+        public void ALutBoxBlendsTheColourCurvesToItsOwnWhileThePlayerIsInsideAndBackAfter()
+        {
+            using (new StartedGame())
+            {
+                CameraFX_LUT lut = (CameraFX_LUT)CameraManager.Instance.GetComponentHandler("LUT");
+                Collider player = FollowedPlayer(Vector3.zero);
+                GameObject boxObject = Box(player);
+                try
+                {
+                    LUTCameraBox box = boxObject.AddComponent<LUTCameraBox>();
+                    box.rChannel = box.gChannel = box.bChannel = new AnimationCurve(new Keyframe(0f, 0.5f), new Keyframe(1f, 0.5f));
+                    boxObject.SetActive(true);
+                    Frames(150);
+                    Assert.Equal(0.5f, lut.GChannel.Evaluate(1f), 2);
+                    Leave(player);
+                    Frames(150);
+                    Assert.Equal(1f, lut.GChannel.Evaluate(1f), 2);
+                }
+                finally
+                {
+                    Object.Destroy(boxObject);
                 }
             }
         }

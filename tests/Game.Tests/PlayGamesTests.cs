@@ -37,12 +37,6 @@ namespace Game.Tests
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
-        // The physics engine tells a trigger that a collider entered it.
-        static void Touch(MonoBehaviour trigger, Collider other)
-        {
-            trigger.GetType().GetMethod("OnTriggerEnter", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(trigger, new object[] { other });
-        }
-
         static void Click()
         {
             InputManager.SetMouse(Mouse.LeftButton, true);
@@ -175,7 +169,9 @@ namespace Game.Tests
                 GameObject spots = new GameObject("CatchCow");
                 GameObject rope = new GameObject("Rope");
                 rope.transform.SetParent(spots.transform, false);
-                rope.transform.position = new Vector3(0f, 0f, -10f);
+                // The player throws from in front of the cow (at the root, its head towards +z).
+                rope.transform.position = new Vector3(0f, 1f, 5f);
+                rope.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
                 GameObject pull = new GameObject("Pull");
                 pull.transform.SetParent(spots.transform, false);
                 pull.transform.position = new Vector3(10f, 0f, -10f);
@@ -192,11 +188,13 @@ namespace Game.Tests
                     Click();
                     Assert.True(lasso.IsThowing);
                     RunAnimal cow = MiniGameMgr.Self.MiniGamesRoot.GetComponentInChildren<RunAnimal>();
-                    Touch(cow.GetComponentInChildren<HeadTrigger>(), lasso.transform.Find("circle").GetComponent<Collider>());
+                    Frames(12);
                     Assert.True(lasso.Dragging);
                     Frames(60);
                     Assert.True(cow == null);
 
+                    // The last rope is thrown away from the track.
+                    rope.transform.rotation = Quaternion.identity;
                     Click();
                     Frames(30);
                     CatchCowUI screen = ui.GetComponentInChildren<CatchCowUI>();

@@ -47,12 +47,6 @@ namespace Game.Tests
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
-        // The physics engine tells a trigger that a collider entered (or left) it.
-        static void Touch(MonoBehaviour trigger, Collider other, string message = "OnTriggerEnter")
-        {
-            trigger.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(trigger, new object[] { other });
-        }
-
         // J25
         [Fact]
         public void AFelledTreeLeavesItsStumpAndRegrowsAfterItsFreshDays()
@@ -531,18 +525,23 @@ namespace Game.Tests
                 ScenarioModule.Self.LoadScenario(Scenes.Main);
                 EngineLoop.Tick(0.02f);
                 GameObject rockObj = new GameObject("Rock");
-                RollRock rock = rockObj.AddComponent<RollRock>();
-                SetField(rock, "dmg", 5f);
+                rockObj.transform.position = Vector3.up * 100f;
+                rockObj.AddComponent<SphereCollider>().isTrigger = true;
+                SetField(rockObj.AddComponent<RollRock>(), "dmg", 5f);
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(23, rockObj.layer);
                 Assert.NotNull(rockObj.GetComponent<Rigidbody>());
 
+                // It rolls over a villager, then over the player.
                 Actor player = Player.Self.actor;
                 Actor villager = ActorMgr.Self.CreateActor(702, 4000001, Scenes.Main, false);
+                villager.gamePos = player.gamePos + Vector3.right * 10f;
                 float playerHp = player.hp, villagerHp = villager.hp;
-                Touch(rock, villager.GetComponent<Collider>());
+                rockObj.transform.position = villager.gamePos;
+                EngineLoop.Tick(0.05f);
                 Assert.Equal(villagerHp, villager.hp);
-                Touch(rock, player.GetComponent<Collider>());
+                rockObj.transform.position = player.gamePos;
+                EngineLoop.Tick(0.05f);
                 Assert.True(player.hp < playerHp);
                 Assert.True(player.IsActionRunning(Cyrivan.ACT.ACType.Repulse));
             }
@@ -591,9 +590,14 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
-                ScenarioModule.Self.LoadScenario(Scenes.Main);
                 EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                // The bridge's trigger over its three nodes' triggers, ten apart along x.
                 GameObject bridge = new GameObject("Bridge");
+                BoxCollider span = bridge.AddComponent<BoxCollider>();
+                span.isTrigger = true;
+                span.center = new Vector3(10, 0, 0);
+                span.size = new Vector3(30, 10, 10);
                 PassPathGear gear = bridge.AddComponent<PassPathGear>();
                 PassNode[] nodes = new PassNode[3];
                 for (int i = 0; i < 3; i++)
@@ -601,6 +605,9 @@ namespace Game.Tests
                     GameObject node = new GameObject("Node" + i);
                     node.transform.SetParent(bridge.transform, false);
                     node.transform.localPosition = new Vector3(10 * i, 0, 0);
+                    BoxCollider box = node.AddComponent<BoxCollider>();
+                    box.isTrigger = true;
+                    box.size = new Vector3(6, 10, 10);
                     nodes[i] = node.AddComponent<PassNode>();
                     foreach (string path in new[] { "Next", "Last" })
                     {
@@ -609,26 +616,30 @@ namespace Game.Tests
                         child.AddComponent<WhiteCat.Paths.BezierPath>();
                     }
                 }
-                EngineLoop.Tick(0.02f);
-                Collider player = Player.Self.actor.GetComponent<Collider>();
                 Actor companion = ActorMgr.Self.CreateActor(703, 4000001, Scenes.Main, false);
-                Collider follower = companion.GetComponent<Collider>();
 
-                Touch(gear, player);
-                Touch(gear, follower);
+                // Both on the bridge between its nodes, then the player on the middle node.
+                Player.Self.GamePos = new Vector3(5, 0, 0);
+                companion.gamePos = new Vector3(15, 0, 0);
+                EngineLoop.Tick(0.05f);
                 Assert.True(gear.HavePlayer);
                 Assert.Same(gear, companion.GearInfo.passGear);
                 Assert.Null(gear.GetNextPath(companion));
-                Touch(nodes[1], player);
+                Player.Self.GamePos = new Vector3(10, 0, 0);
+                EngineLoop.Tick(0.05f);
                 Assert.Equal(1, gear.GetPlayerNodeIndex());
 
+                // The companion on the last node goes back, on the first forward, on the player's
+                // node nowhere.
                 companion.gamePos = new Vector3(19, 0, 0);
-                Assert.Same(nodes[2].transform.Find("Last").GetComponent<WhiteCat.Paths.BezierPath>(), gear.GetNextPath(companion));
-                Touch(nodes[0], follower);
+                EngineLoop.Tick(0.05f);
+                Assert.Same(nodes[2].Last, gear.GetNextPath(companion));
+                companion.gamePos = new Vector3(0, 0, 0);
+                EngineLoop.Tick(0.05f);
                 Assert.Same(nodes[0].Next, gear.GetNextPath(companion));
                 Assert.False(gear.IsInPlayerNode(companion));
-                Touch(nodes[0], follower, "OnTriggerExit");
-                Touch(nodes[1], follower);
+                companion.gamePos = new Vector3(10, 0, 0);
+                EngineLoop.Tick(0.05f);
                 Assert.True(gear.IsInPlayerNode(companion));
                 Assert.Null(gear.GetNextPath(companion));
             }
@@ -657,14 +668,19 @@ namespace Game.Tests
                 Assert.Equal(Vector3.one * 20, box.size);
                 Assert.Equal(Vector3.one * 10, far.GetComponent<BoxCollider>().size);
 
+                // The player walks into it: not twice in one hour.
                 near.GetComponent<ReflectionProbe>().size = Vector3.one * 30;
-                Touch(near, Player.Self.actor.GetComponent<Collider>());
+                Player.Self.GamePos = near.transform.position;
+                EngineLoop.Tick(0.05f);
                 Assert.Equal(Vector3.one * 20, box.size);
                 TimeManager.Self.JumpToTime(new GameDateTime(1, 1, 1, 10, 0, 0), TimeManager.JumpingType.System);
                 Assert.Equal(Vector3.one * 30, box.size);
                 near.GetComponent<ReflectionProbe>().size = Vector3.one * 40;
                 TimeManager.Self.SetDateTime(new GameDateTime(1, 1, 1, 11, 0, 0), false, TimeManager.JumpingType.Test);
-                Touch(near, Player.Self.actor.GetComponent<Collider>());
+                Player.Self.GamePos += Vector3.right * 50;
+                EngineLoop.Tick(0.05f);
+                Player.Self.GamePos = near.transform.position;
+                EngineLoop.Tick(0.05f);
                 Assert.Equal(Vector3.one * 40, box.size);
             }
         }

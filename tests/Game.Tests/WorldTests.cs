@@ -376,7 +376,10 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
+                EngineLoop.Tick(0.1f);
                 GameObject door = new GameObject("ShopDoor");
+                door.transform.position = Player.Self.GamePos + Vector3.forward * 20f;
+                door.AddComponent<BoxCollider>().isTrigger = true;
                 Portal portal = door.AddComponent<Portal>();
                 portal.sceneName = "food";
                 PortalAutoEnter enter = door.AddComponent<PortalAutoEnter>();
@@ -389,24 +392,25 @@ namespace Game.Tests
                 portal.limitText = "Closed for repairs";
                 Assert.False(portal.CanPortal());
 
-                GameObject player = new GameObject("Player");
-                player.tag = "Player";
-                Collider body = player.AddComponent<BoxCollider>();
-                enter.OnTriggerEnter(body);
+                // The player walks in; the closed door turns them away and stops listening.
+                Player.Self.GamePos = door.transform.position;
+                EngineLoop.Tick(0.1f);
                 Assert.False(enter.enabled);
                 EngineLoop.Tick(0.1f);
                 Assert.NotEqual("food", Module<Cyrivan.ScenarioNs.ScenarioModule>.Self.CurrentScenarioName);
 
+                // Open and listening again, it takes the player who walks out and back in.
                 portal.limitText = null;
                 enter.enabled = true;
-                enter.OnTriggerEnter(body);
+                Player.Self.GamePos += Vector3.forward * 5f;
+                EngineLoop.Tick(0.1f);
+                Player.Self.GamePos = door.transform.position;
                 for (int i = 0; i < 5; i++)
                 {
                     EngineLoop.Tick(0.1f);
                 }
                 Assert.Equal("food", Module<Cyrivan.ScenarioNs.ScenarioModule>.Self.CurrentScenarioName);
                 Object.Destroy(door);
-                Object.Destroy(player);
             }
         }
     }
