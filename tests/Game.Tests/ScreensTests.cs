@@ -285,9 +285,11 @@ namespace Game.Tests
                 Assert.Equal("Ad space", Text(screen, "Page/First/News1/Title"));
                 Assert.Equal("Ad space", Text(screen, "Page/First/News2/Title"));
 
-                screen.ShowInfo(0);
+                Click(screen, "Page/First/News0");
                 Assert.True(screen.transform.Find("Info").gameObject.activeSelf);
                 Assert.Equal("The bus now stops at the farm.", Text(screen, "Info/Body"));
+                Click(screen, "Info/Close");
+                Assert.False(screen.transform.Find("Info").gameObject.activeSelf);
             }
         }
 
@@ -319,24 +321,6 @@ namespace Game.Tests
                     Frames(2);
                     UseKiosk("World/Mailbox");
                 }
-            }
-        }
-
-        [Fact]
-        public void TheNewsstandInTownOpensTheNewspaperAndEscClosesIt()
-        {
-            using (new StartedGame())
-            {
-                Frames(2);
-                UseKiosk("World/Newsstand");
-                Assert.Equal(UIStateMgr.StateType.Newsstand, UIStateMgr.Instance.currentState.type);
-                Assert.NotNull(Screen<NewsstandUICtr>());
-                InControl.InputManager.SetKey(InControl.Key.Escape, true);
-                Frames(1);
-                InControl.InputManager.SetKey(InControl.Key.Escape, false);
-                Frames(2);
-                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
-                Assert.Null(Screen<NewsstandUICtr>());
             }
         }
 
@@ -460,25 +444,26 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ANewspaperAdNeedsAHomeNameAndItsGoldAndIsAskedWhileThePaperPausesTheGame()
+        public void TheTownsNewsstandAsksForTheAdOnceTheHomeIsNamedAndSellsItForItsGoldAndEscClosesIt()
         {
             using (new StartedGame())
             {
                 Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, 2, 4), false, TimeManager.JumpingType.Test);
                 Frames(2);
-                UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.Newsstand);
-                Frames(2);
+                UseKiosk("World/Newsstand");
+                Assert.Equal(UIStateMgr.StateType.Newsstand, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(0f, Time.timeScale);
                 NewsstandUICtr screen = Screen<NewsstandUICtr>();
                 GameObject box = UIStateComm.Instance.transform.Find("ChoiceTips/Box").gameObject;
                 Button yes = box.transform.Find("Confirm").GetComponent<Button>();
-                screen.ShowInfo(1);
+                // The paper's second slot is the ad's.
+                Click(screen, "Page/First/News1");
                 Frames(10);
                 Assert.False(box.activeSelf);
 
                 Module<HomeModule>.Self.HomeName = "Sunny Farm";
                 Bag.ChangeMoney(100);
-                screen.ShowInfo(1);
+                Click(screen, "Page/First/News1");
                 Frames(10);
                 Assert.True(box.activeSelf);
                 yes.onClick.Invoke();
@@ -487,15 +472,27 @@ namespace Game.Tests
                 Assert.Equal(100, Bag.Money);
 
                 Bag.ChangeMoney(400);
-                screen.ShowInfo(1);
+                Click(screen, "Page/First/News1");
                 Frames(10);
                 yes.onClick.Invoke();
                 Assert.Equal(8001, Module<NewsstandMgr>.Self.AdvertisementID);
                 Assert.Equal(0, Bag.Money);
                 // Once the ad is bought the slot tells so in a banner.
-                screen.ShowInfo(1);
+                Click(screen, "Page/First/News1");
                 Assert.Equal(TextMgr.GetStr(101002), GameObject.Find("Tips(Clone)").transform.Find("Tips").GetComponent<TMPro.TextMeshProUGUI>().text);
+
+                InControl.InputManager.SetKey(InControl.Key.Escape, true);
+                Frames(1);
+                InControl.InputManager.SetKey(InControl.Key.Escape, false);
+                Frames(2);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.Null(Screen<NewsstandUICtr>());
             }
+        }
+
+        static void Click(Component screen, string path)
+        {
+            screen.transform.Find(path).GetComponent<Button>().onClick.Invoke();
         }
 
         static string Text(Component screen, string path)
