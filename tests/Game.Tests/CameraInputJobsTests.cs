@@ -150,6 +150,7 @@ namespace Game.Tests
                 Frames(2);
                 PostProcessingProfile profile = CameraManager.Instance.SourceCamera.GetComponent<PostProcessingCtr>().profile;
                 Assert.True(profile.bloom.enabled);
+                DungeonWeatherTests.SceneObjects(Scenes.Voxeldungeon, "Dev/VoxelDungeon");
                 ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
                 Frames(2);
                 Assert.False(profile.bloom.enabled);

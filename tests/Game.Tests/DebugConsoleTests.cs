@@ -235,7 +235,7 @@ namespace Game.Tests
         {
             using (Start())
             {
-                VoxelTerrainManager terrain = new GameObject("Terrain").AddComponent<VoxelTerrainManager>();
+                DungeonWeatherTests.SceneObjects(Scenes.Voxeldungeon, "Dev/VoxelDungeon");
                 ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
@@ -256,7 +256,6 @@ namespace Game.Tests
 
                 Assert.True(Cmd.Self.Execute("ResetDynamicRoomScene VoxelDungeon"));
                 Assert.False(dungeons.HasVoxelDungeonData(Scenes.Voxeldungeon));
-                Object.Destroy(terrain.gameObject);
             }
         }
 

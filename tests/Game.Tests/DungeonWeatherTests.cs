@@ -24,7 +24,7 @@ namespace Game.Tests
     // meets them.
     public class DungeonWeatherTests
     {
-        static GameObject TestPrefab(string path)
+        internal static GameObject TestPrefab(string path)
         {
             string dataPath = Application.dataPath;
             Application.dataPath = Path.Combine(dataPath, "tests", "Game.Tests");
@@ -47,7 +47,7 @@ namespace Game.Tests
         }
 
         // A scene's objects come with each load of it and go with the next load.
-        static void SceneObjects(string scenario, string prefab)
+        internal static void SceneObjects(string scenario, string prefab)
         {
             GameObject objects = null;
             ScenarioModule.Self.BeginLoadEventor += arg =>

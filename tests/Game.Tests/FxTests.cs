@@ -124,6 +124,7 @@ namespace Game.Tests
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
 
+                DungeonWeatherTests.SceneObjects(Scenes.Voxeldungeon, "Dev/VoxelDungeon");
                 ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);

@@ -193,8 +193,8 @@ namespace Game.Tests
                     Frames(60);
                     Assert.True(cow == null);
 
-                    // The last rope is thrown away from the track.
-                    rope.transform.rotation = Quaternion.identity;
+                    // The last rope is thrown from too far and falls short.
+                    rope.transform.position += Vector3.forward * 10f;
                     Click();
                     Frames(30);
                     CatchCowUI screen = ui.GetComponentInChildren<CatchCowUI>();

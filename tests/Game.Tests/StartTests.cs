@@ -43,18 +43,26 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            // The scene's objects go first, while the modules they read still stand.
-            Object.Destroy(start);
+            // The scene's objects go first (the start's, the jobs' and the test's), while the
+            // modules they read still stand; a scenario load still running goes with its runner.
+            foreach (Transform t in Object.FindObjectsOfType<Transform>())
+            {
+                if (t.parent == null)
+                {
+                    Object.Destroy(t.gameObject);
+                }
+            }
             EngineLoop.Tick(0f);
             ModuleMgr.Instance.Terminate();
             ModuleMgr.Instance.Release();
             SingletonRunner.Terminate();
             EngineLoop.Tick(0f);
-            // A screen or flag left on pauses time, input and the game in statics, and the device
-            // detector sits in the last run's update list; the next run starts afresh.
+            // A screen or flag left on pauses time, input and the game in statics, the device
+            // detector sits in the last run's update list and the task runner holds its tasks; the
+            // next run starts afresh.
             Time.timeScale = 1f;
             InControl.InputManager.Enabled = true;
-            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.InputSolutionNs.InputDeviceDetector) })
+            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.InputSolutionNs.InputDeviceDetector), typeof(TaskRunner) })
             {
                 typeof(Singleton<>).MakeGenericType(type).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }

@@ -269,6 +269,7 @@ namespace Game.Tests
                 ScenarioModule scenario = Module<ScenarioModule>.Self;
                 EngineLoop.Tick(0.1f);
                 EngineLoop.Tick(0.1f);
+                DungeonWeatherTests.SceneObjects(Scenes.Voxeldungeon, "Dev/VoxelDungeon");
                 scenario.LoadScenario(Scenes.Voxeldungeon);
                 EngineLoop.Tick(0.1f);
                 EngineLoop.Tick(0.1f);

@@ -409,8 +409,10 @@ namespace Game.Tests
                 Assert.Equal(StateType.CutScene, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(SolutionType.Empty, InputSolutionModule.Self.Current);
 
-                // It ends on its last frame (the next one here), and the minimap fades back in.
+                // It ends on its last frame (the next one here), and the minimap fades back in; the
+                // cutscene state leaves (giving the input back) in the frame after.
                 EngineLoop.Tick(0.3f);
+                EngineLoop.Tick(0.02f);
                 Assert.Equal(StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
                 Assert.True(hud.activeSelf);
