@@ -31,6 +31,9 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
+                // The start's frames load the UI from the game's own data.
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
                 string dataPath = Application.dataPath;
                 Application.dataPath = TestsDir();
                 try
