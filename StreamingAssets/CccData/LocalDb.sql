@@ -736,3 +736,10 @@ INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 
 INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');
 -- A big fish (100 hp, eight days unfed, breeds every 30 days) beside fish 3 (10 hp, seven days).
 INSERT INTO Fish_Att VALUES (4, 100, 8, 30, '', '1,1');
+-- i15-story
+-- Mission 1100329 (Script/1100329.xml): its name and description, the professor's line that
+-- offers it (Conv_Base 110) and its goal, a data disc.
+INSERT INTO Mission_Talk VALUES (1100329, '110', '');
+INSERT INTO Conv_Base VALUES (110, 0, 900652, '', '');
+INSERT INTO Text VALUES (900650, 'The institute'), (900651, 'The professor needs a data disc to open his institute.'),
+    (900652, 'Bring me a data disc and my institute opens.'), (900653, 'Find a data disc');

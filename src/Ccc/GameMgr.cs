@@ -41,25 +41,29 @@ namespace Ccc
         const int PlayerActorId = 1;
 
         /// <summary>
-        /// Every module in its new-game state, the player's actor made for the new game and the
-        /// villagers put in their places (a save brings its own).
+        /// Every module in its new-game state, the player's actor made for the new game, the
+        /// villagers put in their places and the story's first script to run (a save brings its
+        /// own).
         /// </summary>
         public void NewGame()
         {
             ModuleMgr.Instance.Init();
             Module<Player>.Self.CreatePlayer(PlayerActorId);
             Module<Cyrivan.NpcInstanceNs.NpcInstanceModule>.Self.CreateInitNpc();
+            // The story begins with its first manager script.
+            Module<Story>.Self.ScriptMgr.AddToLoadList(StoryConstants.ManagerScriptMissionNoMin);
         }
 
         /// <summary>
         /// The new game made (NewGame, then the character creator on its player) played in the
-        /// main scene from the HUD, over the title.
+        /// main scene from the HUD, over the title, its story running.
         /// </summary>
         public void NewGameEnterGaming()
         {
             Module<ScenarioModule>.Self.LoadScenario(Scenes.Main);
             UIStateMgr.Instance.PopToState(UIStateMgr.StateType.Start);
             UIStateMgr.Instance.ChangeStateByType(UIStateMgr.StateType.Play);
+            Module<Story>.Self.Start();
         }
 
         /// <summary>

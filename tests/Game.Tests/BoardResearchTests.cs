@@ -156,14 +156,21 @@ namespace Game.Tests
             }
         }
 
-        // The institute opens once its mission (1100329) is done.
-        static void OpenInstitute()
+        // The institute opens once its mission (1100329, which the story gives) is done: taken from
+        // the professor's offer page, then a data disc found.
+        static void OpenInstitute(Screens screens)
         {
-            MissionManager missions = MissionManager.Self;
-            missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1100329, MissionNO = 1100329, ReceiveNpc = Professor });
-            missions.DeliverMission(missions.GetmissionBaseInfo(1100329), 0, "", 0, "");
-            missions.ShowMissionReceiveDialog(1100329);
-            Assert.True(missions.SubmitMission(1100329));
+            FavorManager.Self.DebutProcess(Professor);
+            ConversationManager.Self.Talk2Npc(ActorMgr.Self.Get(Professor));
+            screens.click(screens.menu.IndexOf("The institute"));
+            EngineLoop.Tick(0.02f);
+            UIStateComm.Instance.dialogChoice.transform.Find("Next").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            EngineLoop.Tick(0.02f);
+            UIStateComm.Instance.DialogUIParent.GetComponentInChildren<MissionPageCtr>().transform.Find("Choice0").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            EngineLoop.Tick(0.02f);
+            Player.Self.bag.AddItem(Disc, 1, true);
+            EngineLoop.Tick(0.02f);
+            Assert.True(MissionManager.Self.HasAccomplishedMission(1100329));
         }
 
         // The institute's scene root with the flag where a research shows its model.
@@ -195,8 +202,8 @@ namespace Game.Tests
                 GameObject institute = Institute();
                 try
                 {
-                    OpenInstitute();
-                    Player.Self.bag.AddItem(Disc, 5, true);
+                    OpenInstitute(screens);
+                    Player.Self.bag.AddItem(Disc, 4, true);
                     BlueprintResearchManager research = BlueprintResearchManager.Self;
 
                     AskForResearch(screens);
@@ -253,8 +260,8 @@ namespace Game.Tests
                 GameObject institute = Institute();
                 try
                 {
-                    OpenInstitute();
-                    Player.Self.bag.AddItem(Disc, 2, true);
+                    OpenInstitute(screens);
+                    Player.Self.bag.AddItem(Disc, 1, true);
                     AskForResearch(screens);
                     screens.click(0);
                     for (int i = 0; i < 5; i++)

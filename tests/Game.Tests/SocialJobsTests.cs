@@ -393,7 +393,7 @@ namespace Game.Tests
                 Assert.Single(missions.GetActivedMissionByNPC(Emily));
 
                 Assert.True(missions.ShowMissionReceiveDialog(1));
-                Assert.Empty(missions.GetMissionActived());
+                Assert.Null(missions.GetMissionActived().Find(it => it.InstanceID == 1));
                 Assert.Equal(new List<int> { 1 }, missions.TraceList);
                 Assert.True(missions.AddMissionTarget(1, 1, (int)MissionTargetType.GetItem, 0, 0, "2000001_2", Emily));
                 missions.SetLastTarget(1, 1, true);
@@ -459,8 +459,8 @@ namespace Game.Tests
                 Assert.Equal(Emily, order.npcId);
                 Assert.Equal(1500000, order.itemId);
                 Assert.InRange(order.itemCount, 1, 3);
-                Mission offered = missions.GetMissionActived()[0];
-                Assert.Equal(order.missionIdNo, offered.InstanceID);
+                Mission offered = missions.GetMissionActived().Find(it => it.InstanceID == order.missionIdNo);
+                Assert.NotNull(offered);
 
                 Assert.True(missions.StartMission(offered.InstanceID, 0));
                 Player.Self.bag.AddItem(1500000, 5, true);

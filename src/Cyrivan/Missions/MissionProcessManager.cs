@@ -5,12 +5,27 @@ namespace Cyrivan.Missions
 {
 	/// <summary>
 	/// Which way a mission runs: a story script drives a script mission (its base info came from
-	/// a script); a commission order is run by OrderMissionManager; the rest are under this
+	/// a script, and its run script takes over once it starts); a commission order is run by OrderMissionManager; the rest are under this
 	/// process's control, handed in from the villager's choice menu.
 	/// </summary>
 	[ModuleRequire(typeof(MissionManager))]
 	public class MissionProcessManager : Module<MissionProcessManager>
 	{
+		/// <summary>
+		/// A script mission, once started, runs on in its run script (its id + StartRunDist).
+		/// </summary>
+		protected override void OnLoad()
+		{
+			base.OnLoad();
+			Module<MissionManager>.Self.OnRegisterMissionEvent += id =>
+			{
+				if (IsScriptMission(id))
+				{
+					Module<Ccc.Story>.Self.ScriptMgr.AddToLoadList(id + MissionConstants.StartRunDist);
+				}
+			};
+		}
+
 		public bool IsOrderMission(int instanceId)
 		{
 			return Module<MissionManager>.Self.GetOrderMission(instanceId) != null;

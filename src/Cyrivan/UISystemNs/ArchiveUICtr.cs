@@ -25,7 +25,13 @@ namespace Cyrivan.UISystemNs
         /// </summary>
         public bool Load()
         {
-            return Singleton<Archive>.Instance.LoadCurPlayer();
+            if (!Singleton<Archive>.Instance.LoadCurPlayer())
+            {
+                return false;
+            }
+            // The story goes on from where the save left its scripts.
+            Cyrivan.ModuleNs.Module<Ccc.Story>.Self.Start();
+            return true;
         }
 
         public void Close()
