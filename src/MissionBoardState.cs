@@ -51,6 +51,6 @@ public class MissionBoardState : StateComponent
 	{
 		MissionBoardUICtr ctr = MissionBoard.GetComponent<MissionBoardUICtr>();
 		if(ctr.pageOpen) ctr.ExitPage();
-		else UIStateMgr.Instance.PopState();
+		else Module<RensaTia.SceneItemManager>.Self.curMissionBoard.Exit();
 	}
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Cyrivan;
 using Cyrivan.ActorNs;
@@ -8,6 +9,8 @@ using Cyrivan.ArchiveNs;
 using Cyrivan.ClashNs;
 using Cyrivan.Conversations;
 using Cyrivan.FavorSystemNs;
+using Cyrivan.CameraSystemNs;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.MailNs;
 using Cyrivan.Missions;
 using Cyrivan.MessageSystem;
@@ -16,6 +19,7 @@ using Cyrivan.NotebookSystem;
 using Cyrivan.ScenarioNs;
 using Cyrivan.UISystemNs;
 using Fenbemex;
+using InControl;
 using RensaTia;
 using UnityEngine;
 using Xunit;
@@ -81,9 +85,17 @@ namespace Game.Tests
             return board.GetComponent<SceneItemMissionBoard>();
         }
 
+        static void Tap(Key key)
+        {
+            InputManager.SetKey(key, true);
+            EngineLoop.Tick(0.02f);
+            InputManager.SetKey(key, false);
+            EngineLoop.Tick(0.02f);
+        }
+
         // J20
         [Fact]
-        public void TheBoardPinsTheDaysOrderAndTakingItsPaperStartsTheOrder()
+        public void AtTheBoardTheArrowsChooseAPaperConfirmOpensItsPageItsAcceptStartsItsMissionAndEscGivesPlayBack()
         {
             using (new StartedGame())
             {
@@ -91,30 +103,43 @@ namespace Game.Tests
                 SceneItemMissionBoard board = Board();
                 try
                 {
+                    // The day's order and the professor's mission, pinned by a script.
                     SleepTillMorning();
                     MissionManager missions = MissionManager.Self;
-                    OrderMission order = missions.recentDeliverOrder[0];
-                    BoardItemSeat seat = board.GetMissionBoardItem(order.missionIdNo)[0];
-                    Assert.Equal("Mission/boardPaper/BoardPaper_commerce", seat.modelPath);
-                    Assert.Equal(0, seat.priority);
+                    Assert.True(missions.AddMissionToSceneItem(1100329, (int)SceneItemType.MissionBoard, 1));
+                    RensaTia.MissionBoard.BoardItem order = board.GetMissionBoardItem(missions.recentDeliverOrder[0].missionIdNo)[0].boardItem;
+                    RensaTia.MissionBoard.BoardItem institute = board.GetMissionBoardItem(1100329)[0].boardItem;
 
                     board.GetComponent<PlayerTarget>().DoObjectAction();
                     EngineLoop.Tick(0.02f);
-                    Assert.Same(board, RensaTia.SceneItemManager.Self.curMissionBoard);
-                    Assert.Same(seat.boardItem, board.selectBoardItem);
-                    // The board's screen is up and shows the paper's page.
-                    MissionBoardUICtr screen = UIStateComm.Instance.UiRoot.GetComponentInChildren<MissionBoardUICtr>();
-                    board.OnClick();
-                    List<MissionContentBrief> page = (List<MissionContentBrief>)typeof(MissionBoardUICtr).GetField("missions", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
-                    Assert.Equal(order.missionIdNo, page[0].missionId);
-                    screen.OpenPage(0);
-                    screen.Accept();
-                    board.Exit();
-                    EngineLoop.Tick(0.02f);
+                    Assert.Equal(SolutionType.MissionBoard, InputSolutionModule.Self.Current);
+                    Assert.True(TimeManager.Self.TimeStoped);
+                    Assert.Equal("FocusTargetCamera", CameraManager.Instance.CurrentCameraControllerName);
+                    Assert.Same(order, board.selectBoardItem);
+                    Tap(order.transform.localPosition.x > institute.transform.localPosition.x ? Key.D : Key.A);
+                    Assert.Same(institute, board.selectBoardItem);
 
-                    Assert.Same(order, missions.runningOrder[0]);
-                    Assert.Empty(board.GetMissionBoardItem(order.missionIdNo));
-                    Assert.Null(UIStateComm.Instance.UiRoot.GetComponentInChildren<MissionBoardUICtr>());
+                    // Confirm opens its page on the board's screen; Esc leaves the page, not the board.
+                    MissionBoardUICtr screen = UIStateComm.Instance.UiRoot.GetComponentInChildren<MissionBoardUICtr>();
+                    Tap(Key.Return);
+                    Assert.Equal("The institute", screen.transform.Find("Page/Title").GetComponent<TMPro.TextMeshProUGUI>().text);
+                    Tap(Key.Escape);
+                    Assert.False(screen.pageOpen);
+                    Assert.Equal(SolutionType.MissionBoard, InputSolutionModule.Self.Current);
+                    Tap(Key.Return);
+                    screen.transform.Find("Page/Accept").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    EngineLoop.Tick(0.02f);
+                    Assert.Equal(1100329, missions.GetMissionRunning()[0].InstanceID);
+                    Assert.Empty(board.GetMissionBoardItem(1100329));
+
+                    Tap(Key.Escape);
+                    Assert.Null(RensaTia.SceneItemManager.Self.curMissionBoard);
+                    Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+                    Assert.False(TimeManager.Self.TimeStoped);
+                    Assert.Equal("StandardThirdPersonCamera", CameraManager.Instance.CurrentCameraControllerName);
+                    Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                    EngineLoop.Tick(0.02f);
+                    Assert.True(screen == null);
                 }
                 finally
                 {
@@ -122,7 +147,7 @@ namespace Game.Tests
                 }
             }
         }
-    
+
         [Fact]
         public void ThePapersComeBackWithTheSaveAndAnOrderLeftOnTheBoardIsTakenDownNextMorning()
         {

@@ -1,9 +1,69 @@
+using Cyrivan.ModuleNs;
+using RensaTia;
+using UnityEngine;
+
 namespace Cyrivan.InputSolutionNs
 {
-    // The menu screens: a plain screen's input (Esc, tabs, pages), each under its own mode.
+    /// <summary>
+    /// At the mission board (SceneItemManager.curMissionBoard): the arrows move the selection over
+    /// its papers and the mouse aims at the one under it, each shown outlined; confirm opens the
+    /// selected paper's page. While a page is open the board takes no input; Esc (the base) leaves
+    /// the page, else the board.
+    /// </summary>
     public class MissionBoardSolution : UIBaseSolution
     {
+        private Vector3 lastMouse;
+        private RensaTia.MissionBoard.BoardItem shown;
+
+        protected override void Enter()
+        {
+            lastMouse = Input.mousePosition;
+            shown = null;
+        }
+
+        protected override void Update()
+        {
+            base.Update();
+            SceneItemMissionBoard board = Module<SceneItemManager>.Self.curMissionBoard;
+            if (board == null || board.inputLock)
+            {
+                return;
+            }
+            FixedActionSet actions = Module<PlayerActionModule>.Self.FixedActionSet;
+            if (actions.moveLeft.WasPressed)
+            {
+                board.SelectLeft();
+            }
+            if (actions.moveRight.WasPressed)
+            {
+                board.SelectRight();
+            }
+            if (actions.moveUp.WasPressed)
+            {
+                board.SelectUp();
+            }
+            if (actions.moveDown.WasPressed)
+            {
+                board.SelectDown();
+            }
+            if (Input.mousePosition != lastMouse)
+            {
+                lastMouse = Input.mousePosition;
+                board.ToggleAim();
+            }
+            if (board.selectBoardItem != shown)
+            {
+                shown = board.selectBoardItem;
+                board.UpdateShowSelect();
+            }
+            if (actions.primaryConfirm.WasPressed)
+            {
+                board.OnClick();
+            }
+        }
     }
+
+    // The menu screens: a plain screen's input (Esc, tabs, pages), each under its own mode.
 
     public class CommunitySolution : UIBaseSolution
     {
