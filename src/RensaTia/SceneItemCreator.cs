@@ -46,6 +46,17 @@ namespace RensaTia
 				MyData.creatorId = value;
 			}
 		}
+
+		/// <summary>
+		/// A bus stop opens the transport map, its own stop marked (its map entry).
+		/// </summary>
+		public override void DoSceneItemAction()
+		{
+			if (Type == SceneItemType.BusStop)
+			{
+				Cyrivan.MessageSystem.MessageManager.Instance.Dispatch("TransportMap", new object[] { GetComponent<SceneItemTransfer_IMap>() });
+			}
+		}
 	}
 	public class SceneItemCreatorItemData : SceneItemData
 	{
