@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Reflection;
 using Cyrivan;
 using Cyrivan.InputSolutionNs;
+using Cyrivan.NotebookSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.UISystemNs;
 using Fenbemex;
+using InControl;
 using RensaTia;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -73,6 +76,75 @@ namespace Game.Tests
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
                 Assert.False(TimeManager.Self.TimeStoped);
+            }
+        }
+
+        // A creation board as the scene holds it, with the anchor its blueprint hangs on.
+        static SceneItemCreationBoard CreationBoard(Vector3 pos)
+        {
+            GameObject obj = new GameObject("Board");
+            obj.SetActive(false);
+            obj.transform.position = pos;
+            obj.AddComponent<PlayerTarget>();
+            GameObject anchor = new GameObject("Blueprint");
+            anchor.transform.SetParent(obj.transform, false);
+            SceneItemCreationBoard board = obj.AddComponent<SceneItemCreationBoard>();
+            board.m_id = 2;
+            typeof(SceneItemCreationBoard).GetField("blueprintTrans", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(board, anchor.transform);
+            obj.SetActive(true);
+            EngineLoop.Tick(0.02f);
+            return board;
+        }
+
+        static void Hold(int itemId)
+        {
+            Player.Self.bag.AddItemToItembar(itemId, 1, false);
+            Player.Self.SetItembarIndex(Array.FindIndex(Player.Self.bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == itemId));
+            EngineLoop.Tick(0.02f);
+        }
+
+        // J22
+        [Fact]
+        public void ACreationSiteBuiltAtItsBoardIsFinishedInPlayAndGivesItsItemUsingUpTheBlueprint()
+        {
+            using (new StartedGame())
+            {
+                Ticks(2);
+                BlueprintResearchManager.Self.finishedCreationId.Add(100);
+                SceneItemCreationBoard board = CreationBoard(Player.Self.GamePos + Player.Self.actor.Forward * 2);
+
+                // The empty board opens the blueprint book; its entry puts creation 100 up and builds its site.
+                board.GetComponent<PlayerTarget>().DoObjectAction();
+                Ticks(2);
+                SynthesisBookForCreationUI book = UIStateComm.Instance.UiRoot.GetComponentInChildren<SynthesisBookForCreationUI>();
+                book.transform.Find("Entries").GetChild(0).Find("Bg").GetComponent<Button>().onClick.Invoke();
+                Ticks(2);
+                SceneItemCreation site = SceneItemManager.Self.GetCreationItem(board.ID);
+                Assert.Equal(100, site.RefId);
+
+                // The board in use, its blueprint up, until Esc.
+                board.GetComponent<PlayerTarget>().DoObjectAction();
+                Ticks(2);
+                Assert.Equal(UIStateMgr.StateType.CreationBoard, UIStateMgr.Instance.currentState.type);
+                Assert.Equal(SolutionType.CreationBoardUI, InputSolutionModule.Self.Current);
+                InputManager.SetKey(Key.Escape, true);
+                Ticks(1);
+                InputManager.SetKey(Key.Escape, false);
+                Ticks(2);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+
+                // At the site, in front of the board, the player sets its parts and picks up the work.
+                Player.Self.GamePos = site.transform.position - board.transform.forward;
+                Hold(1500000);
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionAttack));
+                Hold(2000001);
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionAttack));
+                Ticks(25, 0.1f);
+                Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionInteract));
+                Ticks(10, 0.1f);
+                Assert.Equal(1, Player.Self.bag.GetItemCount(1500000));
+                Assert.True(site == null);
+                Assert.False(board.HasBlueprint);
             }
         }
     }

@@ -8,8 +8,8 @@ namespace Cyrivan.UISystemNs
 {
     /// <summary>
     /// The book of blueprints opened at an empty creation board: one entry (line draft and name)
-    /// for each creation the player has researched; the one chosen goes up on the board and the
-    /// book closes.
+    /// for each creation the player has researched; the one chosen goes up on the board, its site
+    /// is built, and the book closes.
     /// </summary>
     public class SynthesisBookForCreationUI : MonoBehaviour
     {
@@ -45,6 +45,7 @@ namespace Cyrivan.UISystemNs
             if (board != null)
             {
                 board.SetBlueprint(data);
+                Module<CreationFactory.CreationFactoryManager>.Self.CreateCreation(board);
             }
             UIStateMgr.Instance.PopState();
         }
