@@ -232,6 +232,7 @@ namespace RensaTia
 				allSet = sceneItemCreationData.allSet;
 				partsDataList = sceneItemCreationData.partDataList;
 				isPreviewModel = sceneItemCreationData.isPreviewModel;
+				Module<Cyrivan.CreationFactory.CreationFactoryManager>.Self.JoinCreation(this);
 				InitAllPartsData();
 				// A loaded finished site is put into the locked aiming state without the finish
 				// effect or delay.

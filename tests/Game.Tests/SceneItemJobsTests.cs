@@ -111,7 +111,8 @@ namespace Game.Tests
             {
                 Ticks(2);
                 BlueprintResearchManager.Self.finishedCreationId.Add(100);
-                SceneItemCreationBoard board = CreationBoard(Player.Self.GamePos + Player.Self.actor.Forward * 2);
+                Vector3 boardPos = Player.Self.GamePos + Player.Self.actor.Forward * 2;
+                SceneItemCreationBoard board = CreationBoard(boardPos);
 
                 // The empty board opens the blueprint book; its entry puts creation 100 up and builds its site.
                 board.GetComponent<PlayerTarget>().DoObjectAction();
@@ -133,7 +134,14 @@ namespace Game.Tests
                 Ticks(2);
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
 
-                // At the site, in front of the board, the player sets its parts and picks up the work.
+                // A load brings them back (the scene its board); at the site, in front of the board,
+                // the player sets its parts and picks up the work.
+                Singleton<Cyrivan.ArchiveNs.Archive>.Instance.SaveCurPlayer();
+                Object.Destroy(board.gameObject);
+                EngineLoop.Tick(0f);
+                Assert.True(Singleton<Cyrivan.ArchiveNs.Archive>.Instance.LoadCurPlayer());
+                board = CreationBoard(boardPos);
+                site = SceneItemManager.Self.GetCreationItem(board.ID);
                 Player.Self.GamePos = site.transform.position - board.transform.forward;
                 Hold(1500000);
                 Assert.True(InteractBtnMgr.Self.TryDoAction(ActionType.ActionAttack));

@@ -13,7 +13,7 @@ namespace Cyrivan.CreationFactory
         /// <summary>
         /// Builds the site of the board's blueprint (its Creation_Ref prefab with the board's id, in
         /// front of the board, its check square clear of it), tells it what it makes and links it
-        /// to the board, whose blueprint is used up once the site's work is picked up or published.
+        /// to the board.
         /// </summary>
         public void CreateCreation(SceneItemCreationBoard board)
         {
@@ -26,8 +26,26 @@ namespace Cyrivan.CreationFactory
             }
             site.RefId = board.CreationRefId;
             board.ConnectCreationItem(site);
-            site.PickupEvent += (refId, id) => board.RemoveBlueprint();
-            site.PublishEvent += (refId, id) => board.RemoveBlueprint();
+            JoinCreation(site);
+        }
+
+        /// <summary>
+        /// A site's work picked up or published uses up the blueprint of the board it was built
+        /// at (the board of its id); a site brought back by a load is joined again.
+        /// </summary>
+        public void JoinCreation(SceneItemCreation site)
+        {
+            site.PickupEvent += OnCreationDone;
+            site.PublishEvent += OnCreationDone;
+        }
+
+        private void OnCreationDone(int refId, int id)
+        {
+            SceneItemCreationBoard board = Module<SceneItemManager>.Self.GetCreationBoard(id);
+            if (board != null)
+            {
+                board.RemoveBlueprint();
+            }
         }
 
         /// <summary>
