@@ -357,15 +357,21 @@ namespace Game.Tests
             }
         }
 
-        // J20
+        // J20: a script's villager leading the player (its actions StartFollowNpc, EndFollowNpc).
         [Fact]
         public void AVillagerLeadingThePlayerWalksWhileHeIsCloseAndTheTriggersGoWhenItEnds()
         {
+            MiraFen.PsScriptMgr scripts = MiraFen.PsScriptMgr.Create(new ScriptsHere(new Dictionary<int, string>
+            {
+                { 1, "<Script><Trigger><Action><StartFollowNpc npcId='4000001' pos='20,0,6' sceneName='Main' moveMode='0' radius0='2' radius1='4' radius2='8'/></Action></Trigger></Script>" },
+                { 2, "<Script><Trigger><Action><EndFollowNpc/></Action></Trigger></Script>" },
+            }));
             using (new StartedGame())
             {
                 Actor emily = EnterMain();
                 Player.Self.actor.gamePos = emily.gamePos + new Vector3(1f, 0f, 0f);
-                FollowNpcManager.Self.StartFollowNpc(emily, new Vector3(20f, 0f, 6f), Scenes.Main, 0, 2f, 4f, 8f);
+                scripts.AddToLoadList(1);
+                scripts.Tick();
                 Assert.Equal(3, emily.GetComponentsInChildren<NpcAreaTrigger>().Length);
                 Assert.True(emily.IsActionRunning(Cyrivan.ACT.ACType.Move) || emily.HasCommand());
                 for (int i = 0; i < 100; i++)
@@ -374,7 +380,8 @@ namespace Game.Tests
                 }
                 Assert.True(emily.gamePos.x > 6.5f);
 
-                FollowNpcManager.Self.EndFollowNpc();
+                scripts.AddToLoadList(2);
+                scripts.Tick();
                 EngineLoop.Tick(0.02f);
                 Assert.Empty(emily.GetComponentsInChildren<NpcAreaTrigger>());
             }
