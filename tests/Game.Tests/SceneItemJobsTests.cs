@@ -64,7 +64,7 @@ namespace Game.Tests
                 TransportMapViewer map = UIStateComm.Instance.UiRoot.GetComponentInChildren<TransportMapViewer>();
                 // The player clicks the other stop's icon.
                 MapIconInteractTransfer stop = Array.Find(map.GetComponentsInChildren<MapIconInteractTransfer>(),
-                    it => typeof(MapIconInteractTransfer).GetField("imap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(it) == there.GetComponent<SceneItemTransfer_IMap>());
+                    it => typeof(MapIconInteractTransfer).GetField("imap", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(it) == (object)there.GetComponent<SceneItemTransfer_IMap>());
                 stop.OnPointerClick(null);
                 Ticks(2);
                 Assert.True(map == null);

@@ -9,11 +9,9 @@ using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.NotebookSystem;
 using Cyrivan.UISystemNs;
-using RensaTia;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
