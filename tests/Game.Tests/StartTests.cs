@@ -43,8 +43,10 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            // The scene's objects go first, while the modules they read still stand.
+            // The scene's objects go first, while the modules they read still stand (with them the
+            // scene items the game made, which live under its TransRoot).
             Object.Destroy(start);
+            Object.Destroy(TransRoot.self.gameObject);
             EngineLoop.Tick(0f);
             ModuleMgr.Instance.Terminate();
             ModuleMgr.Instance.Release();
