@@ -230,14 +230,22 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 Player player = Player.Self;
+                float ground = player.GamePos.y;
                 player.ToggleJetPack();
                 Assert.True(player.IsEquipedJetPack);
                 Hold(Key.Space, 10);
-                Assert.True(player.GamePos.y > 1f);
+                Assert.True(player.GamePos.y > ground + 1f);
 
                 player.ToggleJetPack();
                 EngineLoop.Tick(0.1f);
                 Assert.False(player.IsEquipedJetPack);
+                // Without it the player falls back to the ground it took off from.
+                for (int i = 0; i < 20; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.Equal(ground, player.GamePos.y, 3);
+                Assert.True(player.actor.IsGround());
             }
         }
 
@@ -324,7 +332,7 @@ namespace Game.Tests
                 operate.ConsumeStamina(OperateType.Compound, 2);
                 Assert.Equal(90f, Player.Self.Stamina);
                 Assert.False(operate.HaveEnoughStamina(OperateType.PK, 10));
-                Assert.False(operate.ConsumeMoney(10));
+                Assert.False(operate.ConsumeMoney(-10));
 
                 operate.SetStaminaZeroValue();
                 Assert.Equal(int.MaxValue, operate.MaxTimeOf(OperateType.Compound));

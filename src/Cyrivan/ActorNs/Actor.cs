@@ -3184,6 +3184,19 @@ namespace Cyrivan.ActorNs
             InitActorType();
             InitAi();
             InitIk();
+            // A villager's player target: its interact talks to the villager.
+            PlayerTarget target = GetComponent<PlayerTarget>();
+            if (target != null)
+            {
+                target.eventor += arg =>
+                {
+                    if (Module<NpcInstanceNs.NpcInstanceModule>.Self.IsNpc(id)
+                        && Module<NpcRepositoryNs.NpcRepository>.Self.CanDoInteract(this, NpcRepositoryNs.InteractType.Talk))
+                    {
+                        Module<Conversations.ConversationManager>.Self.Talk2Npc(this);
+                    }
+                };
+            }
         }
         private void Update()
         {
