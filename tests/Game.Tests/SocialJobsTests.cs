@@ -203,15 +203,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheProfessorOutOfHisInstituteChatsAtOnceWithHisEverydayLine()
+        public void TheProfessorOutOfHisInstituteChatsWithHisEverydayLine()
         {
             using (new StartedGame())
             {
                 Frames(2);
                 ActorMgr.Self.MoveToScenario(ActorMgr.Self.Get(4000094), Scenes.Main, new Vector3(10f, 0f, 6f));
                 Interact(4000094);
+                // The mission the story gives him puts his talk menu up.
+                Click("Communicate", "Chat");
                 Assert.Equal("Science waits for no one.", Line());
                 Next();
+                Click("Communicate", "Leave");
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
             }
         }
@@ -494,6 +497,7 @@ namespace Game.Tests
                 Next();
                 Assert.Equal(0, dates.GetDateNpcID());
                 Interact(4000094);
+                Click("Communicate", "Chat");
                 Assert.Equal("So you were out with someone else.", Line());
                 Next();
                 Assert.False(NpcRepository.Self.IsEnabledInteract(professor, InteractType.GiveGift));
