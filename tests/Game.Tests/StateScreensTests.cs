@@ -67,5 +67,74 @@ namespace Game.Tests
                 Object.Destroy(revealer);
             }
         }
+
+        [Fact]
+        public void ALetterAFestivalGiftAndTheDartsOpenOnTheirMessagesAndTheirCloseGivesPlayBack()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                MessageManager.Instance.Dispatch("ShowLetter", new object[] { 1001 });
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Letter, Current);
+                Transform letter = Screen("LetterUI");
+                Assert.Equal("You fell asleep.", letter.Find("Text").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.Equal(SolutionType.Dialog, InputSolutionModule.Self.Current);
+                letter.Find("Close").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, Current);
+                Assert.True(letter == null);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+
+                int taken = 0;
+                MessageManager.Instance.Dispatch("ShowFestivalGiftUI", new object[] { new Cyrivan.Festival.GiftData { itemId = 2000001, count = 3 }, (System.Action)(() => taken++) });
+                EngineLoop.Tick(0.02f);
+                Transform gift = Screen("FestivalGiftUI");
+                Assert.EndsWith(" x3", gift.Find("Gift").GetComponent<TMPro.TextMeshProUGUI>().text);
+                gift.Find("Confirm").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(1, taken);
+                Assert.Equal(StateType.Play, Current);
+                Assert.True(gift == null);
+
+                // The darts game takes the input until its state is popped.
+                MessageManager.Instance.Dispatch("DartsUI", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.DartGameUI, Current);
+                Assert.Equal(SolutionType.MiniDarts, InputSolutionModule.Self.Current);
+                MessageManager.Instance.Dispatch("PopUiState", null);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, Current);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+            }
+        }
+
+        [Fact]
+        public void UsingAGuildBoardOpensTheRankingAndEscGivesPlayBack()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Transform player = Player.Self.actor.transform;
+                GameObject board = Object.Instantiate(UiStateTests.TestPrefab("Ui/GuildBoard"));
+                board.transform.position = player.position + player.forward;
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+
+                Tap(Key.F);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.GuildRank, Current);
+                Transform rank = Screen("GuildRankUI");
+                Assert.Equal(Module<Cyrivan.GuildRanking.GuildRankingManager>.Self.GetPlayerRanking().ToString(), rank.Find("Ranking").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.Equal(SolutionType.UIBase, InputSolutionModule.Self.Current);
+                Tap(Key.Escape);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, Current);
+                Assert.True(rank == null);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+                Object.Destroy(board);
+            }
+        }
     }
 }

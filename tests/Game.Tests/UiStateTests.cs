@@ -21,7 +21,7 @@ namespace Game.Tests
     // J30: the UI root the start adds, its state machine and the screens it opens.
     public class UiStateTests
     {
-        static GameObject TestPrefab(string path)
+        internal static GameObject TestPrefab(string path)
         {
             string dataPath = Application.dataPath;
             string dir = System.AppContext.BaseDirectory;
