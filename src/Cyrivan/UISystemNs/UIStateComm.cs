@@ -549,6 +549,12 @@ public class UIStateComm : MonoBehaviour
         UpdateWaitCursor();
     }
 
+    // The HUD's marks follow what is in view once the frame's camera has moved.
+    void LateUpdate()
+    {
+        focusUI.GetComponent<FocusUICtr>().FocusLateUpdate();
+    }
+
     int resWidth;
     int resHeight;
     bool isFullScreen;
