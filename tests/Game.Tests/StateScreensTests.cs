@@ -136,5 +136,42 @@ namespace Game.Tests
                 Object.Destroy(board);
             }
         }
+
+        [Fact]
+        public void TheHudShowsTheKeyHintOfWhatThePlayerFacesAndAHitNumberWhereThePlayerIsHurt()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                // In the camera's view.
+                Player.Self.GamePos = new Vector3(0f, 0f, 6f);
+                Transform player = Player.Self.actor.transform;
+                GameObject board = Object.Instantiate(UiStateTests.TestPrefab("Ui/GuildBoard"));
+                board.transform.position = player.position + player.forward;
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Transform hints = UIStateComm.Instance.focusUI.transform.Find("Tooltips");
+                Assert.True(hints.gameObject.activeInHierarchy);
+                Assert.Equal("Ranking", hints.GetChild(0).Find("Info").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Object.Destroy(board);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.False(hints.gameObject.activeSelf);
+
+                // A rolling rock of the scene hits the player.
+                GameObject rock = new GameObject("Rock");
+                Cyrivan.GearSystem.RollRock roll = rock.AddComponent<Cyrivan.GearSystem.RollRock>();
+                float hp = Player.Self.actor.hp;
+                roll.GetType().GetMethod("OnTriggerEnter", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(roll, new object[] { player.GetComponent<Collider>() });
+                Transform hurt = UIStateComm.Instance.focusUI.transform.Find("HitNumbers/Hurt0");
+                Assert.True(hurt.gameObject.activeInHierarchy);
+                Assert.Equal(Mathf.Abs((int)(Player.Self.actor.hp - hp)).ToString(), hurt.GetComponentInChildren<Text>().text);
+                EngineLoop.Tick(0.6f);
+                EngineLoop.Tick(0.6f);
+                Assert.False(hurt.gameObject.activeSelf);
+                Object.Destroy(rock);
+            }
+        }
     }
 }
