@@ -173,5 +173,32 @@ namespace Game.Tests
                 Object.Destroy(rock);
             }
         }
+
+        [Fact]
+        public void ABoxUsedFromTheBagShowsWhatItHoldsAndPutsItInTheBag()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Cyrivan.ItemSystem.ItemBag bag = Player.Self.bag;
+                bag.AddItem(Cyrivan.ItemSystem.ItemObject.CreateItem(8000004, 1), false, Cyrivan.ItemSystem.AddItemMode.ForceBag);
+                MessageManager.Instance.Dispatch("ShowMainMenu", new object[] { Cyrivan.UISystemNs.MainMenu.MainMenuPage.Package });
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                var page = UIStateComm.Instance.uiRoot.GetComponentInChildren<Cyrivan.UISystemNs.MainMenu.PackageUI.PackageUICtr>();
+                page.packageGrid.allIcons[0].GetComponent<UnityEngine.EventSystems.IPointerClickHandler>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData { button = UnityEngine.EventSystems.PointerEventData.InputButton.Right });
+                Assert.Equal(0, bag.GetItemCount(8000004));
+                ReceiveItemViewer viewer = page.GetComponentInChildren<ReceiveItemViewer>();
+                Assert.Equal("2", viewer.transform.Find("Groups").GetChild(0).GetChild(0).Find("Number").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Assert.True(InputSolutionModule.Self.IsDisabled);
+                for (int i = 0; i < 30; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(viewer == null);
+                Assert.Equal(2, bag.GetItemCount(1500000));
+                Assert.False(InputSolutionModule.Self.IsDisabled);
+            }
+        }
     }
 }
