@@ -16,7 +16,8 @@ namespace Game.Tests
     {
         public readonly GameObject start;
 
-        public StartedGame()
+        // With playerPrefs, the run finds them as a run after one that kept them (a restart).
+        public StartedGame(string playerPrefs = null)
         {
             string dir = AppContext.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "Game.csproj")))
@@ -26,6 +27,11 @@ namespace Game.Tests
             Application.dataPath = dir;
             Application.streamingAssetsPath = Path.Combine(dir, "StreamingAssets");
             Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            if (playerPrefs != null)
+            {
+                Directory.CreateDirectory(Application.persistentDataPath);
+                File.WriteAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"), playerPrefs);
+            }
             // The engine's quality level and the LOD biases that options set are statics: they
             // start as a fresh run of the program has them.
             QualitySettings.SetQualityLevel(3);
@@ -37,18 +43,23 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            // The scene's objects go first, while the modules they read still stand.
+            // The scene's objects go first, while the modules they read still stand (the audio
+            // system, kept through scene loads, too: a run makes its own).
             Object.Destroy(start);
+            if (Cyrivan.AudioNs.AudioPlayer.Self != null)
+            {
+                Object.Destroy(Cyrivan.AudioNs.AudioPlayer.Self.gameObject);
+            }
             EngineLoop.Tick(0f);
             ModuleMgr.Instance.Terminate();
             ModuleMgr.Instance.Release();
             SingletonRunner.Terminate();
             EngineLoop.Tick(0f);
-            // A screen or flag left on pauses time, input and the game in statics; the next run
-            // starts afresh.
+            // A screen or flag left on pauses time, input and the game in statics, and the options
+            // are read at a run's start; the next run starts afresh.
             Time.timeScale = 1f;
             InControl.InputManager.Enabled = true;
-            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner) })
+            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.OptionNs.OptionsMgr) })
             {
                 typeof(Singleton<>).MakeGenericType(type).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }

@@ -200,5 +200,44 @@ namespace Game.Tests
                 Assert.False(InputSolutionModule.Self.IsDisabled);
             }
         }
+    
+        [Fact]
+        public void AnOptionChangedOnTheOptionsScreenIsAppliedAndKeptThroughARestart()
+        {
+            string prefs;
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Screen("EscPanel").Find("Options").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Transform panel = Screen("newoptionPanel");
+                Assert.Equal(0.5f, panel.Find("Sound/MusicVolume").GetComponent<Slider>().value);
+                panel.Find("Sound/MusicVolume").GetComponent<Slider>().value = 0.2f;
+                panel.Find("Graphic/GraphicQuality").GetComponent<Slider>().value = 2f;
+                panel.Find("Apply").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal(0.2f, Cyrivan.AudioNs.AudioPlayer.Self.BgmVolume);
+                Assert.Equal(2, QualitySettings.GetQualityLevel());
+                prefs = System.IO.File.ReadAllText(System.IO.Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
+            }
+            using (new StartedGame(prefs))
+            {
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(0.2f, Cyrivan.AudioNs.AudioPlayer.Self.BgmVolume);
+                Assert.Equal(2, QualitySettings.GetQualityLevel());
+
+                // Revert gives the defaults back.
+                MessageManager.Instance.Dispatch("EscState", null);
+                EngineLoop.Tick(0.02f);
+                Screen("EscPanel").Find("Options").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Transform panel = Screen("newoptionPanel");
+                panel.Find("Revert").GetComponent<Button>().onClick.Invoke();
+                Assert.Equal(0.5f, panel.Find("Sound/MusicVolume").GetComponent<Slider>().value);
+                Assert.Equal(0.5f, Cyrivan.AudioNs.AudioPlayer.Self.BgmVolume);
+                Assert.Equal(5, QualitySettings.GetQualityLevel());
+            }
+        }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.UI.Slider: keeps its value between 0 and 1 (its default
-// range) and raises onValueChanged when it changes.
+// Stand-in for Unity's UnityEngine.UI.Slider: keeps its value in its range (0 to 1 unless set),
+// whole with wholeNumbers, and raises onValueChanged when it changes.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -15,12 +15,16 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged = new SliderEvent();
 
+        public float minValue;
+        public float maxValue = 1f;
+        public bool wholeNumbers;
+
         public float value
         {
             get { return current; }
             set
             {
-                float v = Mathf.Clamp01(value);
+                float v = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, minValue, maxValue);
                 if (current != v)
                 {
                     current = v;
