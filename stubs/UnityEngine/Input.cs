@@ -1,7 +1,8 @@
 // Stand-in for Unity's legacy input (Input, KeyCode): there is no keyboard, mouse or pad, so no
 // button is down and axes rest at 0; a key is down only while a test holds it with SetKey (not
-// Unity API: called between two frames, GetKeyDown answers true in the next frame alone). The
-// host hands typed lines to the game's debug console instead.
+// Unity API: called between two frames, GetKeyDown answers true in the next frame alone), and an
+// axis (the mouse's move, "mouse x") reads what a test holds it at with SetAxis (not Unity API).
+// The host hands typed lines to the game's debug console instead.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -60,7 +61,20 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
-        public static float GetAxis(string axisName) { return 0f; }
-        public static float GetAxisRaw(string axisName) { return 0f; }
+        // By axis name, in lower case.
+        private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
+
+        public static void SetAxis(string axisName, float value)
+        {
+            axes[axisName.ToLowerInvariant()] = value;
+        }
+
+        public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
+
+        public static float GetAxisRaw(string axisName)
+        {
+            float value;
+            return axes.TryGetValue(axisName.ToLowerInvariant(), out value) ? value : 0f;
+        }
     }
 }

@@ -239,5 +239,42 @@ namespace Game.Tests
                 Assert.Equal(5, QualitySettings.GetQualityLevel());
             }
         }
+    
+        [Fact]
+        public void TheMapKeyOpensTheMainMenusMapWhichTheMouseDragsAndEscCloses()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Tap(Key.M);
+                Assert.Equal(StateType.InGameMenu, Current);
+                Transform page = Screen("InGameMenu(Clone)").Find("Map");
+                Assert.True(page.gameObject.activeSelf);
+                Assert.Equal(SolutionType.WholeMap, InputSolutionModule.Self.Current);
+                Assert.Equal("Town", page.Find("Name").GetComponent<TMPro.TextMeshProUGUI>().text);
+                Transform map = page.Find("Mask/Map");
+                Vector3 before = map.localPosition;
+
+                // Held down on the map, the mouse moves it as it moves, the pointer hidden and kept
+                // where the drag began (User32's cursor calls) until let go.
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                EngineLoop.Tick(0.02f);
+                Input.SetAxis("mouse y", -30f);
+                EngineLoop.Tick(0.02f);
+                Input.SetAxis("mouse y", 0f);
+                Assert.False(UIStateComm.Instance.cursorVisibleOnly);
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(before.y - 30f, map.localPosition.y, 3);
+                Assert.True(UIStateComm.Instance.cursorVisibleOnly);
+
+                Tap(Key.Escape);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, Current);
+                Assert.False(page.gameObject.activeInHierarchy);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+            }
+        }
     }
 }
