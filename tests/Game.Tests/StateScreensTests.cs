@@ -276,5 +276,23 @@ namespace Game.Tests
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
             }
         }
+    
+        [Fact]
+        public void AfterTheCraftingPageWasOpenedSleepingWakesToPlay()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Tap(Key.K);
+                Assert.Equal(StateType.InGameMenu, Current);
+                Tap(Key.Escape);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(StateType.Play, Current);
+
+                StartedGame.SleepTillMorning();
+                Assert.Equal(StateType.Play, Current);
+                Assert.Null(Screen("StartUI"));
+            }
+        }
     }
 }

@@ -232,6 +232,11 @@ namespace Cyrivan.UISystemNs
 			{
 				ModuleNs.Module<InputSolutionModule>.Self.Pop();
 			}
+			// A screen kept hidden (UIStatePreload) closes nothing on a scene load.
+			if (ModuleNs.Module<ScenarioModule>.Self != null)
+			{
+				ModuleNs.Module<ScenarioModule>.Self.BeginLoadEventor -= ChangeSceneWEvnt;
+			}
 
 			MessageManager.Instance.Unsubscribe("UIBaseTab", ChangeTab);
 		}
