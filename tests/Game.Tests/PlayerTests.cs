@@ -245,6 +245,7 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
+                EngineLoop.Tick(0.02f);
                 Player player = Player.Self;
                 ActorMgr.Self.CreateActor(4000001, 4000001);
                 Action<int> answer = null;

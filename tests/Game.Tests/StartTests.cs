@@ -55,10 +55,12 @@ namespace Game.Tests
             ModuleMgr.Instance.Release();
             SingletonRunner.Terminate();
             EngineLoop.Tick(0f);
-            // A screen or flag left on pauses time, input and the game in statics, and the options
-            // are read at a run's start; the next run starts afresh.
+            // A screen or flag left on pauses time, input and the game in statics, the HUD and the
+            // player hear every actor's hits through a static event, and the options are read at a
+            // run's start; the next run starts afresh.
             Time.timeScale = 1f;
             InControl.InputManager.Enabled = true;
+            Cyrivan.ActorNs.Actor.ClearStaticEventor();
             foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.OptionNs.OptionsMgr) })
             {
                 typeof(Singleton<>).MakeGenericType(type).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
