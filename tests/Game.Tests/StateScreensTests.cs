@@ -13,7 +13,8 @@ using StateType = Cyrivan.UISystemNs.UIStateMgr.StateType;
 
 namespace Game.Tests
 {
-    // J30: the UI states the game pushes, the screens they put up, and the way back to play.
+    // J30: the UI states the game pushes, the screens they put up and the way back to play; the
+    // HUD's marks, the box viewer, the options screen and the main menu's map page.
     public class StateScreensTests
     {
         static Transform Screen(string name)
