@@ -4,6 +4,7 @@
 // axis (the mouse's move, "mouse x") reads what a test holds it at with SetAxis (not Unity API).
 // The host hands typed lines to the game's debug console instead.
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -29,7 +30,7 @@ namespace UnityEngine
 
         public static bool anyKey
         {
-            get { return false; }
+            get { return keys.Values.Any(state => state.Key); }
         }
 
         // By key: down or not, and the frame count when it last changed.
