@@ -145,8 +145,6 @@ namespace Game.Tests
             {
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
-                // In the camera's view.
-                Player.Self.GamePos = new Vector3(0f, 0f, 6f);
                 Transform player = Player.Self.actor.transform;
                 GameObject board = Object.Instantiate(UiStateTests.TestPrefab("Ui/GuildBoard"));
                 board.transform.position = player.position + player.forward;
@@ -158,7 +156,7 @@ namespace Game.Tests
                 Object.Destroy(board);
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
-                Assert.False(hints.gameObject.activeSelf);
+                Assert.Equal(0, hints.childCount);
 
                 // A rolling rock of the scene hits the player.
                 GameObject rock = new GameObject("Rock");
