@@ -139,24 +139,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheHudShowsTheKeyHintOfWhatThePlayerFacesAndAHitNumberWhereThePlayerIsHurt()
+        public void TheHudShowsTheTalkKeyOverAVillagerThePlayerFacesAndAHitNumberWhereThePlayerIsHurt()
         {
             using (new StartedGame())
             {
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
-                Transform player = Player.Self.actor.transform;
-                GameObject board = Object.Instantiate(UiStateTests.TestPrefab("Ui/GuildBoard"));
-                board.transform.position = player.position + player.forward;
+                Cyrivan.ActorNs.Actor emily = Cyrivan.ActorNs.ActorMgr.Self.Get(4000001);
+                Cyrivan.ActorNs.Actor me = Player.Self.actor;
+                me.gamePos = emily.gamePos - me.Forward * 1.5f;
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Transform hints = UIStateComm.Instance.focusUI.transform.Find("Tooltips");
                 Assert.True(hints.gameObject.activeInHierarchy);
-                Assert.Equal("Ranking", hints.GetChild(0).Find("Info").GetComponent<TMPro.TextMeshProUGUI>().text);
-                Object.Destroy(board);
+                Assert.Equal("F", hints.GetChild(0).Find("Key").GetComponent<TMPro.TextMeshProUGUI>().text);
+                me.gamePos = emily.gamePos + me.Forward * 10f;
                 EngineLoop.Tick(0.02f);
                 EngineLoop.Tick(0.02f);
                 Assert.Equal(0, hints.childCount);
+                Transform player = me.transform;
 
                 // A rolling rock of the scene hits the player.
                 GameObject rock = new GameObject("Rock");
