@@ -43,20 +43,28 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            // The scene's objects go first, while the modules they read still stand (with them the
-            // scene items the game made, which live under its TransRoot).
+            // The scene's objects go first, while the modules they read still stand (the audio
+            // system, kept through scene loads, too: a run makes its own; and the scene items the
+            // game made, which live under its TransRoot).
             Object.Destroy(start);
+            if (Cyrivan.AudioNs.AudioPlayer.Self != null)
+            {
+                Object.Destroy(Cyrivan.AudioNs.AudioPlayer.Self.gameObject);
+            }
             Object.Destroy(TransRoot.self.gameObject);
             EngineLoop.Tick(0f);
             ModuleMgr.Instance.Terminate();
             ModuleMgr.Instance.Release();
             SingletonRunner.Terminate();
             EngineLoop.Tick(0f);
-            // A screen or flag left on pauses time, input and the game in statics, and the device
-            // detector sits in the last run's update list; the next run starts afresh.
+            // A screen or flag left on pauses time, input and the game in statics, the device
+            // detector sits in the last run's update list, the HUD and the player hear every
+            // actor's hits through a static event, and the options are read at a run's start; the
+            // next run starts afresh.
             Time.timeScale = 1f;
             InControl.InputManager.Enabled = true;
-            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.InputSolutionNs.InputDeviceDetector) })
+            Cyrivan.ActorNs.Actor.ClearStaticEventor();
+            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.InputSolutionNs.InputDeviceDetector), typeof(Cyrivan.OptionNs.OptionsMgr) })
             {
                 typeof(Singleton<>).MakeGenericType(type).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
