@@ -809,3 +809,10 @@ INSERT INTO Text VALUES (409501, 'So you were out with someone else.');
 -- two of item 1500000.
 ALTER TABLE Mail ADD COLUMN items TEXT DEFAULT '';
 UPDATE Mail SET items = '1004001_1,1500000_2' WHERE id = 4;
+-- i15-story
+-- Mission 1100329 (Script/1100329.xml): its name and description, the professor's line that
+-- offers it (Conv_Base 110) and its goal, a data disc.
+INSERT INTO Mission_Talk VALUES (1100329, '110', '');
+INSERT INTO Conv_Base VALUES (110, 0, 900652, '', '');
+INSERT INTO Text VALUES (900650, 'The institute'), (900651, 'The professor needs a data disc to open his institute.'),
+    (900652, 'Bring me a data disc and my institute opens.'), (900653, 'Find a data disc');

@@ -203,15 +203,18 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheProfessorOutOfHisInstituteChatsAtOnceWithHisEverydayLine()
+        public void TheProfessorOutOfHisInstituteChatsWithHisEverydayLine()
         {
             using (new StartedGame())
             {
                 Frames(2);
                 ActorMgr.Self.MoveToScenario(ActorMgr.Self.Get(4000094), Scenes.Main, new Vector3(10f, 0f, 6f));
                 Interact(4000094);
+                // The mission the story gives him puts his talk menu up.
+                Click("Communicate", "Chat");
                 Assert.Equal("Science waits for no one.", Line());
                 Next();
+                Click("Communicate", "Leave");
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
             }
         }
@@ -494,6 +497,7 @@ namespace Game.Tests
                 Next();
                 Assert.Equal(0, dates.GetDateNpcID());
                 Interact(4000094);
+                Click("Communicate", "Chat");
                 Assert.Equal("So you were out with someone else.", Line());
                 Next();
                 Assert.False(NpcRepository.Self.IsEnabledInteract(professor, InteractType.GiveGift));
@@ -544,15 +548,21 @@ namespace Game.Tests
             }
         }
 
-        // J20
+        // J20: a script's villager leading the player (its actions StartFollowNpc, EndFollowNpc).
         [Fact]
         public void AVillagerLeadingThePlayerWalksWhileHeIsCloseAndTheTriggersGoWhenItEnds()
         {
+            MiraFen.PsScriptMgr scripts = MiraFen.PsScriptMgr.Create(new ScriptsHere(new Dictionary<int, string>
+            {
+                { 1, "<Script><Trigger><Action><StartFollowNpc npcId='4000001' pos='20,0,6' sceneName='Main' moveMode='0' radius0='2' radius1='4' radius2='8'/></Action></Trigger></Script>" },
+                { 2, "<Script><Trigger><Action><EndFollowNpc/></Action></Trigger></Script>" },
+            }));
             using (new StartedGame())
             {
                 Actor emily = EnterMain();
                 Player.Self.actor.gamePos = emily.gamePos + new Vector3(1f, 0f, 0f);
-                FollowNpcManager.Self.StartFollowNpc(emily, new Vector3(20f, 0f, 6f), Scenes.Main, 0, 2f, 4f, 8f);
+                scripts.AddToLoadList(1);
+                scripts.Tick();
                 Assert.Equal(3, emily.GetComponentsInChildren<NpcAreaTrigger>().Length);
                 Assert.True(emily.IsActionRunning(Cyrivan.ACT.ACType.Move) || emily.HasCommand());
                 for (int i = 0; i < 100; i++)
@@ -561,7 +571,8 @@ namespace Game.Tests
                 }
                 Assert.True(emily.gamePos.x > 6.5f);
 
-                FollowNpcManager.Self.EndFollowNpc();
+                scripts.AddToLoadList(2);
+                scripts.Tick();
                 EngineLoop.Tick(0.02f);
                 Assert.Empty(emily.GetComponentsInChildren<NpcAreaTrigger>());
             }
@@ -580,7 +591,7 @@ namespace Game.Tests
                 Assert.Single(missions.GetActivedMissionByNPC(Emily));
 
                 Assert.True(missions.ShowMissionReceiveDialog(1));
-                Assert.Empty(missions.GetMissionActived());
+                Assert.Null(missions.GetMissionActived().Find(it => it.InstanceID == 1));
                 Assert.Equal(new List<int> { 1 }, missions.TraceList);
                 Assert.True(missions.AddMissionTarget(1, 1, (int)MissionTargetType.GetItem, 0, 0, "2000001_2", Emily));
                 missions.SetLastTarget(1, 1, true);
@@ -646,8 +657,8 @@ namespace Game.Tests
                 Assert.Equal(Emily, order.npcId);
                 Assert.Equal(1500000, order.itemId);
                 Assert.InRange(order.itemCount, 1, 3);
-                Mission offered = missions.GetMissionActived()[0];
-                Assert.Equal(order.missionIdNo, offered.InstanceID);
+                Mission offered = missions.GetMissionActived().Find(it => it.InstanceID == order.missionIdNo);
+                Assert.NotNull(offered);
 
                 Assert.True(missions.StartMission(offered.InstanceID, 0));
                 Player.Self.bag.AddItem(1500000, 5, true);

@@ -43,8 +43,10 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            // The scene's objects go first (the start's, the jobs' and the test's), while the
-            // modules they read still stand; a scenario load still running goes with its runner.
+            // The scene's objects go first (the start's, the jobs' and the test's: the audio system
+            // kept through scene loads, the scene items under the game's TransRoot, what a test
+            // built), while the modules they read still stand; a scenario load still running goes
+            // with its runner.
             foreach (Transform t in Object.FindObjectsOfType<Transform>())
             {
                 if (t.parent == null)
@@ -58,11 +60,13 @@ namespace Game.Tests
             SingletonRunner.Terminate();
             EngineLoop.Tick(0f);
             // A screen or flag left on pauses time, input and the game in statics, the device
-            // detector sits in the last run's update list and the task runner holds its tasks; the
-            // next run starts afresh.
+            // detector sits in the last run's update list, the task runner holds its tasks, the HUD
+            // and the player hear every actor's hits through a static event, and the options are
+            // read at a run's start; the next run starts afresh.
             Time.timeScale = 1f;
             InControl.InputManager.Enabled = true;
-            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.InputSolutionNs.InputDeviceDetector), typeof(TaskRunner) })
+            Cyrivan.ActorNs.Actor.ClearStaticEventor();
+            foreach (Type type in new[] { typeof(Cyrivan.GameFlagNs.GameFlag), typeof(Cyrivan.UISystemNs.GameRunner), typeof(Cyrivan.InputSolutionNs.InputDeviceDetector), typeof(Cyrivan.OptionNs.OptionsMgr), typeof(TaskRunner) })
             {
                 typeof(Singleton<>).MakeGenericType(type).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }

@@ -323,7 +323,7 @@ namespace Cyrivan.UISystemNs
 					curHudNum = 0;
 			}
 			
-			var curText = curTextObj.GetComponentInChildren<UnityEngine.UI.Text>();			
+			var curText = curTextObj.GetComponentInChildren<UnityEngine.UI.Text>(true);			
 			curText.text = Mathf.Abs(hpChange).ToString();
 			curTextObj.transform.localPosition = UIUtils.WorldToScreen(pos, offsetHudHurt);
 
