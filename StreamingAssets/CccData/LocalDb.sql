@@ -652,7 +652,7 @@ INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');
 -- The choices of a villager's talk menu (ConversationManager.GetChoices).
 INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave'), (102040, 'Go out together'),
     (102041, 'Set off'), (102042, 'Call it off');
--- w5-world
+-- world
 -- HoldMgr: a chicken the player can carry (Actor 3100001) and a villager who minds his chickens
 -- (tag ChikenMaster: he turns on a player carrying one).
 INSERT INTO Actor VALUES (3100001, 110003, 'Actor/Monster', '', 'animal,chicken', 1, 1, '', ''),
@@ -669,7 +669,7 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     VALUES (2050001, 0, 0, 'Sprites/Item/2050001', '1', 10, '', '', '50_1', 100, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
     1, 3, 50, '', '');
 INSERT INTO Text VALUES (100159, 'Not enough materials.');
--- w5-screens
+-- screens
 -- A storage chest's item (StorageUnit.ItemNameId, the storage screen's title) and boots made for
 -- both bodies from level 0 (the bag page's wearing).
 INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
@@ -687,7 +687,7 @@ INSERT INTO Text VALUES (100337, 'Year {0}, month {1}, day {2}'), (100339, 'Spri
     (100341, 'Autumn'), (100342, 'Winter'), (100375, '{0}''s birthday');
 -- SpawnBox_Animal: chickens roam in spring, mornings and afternoons, as animals (faction 3).
 INSERT INTO Spawn_Animal VALUES (3100001, 1, 3, 3);
--- w5-misc
+-- misc
 -- FavorManager's cues for a favor change (48 a rise, 49 a big rise, 51 a fall; AudioIndex).
 INSERT INTO Audio VALUES (48, 'Audio/UI/FavorUp', 'UI'), (49, 'Audio/UI/RelationshipUp', 'UI'),
     (51, 'Audio/UI/RelationshipDown', 'UI');
@@ -698,12 +698,12 @@ INSERT INTO Conv_Base VALUES (107, 0, 100600, '', ''), (108, 1, 100601, '', ''),
 INSERT INTO Conv_Segment VALUES (365, -2, -2, '107&108&109');
 INSERT INTO Text VALUES (100600, 'Publish the finished work?'), (100601, 'Publish'), (100602, 'Start over');
 
--- w5-uistate
+-- uistate
 -- A door's code pad (PasswordUI): its prompt and the wrong-code line.
 INSERT INTO Text VALUES (103015, 'Enter the code.'), (103016, 'Wrong code.');
 -- The character creator's page titles (Prefabs/PlayerEditUI).
 INSERT INTO Text VALUES (100530, 'Hair'), (100531, 'Face');
--- w6-missions
+-- missions
 -- The research institute (BlueprintResearchManager): its scientist (villager 4000094, who may
 -- research: Interact talk | 0x100, in the institute's scene, science), the disc research is paid in (2060001) and the
 -- item ten discs trade for (2060003), a choice of 3 discs for creation 100 (count 0: nothing need
@@ -728,7 +728,7 @@ INSERT INTO Conv_Base VALUES (88, 0, 900602, '', ''), (89, 1, 900603, '', ''), (
 INSERT INTO Text VALUES (13, 'Research'), (102003, 'Professor'), (900600, 'Data disc'), (900601, 'Research kit'),
     (900602, 'What shall we study?'), (900603, '{0} discs'), (900604, 'Not now'), (900605, 'The research is under way.'),
     (900606, 'You have too few discs.'), (900607, 'Then we begin.'), (900608, 'It is done: read your letter.');
--- w6-home
+-- home
 -- A heater on the power grid (Farm_Machine 2, FarmNormalItemType 5) and a drying machine burning
 -- fuel (Farm_Machine 3, type 7); the prompts at a machine: start, stop, put in or take out.
 INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
@@ -781,7 +781,7 @@ INSERT INTO Text VALUES (110100, 'Apple'), (110101, 'Hoe'), (110102, 'Watering c
     (91100009, 'They will not take this.'), (102090, 'Date with {0}'),
     (102111, 'Shall we go?'), (102112, 'You did not come.'), (102113, 'That was lovely.'), (102114, 'I am not happy.'),
     (102115, 'Who was that?');
--- i16
+-- home
 -- The storage chest (8000010) is a farm piece too: a plain piece (FarmNormalItemType 0) becomes a
 -- chest of system_id slots. A nutrient (type 12) that pours its energy into a planting box; the
 -- prompts at a chest, a box, a bed and the workshop's bench. The generator's row has the working
@@ -796,7 +796,7 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     0, 0, 1, 3, 50, '', '');
 INSERT INTO Text VALUES (901600, 'Open'), (901601, 'Plant'), (901602, 'Harvest'), (901603, 'Sleep'), (901604, 'Craft'),
     (901605, 'Nutrient');
--- i14
+-- villagers
 -- The professor's everyday free talk (Free_Talk type 1: social).
 INSERT INTO Free_Talk VALUES (4000094, 1, '', '4094');
 INSERT INTO Conv_Base VALUES (4094, 0, 409401, '', '');
@@ -809,7 +809,7 @@ INSERT INTO Text VALUES (409501, 'So you were out with someone else.');
 -- two of item 1500000.
 ALTER TABLE Mail ADD COLUMN items TEXT DEFAULT '';
 UPDATE Mail SET items = '1004001_1,1500000_2' WHERE id = 4;
--- i15-story
+-- story
 -- Mission 1100329 (Script/1100329.xml): its name and description, the professor's line that
 -- offers it (Conv_Base 110) and its goal, a data disc.
 INSERT INTO Mission_Talk VALUES (1100329, '110', '');
