@@ -10,8 +10,18 @@ INSERT INTO Text VALUES (100050, 'Confirm');
 INSERT INTO Text VALUES (100051, 'Cancel');
 INSERT INTO Text VALUES (102987, 'Swing together!');
 INSERT INTO Text VALUES (103078, 'Round {0}');
+INSERT INTO Text VALUES (102907, 'Leave the swing game?');
 INSERT INTO Text VALUES (100567, '{0} day');
 INSERT INTO Text VALUES (100568, '{0} days');
+-- TextConst's loose words: money, GameUtils.MinuteConverTime's units (each after its number), the
+-- months, the fast mode's questions and the bug box.
+INSERT INTO Text VALUES (100382, 'Gold'), (201371, 'Time'), (201372, 'd '), (201373, 'h '), (201374, 'min'),
+    (201375, 's'), (101000, 'Not enough time.'), (100513, 'Shopping'), (100514, 'It is late: you fall asleep.');
+INSERT INTO Text VALUES (100434, 'January'), (100435, 'February'), (100436, 'March'), (100437, 'April'), (100438, 'May'),
+    (100439, 'June'), (100440, 'July'), (100441, 'August'), (100442, 'September'), (100443, 'October'),
+    (100444, 'November'), (100445, 'December');
+INSERT INTO Text VALUES (64, 'Apply fast mode?'), (72, 'Are you sure?'),
+    (101029, 'Fast mode takes effect after the game restarts. Go on?'), (101083, 'Found a bug?');
 
 -- WeatherData.GetWeather (WeatherModule): ID is the season (0 spring .. 3 winter); each week is
 -- "type_weight" entries split on ','; an entry's position is the WeatherState it stands for.
@@ -26,6 +36,8 @@ CREATE TABLE SwingGame (SwingGame_ID INTEGER, BubbleBegin TEXT, BubbleSecondRoun
     ForceMin REAL, ForceMax REAL, FlyAngle REAL, MatchAngleDelta REAL, MatchTime REAL, GameTime REAL);
 -- The angles are the rope's from the swing's forward, 90 at rest: FlyAngle is past it, backwards.
 INSERT INTO SwingGame VALUES (1, '1', '2', '3', '4', 10, 50, 165, 7, 5, 120);
+-- The end lines (SwingGameRunner.ShowDialog reads "id_0": the Text of that id).
+INSERT INTO Text VALUES (3, 'That was fun!'), (4, 'That was no fun.');
 
 -- Place-item data (PlaceItemData, read by PlaceItemDataMgr, which looks rows up by the layout's
 -- prefab name and group).
@@ -107,6 +119,10 @@ INSERT INTO research_list VALUES (1, '1', '0', '1500000_1', 0, 0);
 CREATE TABLE GameRewards_CatchCow (Cow TEXT, SmallCow TEXT, Horse TEXT, Sheep TEXT, Common TEXT);
 INSERT INTO GameRewards_CatchCow VALUES ('', '', '', '', '');
 INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', '1500000,1', '1500000,1');
+-- The catch-cow's fades in and out, the tip when the player is too tired, the question when he
+-- leaves a round early, and the summary's two lines.
+INSERT INTO Text VALUES (100407, 'Off to catch cows!'), (100408, 'Time is up.'), (100426, 'You are too tired to catch cows.'),
+    (101044, 'Leave the game now?'), (100523, 'Finished!'), (100474, 'Esc to leave');
 
 -- VoxelTarget (VoxelTypeInfo).
 CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
@@ -160,12 +176,13 @@ CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT,
     equip_man TEXT, equip_woman TEXT);
 INSERT INTO Item VALUES (1500000, 110100, 0, 'Sprites/Item/1500000', '3', 99, '1', '1', '10_1', 20, 1, 1, 1,
     1, '', 30, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
+INSERT INTO Item VALUES (1004001, 110110, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 2, '3', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
+INSERT INTO Item VALUES (1007001, 110111, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 6, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
     0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Text VALUES (110110, 'Axe'), (110111, 'Pickaxe');
 -- ItemDropManager (drop lists): items are "itemId_count_chance" entries split on ',', chance in
 -- percent, 100 when left out.
 CREATE TABLE Item_Drop (id INTEGER, items TEXT);
@@ -193,6 +210,10 @@ INSERT INTO Audio VALUES (1002, 'Audio/Bgm/EditPlayer', 'Music');
 INSERT INTO Audio VALUES (12001, 'Audio/Bgm/Start', 'Music');
 INSERT INTO Audio VALUES (130003, 'Audio/Bgm/PK', 'Music');
 INSERT INTO Audio VALUES (2001, 'Audio/Voice/Hello', 'Voice');
+-- UI cues: 17 a part or blueprint put in place, 18 a craft collected, 63 a machine's menu opening,
+-- 68 a confirm or question; 52083 a creation or repair finished.
+INSERT INTO Audio VALUES (17, 'Audio/UI/Place', 'UI'), (18, 'Audio/UI/Collect', 'UI'), (63, 'Audio/UI/MachineOpen', 'UI'),
+    (68, 'Audio/UI/Confirm', 'UI'), (52083, 'Audio/UI/Finish', 'UI');
 
 -- social
 -- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, 0x800 play,
@@ -224,7 +245,7 @@ CREATE TABLE Favor_Relationship (ID INTEGER, Name_ID INTEGER, Type INTEGER, Min_
     Up_ID INTEGER, Down_ID INTEGER, Can_Express INTEGER, Express_Chance TEXT, Can_Propose INTEGER, Propose_Chance TEXT,
     Upgrade_Tips INTEGER, Downgrade_Tips INTEGER);
 INSERT INTO Favor_Relationship VALUES (1, 101017, 1, -51, -30, 2, -1, 0, '', 0, '', 100548, 100547);
-INSERT INTO Favor_Relationship VALUES (2, 101002, 1, -30, 0, 3, 1, 0, '', 0, '', 100548, 100547);
+INSERT INTO Favor_Relationship VALUES (2, 101018, 1, -30, 0, 3, 1, 0, '', 0, '', 100548, 100547);
 INSERT INTO Favor_Relationship VALUES (3, 101003, 1, 0, 50, 4, 2, 0, '', 0, '', 100548, 100547);
 INSERT INTO Favor_Relationship VALUES (4, 101004, 1, 50, 150, 5, 3, 0, '', 0, '', 100548, 100547);
 INSERT INTO Favor_Relationship VALUES (5, 101005, 1, 150, 300, 6, 4, 0, '', 0, '', 100548, 100547);
@@ -277,8 +298,10 @@ INSERT INTO Mission_Rewards VALUES (1, 100, 10, 0, '1500000_1', '4000001_5');
 -- Texts of the rows above.
 INSERT INTO Text VALUES (100547, '{0} is no longer your {1}, now {2}.');
 INSERT INTO Text VALUES (100548, '{0} is now your {1}.');
+INSERT INTO Text VALUES (100257, 'Favor cannot fall any lower.'), (130054, 'You met {0}.'),
+    (100894, '{0} must be your {1} first.');
 INSERT INTO Text VALUES (101017, 'enemy');
-INSERT INTO Text VALUES (101002, 'cold acquaintance');
+INSERT INTO Text VALUES (101018, 'cold acquaintance');
 INSERT INTO Text VALUES (101003, 'stranger');
 INSERT INTO Text VALUES (101004, 'companion');
 INSERT INTO Text VALUES (101005, 'friend');
@@ -350,6 +373,7 @@ CREATE TABLE PK_Multi (MultiID INTEGER, Is_NPC INTEGER, LinkID INTEGER, Is_Audie
 INSERT INTO PK_Multi VALUES (1, 1, 4000001, 0, 1, 1, 0, 0, 0, 0, 0, '10-30', 5, 1, 'PK/CombatArea', 1);
 CREATE TABLE PK_Dialog (DialogID INTEGER, Dialog TEXT);
 INSERT INTO PK_Dialog VALUES (1, '102101');
+INSERT INTO Text VALUES (100429, 'Give up the duel?');
 -- OrderDishesDishesData (EngagementsNs.MiraFen, OrderDishedGameDataLoader.GetRandomDishes): Type 0
 -- starter, 1 main, 2 dessert, 3 drink; FoodTag a ',' list of Food_Dialog tags.
 CREATE TABLE Food_Dishes (ID INTEGER, Type INTEGER, Name_ID INTEGER, Price INTEGER, FoodTag TEXT);
@@ -390,6 +414,8 @@ INSERT INTO Text VALUES (900024, 'Your workshop');
 INSERT INTO Text VALUES (900025, 'Good work at fair prices.');
 INSERT INTO Text VALUES (900026, 'Ad space');
 INSERT INTO Text VALUES (900027, 'Rent this space.');
+-- NewsstandUICtr: the banner once the ad is bought, and the tip when the gold falls short.
+INSERT INTO Text VALUES (101002, 'You already have an ad in the paper.'), (201384, 'Not enough gold!');
 -- EmojiMngr (FocusUICtr.ShowEmoji): an emoji's prefab and how many seconds it stays.
 CREATE TABLE Emoji (id INTEGER, path TEXT, delay REAL);
 INSERT INTO Emoji VALUES (1, 'Emoji/Happy', 2);
@@ -471,26 +497,34 @@ CREATE TABLE GameRewards_SlotMachine (Type INTEGER, Result TEXT, Reward_1 TEXT, 
 INSERT INTO GameRewards_SlotMachine VALUES (1, '000', '1500000_5', '1500000_10', '1500000_50');
 INSERT INTO GameRewards_SlotMachine VALUES (2, '111', '1500000_2', '1500000_4', '1500000_20');
 INSERT INTO GameRewards_SlotMachine VALUES (3, '11?', '1500000_1', '1500000_2', '1500000_10');
+-- TextConst's mini-game lines: gomoku's end and its rule, the teeter game's villager ({0} the
+-- radishes), and the quit line of the draw-line and star games once cleared.
+INSERT INTO Text VALUES (201388, 'You win!'), (201389, 'You lose.'), (201390, 'A draw.'),
+    (201395, 'Play three rounds before you leave.'), (102858, 'You want {0} radishes?'),
+    (102859, 'That one is too small; try a bigger one!'), (102860, 'That one is too big to carry; try a smaller one?'),
+    (102904, 'Cleared: you may leave at no cost.');
 
 -- home
 -- Farm pieces and what they are made of: 8000001 an automata burning fuel, 8000005 one on the
 -- power grid, 8000002 a fuel generator, 8000003
 -- a planting box (farm piece and nutrient container), 8000004 a box opened from the bag;
 -- 6000001 and 6000002 seeds.
-INSERT INTO Item VALUES (8000001, 0, 0, 'Sprites/Item/8000001', '9', 1, '', '', '50_1', 100, 1, 0, 0,
+INSERT INTO Item VALUES (8000001, 110112, 0, 'Sprites/Item/8000001', '9', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (8000002, 0, 0, 'Sprites/Item/8000002', '9', 1, '', '', '50_1', 100, 1, 0, 0,
+INSERT INTO Item VALUES (8000002, 110113, 0, 'Sprites/Item/8000002', '9', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (8000003, 0, 0, 'Sprites/Item/8000003', '9,13', 1, '', '', '50_1', 100, 1, 0, 0,
+INSERT INTO Item VALUES (8000003, 110114, 0, 'Sprites/Item/8000003', '9,13', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (8000005, 0, 0, 'Sprites/Item/8000005', '9', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (8000004, 0, 0, 'Sprites/Item/8000004', '11', 10, '', '', '5_1', 10, 1, 1, 0,
+INSERT INTO Item VALUES (8000004, 110115, 0, 'Sprites/Item/8000004', '11', 10, '', '', '5_1', 10, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (6000001, 0, 0, 'Sprites/Item/6000001', '7', 99, '', '', '1_1', 2, 1, 1, 0,
+INSERT INTO Item VALUES (6000001, 110116, 0, 'Sprites/Item/6000001', '7', 99, '', '', '1_1', 2, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (6000002, 0, 0, 'Sprites/Item/6000002', '7', 99, '', '', '1_1', 2, 1, 1, 0,
+INSERT INTO Item VALUES (6000002, 110117, 0, 'Sprites/Item/6000002', '7', 99, '', '', '1_1', 2, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
+INSERT INTO Text VALUES (110112, 'Automata'), (110113, 'Generator'), (110114, 'Planting box'), (110115, 'Supply box'),
+    (110116, 'Seeds'), (110117, 'Fruit bush seeds');
 INSERT INTO Farm_Machine VALUES (3, 1, 0, 0, 0, 600, 1, 1);
 -- ItemFarmNormalItemCmpt (FarmModule's units): type is the FarmNormalItemType (1 automata,
 -- 4 generator, 9 planting box); system_id the unit's row in its own table (Automata id,
@@ -531,6 +565,17 @@ INSERT INTO Automata VALUES (2, 0, 0, 0, 0, 0, 1, 1, 10, 1, 0, 0, 0, 0, 0, 1, '1
     'Sprites/Tab/Workbench');
 INSERT INTO Automata VALUES (3, 2, 0, 0, 0, -1, 1, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
     'Sprites/Tab/Automata');
+-- The machine menu (AutomataMachineMenuCtr, SynthesisUICtr): the tabs (the mission tab, a machine's
+-- goods, the workbench's EnumCompound tabs), the workbench's level ({0}) and guide, the prompts,
+-- the fuel ({0} the fuel's name) and the finished craft; TextConst's crafting words.
+INSERT INTO Text VALUES (9, 'Mission items'), (100018, 'Products'), (100118, 'Equipment'), (100480, 'Parts'),
+    (100069, 'Furniture'), (100328, 'Other'), (100081, 'Make'), (100184, 'Take'), (100288, 'Level {0}'),
+    (100289, 'Upgrade cost'), (100290, 'Blueprint'), (100511, 'Choose what to make.'), (100401, 'How many to make?'),
+    (100402, 'Not enough materials.'), (100403, 'Needs a workbench'), (100496, 'Cancel this job?'), (100499, 'Refill'),
+    (100500, 'The work list is full.'), (100906, 'Not enough {0}.'), (201377, 'Out of fuel: the machine cannot start.'),
+    (201378, 'A machine is done: collect what it made.'), (201379, 'How much fuel to put in?'), (100157, 'Crafted!'),
+    (100158, 'Crafting failed.'), (201380, 'You got:'), (201381, 'You already have it.'), (100386, 'Buy this machine?'),
+    (201383, '{0} gold needed'), (100569, 'Choose how many');
 
 
 -- StoreManagerV40 (StoreData): products are Store_Product ids and recycle the recycle tags of the
@@ -545,6 +590,10 @@ INSERT INTO Store VALUES (1, 0, 'headIcon/Store1', '1,2', '1,2', 5, 500, 0, 0, 0
 CREATE TABLE Store_Product (id INTEGER, item_id INTEGER, currency INTEGER, exchange TEXT, stock INTEGER);
 INSERT INTO Store_Product VALUES (1, 1500000, 0, '20_1', 10);
 INSERT INTO Store_Product VALUES (2, 2000001, 1500000, '2_1', 5);
+-- The store screen (Store_Npc_UI): buy, the price index ({0} a percent), what cannot be sold, and
+-- the shopkeeper's refusals ({0} the fewest he buys at once).
+INSERT INTO Text VALUES (100352, 'Buy'), (250011, 'Prices {0}'), (100538, 'This cannot be sold.'),
+    (260081, 'I buy these only {0} at a time.'), (260082, 'I cannot afford any more of these.');
 INSERT INTO Place_Item VALUES ('Stone01', 1, 5, 100, 1, 0, 0, 0, 'Boom01', 0, 0, 0, 0, 0);
 
 
@@ -651,7 +700,12 @@ INSERT INTO Other_Config VALUES (3, 1, 500);
 INSERT INTO Npc_resource_table VALUES (4000001, 'Main', '6,0,6', '0,180,0');
 -- The choices of a villager's talk menu (ConversationManager.GetChoices).
 INSERT INTO Text VALUES (6, 'Chat'), (7, 'Give a gift'), (10, 'Leave'), (102040, 'Go out together'),
-    (102041, 'Set off'), (102042, 'Call it off');
+    (102041, 'Set off'), (102042, 'Call it off'), (8, 'Date'), (11, 'Spar'), (52, 'Collect'), (100354, 'Shop'),
+    (100376, 'Ask on a date'), (102034, 'End the date'), (102043, 'Confess'), (102091, 'Propose'), (103021, 'Break up'),
+    (201386, 'Upgrade'), (201387, 'Gomoku'), (102098, 'Rock, paper, scissors'), (100808, 'Snowball fight!'),
+    (91201385, 'Reset abilities');
+-- Player.BreakUp's question ({0} the villager).
+INSERT INTO Text VALUES (103020, 'Break up with {0}?');
 -- world
 -- HoldMgr: a chicken the player can carry (Actor 3100001) and a villager who minds his chickens
 -- (tag ChikenMaster: he turns on a player carrying one).
@@ -661,6 +715,14 @@ INSERT INTO Text VALUES (110003, 'Chicken');
 -- PutDownInteraction's refusal of a creature that is not a hen; TreesManager's tip when a tree has
 -- been shaken its times today.
 INSERT INTO Text VALUES (100522, 'Only hens go in the henhouse.'), (100521, 'Nothing more falls from this tree today.');
+-- HoldMgr's tooltip while the player carries something; the tips at a tree or stone that cannot be
+-- cut (TextConst, DynamicItemTarget.CanNotCurTipsId); a creation part's prompts (SceneItemConstants)
+-- and the look prompt (TextConst.Check).
+INSERT INTO Text VALUES (100300, 'Put down'), (100297, 'This tree cannot be cut.'), (100298, 'This stone cannot be mined.'),
+    (100278, 'Place'), (100279, 'Take back'), (100296, 'Replace'), (100283, 'Look');
+-- The map (WholeMapViewer): the names of its icons, and the question at the voxel dungeon's way out.
+INSERT INTO Text VALUES (100066, 'Company'), (100151, 'Tavern'), (100152, 'Bus stop'),
+    (100488, 'Go back to the entrance?');
 -- SceneItemCreatorMark: the bus stop kit a bus stop is built from (SceneItemConstants.BusStop_ItemId),
 -- and the tip when the player has none.
 INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
@@ -681,10 +743,21 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     1, 3, 50, 'Appear/Male:Foot01', 'Appear/Female:Foot01', 0);
 INSERT INTO Item_Equipment VALUES (1100003, 'Defence_1');
 INSERT INTO Text VALUES (900040, 'Wooden chest'), (900041, 'Boots');
+-- The bag and storage pages (PackageUIBase, PackageUICtr, StoreageUICtr, ItemBag): a locked slot and
+-- its row's unlock question (100140, 100141 and 100315 read on, {0} the gold), sell, the refusals,
+-- a design book learned or known, the bag's overflow, the gains of a meal, the exchange's refusals.
+INSERT INTO Text VALUES (100312, 'Locked slot'), (100313, 'Unlock'), (100140, 'Unlock a row of slots? '),
+    (100141, 'Price: '), (100315, '{0} gold'), (100316, 'Sell'), (100129, 'Not enough gold.'),
+    (100539, 'This cannot be thrown away.'), (201382, 'Learned!'), (100160, 'You already know this.'),
+    (100536, 'The bag is full: the item falls to the ground.'), (100307, 'Health'), (100308, 'Stamina '),
+    (100971, 'They do not want this.'), (101080, 'Too few to trade.');
 -- The calendar page: the chosen day's date ({0} year, {1} month, {2} day), the seasons, a villager's
 -- birthday ({0} the name).
 INSERT INTO Text VALUES (100337, 'Year {0}, month {1}, day {2}'), (100339, 'Spring'), (100340, 'Summer'),
     (100341, 'Autumn'), (100342, 'Winter'), (100375, '{0}''s birthday');
+-- The festivals' names (Resources/FestivalAsset.asset, in FestivalEnum order).
+INSERT INTO Text VALUES (900042, 'Day of the Bright Sun'), (900043, 'Day of Memories'), (900044, 'Harvest Festival'),
+    (900045, 'Winter Solstice');
 -- SpawnBox_Animal: chickens roam in spring, mornings and afternoons, as animals (faction 3).
 INSERT INTO Spawn_Animal VALUES (3100001, 1, 3, 3);
 -- misc
@@ -703,6 +776,9 @@ INSERT INTO Text VALUES (100600, 'Publish the finished work?'), (100601, 'Publis
 INSERT INTO Text VALUES (103015, 'Enter the code.'), (103016, 'Wrong code.');
 -- The character creator's page titles (Prefabs/PlayerEditUI).
 INSERT INTO Text VALUES (100530, 'Hair'), (100531, 'Face');
+-- The character creator's (CustomActorUI) refusals of a name and its questions on leaving and reset.
+INSERT INTO Text VALUES (100501, 'That name is not allowed.'), (100901, 'There are too many characters.'),
+    (100515, 'Leave and go back to the title?'), (100802, 'Reset the look?');
 -- missions
 -- The research institute (BlueprintResearchManager): its scientist (villager 4000094, who may
 -- research: Interact talk | 0x100, in the institute's scene, science), the disc research is paid in (2060001) and the
@@ -728,6 +804,10 @@ INSERT INTO Conv_Base VALUES (88, 0, 900602, '', ''), (89, 1, 900603, '', ''), (
 INSERT INTO Text VALUES (13, 'Research'), (102003, 'Professor'), (900600, 'Data disc'), (900601, 'Research kit'),
     (900602, 'What shall we study?'), (900603, '{0} discs'), (900604, 'Not now'), (900605, 'The research is under way.'),
     (900606, 'You have too few discs.'), (900607, 'Then we begin.'), (900608, 'It is done: read your letter.');
+-- MissionManager: the refusals of an order, and the tip when a mission is nearly due ({0} its name).
+INSERT INTO Text VALUES (100270, 'You cannot take more guild orders.'), (100271, 'No more guild orders today.'),
+    (100540, 'Register a workshop before taking guild orders.'), (100593, 'You cannot take this order yet.'),
+    (100563, '{0} is nearly due.');
 -- home
 -- A heater on the power grid (Farm_Machine 2, FarmNormalItemType 5) and a drying machine burning
 -- fuel (Farm_Machine 3, type 7); the prompts at a machine: start, stop, put in or take out.
@@ -740,6 +820,10 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     1, 3, 50, '', '');
 INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 3, 'Home/DryingMachine');
 INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');
+-- A generator's prompts (TextConst, PowerMachineCtr): on, off, powered, full, not a fuel; the cooker's.
+INSERT INTO Text VALUES (100793, 'Turn on'), (100794, 'Turn off'), (100795, 'Powered'),
+    (100837, 'The machine is full of fuel.'), (100838, 'This cannot be burnt as fuel.'), (100798, 'Take the food'),
+    (100967, 'Too many ingredients.');
 -- A big fish (100 hp, eight days unfed, breeds every 30 days) beside fish 3 (10 hp, seven days).
 INSERT INTO Fish_Att VALUES (4, 100, 8, 30, '', '1,1');
 -- The console's packs (CCC_Cmd: AddToolItem, AddFarmItemPack, AddFishingItem, AddCompoundBook), the
