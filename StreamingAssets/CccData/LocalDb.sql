@@ -373,6 +373,7 @@ CREATE TABLE PK_Multi (MultiID INTEGER, Is_NPC INTEGER, LinkID INTEGER, Is_Audie
 INSERT INTO PK_Multi VALUES (1, 1, 4000001, 0, 1, 1, 0, 0, 0, 0, 0, '10-30', 5, 1, 'PK/CombatArea', 1);
 CREATE TABLE PK_Dialog (DialogID INTEGER, Dialog TEXT);
 INSERT INTO PK_Dialog VALUES (1, '102101');
+-- PKSystemState's question when the player presses Esc in a duel.
 INSERT INTO Text VALUES (100429, 'Give up the duel?');
 -- OrderDishesDishesData (EngagementsNs.MiraFen, OrderDishedGameDataLoader.GetRandomDishes): Type 0
 -- starter, 1 main, 2 dessert, 3 drink; FoodTag a ',' list of Food_Dialog tags.
