@@ -138,6 +138,7 @@ namespace Cyrivan
             playingActor.eventBattle -= HandleActorBattle;
             playingActor.addComboHit -= AddCombo;
             playingActor.killEvent -= OnActorKilled;
+            playingActor.reviveEvent -= OnActorRevived;
             playingActor.ClashReceiverEvent -= OnClashReceiverEvent;
         }
 
@@ -149,6 +150,7 @@ namespace Cyrivan
 
             playingActor.motor.IsPlayer = true;
             playingActor.killEvent += OnActorKilled;
+            playingActor.reviveEvent += OnActorRevived;
             playingActor.addComboHit += AddCombo;
             playingActor.SetAiActive(false);
             playingActor.eventBattle += HandleActorBattle;
@@ -2263,6 +2265,12 @@ namespace Cyrivan
         }
 
         List<Func<bool>> KillPredict = new List<Func<bool>>();
+
+        // A revived player is back in play: the death menu goes.
+        void OnActorRevived(ReviveEventArg arg)
+        {
+            MessageManager.Instance.Dispatch("PopToUiState", new object[] { UISystemNs.UIStateMgr.StateType.Play });
+        }
 
         TurnOffGravity jetPackturnOffActorGravity = new TurnOffGravity();
 

@@ -13,9 +13,11 @@ using Cyrivan.MessageSystem;
 using Cyrivan.PlayerAbilityNs;
 using Cyrivan.PlayerOperateNs;
 using Cyrivan.ScenarioInfo;
+using Cyrivan.UISystemNs;
 using Fenbemex;
 using InControl;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -377,6 +379,56 @@ namespace Game.Tests
                 }
                 Assert.False(player.AttackState.InAttack);
                 Assert.False(player.actor.InBattle);
+            }
+        }
+
+        static void KillThePlayer()
+        {
+            EngineLoop.Tick(0.1f);
+            // The player dies on the next frame; the death menu comes the frame after.
+            Assert.True(Commonder.Cmd.Self.Execute("KillActor 0"));
+            EngineLoop.Tick(0.02f);
+            EngineLoop.Tick(0.02f);
+        }
+
+        [Fact]
+        public void LoadingOnTheDeathMenuGivesPlayBackAsANewGamesStartDoes()
+        {
+            using (new StartedGame())
+            {
+                // The morning's save, then a death.
+                StartedGame.SleepTillMorning();
+                KillThePlayer();
+                Transform ui = UIStateComm.Instance.uiRoot.transform;
+                ui.Find("EscPanel/Save").GetComponent<Button>().onClick.Invoke();
+                ui.Find("ArchiveUI/Load").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.1f);
+                Assert.Null(ui.Find("EscPanel"));
+                Assert.Equal(1f, Time.timeScale);
+                Vector3 from = Player.Self.GamePos;
+                Hold(Key.W, 10);
+                Assert.InRange(Vector3.Distance(Player.Self.GamePos, from), 5f, 10f);
+            }
+        }
+
+        [Fact]
+        public void APlayerRevivedAfterDeathIsBackInPlayAndAttacks()
+        {
+            using (new StartedGame())
+            {
+                KillThePlayer();
+                Assert.True(Commonder.Cmd.Self.Execute("ReviveActor 0"));
+                EngineLoop.Tick(0.1f);
+                Assert.Null(UIStateComm.Instance.uiRoot.transform.Find("EscPanel"));
+                Assert.Equal(1f, Time.timeScale);
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                EngineLoop.Tick(0.1f);
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                EngineLoop.Tick(0.1f);
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                EngineLoop.Tick(0.1f);
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                Assert.True(Player.Self.IsActionRunning(ACType.Attack));
             }
         }
     }

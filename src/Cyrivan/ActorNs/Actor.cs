@@ -71,6 +71,7 @@ namespace Cyrivan.ActorNs
 		private TimeCd mFreeze = new TimeCd(0.5f);
 
 		private TaskRunner.TaskObj reviveRunner;
+		private TaskRunner.TaskObj deathRunner;
 
 		private ISkillCastable mLastCaster;
 
@@ -461,6 +462,7 @@ namespace Cyrivan.ActorNs
             // Stopping the Death action after setting mAlive lets the actor leave the death pose
             // and act again.
             ExitBattle();
+            Singleton<TaskRunner>.Instance.CancelTask(deathRunner);
             StopAction(ACType.Death);
             motor.Revive();
             if (reviveEvent != null)
@@ -640,8 +642,8 @@ namespace Cyrivan.ActorNs
             }
             StopAllAction();
             // The death animation is delayed 0.1s so it starts after StopAllAction has taken
-            // effect.
-            Singleton<TaskRunner>.Instance.RunDelayTask(0.1f, false, () =>
+            // effect; a revival before then cancels it.
+            deathRunner = Singleton<TaskRunner>.Instance.RunDelayTask(0.1f, false, () =>
             {
                 TryDoAction(ACType.Death, ACTAnimationPara.Construct("Death", null, null, true));
             });

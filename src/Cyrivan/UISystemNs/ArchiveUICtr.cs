@@ -29,8 +29,9 @@ namespace Cyrivan.UISystemNs
             {
                 return false;
             }
-            // The story goes on from where the save left its scripts.
-            Cyrivan.ModuleNs.Module<Ccc.Story>.Self.Start();
+            // Played on as a new game is (the screens unwound to play, the game going on), the story
+            // going on from where the save left its scripts.
+            Cyrivan.ModuleNs.Module<Ccc.GameMgr>.Self.NewGameEnterGaming();
             return true;
         }
 
