@@ -250,6 +250,53 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void EscLeavesACatchCowRoundWhichFadesOutPaysAndGivesPlayBack()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                // The catch-cow spot as its scene holds it: F there fades into the round, thrown
+                // from the rope's place (its catch box), the cows pulled to the pull's.
+                Actor player = Player.Self.actor;
+                GameObject spot = new GameObject("CatchCow");
+                spot.transform.position = player.gamePos + player.Forward * 1.5f;
+                GameObject rope = new GameObject("Rope");
+                rope.transform.position = new Vector3(0f, 1f, 5f);
+                rope.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+                rope.AddComponent<BoxCollider>();
+                rope.AddComponent<CatchTrigger>();
+                GameObject pull = new GameObject("Pull");
+                pull.transform.position = new Vector3(10f, 0f, -10f);
+                CatchCowInteraction ctr = spot.AddComponent<CatchCowInteraction>();
+                SetField(ctr, "CamTrans", spot.transform);
+                SetField(ctr, "RopeTrans", rope.transform);
+                SetField(ctr, "PullTrans", pull.transform);
+                SetField(ctr, "DelayMaskTime", 0.5f);
+                int before = Player.Self.bag.GetItemCount(1500000);
+                EngineLoop.Tick(0.02f);
+                InputManager.SetKey(Key.F, true);
+                EngineLoop.Tick(0.02f);
+                InputManager.SetKey(Key.F, false);
+                Frames(30);
+                // A cow caught, the last rope falls short: the round is over.
+                Click();
+                Frames(72);
+                rope.transform.position += Vector3.forward * 10f;
+                Click();
+                Frames(30);
+
+                InputManager.SetKey(Key.Escape, true);
+                EngineLoop.Tick(0.02f);
+                InputManager.SetKey(Key.Escape, false);
+                Frames(100);
+                Assert.Null(MiniGameMgr.Self.CurGame);
+                Assert.Equal(before + 2, Player.Self.bag.GetItemCount(1500000));
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+            }
+        }
+
         // J16
         [Fact]
         public void TheStarGameShowsItsSkyOnTheGameScreenAndLeavesItWhenTheDatesGameEnds()

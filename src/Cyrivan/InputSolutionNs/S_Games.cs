@@ -23,7 +23,7 @@ namespace Cyrivan.InputSolutionNs
     }
 
     /// <summary>
-    /// The catch-cow game: a click throws the rope.
+    /// The catch-cow game: a click throws the rope, Esc leaves the round (as its screen's ExitGame).
     /// </summary>
     public class MiniCatchCowSolution : UiSolution
     {
@@ -33,6 +33,10 @@ namespace Cyrivan.InputSolutionNs
             if (ModuleNs.Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed)
             {
                 NminiGamesNs.CatchCowAdaptor.Instance.MouseLeftDown();
+            }
+            if (ModuleNs.Module<PlayerActionModule>.Self.FixedActionSet.globalEsc.WasReleased)
+            {
+                NminiGamesNs.CatchCowAdaptor.Instance.Exit();
             }
         }
     }
