@@ -8,9 +8,12 @@ using Cyrivan.Missions;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.NotebookSystem;
+using Cyrivan.PortalNs;
+using Cyrivan.ScenarioNs;
 using Cyrivan.UISystemNs;
 using UnityEngine;
 using UnityEngine.UI;
+using InControl;
 using Xunit;
 
 namespace Game.Tests
@@ -102,6 +105,46 @@ namespace Game.Tests
                 Assert.Null(Module<Ccc.Story>.Self.ScriptMgr.FindScriptById(InstituteMission));
                 ConversationManager.Self.Talk2Npc(ActorMgr.Self.Get(Professor));
                 Assert.Contains("Research", talk.menu);
+            }
+        }
+
+        // A door as the scene holds it, which the player walks through.
+        static void WalkThrough(string scene)
+        {
+            GameObject door = new GameObject("To" + scene);
+            door.AddComponent<BoxCollider>().isTrigger = true;
+            door.AddComponent<Portal>().sceneName = scene;
+            door.AddComponent<PortalAutoEnter>();
+            Ticks(1);
+            Player.Self.GamePos = door.transform.position;
+            Ticks(5);
+            UnityEngine.Object.Destroy(door);
+        }
+
+        // Issue 22: the institute's scene.
+        [Fact]
+        public void TheInstitutesDoorLeadsToTheProfessorWhoseOfferPageStartsHisMissionAndItsWayOutToTown()
+        {
+            using (new StartedGame())
+            using (Talk talk = new Talk())
+            {
+                Ticks(3);
+                WalkThrough(Scenes.Science);
+                Assert.Equal(Scenes.Science, ScenarioModule.Self.CurrentScenarioName);
+                InputManager.SetKey(Key.F, true);
+                Ticks(1);
+                InputManager.SetKey(Key.F, false);
+                Ticks(2);
+                talk.click(talk.menu.IndexOf("The institute"));
+                Ticks(2);
+                UIStateComm.Instance.dialogChoice.transform.Find("Next").GetComponent<Button>().onClick.Invoke();
+                Ticks(2);
+                UIStateComm.Instance.DialogUIParent.GetComponentInChildren<MissionPageCtr>().transform.Find("Choice0").GetComponent<Button>().onClick.Invoke();
+                Ticks(2);
+                Assert.Equal(InstituteMission, MissionManager.Self.GetMissionRunning()[0].InstanceID);
+
+                WalkThrough(Scenes.Main);
+                Assert.Equal(Scenes.Main, ScenarioModule.Self.CurrentScenarioName);
             }
         }
     }
