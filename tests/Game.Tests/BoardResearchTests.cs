@@ -148,6 +148,24 @@ namespace Game.Tests
             }
         }
 
+        // Issue 22: the order's page.
+        [Fact]
+        public void TheBoardsOrderPageNamesItsVillagerAndTheCountAndItemShesAskingFor()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                SceneItemMissionBoard board = Board();
+                SleepTillMorning();
+                int count = MissionManager.Self.recentDeliverOrder[0].itemCount;
+                board.GetComponent<PlayerTarget>().DoObjectAction();
+                EngineLoop.Tick(0.02f);
+                Tap(Key.Return);
+                TMPro.TextMeshProUGUI page = UIStateComm.Instance.UiRoot.GetComponentInChildren<MissionBoardUICtr>().transform.Find("Page/Description").GetComponent<TMPro.TextMeshProUGUI>();
+                Assert.Equal("Emily needs " + count + " Apple.\n\nEmily", page.text);
+            }
+        }
+
         [Fact]
         public void ThePapersComeBackWithTheSaveAndAnOrderLeftOnTheBoardIsTakenDownNextMorning()
         {

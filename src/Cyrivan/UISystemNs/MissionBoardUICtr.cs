@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Cyrivan.Missions;
+using Cyrivan.ModuleNs;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -59,7 +60,8 @@ namespace Cyrivan.UISystemNs
             {
                 openMission = missions[index];
                 title.text = TextMgr.GetStr(openMission.nameId);
-                description.text = TextMgr.GetStr(openMission.descriptionId);
+                OrderMission order = Module<MissionManager>.Self.GetOrderMission(openMission.missionId);
+                description.text = order != null ? order.Description : TextMgr.GetStr(openMission.descriptionId);
                 page.SetActive(true);
             }
         }
