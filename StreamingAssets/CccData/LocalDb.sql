@@ -108,6 +108,12 @@ CREATE TABLE GameRewards_CatchCow (Cow TEXT, SmallCow TEXT, Horse TEXT, Sheep TE
 INSERT INTO GameRewards_CatchCow VALUES ('', '', '', '', '');
 INSERT INTO GameRewards_CatchCow VALUES ('1500000,1', '1500000,1', '1500000,1', '1500000,1', '1500000,1');
 
+-- UIGuideModule: the first-time guides' texts, Text 103100 + the GuideType (catch cow, slot
+-- machine, swing).
+INSERT INTO Text VALUES (103100, 'Click to throw the rope over a cow, then hold to pull it in.');
+INSERT INTO Text VALUES (103101, 'Choose a stake, pull the lever and stop the reels.');
+INSERT INTO Text VALUES (103102, 'Swing in time with your partner: push when the swings match.');
+
 -- VoxelTarget (VoxelTypeInfo).
 CREATE TABLE Voxel_Material (VoxelType INTEGER, VsoundID INTEGER, VeffectID INTEGER, Damage INTEGER, DropId INTEGER);
 INSERT INTO Voxel_Material VALUES (1, 0, 0, 1, 0);

@@ -6,8 +6,8 @@ using Cyrivan.MessageSystem;
 namespace Cyrivan
 {
     /// <summary>
-    /// The first-time guides: each shows once per game, the first time its screen opens ("UIGuide"
-    /// message with the guide and its arguments); the guides shown are saved.
+    /// The first-time guides: each shows once per game, the first time its screen opens (its text,
+    /// Text 103100 + the guide, as the HUD's large banner tip); the guides shown are saved.
     /// </summary>
     public class UIGuideModule : ArchivableModule<UIGuideModule>
     {
@@ -29,7 +29,7 @@ namespace Cyrivan
             {
                 return false;
             }
-            MessageManager.Instance.Dispatch("UIGuide", new object[] { type, args }, DispatchType.IMME);
+            MessageManager.Instance.Dispatch("BannerTips", new object[] { 0, TextMgr.GetStr(103100 + (int)type), 5f, true }, DispatchType.IMME);
             return true;
         }
 

@@ -250,6 +250,45 @@ namespace Game.Tests
             }
         }
 
+        // Issue 22: each game's first-time guide shows over its first round as the HUD's large tip.
+        [Fact]
+        public void TheFirstCatchCowRoundSlotMachineAndSwingEachShowTheirGuideOnce()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                GameObject rope = new GameObject("Rope");
+                TMPro.TextMeshProUGUI guide = null;
+                for (int round = 0; round < 2; round++)
+                {
+                    InputSolutionModule.Self.Push(SolutionType.MiniCatchCow);
+                    CatchCowAdaptor.Instance.EnterGame(rope, rope);
+                    Frames(1);
+                    guide = GameObject.Find("Tips(Clone)").transform.Find("LargeTips").GetComponent<TMPro.TextMeshProUGUI>();
+                    Assert.Equal(round == 0, guide.gameObject.activeSelf);
+                    Assert.Equal("Click to throw the rope over a cow, then hold to pull it in.", guide.text);
+                    Frames(120);
+                    CatchCowAdaptor.Instance.ExitGame();
+                    InputSolutionModule.Self.Pop();
+                }
+
+                GameObject machine = Object.Instantiate(MiscJobsTests.TestPrefab("World/SlotMachine"));
+                machine.transform.position = Player.Self.GamePos + Player.Self.actor.transform.forward * 2f;
+                Frames(1);
+                InputManager.SetKey(Key.F, true);
+                Frames(1);
+                InputManager.SetKey(Key.F, false);
+                Frames(1);
+                Assert.Equal(UIStateMgr.StateType.SlotMachine, UIStateMgr.Instance.currentState.type);
+                Assert.Equal("Choose a stake, pull the lever and stop the reels.", guide.text);
+                SlotMachineCenter.Self.Exit();
+
+                object[] swings = { new Vector3(0f, 0f, 5f), Vector3.zero, new Vector3(0f, 2f, 0f), Vector3.zero };
+                EngagementGameManager.Self.StartGame(EngagementGameManager.GameType.Swing, Emily, swings);
+                Assert.Equal("Swing in time with your partner: push when the swings match.", guide.text);
+            }
+        }
+
         // J16
         [Fact]
         public void TheStarGameShowsItsSkyOnTheGameScreenAndLeavesItWhenTheDatesGameEnds()
