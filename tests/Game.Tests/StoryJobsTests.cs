@@ -11,9 +11,9 @@ using Cyrivan.NotebookSystem;
 using Cyrivan.PortalNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.UISystemNs;
+using InControl;
 using UnityEngine;
 using UnityEngine.UI;
-using InControl;
 using Xunit;
 
 namespace Game.Tests
