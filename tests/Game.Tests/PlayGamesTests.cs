@@ -250,34 +250,45 @@ namespace Game.Tests
             }
         }
 
+        // The catch-cow spot as its scene holds it, a step ahead of the player: F there fades into
+        // the round, thrown from the rope's place (its catch box), the cows pulled to the pull's.
+        static GameObject CatchCowSpot()
+        {
+            Actor player = Player.Self.actor;
+            GameObject spot = new GameObject("CatchCow");
+            spot.transform.position = player.gamePos + player.Forward * 1.5f;
+            GameObject rope = new GameObject("Rope");
+            rope.transform.position = new Vector3(0f, 1f, 5f);
+            rope.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
+            rope.AddComponent<BoxCollider>();
+            rope.AddComponent<CatchTrigger>();
+            GameObject pull = new GameObject("Pull");
+            pull.transform.position = new Vector3(10f, 0f, -10f);
+            CatchCowInteraction ctr = spot.AddComponent<CatchCowInteraction>();
+            SetField(ctr, "CamTrans", spot.transform);
+            SetField(ctr, "RopeTrans", rope.transform);
+            SetField(ctr, "PullTrans", pull.transform);
+            SetField(ctr, "DelayMaskTime", 0.5f);
+            EngineLoop.Tick(0.02f);
+            return rope;
+        }
+
+        static void Tap(Key key)
+        {
+            InputManager.SetKey(key, true);
+            EngineLoop.Tick(0.02f);
+            InputManager.SetKey(key, false);
+        }
+
         [Fact]
         public void EscLeavesACatchCowRoundWhichFadesOutPaysAndGivesPlayBack()
         {
             using (new StartedGame())
             {
                 EnterMain();
-                // The catch-cow spot as its scene holds it: F there fades into the round, thrown
-                // from the rope's place (its catch box), the cows pulled to the pull's.
-                Actor player = Player.Self.actor;
-                GameObject spot = new GameObject("CatchCow");
-                spot.transform.position = player.gamePos + player.Forward * 1.5f;
-                GameObject rope = new GameObject("Rope");
-                rope.transform.position = new Vector3(0f, 1f, 5f);
-                rope.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-                rope.AddComponent<BoxCollider>();
-                rope.AddComponent<CatchTrigger>();
-                GameObject pull = new GameObject("Pull");
-                pull.transform.position = new Vector3(10f, 0f, -10f);
-                CatchCowInteraction ctr = spot.AddComponent<CatchCowInteraction>();
-                SetField(ctr, "CamTrans", spot.transform);
-                SetField(ctr, "RopeTrans", rope.transform);
-                SetField(ctr, "PullTrans", pull.transform);
-                SetField(ctr, "DelayMaskTime", 0.5f);
+                GameObject rope = CatchCowSpot();
                 int before = Player.Self.bag.GetItemCount(1500000);
-                EngineLoop.Tick(0.02f);
-                InputManager.SetKey(Key.F, true);
-                EngineLoop.Tick(0.02f);
-                InputManager.SetKey(Key.F, false);
+                Tap(Key.F);
                 Frames(30);
                 // A cow caught, the last rope falls short: the round is over.
                 Click();
@@ -286,14 +297,53 @@ namespace Game.Tests
                 Click();
                 Frames(30);
 
-                InputManager.SetKey(Key.Escape, true);
-                EngineLoop.Tick(0.02f);
-                InputManager.SetKey(Key.Escape, false);
+                Tap(Key.Escape);
                 Frames(100);
                 Assert.Null(MiniGameMgr.Self.CurGame);
                 Assert.Equal(before + 2, Player.Self.bag.GetItemCount(1500000));
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
+            }
+        }
+
+        // Each game's first-time guide shows over its first round as the HUD's large tip.
+        [Fact]
+        public void TheFirstCatchCowRoundSlotMachineAndSwingEachShowTheirGuideOnce()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                CatchCowSpot();
+                TMPro.TextMeshProUGUI guide = null;
+                for (int round = 0; round < 2; round++)
+                {
+                    Tap(Key.F);
+                    Frames(30);
+                    guide = GameObject.Find("Tips(Clone)").transform.Find("LargeTips").GetComponent<TMPro.TextMeshProUGUI>();
+                    Assert.Equal(round == 0, guide.gameObject.activeSelf);
+                    Assert.Equal("Click to throw the rope over a cow, then hold to pull it in.", guide.text);
+                    Frames(120);
+                    // Esc in the round asks first; its confirm leaves.
+                    Tap(Key.Escape);
+                    Frames(2);
+                    UIStateComm.Instance.transform.Find("ChoiceTips/Box/Confirm").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    Frames(100);
+                }
+
+                Object.Destroy(GameObject.Find("CatchCow"));
+                Frames(20);
+                GameObject machine = Object.Instantiate(MiscJobsTests.TestPrefab("World/SlotMachine"));
+                machine.transform.position = Player.Self.GamePos + Player.Self.actor.transform.forward * 2f;
+                Frames(1);
+                Tap(Key.F);
+                Frames(1);
+                Assert.Equal(UIStateMgr.StateType.SlotMachine, UIStateMgr.Instance.currentState.type);
+                Assert.Equal("Choose a stake, pull the lever and stop the reels.", guide.text);
+                SlotMachineCenter.Self.Exit();
+
+                object[] swings = { new Vector3(0f, 0f, 5f), Vector3.zero, new Vector3(0f, 2f, 0f), Vector3.zero };
+                EngagementGameManager.Self.StartGame(EngagementGameManager.GameType.Swing, Emily, swings);
+                Assert.Equal("Swing in time with your partner: push when the swings match.", guide.text);
             }
         }
 
