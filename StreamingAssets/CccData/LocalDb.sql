@@ -163,7 +163,7 @@ INSERT INTO Item VALUES (1500000, 110100, 0, 'Sprites/Item/1500000', '3', 99, '1
 INSERT INTO Item VALUES (1004001, 0, 0, 'Sprites/Item/1004001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 2, '3', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (1007001, 0, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
-    0, '', 0, 0, 0, 6, '', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+    0, '', 0, 0, 0, 6, '3', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
     0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 -- ItemDropManager (drop lists): items are "itemId_count_chance" entries split on ',', chance in
@@ -347,7 +347,7 @@ INSERT INTO PK_Base VALUES (1, 'Default', '1');
 CREATE TABLE PK_Multi (MultiID INTEGER, Is_NPC INTEGER, LinkID INTEGER, Is_Audience INTEGER, HpPercentage REAL,
     Begin_Dialog INTEGER, Win_Dialog INTEGER, Fail_Dialog INTEGER, Defeated_Dialog INTEGER, Surrender_Dialog INTEGER,
     PK_Drop INTEGER, PK_PlayerDropGold TEXT, Win_Favor INTEGER, Fail_Favor INTEGER, PK_CombatConf TEXT, PK_Surrender INTEGER);
-INSERT INTO PK_Multi VALUES (1, 1, 4000001, 0, 1, 1, 0, 0, 0, 0, 0, '10-30', 5, 1, 'PK/CombatArea', 1);
+INSERT INTO PK_Multi VALUES (1, 1, 4000001, 0, 1, 1, 0, 0, 0, 0, 0, '10-30', 5, 1, 'PK/CombatArea', 0);
 CREATE TABLE PK_Dialog (DialogID INTEGER, Dialog TEXT);
 INSERT INTO PK_Dialog VALUES (1, '102101');
 -- OrderDishesDishesData (EngagementsNs.MiraFen, OrderDishedGameDataLoader.GetRandomDishes): Type 0

@@ -7,8 +7,9 @@ namespace Cyrivan
     /// <summary>
     /// Moves an actor's character controller. Gravity holds unless an effector (a jet pack, a
     /// spring, a scene being loaded) turns it off; with it off the actor flies by the offsets it
-    /// is given, and once gravity is back it falls to the ground again. It tells the observers of
-    /// animation messages and falls, and notes how long the actor has not moved.
+    /// is given, and once gravity is back, or whenever it stands above the ground, it falls to it.
+    /// It tells the observers of animation messages and falls, and notes how long the actor has not
+    /// moved.
     /// </summary>
     public class ActorMotor : MonoBehaviour
     {
@@ -221,6 +222,11 @@ namespace Cyrivan
                 {
                     transform.rotation = Quaternion.Slerp(transform.rotation, target, step / angle);
                 }
+            }
+            RaycastHit hit;
+            if (!flying && haveGravity && Physics.Raycast(transform.position + Vector3.up * 0.1f, Vector3.down, out hit, float.PositiveInfinity, 1 << 8 | 1 << 26, QueryTriggerInteraction.Ignore) && hit.point.y < transform.position.y - 0.0001f)
+            {
+                FlyStart();
             }
             if (flying && haveGravity)
             {

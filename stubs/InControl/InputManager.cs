@@ -1,7 +1,8 @@
 // Stand-in for InControl's InputManager, InputDevice and InputControl: one device stands for the
 // attached gamepad, whose controls are let go until set. Keys and mouse buttons are put down and
 // up by SetKey/SetMouse, the gamepad's buttons by SetButton and its left stick by SetLeftStick (the
-// stand-in's own entries for a host or a test, between two frames); the player actions bound to
+// stand-in's own entries for a host or a test, between two frames; keys and mouse buttons reach
+// UnityEngine's Input too, which InControl reads them from); the player actions bound to
 // them read them, and a stick side (as the device's Direction) counts as pressed past 0.5, as
 // InControl's does. Each frame InControlManager updates the action sets, which may be listening for
 // a new binding.
@@ -49,11 +50,20 @@ namespace InControl
         public static void SetKey(Key key, bool down)
         {
             Set("Key." + key, down);
+            KeyCode code;
+            if (System.Enum.TryParse(key.ToString().Replace("Key", "Alpha"), out code))
+            {
+                Input.SetKey(code, down);
+            }
         }
 
         public static void SetMouse(Mouse button, bool down)
         {
             Set("Mouse." + button, down);
+            if (button >= Mouse.LeftButton && button <= Mouse.MiddleButton)
+            {
+                Input.SetKey(KeyCode.Mouse0 + (button - Mouse.LeftButton), down);
+            }
         }
 
         private static void Set(string id, bool down)

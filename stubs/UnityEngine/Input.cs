@@ -1,7 +1,8 @@
 // Stand-in for Unity's legacy input (Input, KeyCode): there is no keyboard, mouse or pad, so no
-// button is down and axes rest at 0; a key is down only while a test holds it with SetKey (not
-// Unity API: called between two frames, GetKeyDown answers true in the next frame alone), and an
-// axis (the mouse's move, "mouse x") reads what a test holds it at with SetAxis (not Unity API).
+// button is down and axes rest at 0; a key or mouse button (Mouse0..2) is down only while a test or
+// the InControl stand-in holds it with SetKey (not Unity API: called between two frames, GetKeyDown
+// answers true in the next frame alone), and an axis (the mouse's move, "mouse x") reads what a
+// test holds it at with SetAxis (not Unity API).
 // The host hands typed lines to the game's debug console instead.
 using System.Collections.Generic;
 using System.Linq;
@@ -10,15 +11,20 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
+        Backspace = 8,
+        Tab = 9,
+        Return = 13,
         Escape = 27,
         Space = 32,
-        E = 101,
-        F = 102,
-        I = 105,
-        L = 108,
-        M = 109,
-        Q = 113,
-        F5 = 286
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        UpArrow = 273, DownArrow, RightArrow, LeftArrow,
+        F1 = 282,
+        F5 = 286,
+        LeftShift = 304,
+        LeftControl = 306,
+        LeftAlt = 308,
+        Mouse0 = 323, Mouse1, Mouse2
     }
 
     public static class Input
@@ -59,9 +65,9 @@ namespace UnityEngine
             return keys.TryGetValue(key, out state) && state.Key == down && state.Value == Time.frameCount - 1;
         }
         public static bool GetButton(string buttonName) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
+        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
         // By axis name, in lower case.
         private static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 

@@ -206,6 +206,7 @@ namespace UnityEngine
     {
         static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
 
+        [SerializeField]
         int mask;
 
         public int value

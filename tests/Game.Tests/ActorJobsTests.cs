@@ -110,6 +110,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ThePlayerWalkingOffARaisedFloorLandsOnTheGround()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                GameObject ground = Box("Ground", 8, new Vector3(0f, -0.5f, 0f), new Vector3(100f, 1f, 100f));
+                GameObject floor = Box("Floor", 8, new Vector3(0f, 0.5f, 0f), new Vector3(4f, 1f, 4f));
+                Actor actor = Player.Self.actor;
+                actor.gamePos = new Vector3(0f, 1f, 0f);
+                Frames(2);
+                Assert.Equal(1f, actor.gamePos.y);
+                InControl.InputManager.SetKey(InControl.Key.W, true);
+                Frames(10);
+                InControl.InputManager.SetKey(InControl.Key.W, false);
+                Frames(10);
+                Assert.Equal(0f, actor.gamePos.y);
+                Assert.True(new Vector2(actor.gamePos.x, actor.gamePos.z).magnitude > 2f);
+                Object.Destroy(ground);
+                Object.Destroy(floor);
+            }
+        }
+
+        [Fact]
         public void TheTreasureCommandHoldsTheCutSceneWhileThePlayerShowsTheFind()
         {
             using (new StartedGame())

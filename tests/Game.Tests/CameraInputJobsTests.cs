@@ -122,6 +122,25 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AWallBetweenTheCameraAndThePlayerBringsTheCameraIn()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Transform camera = CameraManager.Instance.SourceTransform;
+                Vector3 head = Player.Self.actor.transform.position + new Vector3(0f, 1.5f, 0f);
+                Assert.InRange(Vector3.Distance(camera.position, head), 7.9f, 8.1f);
+                GameObject wall = new GameObject("Wall");
+                wall.layer = 8;
+                wall.transform.position = Vector3.Lerp(head, camera.position, 0.5f);
+                wall.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+                Frames(10);
+                Assert.True(Vector3.Distance(camera.position, head) < 4f);
+                Object.Destroy(wall);
+            }
+        }
+
+        [Fact]
         public void TheEscMenuBlursTheViewAndClosingItClearsIt()
         {
             using (new StartedGame())
@@ -201,7 +220,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void AGamepadButtonSwitchesToTheGamepadWhichHidesTheMenusCursorAndAKeySwitchesBack()
+        public void AGamepadButtonSwitchesToTheGamepadWhichHidesTheMenusCursorAKeySwitchesBackAndTheStickAgain()
         {
             using (new StartedGame())
             {
@@ -217,12 +236,16 @@ namespace Game.Tests
                 Assert.False(Cursor.visible);
                 Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
 
-                Input.SetKey(KeyCode.E, true);
+                InputManager.SetKey(Key.W, true);
                 Frames(1);
-                Input.SetKey(KeyCode.E, false);
+                InputManager.SetKey(Key.W, false);
                 Assert.Equal(Device.MouseKeyboard, Singleton<InputDeviceDetector>.Instance.CurDevice);
                 Frames(1);
                 Assert.True(Cursor.visible);
+                InputManager.SetLeftStick(new Vector2(0f, 1f));
+                Frames(1);
+                InputManager.SetLeftStick(Vector2.zero);
+                Assert.Equal(Device.XboxJoystick, Singleton<InputDeviceDetector>.Instance.CurDevice);
             }
         }
 

@@ -107,6 +107,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void HoldingAttackWithThePickaxeBesideAStoneBreaksIt()
+        {
+            using (Start())
+            {
+                GameObject stones = new GameObject("Stones");
+                stones.transform.position = Player.Self.GamePos + Player.Self.actor.transform.forward * 1.5f;
+                stones.AddComponent<DStoneItemCtr>().AddGroup();
+                int digs = 0;
+                Cyrivan.MessageSystem.MessageManager.Instance.Subscribe("DigStone", a => digs++);
+                Assert.True(Cmd.Self.Execute("AddPackageItem 1007001 1"));
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                for (int i = 0; i < 100 && stones.transform.childCount == 2; i++)
+                {
+                    EngineLoop.Tick(0.2f);
+                }
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                Assert.Equal(1, stones.transform.childCount);
+                Assert.True(digs > 0);
+                Object.Destroy(stones);
+            }
+        }
+
+        [Fact]
         public void TheLaserChecksThePlayerOnItsLineUnlessAWallStandsBetween()
         {
             using (Start())

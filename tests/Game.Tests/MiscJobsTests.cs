@@ -275,7 +275,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ADuelPutsBothInTheArenaSeatsOnlookersCountsDownOnTheHudAndTheSurrenderingRivalLoses()
+        public void ADuelPutsBothInTheArenaSeatsOnlookersCountsDownOnTheHudAndIsFoughtToAKoWithClicks()
         {
             using (new StartedGame())
             {
@@ -307,6 +307,21 @@ namespace Game.Tests
 
                     Frames(7f);
                     Assert.Equal(Emily, started);
+                    Assert.Equal(PKFinishTypeEnum.None, pk.FinishType);
+                    // The player walks up to her and strikes until she is down.
+                    InputManager.SetKey(Key.W, true);
+                    for (int i = 0; i < 30 && Vector3.Distance(Module<Player>.Self.actor.transform.position, emily.transform.position) > 1.5f; i++)
+                    {
+                        EngineLoop.Tick(0.1f);
+                    }
+                    InputManager.SetKey(Key.W, false);
+                    for (int i = 0; i < 30 && pk.FinishType == PKFinishTypeEnum.None; i++)
+                    {
+                        InputManager.SetMouse(Mouse.LeftButton, true);
+                        Frames(0.2f);
+                        InputManager.SetMouse(Mouse.LeftButton, false);
+                        Frames(0.6f);
+                    }
                     Assert.Equal(PKFinishTypeEnum.Victory, pk.FinishType);
                 }
             }

@@ -578,6 +578,29 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void AVillagerLeadingThePlayerTurnsToHimWithHerBubbleWhileHeStaysTooFar()
+        {
+            MiraFen.PsScriptMgr scripts = MiraFen.PsScriptMgr.Create(new ScriptsHere(new Dictionary<int, string>
+            {
+                { 1, "<Script><Trigger><Action><StartFollowNpc npcId='4000001' pos='20,0,6' sceneName='Main' moveMode='0' radius0='2' radius1='4' radius2='8'/></Action></Trigger></Script>" },
+            }));
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                Vector3 behind = -emily.transform.forward;
+                Player.Self.actor.gamePos = emily.gamePos + behind * 6f;
+                scripts.AddToLoadList(1);
+                scripts.Tick();
+                for (int i = 0; i < 15; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.True(Vector3.Dot(emily.transform.forward, behind) > 0.9f);
+                Assert.NotEmpty(UIStateComm.Instance.focusUIBubble.GetComponentsInChildren<TextMeshProUGUI>(true));
+            }
+        }
+
         // J18
         [Fact]
         public void AScriptsMissionRunsFromDeliveryThroughItsGoalToItsRewards()

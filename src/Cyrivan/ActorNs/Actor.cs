@@ -158,6 +158,8 @@ namespace Cyrivan.ActorNs
 
 		private ActionPara mAction;
 
+		private bool mRunningCommands;
+
 		private ActionPara mEngagement;
 
 		private Queue<ActionPara> mActionQueue;
@@ -1326,6 +1328,31 @@ namespace Cyrivan.ActorNs
             StopReturnHome();
             ReleasePause(s_TalkPause);
             mActionQueue.Enqueue(new ActionPara(type, para));
+            // A villager carries out its queue itself, as the player's RunCache does the player's.
+            if (!mRunningCommands && this != Module<Player>.Self.actor)
+            {
+                mRunningCommands = true;
+                Singleton<TaskRunner>.Instance.StartCoroutine(RunCommands());
+            }
+        }
+        private IEnumerator RunCommands()
+        {
+            ActionPara para;
+            yield return null;
+            while ((para = GetCommand()) != null)
+            {
+                mAction = para;
+                while (!TryDoAction(para.type, para.para))
+                {
+                    yield return null;
+                }
+                while (IsActionRunning(para.type))
+                {
+                    yield return null;
+                }
+                mAction = null;
+            }
+            mRunningCommands = false;
         }
         public ActionPara GetCommand()
         {

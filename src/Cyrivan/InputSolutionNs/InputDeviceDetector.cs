@@ -5,7 +5,7 @@ namespace Cyrivan.InputSolutionNs
 {
     /// <summary>
     /// Tells which device the player last used, so screens show its buttons: keyboard and mouse
-    /// until a gamepad button is pressed, and back at the next key or click.
+    /// until a gamepad button is pressed or its stick pushed, and back at the next key or click.
     /// </summary>
     public class InputDeviceDetector : Singleton<InputDeviceDetector>, ISingleton, IUpdatabele
     {
@@ -29,7 +29,8 @@ namespace Cyrivan.InputSolutionNs
             {
                 SetDevice(InputDevice.MouseKeyboard);
             }
-            else if (InControl.InputManager.ActiveDevice.Action1.IsPressed || InControl.InputManager.ActiveDevice.Action2.IsPressed)
+            else if (InControl.InputManager.ActiveDevice.Action1.IsPressed || InControl.InputManager.ActiveDevice.Action2.IsPressed
+                || InControl.InputManager.ActiveDevice.LeftStickX != 0f || InControl.InputManager.ActiveDevice.LeftStickY != 0f)
             {
                 SetDevice(InputDevice.XboxJoystick);
             }

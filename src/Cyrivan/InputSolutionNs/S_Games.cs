@@ -37,7 +37,7 @@ namespace Cyrivan.InputSolutionNs
         }
     }
 
-    public class PKGameSolution : UiSolution
+    public class PKGameSolution : GamingSolution
     {
     }
 

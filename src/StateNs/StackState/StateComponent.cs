@@ -75,7 +75,7 @@ namespace StateNs.StackState
 
         public virtual bool focusUiBubbleEnable
         {
-            get { return false; }
+            get { return focusUiTotalEnable; }
         }
 
         public virtual bool focusUiHitNumEnable
