@@ -41,7 +41,7 @@ namespace Cyrivan.InputSolutionNs
         }
     }
 
-    public class PKGameSolution : UiSolution
+    public class PKGameSolution : GamingSolution
     {
     }
 
