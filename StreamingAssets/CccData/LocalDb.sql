@@ -186,9 +186,10 @@ INSERT INTO Item VALUES (1004001, 110110, 0, 'Sprites/Item/1004001', '0', 1, '',
     0, '', 0, 0, 0, 2, '3', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (1007001, 110111, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 6, '3', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (2000001, 0, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
+INSERT INTO Item VALUES (2000001, 110118, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
     0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Text VALUES (110110, 'Axe'), (110111, 'Pickaxe');
+INSERT INTO Text VALUES (110118, 'Wood'), (110119, 'Axe blueprint'), (110120, 'Apple recipe');
 -- ItemDropManager (drop lists): items are "itemId_count_chance" entries split on ',', chance in
 -- percent, 100 when left out.
 CREATE TABLE Item_Drop (id INTEGER, items TEXT);
@@ -199,9 +200,9 @@ CREATE TABLE Compound (book_id INTEGER, item_id INTEGER, type INTEGER, plug_type
     plug_time INTEGER, unlock_cost INTEGER, game_level INTEGER, require TEXT, extra TEXT);
 INSERT INTO Compound VALUES (4000001, 1004001, 0, 0, 0, 0, 100, 1, '2000001_2;1500000_1', '');
 INSERT INTO Compound VALUES (4000002, 1500000, 2, 1, 0, 30, 50, 1, '2000001_1', '1500000_1');
-INSERT INTO Item VALUES (4000001, 0, 0, 'Sprites/Item/4000001', '4', 1, '', '', '10_1', 20, 1, 1, 0,
+INSERT INTO Item VALUES (4000001, 110119, 0, 'Sprites/Item/4000001', '4', 1, '', '', '10_1', 20, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (4000002, 0, 0, 'Sprites/Item/4000002', '4', 1, '', '', '10_1', 20, 1, 1, 0,
+INSERT INTO Item VALUES (4000002, 110120, 0, 'Sprites/Item/4000002', '4', 1, '', '', '10_1', 20, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 
 -- fx
@@ -522,7 +523,7 @@ INSERT INTO Item VALUES (8000002, 110113, 0, 'Sprites/Item/8000002', '9', 1, '',
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (8000003, 110114, 0, 'Sprites/Item/8000003', '9,13', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
-INSERT INTO Item VALUES (8000005, 0, 0, 'Sprites/Item/8000005', '9', 1, '', '', '50_1', 100, 1, 0, 0,
+INSERT INTO Item VALUES (8000005, 110121, 0, 'Sprites/Item/8000005', '9', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (8000004, 110115, 0, 'Sprites/Item/8000004', '11', 10, '', '', '5_1', 10, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
@@ -532,6 +533,7 @@ INSERT INTO Item VALUES (6000002, 110117, 0, 'Sprites/Item/6000002', '7', 99, ''
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Text VALUES (110112, 'Automata'), (110113, 'Generator'), (110114, 'Planting box'), (110115, 'Supply box'),
     (110116, 'Seeds'), (110117, 'Fruit bush seeds');
+INSERT INTO Text VALUES (110121, 'Powered automata');
 INSERT INTO Farm_Machine VALUES (3, 1, 0, 0, 0, 600, 1, 1);
 -- ItemFarmNormalItemCmpt (FarmModule's units): type is the FarmNormalItemType (1 automata,
 -- 4 generator, 9 planting box); system_id the unit's row in its own table (Automata id,
@@ -692,11 +694,12 @@ INSERT INTO Text VALUES (100161, 'You need level {0} for this.'), (100162, 'This
 INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
     recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
     rate, dig_grid, dig_intensity, equip_man, equip_woman, level)
-    VALUES (1100001, 0, 0, 'Sprites/Item/1100001', '0', 1, '', '', '30_1', 60, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 1, 50,
+    VALUES (1100001, 110124, 0, 'Sprites/Item/1100001', '0', 1, '', '', '30_1', 60, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 1, 50,
     1, 3, 50, 'Equip/Helmet01', 'Equip/Helmet01W', 5),
-    (1100002, 0, 0, 'Sprites/Item/1100002', '0', 1, '', '', '30_1', 60, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 2, 50,
+    (1100002, 110125, 0, 'Sprites/Item/1100002', '0', 1, '', '', '30_1', 60, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 2, 50,
     1, 3, 50, '', 'Equip/Dress01', 0);
 INSERT INTO Item_Equipment VALUES (1100001, 'Defence_2'), (1100002, 'Defence_1');
+INSERT INTO Text VALUES (110124, 'Helmet'), (110125, 'Dress');
 -- console
 -- OtherConfig: the one row of loose numbers: days a cut tree stays a stump before it may grow
 -- back, the seesaw jump's time scale, and the gold a newspaper ad costs.
@@ -735,9 +738,10 @@ INSERT INTO Text VALUES (100066, 'Company'), (100151, 'Tavern'), (100152, 'Bus s
 INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
     recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
     rate, dig_grid, dig_intensity, equip_man, equip_woman)
-    VALUES (2050001, 0, 0, 'Sprites/Item/2050001', '1', 10, '', '', '50_1', 100, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    VALUES (2050001, 110126, 0, 'Sprites/Item/2050001', '1', 10, '', '', '50_1', 100, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
     1, 3, 50, '', '');
 INSERT INTO Text VALUES (100159, 'Not enough materials.');
+INSERT INTO Text VALUES (110126, 'Bus stop');
 -- screens
 -- A storage chest's item (StorageUnit.ItemNameId, the storage screen's title) and boots made for
 -- both bodies from level 0 (the bag page's wearing).
@@ -821,11 +825,12 @@ INSERT INTO Text VALUES (100270, 'You cannot take more guild orders.'), (100271,
 INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
     recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
     rate, dig_grid, dig_intensity, equip_man, equip_woman)
-    VALUES (8000006, 0, 0, 'Sprites/Item/8000006', '9', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    VALUES (8000006, 110122, 0, 'Sprites/Item/8000006', '9', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
     1, 3, 50, '', ''),
-    (8000007, 0, 0, 'Sprites/Item/8000007', '9', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
+    (8000007, 110123, 0, 'Sprites/Item/8000007', '9', 1, '', '', '50_1', 100, 1, 0, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
     1, 3, 50, '', '');
 INSERT INTO Item_FarmNormal VALUES (8000006, 5, 2, 'Home/Heater'), (8000007, 7, 3, 'Home/DryingMachine');
+INSERT INTO Text VALUES (110122, 'Heater'), (110123, 'Drying machine');
 INSERT INTO Text VALUES (100796, 'Start'), (100797, 'Stop'), (100799, 'Dry');
 -- A generator's prompts (TextConst, PowerMachineCtr): on, off, powered, full, not a fuel; the cooker's.
 INSERT INTO Text VALUES (100793, 'Turn on'), (100794, 'Turn off'), (100795, 'Powered'),

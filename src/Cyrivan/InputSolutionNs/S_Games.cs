@@ -1,7 +1,8 @@
 namespace Cyrivan.InputSolutionNs
 {
     // Dialogs, the treasure revealer, farm building and the mini-games read their own input;
-    // each mode takes only Esc, for its UI state.
+    // each mode takes Esc, for its UI state (the catch-cow round its click too), but the duel,
+    // fought with the play controls.
     public class DialogSolution : UiSolution
     {
     }
