@@ -223,7 +223,7 @@ INSERT INTO Audio VALUES (17, 'Audio/UI/Place', 'UI'), (18, 'Audio/UI/Collect', 
     (68, 'Audio/UI/Confirm', 'UI'), (52083, 'Audio/UI/Finish', 'UI');
 
 -- social
--- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, 0x800 play,
+-- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, 4 spar, 0x800 play,
 -- 0x1000 its start, 0x2000 its end, ...); Birthday
 -- "M/D"; Date_Time "hh:mm:ss-hh:mm:ss" windows split on ';'; FestivalTag, SayHi and SayBye ',' lists.
 CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Identity INTEGER, Gender INTEGER,
@@ -232,7 +232,7 @@ CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Ident
     SwingGame_ID INTEGER, ConstellationGame_ID INTEGER, AudioLip TEXT, FestivalTag TEXT, Interact INTEGER, Birthday TEXT,
     SayHi TEXT, SayBye TEXT);
 INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1, 1,
-    '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 14339, '3/15', '', '');
+    '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 14343, '3/15', '', '');
 -- NpcTalkData (NpcRepository, by Talk_ID): dialog units for confessing, proposing, breaking up;
 -- text ids picked at random for each turn of a date or play meeting (EGMgr), ',' lists.
 CREATE TABLE Date_Dialog (Talk_ID INTEGER, Confess_Accept TEXT, Confess_Refuse TEXT, Confess_LackItem TEXT,

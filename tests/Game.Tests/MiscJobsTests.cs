@@ -284,8 +284,18 @@ namespace Game.Tests
                 Module<PlotModule>.Self.SurvivalPk.Add(Emily, 30);
                 int started = 0;
                 pk.OnPKStartCB += id => started = id;
-                Assert.True(pk.DetectPKCondition(emily));
-                pk.StartGame(emily);
+                // F beside her, her greeting, then Spar on her talk menu.
+                Actor player = Module<Player>.Self.actor;
+                player.gamePos = emily.gamePos - player.Forward * 1.5f;
+                Frames(1f);
+                InputManager.SetKey(Key.F, true);
+                EngineLoop.Tick(0.02f);
+                InputManager.SetKey(Key.F, false);
+                Frames(0.1f);
+                Transform hudRoot = Cyrivan.UISystemNs.UIStateComm.Instance.transform;
+                hudRoot.Find("DialogChoice/Next").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                Frames(0.1f);
+                hudRoot.Find("Communicate").GetComponentsInChildren<UnityEngine.UI.Button>().First(b => b.GetComponent<TextMeshProUGUI>().text == "Spar").onClick.Invoke();
                 Frames(1f);
                 // The duel's UI state has put up its HUD.
                 GameObject hud = Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<Cyrivan.UISystemNs.PKSystemCtr>().gameObject;

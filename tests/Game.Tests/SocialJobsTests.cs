@@ -141,7 +141,7 @@ namespace Game.Tests
                 Assert.Equal("Emily", NpcRepository.Self.GetNpcName(Emily));
                 Assert.True(NpcRepository.Self.CanDoInteract(emily, InteractType.Talk));
                 Assert.True(NpcRepository.Self.CanDoInteract(emily, InteractType.GiveGift));
-                Assert.False(NpcRepository.Self.CanDoInteract(emily, InteractType.PK));
+                Assert.False(NpcRepository.Self.CanDoInteract(emily, InteractType.Gobang));
 
                 ActorMgr.Self.MoveToScenario(emily, "PlayerHome", Vector3.one);
                 SleepTillMorning();
@@ -182,23 +182,23 @@ namespace Game.Tests
                 Assert.Equal("Hello there.", Line());
                 Next();
                 List<Button> menu = Buttons("Communicate");
-                Assert.Equal(new[] { "Chat", "Give a gift", "Leave" }, menu.Select(Label));
+                Assert.Equal(new[] { "Chat", "Give a gift", "Spar", "Leave" }, menu.Select(Label));
 
                 menu[0].onClick.Invoke();
                 Frames(2);
                 Assert.Contains(Line(), new[] { "Nice weather today, is it not?", "I think so too." });
                 // A click left over from the menu that closed does nothing.
-                menu[2].onClick.Invoke();
+                menu[3].onClick.Invoke();
                 Assert.Equal(UIStateMgr.StateType.DialogChoice, UIStateMgr.Instance.currentState.type);
                 Next();
-                Assert.Equal(3, Buttons("Communicate").Count);
+                Assert.Equal(4, Buttons("Communicate").Count);
 
                 Tap(Key.Escape);
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(ConvDialogType.None, ConversationManager.Self.currentDialogType);
                 Assert.Empty(Buttons("Communicate"));
                 Interact(Emily);
-                Assert.Equal(3, Buttons("Communicate").Count);
+                Assert.Equal(4, Buttons("Communicate").Count);
             }
         }
 
@@ -238,7 +238,7 @@ namespace Game.Tests
                 screens.click(0);
                 Assert.NotEqual("Maybe later.", screens.lines[screens.lines.Count - 1]);
                 screens.click(0);
-                screens.click(2);
+                screens.click(3);
 
                 ConversationManager.Self.AddConversationToCache(DialogUnit.GetDialogOneFromUnitStr("101"), emily);
                 Assert.Equal(ConvDialogType.None, ConversationManager.Self.currentDialogType);
@@ -384,8 +384,8 @@ namespace Game.Tests
 
                 FavorManager.Self.GainFavorValue(Emily, 350, false);
                 ConversationManager.Self.Talk2Npc(emily);
-                Assert.Equal(new List<string> { "Chat", "Give a gift", "Go out together", "Leave" }, screens.menu);
-                screens.click(2);
+                Assert.Equal(new List<string> { "Chat", "Give a gift", "Spar", "Go out together", "Leave" }, screens.menu);
+                screens.click(3);
                 screens.click(0);
                 screens.click(0);
                 EGMgr dates = EGMgr.Self;
@@ -688,7 +688,7 @@ namespace Game.Tests
                 int money = Player.Self.bag.Money;
                 FavorManager.Self.DebutProcess(Emily);
                 ConversationManager.Self.Talk2Npc(emily);
-                Assert.Equal(new List<string> { "Commission", "Chat", "Give a gift", "Leave" }, screens.menu);
+                Assert.Equal(new List<string> { "Commission", "Chat", "Give a gift", "Spar", "Leave" }, screens.menu);
                 screens.click(0);
                 Assert.Equal("Maybe later.", screens.lines[screens.lines.Count - 1]);
                 screens.click(0);
