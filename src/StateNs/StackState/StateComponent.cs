@@ -80,7 +80,7 @@ namespace StateNs.StackState
 
         public virtual bool focusUiHitNumEnable
         {
-            get { return false; }
+            get { return focusUiTotalEnable; }
         }
 
         public virtual bool miniMapEnable
