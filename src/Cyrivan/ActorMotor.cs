@@ -103,16 +103,18 @@ namespace Cyrivan
 
         /// <summary>
         /// Gravity back: the actor falls, faster each frame, until it lands on the ground below it
-        /// (layers 8 and 26, as the actor's ground check has it) or, with none, on the height it
-        /// took off from; it tells how far it fell from its highest point.
+        /// or, with none, on the height it took off from; it tells how far it fell from its highest
+        /// point.
         /// </summary>
         private void Fall()
         {
             flyTopHeight = Mathf.Max(flyTopHeight, transform.position.y);
             fallSpeed -= Physics.gravity.y * Time.deltaTime;
-            RaycastHit hit;
-            float ground = Physics.Raycast(transform.position + Vector3.up * 0.1f, Vector3.down, out hit, float.PositiveInfinity, 1 << 8 | 1 << 26, QueryTriggerInteraction.Ignore)
-                ? hit.point.y : Mathf.Min(flyStartHeight, transform.position.y);
+            float ground;
+            if (!GroundBelow(out ground))
+            {
+                ground = Mathf.Min(flyStartHeight, transform.position.y);
+            }
             float step = Mathf.Min(fallSpeed * Time.deltaTime, transform.position.y - ground);
             FlyBySpeed(Vector3.down * step);
             if (transform.position.y <= ground + 0.0001f)
@@ -125,6 +127,18 @@ namespace Cyrivan
                     observers.ForEach(o => o.OnFallDownMsg(height));
                 }
             }
+        }
+
+        /// <summary>
+        /// The height of the ground below the actor (layers 8 and 26, as the actor's ground check
+        /// has it); false with none.
+        /// </summary>
+        private bool GroundBelow(out float height)
+        {
+            RaycastHit hit;
+            bool found = Physics.Raycast(transform.position + Vector3.up * 0.1f, Vector3.down, out hit, float.PositiveInfinity, 1 << 8 | 1 << 26, QueryTriggerInteraction.Ignore);
+            height = found ? hit.point.y : 0f;
+            return found;
         }
 
         /// <summary>
@@ -223,8 +237,8 @@ namespace Cyrivan
                     transform.rotation = Quaternion.Slerp(transform.rotation, target, step / angle);
                 }
             }
-            RaycastHit hit;
-            if (!flying && haveGravity && Physics.Raycast(transform.position + Vector3.up * 0.1f, Vector3.down, out hit, float.PositiveInfinity, 1 << 8 | 1 << 26, QueryTriggerInteraction.Ignore) && hit.point.y < transform.position.y - 0.0001f)
+            float below;
+            if (!flying && haveGravity && GroundBelow(out below) && below < transform.position.y - 0.0001f)
             {
                 FlyStart();
             }

@@ -1,7 +1,7 @@
 namespace Cyrivan.InputSolutionNs
 {
     // Dialogs, the treasure revealer, farm building and the mini-games read their own input;
-    // each mode takes Esc, for its UI state (the catch-cow round its click too), but the duel,
+    // each mode takes Esc, for its UI state, and the catch-cow round its click too. A duel is
     // fought with the play controls.
     public class DialogSolution : UiSolution
     {
