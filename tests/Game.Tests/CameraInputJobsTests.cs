@@ -9,9 +9,12 @@ using Cyrivan.ACT;
 using Cyrivan.ActorNs;
 using Cyrivan.CameraSystemNs;
 using Cyrivan.Conversations;
+using Cyrivan.DungeonModuleNs;
+using Cyrivan.GearSystem;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.MessageSystem;
 using Cyrivan.ScenarioNs;
+using Cyrivan.TreasureRevealerNs;
 using Cyrivan.UISystemNs;
 using InControl;
 using Pelnorex.PostEffect;
@@ -64,14 +67,15 @@ namespace Game.Tests
                 InputManager.SetKey(Key.W, true);
                 Frames(10);
                 InputManager.SetKey(Key.W, false);
-                Frames(1);
+                // Running holds the camera a step further out; stopped, it comes back in.
+                Frames(5);
                 AssertBehind(camera, player, player.position - from);
 
                 from = player.position;
                 InputManager.SetLeftStick(new Vector2(0f, 1f));
                 Frames(10);
                 InputManager.SetLeftStick(Vector2.zero);
-                Frames(1);
+                Frames(5);
                 Assert.True(Vector3.Distance(from, player.position) > 5f);
                 AssertBehind(camera, player, player.position - from);
             }
@@ -270,6 +274,142 @@ namespace Game.Tests
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.Equal(1004001, Player.Self.GetHoldItem().ItemDataId);
                 Assert.NotNull(Player.Self.HoldingObj);
+            }
+        }
+
+        static float FromHead(Transform camera)
+        {
+            return Vector3.Distance(camera.position, Player.Self.actor.transform.position + new Vector3(0f, 1.5f, 0f));
+        }
+
+        [Fact]
+        public void TheTreasureAimModePutsTheViewOverTheShoulderAndEscGivesTheFollowCameraBack()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                // The scene's treasure finder.
+                GameObject revealer = new GameObject("TreasureRevealer");
+                revealer.AddComponent<TreasureRevealer>();
+                Transform camera = CameraManager.Instance.SourceTransform;
+
+                Tap(Key.R);
+                Frames(30);
+                Assert.Equal("AcrossShoulderCamera", CameraManager.Instance.CurrentCameraControllerName);
+                Assert.InRange(FromHead(camera), 2.5f, 2.7f);
+
+                Tap(Key.Escape);
+                Frames(30);
+                Assert.Equal("StandardThirdPersonCamera", CameraManager.Instance.CurrentCameraControllerName);
+                Assert.InRange(FromHead(camera), 7.9f, 8.1f);
+                Object.Destroy(revealer);
+            }
+        }
+
+        [Fact]
+        public void FreeMoveFliesTheViewWhileThePlayerStaysAndItsEndGivesTheFollowCameraAndWalkingBack()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Transform camera = CameraManager.Instance.SourceTransform;
+                Transform player = Player.Self.actor.transform;
+                Vector3 stands = player.position;
+                Assert.True(Cmd.Self.Execute("StartFreeMove"));
+                Frames(1);
+                Assert.Equal("FreeCamera", CameraManager.Instance.CurrentCameraControllerName);
+
+                Vector3 from = camera.position;
+                Vector3 forward = new Vector3(camera.forward.x, 0f, camera.forward.z).normalized;
+                InputManager.SetKey(Key.W, true);
+                Frames(10);
+                InputManager.SetKey(Key.W, false);
+                Assert.InRange(Vector3.Dot(camera.position - from, forward), 11f, 13f);
+                from = camera.position;
+                InputManager.SetKey(Key.Q, true);
+                Frames(10);
+                InputManager.SetKey(Key.Q, false);
+                Assert.InRange(camera.position.y - from.y, 5.5f, 6.5f);
+                Assert.True(Vector3.Distance(stands, player.position) < 0.01f);
+
+                Assert.True(Cmd.Self.Execute("EndFreeMove"));
+                InputManager.SetKey(Key.W, true);
+                Frames(30);
+                InputManager.SetKey(Key.W, false);
+                Frames(30);
+                Assert.Equal("StandardThirdPersonCamera", CameraManager.Instance.CurrentCameraControllerName);
+                Assert.True(Vector3.Distance(stands, player.position) > 5f);
+                Assert.InRange(FromHead(camera), 7.9f, 8.1f);
+            }
+        }
+
+        [Fact]
+        public void FastRunningTakesTheCameraOutToItsStepARollBringsItInAndStoppingGivesTheNormalDistanceBack()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Transform camera = CameraManager.Instance.SourceTransform;
+                InputManager.SetKey(Key.W, true);
+                InputManager.SetKey(Key.LeftShift, true);
+                Frames(8);
+                Assert.InRange(FromHead(camera), 9.9f, 10.1f);
+                InputManager.SetKey(Key.LeftShift, false);
+                Frames(8);
+                Assert.InRange(FromHead(camera), 8.9f, 9.1f);
+                InputManager.SetKey(Key.W, false);
+                Frames(8);
+                Assert.InRange(FromHead(camera), 7.9f, 8.1f);
+
+                float nearest = 8f;
+                InputManager.SetKey(Key.LeftControl, true);
+                for (int i = 0; i < 8; i++)
+                {
+                    Frames(1);
+                    InputManager.SetKey(Key.LeftControl, false);
+                    nearest = Mathf.Min(nearest, FromHead(camera));
+                }
+                Assert.True(nearest < 6.5f);
+                Frames(30);
+                Assert.InRange(FromHead(camera), 7.9f, 8.1f);
+            }
+        }
+
+        [Fact]
+        public void ADungeonCloseUpFollowsItsPathAndGivesTheViewBackAtItsEnd()
+        {
+            using (new StartedGame())
+            {
+                Frames(2);
+                Transform camera = CameraManager.Instance.SourceTransform;
+                Vector3 at = Player.Self.actor.transform.position;
+                // The scene's camera path, its points in order, and the close-up's gear: an area
+                // around the player whose executor plays the path.
+                GameObject path = new GameObject("CloseUpPath");
+                GameObject start = new GameObject("Point0");
+                start.transform.parent = path.transform;
+                start.transform.position = at + new Vector3(0f, 5f, -10f);
+                GameObject end = new GameObject("Point1");
+                end.transform.parent = path.transform;
+                end.transform.position = at + new Vector3(10f, 5f, -10f);
+                GameObject closeUp = new GameObject("CloseUp");
+                Executor executor = closeUp.AddComponent<Executor>();
+                closeUp.AddComponent<RD_ToggleCameraCloseUp2>().id = "CloseUpPath";
+                GameObject area = new GameObject("Area");
+                area.transform.position = at;
+                area.AddComponent<BoxCollider>().size = new Vector3(4f, 4f, 4f);
+                InAreaTrigger trigger = area.AddComponent<InAreaTrigger>();
+                trigger.coolDownTime = 100f;
+                trigger.executorList.Add(executor);
+
+                Frames(11);
+                Assert.InRange(camera.position.x - at.x, 4f, 6f);
+                Assert.Equal(start.transform.position.z, camera.position.z, 3);
+                Frames(12);
+                Assert.InRange(FromHead(camera), 7.9f, 8.1f);
+                Object.Destroy(path);
+                Object.Destroy(closeUp);
+                Object.Destroy(area);
             }
         }
     }

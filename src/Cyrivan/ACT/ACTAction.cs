@@ -68,10 +68,15 @@ namespace Cyrivan.ACT
         }
 
         /// <summary>
-        /// Moves the actor through its character controller (as it collides), or straight.
+        /// Moves the actor through its character controller (as it collides), or straight; an
+        /// actor whose motor is off (the console's free move) stays.
         /// </summary>
         protected void Move(Vector3 delta)
         {
+            if (actor.motor != null && !actor.motor.enabled)
+            {
+                return;
+            }
             CharacterController cc = actor.GetComponent<CharacterController>();
             if (cc != null && cc.enabled)
             {
