@@ -221,6 +221,14 @@ INSERT INTO Audio VALUES (2001, 'Audio/Voice/Hello', 'Voice');
 -- 68 a confirm or question; 52083 a creation or repair finished.
 INSERT INTO Audio VALUES (17, 'Audio/UI/Place', 'UI'), (18, 'Audio/UI/Collect', 'UI'), (63, 'Audio/UI/MachineOpen', 'UI'),
     (68, 'Audio/UI/Confirm', 'UI'), (52083, 'Audio/UI/Finish', 'UI');
+-- Play sounds: 7 equipping; 505 a spawn point's monsters appearing; the slot machine's 43003 button,
+-- 43004 start, 43005 fail, 43006 win, 43007 special win and 43008 reels; 70008 a generator
+-- switched on or off.
+INSERT INTO Audio VALUES (7, 'Audio/UI/Equip', 'UI'), (505, 'Audio/Monster/Spawn', 'Env'),
+    (43003, 'Audio/SlotMachine/Button', 'Effect'), (43004, 'Audio/SlotMachine/Start', 'Effect'),
+    (43005, 'Audio/SlotMachine/Fail', 'Effect'), (43006, 'Audio/SlotMachine/Win', 'Effect'),
+    (43007, 'Audio/SlotMachine/SpecialWin', 'Effect'), (43008, 'Audio/SlotMachine/Reels', 'Env'),
+    (70008, 'Audio/Home/Generator', 'Env');
 
 -- social
 -- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, 4 spar, 0x800 play,

@@ -355,6 +355,28 @@ namespace Game.Tests
                 Assert.Equal((int)AimDeviceEnum.Tree, AimSystem.Self.CurrentAimDeviceId);
             }
         }
+
+        [Fact]
+        public void TheNumberKeysPickTheItemBarsSlotAndTheHeldFoodsKeyAgainEatsIt()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.1f);
+                Assert.True(Commonder.Cmd.Self.Execute("AddToolItem"));
+                Tap(Key.Key2);
+                Assert.NotNull(Player.Self.HoldingObj.GetComponent<Cyrivan.EquipmentNs.PickAxe>());
+                Tap(Key.Key1);
+                Assert.NotNull(Player.Self.HoldingObj.GetComponent<Cyrivan.EquipmentNs.Axe>());
+
+                // The apples go to the first free slot, the fifth; a player short of stamina eats.
+                Assert.True(Commonder.Cmd.Self.Execute("AddPackageItem 1500000 2"));
+                Assert.True(Commonder.Cmd.Self.Execute("StaminaChange -20"));
+                Tap(Key.Key5);
+                Tap(Key.Key5);
+                Assert.Equal(1, Player.Self.bag.itemBar.itemBarItems[4].Number);
+            }
+        }
+
         [Fact]
         public void TheFirstClickEntersBattleTheNextAttacksAndBattleEndsAfterAQuietSpell()
         {

@@ -1,3 +1,4 @@
+using Cyrivan.ItemSystem;
 using Cyrivan.MessageSystem;
 using Cyrivan.ModuleNs;
 using Cyrivan.UISystemNs.MainMenu;
@@ -8,8 +9,9 @@ namespace Cyrivan.InputSolutionNs
     /// <summary>
     /// Playing: the move stick walks the player (sprinting while the fast-run key is held), and
     /// the action keys jump (or fly, with the jet pack on), roll, attack (holding it works the held
-    /// tool), interact, lock enemies, eat the held item, toggle walk and auto-run; Esc, the menu
-    /// keys, the treasure and capture keys open their screens. Leaving the mode stops the player.
+    /// tool), interact, lock enemies, eat the held item, toggle walk and auto-run; the number keys
+    /// pick the item bar's slots; Esc, the menu keys, the treasure and capture keys open their
+    /// screens. Leaving the mode stops the player.
     /// </summary>
     public class GamingSolution : InputSolution
     {
@@ -103,6 +105,14 @@ namespace Cyrivan.InputSolutionNs
             if (input.WasAcionPressed(ActionType.ActionShortItem))
             {
                 player.Use();
+            }
+
+            for (int i = 0; i < ItemBar.Count; i++)
+            {
+                if (Input.GetKeyDown(KeyCode.Alpha1 + i))
+                {
+                    player.SetItembarIndex(i);
+                }
             }
         }
 
