@@ -80,8 +80,9 @@ namespace Cyrivan.CameraSystemNs
                 {
                     Transform from = mPointList[mPointIndex];
                     Transform to = mPointList[mPointIndex + 1];
-                    cameraAgent.Position = Vector3.Lerp(from.position, to.position, mTravelled / length);
-                    cameraAgent.Rotation = Quaternion.Lerp(from.rotation, to.rotation, mTravelled / length);
+                    float t = mTravelled / length;
+                    cameraAgent.Position = Vector3.Lerp(from.position, to.position, t);
+                    cameraAgent.Rotation = Quaternion.Lerp(from.rotation, to.rotation, t);
                     return;
                 }
 
