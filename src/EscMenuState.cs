@@ -60,6 +60,8 @@ public class EscMenuState : StateComponent
                 Destroy(optionUI);
             }
             Module<InputSolutionModule>.Self.Pop();
+            // The push's arguments (the death's dead mode) go with it; a later Esc gives none.
+            objs = null;
         });
     }
     

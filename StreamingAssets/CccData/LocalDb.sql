@@ -208,6 +208,9 @@ INSERT INTO Item VALUES (4000002, 110120, 0, 'Sprites/Item/4000002', '4', 1, '',
 -- fx
 -- EffectMgr (EffectData): effect prefab by id.
 CREATE TABLE Effect (id INTEGER, path TEXT);
+-- 3014 an item shown in an automata's output slot, 3034 a spawn point's monsters appearing, 3037
+-- the swing game's high five.
+INSERT INTO Effect VALUES (3014, 'Effect/3014'), (3034, 'Effect/3034'), (3037, 'Effect/3037');
 INSERT INTO Effect VALUES (1000017, 'Effect/1000017');
 -- AudioPlayer (AudioData): a sound's clip under Resources and the mixer group it plays through.
 CREATE TABLE Audio (id INTEGER, path TEXT, output TEXT);

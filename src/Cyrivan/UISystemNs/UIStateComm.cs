@@ -549,10 +549,13 @@ public class UIStateComm : MonoBehaviour
         UpdateWaitCursor();
     }
 
-    // The HUD's marks follow what is in view once the frame's camera has moved.
+    // The HUD's marks follow what is in view once the frame's camera has moved, while they show.
     void LateUpdate()
     {
-        focusUI.GetComponent<FocusUICtr>().FocusLateUpdate();
+        if (focusUI.activeInHierarchy)
+        {
+            focusUI.GetComponent<FocusUICtr>().FocusLateUpdate();
+        }
     }
 
     int resWidth;
