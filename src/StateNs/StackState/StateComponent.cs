@@ -95,7 +95,7 @@ namespace StateNs.StackState
 
         public virtual bool missionSpecialitemEnable
         {
-            get { return false; }
+            get { return true; }
         }
 
         public virtual bool playerGuideEnable
