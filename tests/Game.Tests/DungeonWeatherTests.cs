@@ -58,7 +58,7 @@ namespace Game.Tests
         }
 
         // The errors logged while it is held.
-        sealed class ErrorLog : IDisposable
+        internal sealed class ErrorLog : IDisposable
         {
             public readonly List<string> errors = new List<string>();
 

@@ -69,14 +69,19 @@ namespace Cyrivan.DungeonModuleNs
         }
 
         /// <summary>
-        /// A copy of the scene's building portal entrances; null when the scene has no data.
+        /// A copy of the building portal entrances of the scene now loaded (none while it has no
+        /// data); null for another scene.
         /// </summary>
         public List<DynamicRoomScenePortalEnter> GetDynamicPortalEnterPoint(string sceneName)
         {
+            if (sceneName != Module<ScenarioModule>.Self.CurrentScenarioName)
+            {
+                return null;
+            }
             VoxelDungeonData data;
             if (!dataDic.TryGetValue(sceneName, out data))
             {
-                return null;
+                return new List<DynamicRoomScenePortalEnter>();
             }
             return new List<DynamicRoomScenePortalEnter>(data.portalEnterList);
         }

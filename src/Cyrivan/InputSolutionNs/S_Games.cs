@@ -1,14 +1,25 @@
 namespace Cyrivan.InputSolutionNs
 {
     // Dialogs, the treasure revealer, farm building and the mini-games read their own input;
-    // each mode takes Esc, for its UI state, and the catch-cow round its click too. A duel is
-    // fought with the play controls.
+    // each mode takes Esc, for its UI state, and the treasure revealer and the catch-cow round
+    // their click too. A duel is fought with the play controls.
     public class DialogSolution : UiSolution
     {
     }
 
+    /// <summary>
+    /// The treasure finder's aim mode: a click picks the revealed target the view aims at.
+    /// </summary>
     public class ReleaverSolution : UiSolution
     {
+        protected override void Update()
+        {
+            base.Update();
+            if (ModuleNs.Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed)
+            {
+                UISystemNs.TreasureRevealerUICtr.Instance.SelectAimed();
+            }
+        }
     }
 
     public class FarmBuildingModeSolution : UiSolution

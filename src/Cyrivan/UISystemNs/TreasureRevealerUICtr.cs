@@ -7,8 +7,8 @@ namespace Cyrivan.UISystemNs
 {
     /// <summary>
     /// The treasure finder's screen: the revealer hands it the nearest targets it lights up, and
-    /// the player's choice of one (Select, by its place in that list) goes back to the revealer,
-    /// which keeps it marked.
+    /// the player's choice of one (Select, by its place in that list; SelectAimed, the one the view
+    /// aims at) goes back to the revealer, which keeps it marked.
     /// </summary>
     public class TreasureRevealerUICtr : MonoBehaviour, ITreasureRevealerUI
     {
@@ -34,6 +34,31 @@ namespace Cyrivan.UISystemNs
             {
                 OnGetTargetCB(targets[index]);
             }
+        }
+
+        /// <summary>
+        /// Picks the target the view aims at: the one most in front of the camera.
+        /// </summary>
+        public void SelectAimed()
+        {
+            Transform view = Camera.main.transform;
+            int index = -1;
+            float best = float.MinValue;
+            for (int i = 0; i < targets.Count; i++)
+            {
+                Transform target = targets[i].revealPoint.transf;
+                if (target == null)
+                {
+                    continue;
+                }
+                float dot = Vector3.Dot(view.forward, (target.position - view.position).normalized);
+                if (dot > best)
+                {
+                    best = dot;
+                    index = i;
+                }
+            }
+            Select(index);
         }
 
         public void Exit()

@@ -1,0 +1,99 @@
+using System.Linq;
+using Cyrivan;
+using Cyrivan.CameraSystemNs;
+using Cyrivan.DungeonModuleNs;
+using Cyrivan.ScenarioNs;
+using Cyrivan.TreasureRevealerNs;
+using Cyrivan.UISystemNs;
+using InControl;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // The treasure finder as the player meets it: R sends its pulse, which reveals the chests in
+    // range, and a click marks the one the view aims at.
+    public class TreasureFinderTests
+    {
+        static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Tick(0.1f);
+            }
+        }
+
+        static void Tap(Key key)
+        {
+            InputManager.SetKey(key, true);
+            Frames(1);
+            InputManager.SetKey(key, false);
+            Frames(1);
+        }
+
+        // A chest point of the dungeon, going with its scene.
+        static Transform Chest(Vector3 position)
+        {
+            GameObject chest = new GameObject("Chest");
+            chest.transform.parent = VoxelTerrainManager.GetInstance.transform.parent;
+            chest.transform.position = position;
+            chest.AddComponent<TreasureSpawnPoint>();
+            return chest.transform;
+        }
+
+        static Vector3[] Revealed()
+        {
+            return Object.FindObjectsOfType<TreasureRevealerItem>().Select(m => m.transform.position).ToArray();
+        }
+
+        [Fact]
+        public void RRevealsTheChestsInRangeAClickMarksTheOneTheViewFacesAndEscKeepsTheMark()
+        {
+            using (new StartedGame())
+            using (DungeonWeatherTests.ErrorLog log = new DungeonWeatherTests.ErrorLog())
+            {
+                Frames(2);
+                DungeonWeatherTests.SceneObjects(Scenes.Voxeldungeon, "Dev/VoxelDungeon");
+                ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
+                Frames(2);
+                // The scene's treasure finder with its target template, and its chest points.
+                GameObject revealer = new GameObject("TreasureRevealer");
+                TreasureRevealer finder = revealer.AddComponent<TreasureRevealer>();
+                finder.template = DungeonWeatherTests.TestPrefab("Dev/TreasureTarget");
+                Transform view = Camera.main.transform;
+                Vector3 at = Player.Self.GamePos;
+                Vector3 ahead = new Vector3(view.forward.x, 0f, view.forward.z).normalized;
+                Transform aside = Chest(at + Vector3.Cross(Vector3.up, ahead) * 5f);
+                Transform faced = Chest(at + ahead * 8f);
+                Chest(at + ahead * 21f);
+                Chest(at + ahead * 900f);
+
+                Tap(Key.R);
+                Frames(10);
+                Assert.Equal(new[] { faced.position, aside.position }.OrderBy(p => p.x), Revealed().OrderBy(p => p.x));
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                Frames(1);
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                Frames(1);
+                Assert.Same(faced, finder.SelectionItemDataList.Single().revealPoint.transf);
+
+                Tap(Key.Escape);
+                Frames(2);
+                Assert.Equal("StandardThirdPersonCamera", CameraManager.Instance.CurrentCameraControllerName);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.Same(faced, finder.SelectionItemDataList.Single().revealPoint.transf);
+                Assert.Equal(new[] { faced.position }, Revealed());
+
+                // Main holds no chest point; the dungeon's went with it, and their mark too.
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                Frames(2);
+                Tap(Key.R);
+                Frames(10);
+                Assert.Equal("AcrossShoulderCamera", CameraManager.Instance.CurrentCameraControllerName);
+                Assert.Empty(Revealed());
+                Assert.Empty(log.errors);
+            }
+        }
+    }
+}
