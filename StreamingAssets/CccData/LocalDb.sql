@@ -200,6 +200,7 @@ CREATE TABLE Compound (book_id INTEGER, item_id INTEGER, type INTEGER, plug_type
     plug_time INTEGER, unlock_cost INTEGER, game_level INTEGER, require TEXT, extra TEXT);
 INSERT INTO Compound VALUES (4000001, 1004001, 0, 0, 0, 0, 100, 1, '2000001_2;1500000_1', '');
 INSERT INTO Compound VALUES (4000002, 1500000, 2, 1, 0, 30, 50, 1, '2000001_1', '1500000_1');
+INSERT INTO Compound VALUES (4000003, 1500000, 2, 2, 0, 30, 50, 1, '2000001_1', '');
 INSERT INTO Item VALUES (4000001, 110119, 0, 'Sprites/Item/4000001', '4', 1, '', '', '10_1', 20, 1, 1, 0,
     0, '', 0, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (4000002, 110120, 0, 'Sprites/Item/4000002', '4', 1, '', '', '10_1', 20, 1, 1, 0,
@@ -570,8 +571,9 @@ INSERT INTO Item_Food VALUES (1500000, 0, 20, 0, 10, '', '');
 CREATE TABLE Item_Box (item_id INTEGER, drop_list INTEGER);
 INSERT INTO Item_Box VALUES (8000004, 1);
 -- AutomataMgr (AutoMachineData): plug_type 0 is the workbench; max_fuel above 0 fuel, 0 wind,
--- -1 grid, below -1 hybrid; fuel_id the item burnt, minutes_per_fuel the game minutes one gives;
--- season_coef and weather_coef ',' lists by Season and WeatherState.
+-- -1 grid, below -1 hybrid; fuel_id the item burnt (a grid machine without one runs unpowered),
+-- minutes_per_fuel the game minutes one gives; season_coef and weather_coef ',' lists by Season
+-- and WeatherState.
 CREATE TABLE Automata (id INTEGER, plug_type INTEGER, level INTEGER, name INTEGER, fuel_id INTEGER, max_fuel INTEGER,
     minutes_per_fuel INTEGER, time_scale REAL, item_max_count INTEGER, list_max INTEGER, working_fx INTEGER,
     start_audio INTEGER, working_audio INTEGER, end_audio INTEGER, finish_fx INTEGER, buff_temp_coef REAL,
@@ -580,7 +582,7 @@ INSERT INTO Automata VALUES (1, 1, 0, 0, 2000001, 10, 30, 1, 10, 3, 0, 0, 0, 0, 
     'Sprites/Tab/Automata');
 INSERT INTO Automata VALUES (2, 0, 0, 0, 0, 0, 1, 1, 10, 1, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
     'Sprites/Tab/Workbench');
-INSERT INTO Automata VALUES (3, 2, 0, 0, 0, -1, 1, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
+INSERT INTO Automata VALUES (3, 2, 0, 0, 2000001, -1, 1, 1, 10, 3, 0, 0, 0, 0, 0, 1, '1,1,1,1', '1,1,1,1,1',
     'Sprites/Tab/Automata');
 -- The machine menu (AutomataMachineMenuCtr, SynthesisUICtr): the tabs (the mission tab, a machine's
 -- goods, the workbench's EnumCompound tabs), the workbench's level ({0}) and guide, the prompts,

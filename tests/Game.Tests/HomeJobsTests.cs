@@ -19,7 +19,7 @@ namespace Game.Tests
     // put down in building mode from the bag, then the chest, machines, box and bed at the keys.
     public class HomeJobsTests
     {
-        static void Frames(int count)
+        internal static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
             {
@@ -27,7 +27,7 @@ namespace Game.Tests
             }
         }
 
-        static void Tap(Key key)
+        internal static void Tap(Key key)
         {
             InputManager.SetKey(key, true);
             Frames(1);
@@ -41,12 +41,12 @@ namespace Game.Tests
             Frames(2);
         }
 
-        static Transform Screen(string name)
+        internal static Transform Screen(string name)
         {
             return UIStateComm.Instance.UiRoot.transform.Cast<Transform>().FirstOrDefault(t => t.name.StartsWith(name));
         }
 
-        static int BarSlot(int itemId)
+        internal static int BarSlot(int itemId)
         {
             return System.Array.FindIndex(Module<Player>.Self.bag.itemBar.itemBarItems, i => i != null && i.ItemDataId == itemId);
         }
@@ -54,7 +54,7 @@ namespace Game.Tests
         // The game started and the player at home, with the console's items; the farm's pieces
         // shown and the scene objects built are taken away before the game ends (FarmModule
         // leaves its pieces in the scene).
-        class Home : System.IDisposable
+        internal class Home : System.IDisposable
         {
             readonly StartedGame game = new StartedGame();
             readonly System.Collections.Generic.List<GameObject> built = new System.Collections.Generic.List<GameObject>();
@@ -93,14 +93,14 @@ namespace Game.Tests
             }
         }
 
-        static Home AtHome(params string[] items)
+        internal static Home AtHome(params string[] items)
         {
             return new Home(items);
         }
 
         // The bag opened (B), the piece in the item bar used (right click), the cell ahead taken
         // (W) and the piece put there (Return); then the bag is closed (Esc).
-        static UnitObjInfo PutDown(int itemId)
+        internal static UnitObjInfo PutDown(int itemId)
         {
             Tap(Key.B);
             PackageUICtr page = Screen("InGameMenu").GetComponentInChildren<PackageUICtr>();
@@ -135,7 +135,7 @@ namespace Game.Tests
             }
         }
 
-        static void Click()
+        internal static void Click()
         {
             InputManager.SetMouse(Mouse.LeftButton, true);
             Frames(1);
@@ -144,7 +144,7 @@ namespace Game.Tests
         }
 
         // Game minutes pass (one a real second) with the player at play.
-        static void Minutes(int count)
+        internal static void Minutes(int count)
         {
             for (int i = 0; i < count; i++)
             {
@@ -173,7 +173,7 @@ namespace Game.Tests
         }
 
         // The last count picker the automata's menu opened, confirmed.
-        static void ConfirmCount()
+        internal static void ConfirmCount()
         {
             NumberSelectCtr picker = Screen("AutomataMachine").Find("NumberSelect").GetComponentsInChildren<NumberSelectCtr>().Last();
             picker.transform.Find("Confirm").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();

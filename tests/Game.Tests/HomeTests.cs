@@ -75,7 +75,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PowerFloorsJoinTheUnitsOnConnectedCellsIntoOneGrid()
+        public void ThePowerUnitsOnTheFarmFormOneGrid()
         {
             using (new StartedGame())
             {
@@ -85,15 +85,10 @@ namespace Game.Tests
                 IPowerConsumer c = (IPowerConsumer)Put(8000005, 5, 0).unit;
                 Put(8000001, 1, 0);
                 Assert.Null(Put(8000001, 5, 0));
-                Assert.Equal(0, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(a)));
-                for (int x = 0; x <= 2; x++)
-                    farm.PutFloor(new CeilIndex(x, 0), FarmFloorType.Power);
-                farm.PutFloor(new CeilIndex(5, 0), FarmFloorType.Power);
-                farm.PutFloor(new CeilIndex(4, 0), FarmFloorType.Water);
 
                 // A grid automata draws one load, one burning fuel none; no provider gives no time.
-                Assert.Equal(2, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(a)));
-                Assert.Equal(1, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(c)));
+                Assert.Equal(3, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(a)));
+                Assert.Equal(3, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(c)));
                 Assert.Equal(0, farm.GetPowerGridTotalLoadCount(farm.GetPowerGridHandleByConsumer(a)));
                 Assert.Equal(0f, farm.GetPowerGridSurplusTime(farm.GetPowerGridHandleByConsumer(a)));
 
@@ -102,7 +97,7 @@ namespace Game.Tests
                 farm.RemoveUnit(farm.GetUnitInfo(new CeilIndex(2, 0)));
                 Assert.Single(removed);
                 Assert.Null(Module<AutomataMgr>.Self.GetMachine(((AutomataMachine)b).MachineId));
-                Assert.Equal(1, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(a)));
+                Assert.Equal(2, farm.GetPowerGridLoadCount(farm.GetPowerGridHandleByConsumer(a)));
                 Assert.NotNull(Module<AutomataMgr>.Self.GetMachine(((AutomataMachine)c).MachineId));
             }
         }

@@ -175,7 +175,7 @@ namespace Game.Tests
                 Assert.Null(PMInfoMgr.Self.GetInfo<PMSphere>("PlayerWakeUp1"));
             }
         }
-        static void Hold(Key key, int frames)
+        internal static void Hold(Key key, int frames)
         {
             InputManager.SetKey(key, true);
             for (int i = 0; i < frames; i++)

@@ -11,10 +11,10 @@ namespace Cyrivan.HomeNs
 {
     /// <summary>
     /// The farm: the units placed on its building grid and the floors laid under them. Each
-    /// frame it ticks every unit; it saves them with the farm. Power and water floors join the
-    /// units standing on connected floor cells of one kind into a grid: a power grid shares the
-    /// loads its providers support among its consumers, a water grid passes nutrient from its
-    /// providers to its consumers of the same seed type.
+    /// frame it ticks every unit; it saves them with the farm. The power providers and consumers
+    /// on the farm form one power grid, which shares the loads its providers support among its
+    /// consumers. Water floors join the units standing on connected water cells into a grid,
+    /// which passes nutrient from its providers to its consumers of the same seed type.
     /// </summary>
     public partial class FarmModule : ArchivableUpdatableModule<FarmModule>
     {
@@ -224,13 +224,22 @@ namespace Cyrivan.HomeNs
         }
 
         /// <summary>
-        /// Re-joins the power grids. A grid whose consumers draw more loads than its providers
-        /// support is overloaded: its providers are told so (and stop); its consumers are powered
-        /// while the grid has loads and time left.
+        /// Re-joins the power grid of the farm's power providers and consumers. A grid whose
+        /// consumers draw more loads than its providers support is overloaded: its providers are
+        /// told so (and stop); its consumers are powered while the grid has loads and time left.
         /// </summary>
         public void UpdatePowerGrids()
         {
-            powerGrids = BuildGrids(FarmFloorType.Power);
+            Grid farmGrid = new Grid();
+            powerGrids = new Dictionary<object, Grid>();
+            foreach (UnitObjInfo info in units)
+            {
+                if (info.unit is IPowerProvider || info.unit is IPowerConsumer)
+                {
+                    farmGrid.members.Add(info.unit);
+                    powerGrids[info.unit] = farmGrid;
+                }
+            }
             foreach (Grid grid in new HashSet<Grid>(powerGrids.Values))
             {
                 bool overLoad = LoadCount(grid) > TotalLoadCount(grid);
