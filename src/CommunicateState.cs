@@ -87,7 +87,7 @@ public class CommunicateState : StateComponent
     /// <summary>
     /// A choice is taken once: the menu's buttons take no more clicks until it comes up again.
     /// </summary>
-    void Choose(int index)
+    public void Choose(int index)
     {
         if (callBack == null || !choices[index].canClick)
         {

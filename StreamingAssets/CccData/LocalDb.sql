@@ -216,6 +216,7 @@ INSERT INTO Audio VALUES (65, 'Audio/UI/Switch', 'UI');
 INSERT INTO Audio VALUES (1002, 'Audio/Bgm/EditPlayer', 'Music');
 INSERT INTO Audio VALUES (12001, 'Audio/Bgm/Start', 'Music');
 INSERT INTO Audio VALUES (130003, 'Audio/Bgm/PK', 'Music');
+INSERT INTO Audio VALUES (2, 'Audio/Bgm/Battle', 'Music');
 INSERT INTO Audio VALUES (2001, 'Audio/Voice/Hello', 'Voice');
 -- UI cues: 17 a part or blueprint put in place, 18 a craft collected, 63 a machine's menu opening,
 -- 68 a confirm or question; 52083 a creation or repair finished.

@@ -146,6 +146,8 @@ namespace InControl
         LeftStickRight,
         Action1,
         Action2,
+        Action3,
+        LeftBumper,
     }
 
     public class InputControl

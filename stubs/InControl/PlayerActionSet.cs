@@ -1,9 +1,9 @@
 // Stand-in for InControl's player actions (PlayerActionSet, PlayerAction, one- and two-axis
 // actions, key, mouse and gamepad bindings): actions keep their bindings, listen for a new one,
-// save and load them as text; an action is pressed while a key, mouse button or stick side bound
-// to it is down (InputManager.SetKey/SetMouse/SetLeftStick), and its value is then 1 (a stick
-// side's push for the stick). While an action of a set listens, the next key or mouse button that
-// goes down becomes its binding, in place of those it had.
+// save and load them as text; an action is pressed while a key, mouse button, gamepad button or
+// stick side bound to it is down (InputManager.SetKey/SetMouse/SetButton/SetLeftStick), and its
+// value is then 1 (a stick side's push for the stick). While an action of a set listens, the next
+// key or mouse button that goes down becomes its binding, in place of those it had.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -156,7 +156,8 @@ namespace InControl
         }
 
         /// <summary>
-        /// A binding from its name as Save writes it (a key, or a mouse button's name), or null.
+        /// A binding from its name as Save writes it (a key, a mouse button's name or a gamepad
+        /// control), or null.
         /// </summary>
         public static BindingSource Parse(string name)
         {
@@ -164,6 +165,11 @@ namespace InControl
             if (Enum.TryParse(name, out key))
             {
                 return new KeyBindingSource(key);
+            }
+            InputControlType control;
+            if (Enum.TryParse(name, out control))
+            {
+                return new DeviceBindingSource(control);
             }
             foreach (Mouse mouse in Enum.GetValues(typeof(Mouse)))
             {

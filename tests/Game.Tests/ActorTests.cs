@@ -28,7 +28,7 @@ namespace Game.Tests
 
                 actions.ResetBindings();
                 actions.SaveBindings();
-                Assert.Contains("ActionAttack=Left Mouse Button\n", PlayerPrefs.GetString("PortiaBindings_Version4.0"));
+                Assert.Contains("ActionAttack=Left Mouse Button,Action3\n", PlayerPrefs.GetString("PortiaBindings_Version4.0"));
                 Assert.Contains("ActionJump=Space\n", PlayerPrefs.GetString("PortiaBindings_Version4.0"));
 
                 actions.ListenBinding(ActionType.ActionRoll);

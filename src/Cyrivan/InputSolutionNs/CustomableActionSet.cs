@@ -40,6 +40,9 @@ namespace Cyrivan.InputSolutionNs
             set.Action(ActionType.ActionShortItem).AddDefaultBinding(Mouse.RightButton);
             set.Action(ActionType.ActionToggleAutoMove).AddDefaultBinding(Key.V);
             set.Action(ActionType.CamCapture).AddDefaultBinding(Key.F5);
+            set.Action(ActionType.ActionAttack).AddDefaultBinding(InputControlType.Action3);
+            set.Action(ActionType.ActionRoll).AddDefaultBinding(InputControlType.LeftBumper);
+            set.Action(ActionType.ActionInteract).AddDefaultBinding(InputControlType.Action1);
             return set;
         }
 

@@ -46,6 +46,7 @@ namespace Cyrivan.InputSolutionNs
             set.globalEsc.AddDefaultBinding(Key.Escape);
             set.primaryConfirm.AddDefaultBinding(Key.Return);
             set.primaryConfirm.AddDefaultBinding(Mouse.LeftButton);
+            set.primaryConfirm.AddDefaultBinding(InputControlType.Action1);
             set.dialogSkip.AddDefaultBinding(Key.Space);
             set.tabLeft.AddDefaultBinding(Key.Q);
             set.tabRight.AddDefaultBinding(Key.E);

@@ -1,10 +1,22 @@
 namespace Cyrivan.InputSolutionNs
 {
     // Dialogs, the treasure revealer, farm building and the mini-games read their own input;
-    // each mode takes Esc, for its UI state, and the catch-cow round its click too. A duel is
-    // fought with the play controls.
+    // each mode takes Esc, for its UI state, the talk's line its confirm and the catch-cow round
+    // its click too. A duel is fought with the play controls.
+
+    /// <summary>
+    /// A talk's line: confirm takes its first choice (next, on a line without choices).
+    /// </summary>
     public class DialogSolution : UiSolution
     {
+        protected override void Update()
+        {
+            base.Update();
+            if (ModuleNs.Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed)
+            {
+                UISystemNs.UIStateComm.Instance.dialogChoice.Choose(0);
+            }
+        }
     }
 
     public class ReleaverSolution : UiSolution

@@ -65,8 +65,20 @@ namespace Cyrivan.InputSolutionNs
 
     // The menu screens: a plain screen's input (Esc, tabs, pages), each under its own mode.
 
+    /// <summary>
+    /// A villager's talk menu: confirm takes its first choice.
+    /// </summary>
     public class CommunitySolution : UIBaseSolution
     {
+        protected override void Update()
+        {
+            base.Update();
+            CommunicateState menu = UISystemNs.UIStateMgr.Instance.currentState as CommunicateState;
+            if (menu != null && Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed)
+            {
+                menu.Choose(0);
+            }
+        }
     }
 
     public class ArchiveUISolution : UIBaseSolution

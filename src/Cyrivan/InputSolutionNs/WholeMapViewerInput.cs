@@ -43,6 +43,10 @@ namespace Cyrivan.InputSolutionNs
             input.markMap.AddDefaultBinding(Mouse.RightButton);
             input.mapAhead.AddDefaultBinding(Key.Space);
             input.mapDrag.AddDefaultBinding(Mouse.LeftButton);
+            input.cursorLeft.AddDefaultBinding(InputControlType.LeftStickLeft);
+            input.cursorRight.AddDefaultBinding(InputControlType.LeftStickRight);
+            input.cursorDown.AddDefaultBinding(InputControlType.LeftStickDown);
+            input.cursorUp.AddDefaultBinding(InputControlType.LeftStickUp);
             input.zoomOut.AddDefaultBinding(Mouse.NegativeScrollWheel);
             input.zoomIn.AddDefaultBinding(Mouse.PositiveScrollWheel);
             return input;

@@ -1,0 +1,97 @@
+using Cyrivan;
+using Cyrivan.ActorNs;
+using Cyrivan.UISystemNs;
+using InControl;
+using TMPro;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    // Issue 34: the gamepad's buttons as the hints name them (A interact and confirm, X attack, LB
+    // roll), and the stick's cursor on the map.
+    public class GamepadTests
+    {
+        static void Press(InputControlType button)
+        {
+            InputManager.SetButton(button, true);
+            EngineLoop.Tick(0.1f);
+            InputManager.SetButton(button, false);
+            EngineLoop.Tick(0.1f);
+        }
+
+        [Fact]
+        public void XHitsASlimeLbRollsAndABesideEmilyOpensHerTalkAndConfirmsItsFirstChoice()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                Actor player = Player.Self.actor;
+                // A spawn point of the scene puts a slime in front of the player.
+                GameObject point = new GameObject("Point");
+                point.transform.position = player.gamePos + player.transform.forward;
+                point.SetActive(false);
+                Actor slime = null;
+                RD_SpecialActor3SpawnPoint spawn = point.AddComponent<RD_SpecialActor3SpawnPoint>();
+                spawn.monsterID = 1;
+                spawn.SpawnedEvent += go => slime = go.GetComponent<Actor>();
+                point.SetActive(true);
+                for (int i = 0; i < 20 && slime == null; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                float hp = slime.hp;
+                Press(InputControlType.Action3);
+                Press(InputControlType.Action3);
+                Assert.True(slime.hp < hp);
+                Object.Destroy(point);
+
+                EngineLoop.Tick(1f);
+                float vp = player.Vp;
+                Press(InputControlType.LeftBumper);
+                Assert.Equal(vp - 40f, player.Vp);
+
+                Actor emily = ActorMgr.Self.Get(4000001);
+                player.gamePos = emily.gamePos - player.Forward * 1.5f;
+                EngineLoop.Tick(1f);
+                Press(InputControlType.Action1);
+                TextMeshProUGUI line = UIStateComm.Instance.transform.Find("DialogChoice/Content").GetComponent<TextMeshProUGUI>();
+                Assert.Equal("Hello there.", line.text);
+                Press(InputControlType.Action1);
+                Assert.Equal(UIStateMgr.StateType.CommunicateUI, UIStateMgr.Instance.currentState.type);
+                Press(InputControlType.Action1);
+                Assert.Contains(line.text, new[] { "Nice weather today, is it not?", "I think so too." });
+            }
+        }
+
+        [Fact]
+        public void OnTheMapTheStickHeldMovesTheCursorAndPansTheMap()
+        {
+            using (new StartedGame())
+            {
+                EngineLoop.Tick(0.02f);
+                InputManager.SetKey(Key.M, true);
+                EngineLoop.Tick(0.02f);
+                InputManager.SetKey(Key.M, false);
+                EngineLoop.Tick(0.02f);
+                Transform page = UIStateComm.Instance.uiRoot.transform.Find("InGameMenu(Clone)/Map");
+                Transform map = page.Find("Mask/Map");
+                Transform cursor = page.Find("StickIcon");
+                Vector3 before = map.localPosition;
+                float over = cursor.localPosition.y - before.y;
+                // Held up, the stick's cursor shows and moves up over the map, which pans down
+                // under it.
+                InputManager.SetLeftStick(new Vector2(0f, 1f));
+                for (int i = 0; i < 30; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                InputManager.SetLeftStick(Vector2.zero);
+                Assert.True(cursor.gameObject.activeSelf);
+                Assert.True(map.localPosition.y < before.y);
+                Assert.True(cursor.localPosition.y - map.localPosition.y > over);
+            }
+        }
+    }
+}
