@@ -174,7 +174,7 @@ INSERT INTO Text VALUES (900004, 'The mayor');
 -- ItemDataMgr (ItemCommon and ItemBaseConfData through DbReader): type, tags, gift_tags and skills
 -- are ',' lists; sell_price is "money_count"; flags are 0 or 1; mount is "resPath:boneName"
 -- entries split on ';' (held model first); durability 0 never wears; intend the FilterType the held
--- item aims at (2 trees, 6 stones).
+-- item aims at (1 the voxel terrain, 2 trees, 6 stones).
 CREATE TABLE Item (id INTEGER, name INTEGER, desc INTEGER, icon TEXT, type TEXT, stack INTEGER, tags TEXT,
     gift_tags TEXT, sell_price TEXT, buy_price INTEGER, can_sell INTEGER, can_discard INTEGER, recycle_tag INTEGER,
     is_gift INTEGER, gift_model TEXT, energy INTEGER, both_hands INTEGER, always_on_hand INTEGER, intend INTEGER,
@@ -186,6 +186,10 @@ INSERT INTO Item VALUES (1004001, 110110, 0, 'Sprites/Item/1004001', '0', 1, '',
     0, '', 0, 0, 0, 2, '3', 'Models/Tools/Axe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
 INSERT INTO Item VALUES (1007001, 110111, 0, 'Sprites/Item/1007001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
     0, '', 0, 0, 0, 6, '3', 'Models/Tools/Pickaxe:Bip001 R Hand', 0, 20, 1, 3, 50, '', '');
+-- The drill digs the voxel terrain (its held model's VoxelDrill) with its dig_grid and dig_intensity.
+INSERT INTO Item VALUES (1006001, 110128, 0, 'Sprites/Item/1006001', '0', 1, '', '', '50_1', 100, 1, 0, 0,
+    0, '', 0, 0, 0, 1, '3', 'Models/Tools/Drill:Bip001 R Hand', 0, 20, 1, 2, 80, '', '');
+INSERT INTO Text VALUES (110128, 'Drill');
 INSERT INTO Item VALUES (2000001, 110118, 0, 'Sprites/Item/2000001', '1', 10, '', '', '5_1', 10, 1, 1, 2,
     0, '', 60, 0, 0, 0, '', '', 0, 0, 1, 3, 50, '', '');
 INSERT INTO Text VALUES (110110, 'Axe'), (110111, 'Pickaxe');
@@ -232,7 +236,7 @@ INSERT INTO Audio VALUES (7, 'Audio/UI/Equip', 'UI'), (505, 'Audio/Monster/Spawn
 
 -- social
 -- NpcRepository (NpcData): Interact is the InteractType flag mask (1 talk, 2 gift, 4 spar, 0x800 play,
--- 0x1000 its start, 0x2000 its end, ...); Birthday
+-- 0x1000 its start, 0x2000 its end, 0x8000 marriage, ...); Birthday
 -- "M/D"; Date_Time "hh:mm:ss-hh:mm:ss" windows split on ';'; FestivalTag, SayHi and SayBye ',' lists.
 CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Identity INTEGER, Gender INTEGER,
     Talk_ID INTEGER, Store_ID INTEGER, VoiceLine_ID INTEGER, Faction_ID INTEGER, Gift_ID INTEGER, Inital_Favor INTEGER,
@@ -240,7 +244,7 @@ CREATE TABLE NpcRepository (ID INTEGER, Actor_ID INTEGER, Name_ID INTEGER, Ident
     SwingGame_ID INTEGER, ConstellationGame_ID INTEGER, AudioLip TEXT, FestivalTag TEXT, Interact INTEGER, Birthday TEXT,
     SayHi TEXT, SayBye TEXT);
 INSERT INTO NpcRepository VALUES (4000001, 4000001, 102001, 102002, 1, 1, 0, 0, 0, 1, 0, 100, 1, 1, 1, 1,
-    '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 14343, '3/15', '', '');
+    '08:00:00-10:00:00;14:00:00-16:00:00', 1, 1, 1, '', 'Snow', 47111, '3/15', '', '');
 -- NpcTalkData (NpcRepository, by Talk_ID): dialog units for confessing, proposing, breaking up;
 -- text ids picked at random for each turn of a date or play meeting (EGMgr), ',' lists.
 CREATE TABLE Date_Dialog (Talk_ID INTEGER, Confess_Accept TEXT, Confess_Refuse TEXT, Confess_LackItem TEXT,
@@ -738,6 +742,8 @@ INSERT INTO Text VALUES (100522, 'Only hens go in the henhouse.'), (100521, 'Not
 -- and the look prompt (TextConst.Check).
 INSERT INTO Text VALUES (100300, 'Put down'), (100297, 'This tree cannot be cut.'), (100298, 'This stone cannot be mined.'),
     (100278, 'Place'), (100279, 'Take back'), (100296, 'Replace'), (100283, 'Look');
+-- A finished creation site's hint when its thing is picked up (SceneItemCreation's Pickup finish).
+INSERT INTO Text VALUES (100284, 'Pick up');
 -- The map (WholeMapViewer): the names of its icons, and the question at the voxel dungeon's way out.
 INSERT INTO Text VALUES (100066, 'Company'), (100151, 'Tavern'), (100152, 'Bus stop'),
     (100488, 'Go back to the entrance?');
@@ -878,6 +884,13 @@ INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price
     1, 3, 50, '', ''),
     (7000016, 110109, 0, 'Sprites/Item/7000016', '5', 1, '', '', '100_1', 500, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '', 0, 0,
     1, 3, 50, '', '');
+-- The proposal's ring (MGMgr.Propose_ItemID).
+INSERT INTO Item (id, name, desc, icon, type, stack, tags, gift_tags, sell_price, buy_price, can_sell, can_discard,
+    recycle_tag, is_gift, gift_model, energy, both_hands, always_on_hand, intend, skills, mount, equip_type, durability,
+    rate, dig_grid, dig_intensity, equip_man, equip_woman)
+    VALUES (7000017, 110127, 0, 'Sprites/Item/7000017', '5', 1, '', '', '200_1', 1000, 1, 1, 0, 0, '', 0, 0, 0, 0, '', '',
+    0, 0, 1, 3, 50, '', '');
+INSERT INTO Text VALUES (110127, 'Wedding ring');
 INSERT INTO Audio VALUES (5, 'Audio/UI/LevelUp', 'UI');
 INSERT INTO Text VALUES (110100, 'Apple'), (110101, 'Hoe'), (110102, 'Watering can'), (110103, 'Sickle'), (110104, 'Sword'),
     (110105, 'Fishing rod'), (110106, 'Fine fishing rod'), (110107, 'Bait'), (110108, 'Design book'), (110109, 'Ring'),

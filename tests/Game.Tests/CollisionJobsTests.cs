@@ -18,7 +18,7 @@ namespace Game.Tests
     // engine's contact and cast rules they follow.
     public class CollisionJobsTests
     {
-        static StartedGame Start()
+        internal static StartedGame Start()
         {
             StartedGame game = new StartedGame();
             EngineLoop.Tick(0.02f);
@@ -26,7 +26,7 @@ namespace Game.Tests
             return game;
         }
 
-        static void Click()
+        internal static void Click()
         {
             InputManager.SetMouse(Mouse.LeftButton, true);
             EngineLoop.Tick(0.1f);

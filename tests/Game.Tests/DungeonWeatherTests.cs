@@ -38,7 +38,7 @@ namespace Game.Tests
             }
         }
 
-        static void Frames(int count)
+        internal static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
             {
@@ -80,7 +80,7 @@ namespace Game.Tests
         }
 
         // The player steps up to a target and presses the interact key.
-        static void Interact(Transform target)
+        internal static void Interact(Transform target)
         {
             Player.Self.GamePos = target.position - Player.Self.actor.Forward * 1.5f;
             Frames(1);
@@ -91,7 +91,7 @@ namespace Game.Tests
         }
 
         // The player walks into a trigger, which the engine's physics step tells.
-        static void WalkInto(Transform trigger)
+        internal static void WalkInto(Transform trigger)
         {
             Player.Self.GamePos = trigger.position;
             Frames(3);

@@ -22,6 +22,11 @@ namespace Cyrivan.DungeonModuleNs
         public OverrideDunGen DunGen { get; protected set; }
 
         /// <summary>
+        /// The last room the player entered whose rebirth the player may take (selfRebirth), or null.
+        /// </summary>
+        public RD_RoomInfo RebirthRoom { get; private set; }
+
+        /// <summary>
         /// Seconds since the dungeon was built.
         /// </summary>
         public float GetTakeTime
@@ -104,12 +109,26 @@ namespace Cyrivan.DungeonModuleNs
             if (!roomInfoList.Contains(room))
             {
                 roomInfoList.Add(room);
+                room.onPlayerEnterCB += OnPlayerEnterRoom;
             }
         }
 
         public void UnregistRoomInfo(RD_RoomInfo room)
         {
             roomInfoList.Remove(room);
+            room.onPlayerEnterCB -= OnPlayerEnterRoom;
+            if (RebirthRoom == room)
+            {
+                RebirthRoom = null;
+            }
+        }
+
+        void OnPlayerEnterRoom(RD_RoomInfo room)
+        {
+            if (room.selfRebirth)
+            {
+                RebirthRoom = room;
+            }
         }
 
         /// <summary>

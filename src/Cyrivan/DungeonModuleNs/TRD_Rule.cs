@@ -1,4 +1,5 @@
 using Cyrivan.ModuleNs;
+using UnityEngine;
 
 namespace Cyrivan.DungeonModuleNs
 {
@@ -12,10 +13,23 @@ namespace Cyrivan.DungeonModuleNs
 
         protected bool finished;
 
+        /// <summary>
+        /// Seconds from the player's death to the revival or the run's end, while the death plays.
+        /// </summary>
+        const float DeathTime = 3f;
+
+        Vector3 startPos;
+        Quaternion startRot;
+
+        /// <summary>
+        /// The floor is built and the player stands at its start.
+        /// </summary>
         public virtual void InitRule(int reviveMaxCount)
         {
             reviveCount = reviveMaxCount;
             finished = false;
+            startPos = Module<Player>.Self.GamePos;
+            startRot = Module<Player>.Self.GameRot;
         }
 
         public virtual void Update()
@@ -34,12 +48,49 @@ namespace Cyrivan.DungeonModuleNs
             finished = true;
         }
 
+        /// <summary>
+        /// With a life left one is spent and the player comes back at the rebirth point of the last
+        /// room entered that allows it (else the floor's start), the floor's monsters recovered and
+        /// its triggers reverted; with none the run fails and the player goes back to the main
+        /// scene, as when the time is up.
+        /// </summary>
         public virtual void PlayerKilled()
         {
             if (reviveCount > 0)
             {
                 reviveCount--;
+                Singleton<TaskRunner>.Instance.RunDelayTask(DeathTime, false, Rebirth);
             }
+            else
+            {
+                Singleton<TaskRunner>.Instance.RunDelayTask(DeathTime, false, Fail);
+            }
+        }
+
+        void Rebirth()
+        {
+            TrialRandomDungeonManager mgr = Module<TrialRandomDungeonManager>.Self;
+            Player player = Module<Player>.Self;
+            RD_RoomInfo room = mgr.controller.RebirthRoom;
+            player.Revive(1f, 1f);
+            if (room != null && room.rebirthPoint != null)
+            {
+                player.GamePos = room.rebirthPoint.position;
+                player.GameRot = room.rebirthPoint.rotation;
+            }
+            else
+            {
+                player.GamePos = startPos;
+                player.GameRot = startRot;
+            }
+            mgr.RecoverAllMonster();
+            mgr.RevertAllTrigger();
+        }
+
+        void Fail()
+        {
+            Module<Player>.Self.Revive(1f, 1f);
+            Module<ScenarioNs.ScenarioModule>.Self.LoadScenario("Main");
         }
 
         /// <summary>

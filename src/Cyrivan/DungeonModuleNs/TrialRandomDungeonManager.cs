@@ -205,6 +205,10 @@ namespace Cyrivan.DungeonModuleNs
             Module<TimeManager>.Self.RemoveTimeStop(lockTime);
             Module<TimeManager>.Self.AddTimeStop(lockTime);
 
+            // A death in the run goes to the rule, not to the death panel.
+            Module<Player>.Self.OnPrePlayerKilled -= OnPlayerKilled;
+            Module<Player>.Self.OnPrePlayerKilled += OnPlayerKilled;
+
 			firstRoom = new List<string>();
 
 			LoadDungeonScene();
@@ -427,6 +431,8 @@ namespace Cyrivan.DungeonModuleNs
 			firstRoom = new List<string>();
 
 			Module<TimeManager>.Self.RemoveTimeStop(lockTime);
+
+			Module<Player>.Self.OnPrePlayerKilled -= OnPlayerKilled;
 
 			Module<ItemDropManager>.Self.ClearDropItem("TrialDungeon");
 

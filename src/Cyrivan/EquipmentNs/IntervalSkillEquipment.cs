@@ -55,7 +55,7 @@ namespace Cyrivan.EquipmentNs
         /// <summary>
         /// What the tool's stroke hits: the first receiver within range in front of it, or null.
         /// </summary>
-        public ISkillReceivable FetchSkillReceiver()
+        public virtual ISkillReceivable FetchSkillReceiver()
         {
             RaycastHit hit;
             if (Physics.Raycast(transform.position, transform.forward, out hit, range) && hit.collider != null)

@@ -53,7 +53,15 @@ namespace Cyrivan.ItemSystem
         public int[] InteractFilterTags = new int[0];
 
         [DbReader.DbField("skills", ',')]
-        public int[] SkillIds = new int[0];
+        int[] skills = new int[0];
+
+        /// <summary>
+        /// The held item's strokes; null for an item without any, so its holder keeps its own.
+        /// </summary>
+        public int[] SkillIds
+        {
+            get { return skills.Length > 0 ? skills : null; }
+        }
 
         /// <summary>
         /// "resPath:boneName" entries split on ';': the first is the held model, the rest extra
