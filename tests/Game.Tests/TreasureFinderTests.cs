@@ -69,8 +69,9 @@ namespace Game.Tests
                 Chest(at + ahead * 21f);
                 Chest(at + ahead * 900f);
 
+                // The pulse reveals 1 s after R: 0.4 s to start, 0.6 s to spread.
                 Tap(Key.R);
-                Frames(10);
+                Frames(12);
                 Assert.Equal(new[] { faced.position, aside.position }.OrderBy(p => p.x), Revealed().OrderBy(p => p.x));
                 InputManager.SetMouse(Mouse.LeftButton, true);
                 Frames(1);
@@ -89,7 +90,7 @@ namespace Game.Tests
                 ScenarioModule.Self.LoadScenario(Scenes.Main);
                 Frames(2);
                 Tap(Key.R);
-                Frames(10);
+                Frames(12);
                 Assert.Equal("AcrossShoulderCamera", CameraManager.Instance.CurrentCameraControllerName);
                 Assert.Empty(Revealed());
                 Assert.Empty(log.errors);
