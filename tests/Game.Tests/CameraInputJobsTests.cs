@@ -32,7 +32,7 @@ namespace Game.Tests
     // menu's blur, the stick, rebinding and the gamepad.
     public class CameraInputJobsTests
     {
-        static void Frames(int count)
+        internal static void Frames(int count)
         {
             for (int i = 0; i < count; i++)
             {
@@ -40,7 +40,7 @@ namespace Game.Tests
             }
         }
 
-        static void Tap(Key key)
+        internal static void Tap(Key key)
         {
             InputManager.SetKey(key, true);
             Frames(1);

@@ -34,31 +34,36 @@ namespace Game.Tests
             EngineLoop.Tick(0.1f);
         }
 
+        // A spawn point of the scene puts a slime in front of the player.
+        internal static Actor SlimeAhead()
+        {
+            GameObject point = new GameObject("Point");
+            point.transform.position = Player.Self.GamePos + Player.Self.actor.transform.forward;
+            point.SetActive(false);
+            Actor slime = null;
+            RD_SpecialActor3SpawnPoint spawn = point.AddComponent<RD_SpecialActor3SpawnPoint>();
+            spawn.monsterID = 1;
+            spawn.SpawnedEvent += go => slime = go.GetComponent<Actor>();
+            point.SetActive(true);
+            // Points spawn in turn from one queue, each after its delay.
+            for (int i = 0; i < 20 && slime == null; i++)
+            {
+                EngineLoop.Tick(0.1f);
+            }
+            return slime;
+        }
+
         [Fact]
         public void TwoClicksOnASlimeBesideThePlayerLowerItsHp()
         {
             using (Start())
             {
-                // A spawn point of the scene puts a slime in front of the player.
-                GameObject point = new GameObject("Point");
-                point.transform.position = Player.Self.GamePos + Player.Self.actor.transform.forward;
-                point.SetActive(false);
-                Actor slime = null;
-                RD_SpecialActor3SpawnPoint spawn = point.AddComponent<RD_SpecialActor3SpawnPoint>();
-                spawn.monsterID = 1;
-                spawn.SpawnedEvent += go => slime = go.GetComponent<Actor>();
-                point.SetActive(true);
-                // Points spawn in turn from one queue, each after its delay.
-                for (int i = 0; i < 20 && slime == null; i++)
-                {
-                    EngineLoop.Tick(0.1f);
-                }
+                Actor slime = SlimeAhead();
                 float hp = slime.hp;
                 Click();
                 Assert.Equal(hp, slime.hp);
                 Click();
                 Assert.True(slime.hp < hp);
-                Object.Destroy(point);
             }
         }
 

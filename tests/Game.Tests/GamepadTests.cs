@@ -5,11 +5,10 @@ using InControl;
 using TMPro;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    // Issue 34: the gamepad's buttons as the hints name them (A interact and confirm, X attack, LB
+    // The gamepad's buttons as the hints name them (A interact and confirm, X attack, LB
     // roll), and the stick's cursor on the map.
     public class GamepadTests
     {
@@ -28,24 +27,11 @@ namespace Game.Tests
             {
                 EngineLoop.Tick(0.02f);
                 Actor player = Player.Self.actor;
-                // A spawn point of the scene puts a slime in front of the player.
-                GameObject point = new GameObject("Point");
-                point.transform.position = player.gamePos + player.transform.forward;
-                point.SetActive(false);
-                Actor slime = null;
-                RD_SpecialActor3SpawnPoint spawn = point.AddComponent<RD_SpecialActor3SpawnPoint>();
-                spawn.monsterID = 1;
-                spawn.SpawnedEvent += go => slime = go.GetComponent<Actor>();
-                point.SetActive(true);
-                for (int i = 0; i < 20 && slime == null; i++)
-                {
-                    EngineLoop.Tick(0.1f);
-                }
+                Actor slime = CollisionJobsTests.SlimeAhead();
                 float hp = slime.hp;
                 Press(InputControlType.Action3);
                 Press(InputControlType.Action3);
                 Assert.True(slime.hp < hp);
-                Object.Destroy(point);
 
                 EngineLoop.Tick(1f);
                 float vp = player.Vp;

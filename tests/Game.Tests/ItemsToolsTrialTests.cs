@@ -34,19 +34,7 @@ namespace Game.Tests
             {
                 Assert.True(Cmd.Self.Execute("AddPackageItem 1500000 1"));
                 Assert.Equal(1500000, Player.Self.GetHoldItem().ItemBase.ID);
-                // A spawn point of the scene puts a slime in front of the player.
-                GameObject point = new GameObject("Point");
-                point.transform.position = Player.Self.GamePos + Player.Self.actor.transform.forward;
-                point.SetActive(false);
-                Actor slime = null;
-                RD_SpecialActor3SpawnPoint spawn = point.AddComponent<RD_SpecialActor3SpawnPoint>();
-                spawn.monsterID = 1;
-                spawn.SpawnedEvent += go => slime = go.GetComponent<Actor>();
-                point.SetActive(true);
-                for (int i = 0; i < 20 && slime == null; i++)
-                {
-                    EngineLoop.Tick(0.1f);
-                }
+                Actor slime = CollisionJobsTests.SlimeAhead();
                 float hp = slime.hp;
                 CollisionJobsTests.Click();
                 CollisionJobsTests.Click();

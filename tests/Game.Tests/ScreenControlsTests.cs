@@ -18,6 +18,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.HomeJobsTests;
 
 namespace Game.Tests
 {
@@ -26,27 +27,6 @@ namespace Game.Tests
     // home's name panel, the workshop's upgrade, and the level-up notice in play.
     public class ScreenControlsTests
     {
-        static void Frames(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EngineLoop.Tick(0.05f);
-            }
-        }
-
-        static void Tap(Key key)
-        {
-            InputManager.SetKey(key, true);
-            Frames(1);
-            InputManager.SetKey(key, false);
-            Frames(2);
-        }
-
-        static Transform Screen(string name)
-        {
-            return UIStateComm.Instance.uiRoot.transform.Cast<Transform>().FirstOrDefault(t => t.name.StartsWith(name));
-        }
-
         static void Press(Transform screen, string path, int times = 1)
         {
             for (int i = 0; i < times; i++)

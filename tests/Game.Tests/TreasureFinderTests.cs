@@ -9,6 +9,7 @@ using InControl;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
+using static Game.Tests.CameraInputJobsTests;
 
 namespace Game.Tests
 {
@@ -16,22 +17,6 @@ namespace Game.Tests
     // range, and a click marks the one the view aims at.
     public class TreasureFinderTests
     {
-        static void Frames(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EngineLoop.Tick(0.1f);
-            }
-        }
-
-        static void Tap(Key key)
-        {
-            InputManager.SetKey(key, true);
-            Frames(1);
-            InputManager.SetKey(key, false);
-            Frames(1);
-        }
-
         // A chest point of the dungeon, going with its scene.
         static Transform Chest(Vector3 position)
         {

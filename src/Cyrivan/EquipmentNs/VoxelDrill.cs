@@ -20,7 +20,9 @@ namespace Cyrivan.EquipmentNs
         public override ISkillReceivable FetchSkillReceiver()
         {
             if (VoxelTerrainManager.GetInstance == null)
+            {
                 return null;
+            }
             for (float distance = 0f; distance <= range; distance += Step)
             {
                 Vector3 point = transform.position + transform.forward * distance;
