@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Cyrivan;
 using Cyrivan.CameraSystemNs;
-using Cyrivan.InputSolutionNs;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -84,35 +83,47 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ShakeClipMovesTheCameraForItsLengthAndPauseHoldsIt()
+        public void AShakeMovesTheThirdPersonCameraByOneClipForItsLengthABoxShakesItTooAndPauseHoldsIt()
         {
             using (new GameWithResources())
             {
                 CameraManager cameras = CameraManager.Instance;
                 Transform camera = cameras.SourceTransform;
-                GameObject player = new GameObject("Player");
-                cameras.PushStackActiveController("StandardFirstPersonCamera",
-                    new CameraFocusArg { FocusTransform = player.transform },
-                    new BaseMouseInputCameraArg { InputSource = MouseInputSource.Instance });
+                GameObject player = GameObject.FindGameObjectWithTag("Player");
+                CameraManagerLoader.Self.InitFocus(player.transform);
                 Frames(1);
+                Vector3 rest = camera.position;
 
-                // Wiggle1 is five frames at 30 per second whose steps add up to nothing.
+                // Wiggle1 is five frames at 30 per second whose steps add up to nothing; its first
+                // lifts the view 0.02, played once.
                 cameras.ShowCameraWiggle(new[] { "Wiggle/Wiggle1" });
                 Frames(1);
-                Assert.NotEqual(player.transform.position, camera.position);
+                Assert.Equal(0.02f, Vector3.Distance(camera.position, rest), 4);
                 Frames(20);
-                Assert.True(Vector3.Distance(camera.position, player.transform.position) < 1e-4f);
+                Assert.True(Vector3.Distance(camera.position, rest) < 1e-4f);
+
+                // Walked into a reference-focus box, the view shakes (Wiggle2 turns it a degree)
+                // and settles.
+                Quaternion view = camera.rotation;
+                GameObject box = new GameObject("Box");
+                box.transform.position = player.transform.position + Vector3.forward * 3f;
+                box.AddComponent<BoxCollider>().isTrigger = true;
+                box.AddComponent<ReferenceFocusWiggleCameraBox>();
+                player.transform.position += Vector3.forward * 3f;
+                Frames(2);
+                Assert.Equal(1f, Quaternion.Angle(view, camera.rotation), 2);
+                Frames(20);
+                Assert.True(Quaternion.Angle(view, camera.rotation) < 1e-2f);
 
                 BoolTrue pause = new BoolTrue();
                 cameras.AddCameraPause(pause);
-                player.transform.position = new Vector3(3f, 0f, 0f);
+                rest = camera.position;
+                player.transform.position += new Vector3(3f, 0f, 0f);
                 Frames(1);
-                Assert.Equal(Vector3.zero, camera.position);
+                Assert.Equal(rest, camera.position);
                 cameras.RemoveCameraPause(pause);
                 Frames(1);
-                Assert.Equal(new Vector3(3f, 0f, 0f), camera.position);
-
-                Object.Destroy(player);
+                Assert.NotEqual(rest, camera.position);
             }
         }
     }

@@ -4,11 +4,12 @@ using Cyrivan.UISystemNs;
 using InControl;
 using TMPro;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
 {
-    // The gamepad's buttons as the hints name them (A interact and confirm, X attack, LB
+    // The gamepad's buttons as the hints name them (A interact and confirm, B back, X attack, LB
     // roll), and the stick's cursor on the map.
     public class GamepadTests
     {
@@ -20,8 +21,19 @@ namespace Game.Tests
             EngineLoop.Tick(0.1f);
         }
 
+        // A click on a button: the mouse's left button down, then the button's own click as it
+        // goes up.
+        static void Click(Button button)
+        {
+            InputManager.SetMouse(Mouse.LeftButton, true);
+            EngineLoop.Tick(0.1f);
+            InputManager.SetMouse(Mouse.LeftButton, false);
+            button.onClick.Invoke();
+            EngineLoop.Tick(0.1f);
+        }
+
         [Fact]
-        public void XHitsASlimeLbRollsAndABesideEmilyOpensHerTalkAndConfirmsItsFirstChoice()
+        public void XHitsASlimeLbRollsABesideEmilyTakesHerTalksFirstChoiceBLeavesAndAClickTakesItsButton()
         {
             using (new StartedGame())
             {
@@ -48,6 +60,18 @@ namespace Game.Tests
                 Assert.Equal(UIStateMgr.StateType.CommunicateUI, UIStateMgr.Instance.currentState.type);
                 Press(InputControlType.Action1);
                 Assert.Contains(line.text, new[] { "Nice weather today, is it not?", "I think so too." });
+                // A takes the line's next, back to her menu; B leaves the talk.
+                Press(InputControlType.Action1);
+                Press(InputControlType.Action2);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+
+                // With the mouse, a click on Leave in her menu leaves.
+                player.gamePos = emily.gamePos - player.Forward * 1.5f;
+                EngineLoop.Tick(1f);
+                HomeJobsTests.Tap(Key.F);
+                Button[] menu = UIStateComm.Instance.transform.Find("Communicate").GetComponentsInChildren<Button>();
+                Click(menu[menu.Length - 1]);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
             }
         }
 

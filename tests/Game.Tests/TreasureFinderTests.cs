@@ -14,7 +14,7 @@ using static Game.Tests.CameraInputJobsTests;
 namespace Game.Tests
 {
     // The treasure finder as the player meets it: R sends its pulse, which reveals the chests in
-    // range, and a click marks the one the view aims at.
+    // range, and a click marks the one the view aims at, none behind it.
     public class TreasureFinderTests
     {
         // A chest point of the dungeon, going with its scene.
@@ -49,19 +49,25 @@ namespace Game.Tests
                 Transform view = Camera.main.transform;
                 Vector3 at = Player.Self.GamePos;
                 Vector3 ahead = new Vector3(view.forward.x, 0f, view.forward.z).normalized;
+                // The pulse reveals 1 s after R: 0.4 s to start, 0.6 s to spread. A chest revealed
+                // behind the view alone takes no click.
+                Transform behind = Chest(at - ahead * 8f);
+                Tap(Key.R);
+                Frames(12);
+                Assert.Equal(new[] { behind.position }, Revealed());
+                CollisionJobsTests.Click();
+                Assert.Empty(finder.SelectionItemDataList);
+                Tap(Key.Escape);
+
                 Transform aside = Chest(at + Vector3.Cross(Vector3.up, ahead) * 5f);
                 Transform faced = Chest(at + ahead * 8f);
                 Chest(at + ahead * 21f);
                 Chest(at + ahead * 900f);
 
-                // The pulse reveals 1 s after R: 0.4 s to start, 0.6 s to spread.
                 Tap(Key.R);
                 Frames(12);
-                Assert.Equal(new[] { faced.position, aside.position }.OrderBy(p => p.x), Revealed().OrderBy(p => p.x));
-                InputManager.SetMouse(Mouse.LeftButton, true);
-                Frames(1);
-                InputManager.SetMouse(Mouse.LeftButton, false);
-                Frames(1);
+                Assert.Equal(new[] { faced.position, aside.position, behind.position }.OrderBy(p => p.x), Revealed().OrderBy(p => p.x));
+                CollisionJobsTests.Click();
                 Assert.Same(faced, finder.SelectionItemDataList.Single().revealPoint.transf);
 
                 Tap(Key.Escape);

@@ -44,6 +44,7 @@ namespace Cyrivan.InputSolutionNs
         {
             FixedActionSet set = new FixedActionSet();
             set.globalEsc.AddDefaultBinding(Key.Escape);
+            set.globalEsc.AddDefaultBinding(InputControlType.Action2);
             set.primaryConfirm.AddDefaultBinding(Key.Return);
             set.primaryConfirm.AddDefaultBinding(Mouse.LeftButton);
             set.primaryConfirm.AddDefaultBinding(InputControlType.Action1);

@@ -5,14 +5,16 @@ namespace Cyrivan.InputSolutionNs
     // revealer and the catch-cow round their click too. A duel is fought with the play controls.
 
     /// <summary>
-    /// A talk's line: confirm takes its first choice (next, on a line without choices).
+    /// A talk's line: the gamepad's confirm takes its first choice (next, on a line without
+    /// choices); a click is the button's own.
     /// </summary>
     public class DialogSolution : UiSolution
     {
         protected override void Update()
         {
             base.Update();
-            if (ModuleNs.Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed)
+            if (ModuleNs.Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed
+                && Singleton<InputDeviceDetector>.Instance.CurDevice != InputDevice.MouseKeyboard)
             {
                 UISystemNs.UIStateComm.Instance.dialogChoice.Choose(0);
             }

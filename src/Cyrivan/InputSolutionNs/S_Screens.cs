@@ -66,7 +66,8 @@ namespace Cyrivan.InputSolutionNs
     // The menu screens: a plain screen's input (Esc, tabs, pages), each under its own mode.
 
     /// <summary>
-    /// A villager's talk menu: confirm takes its first choice.
+    /// A villager's talk menu: the gamepad's confirm takes its first choice; a click is the
+    /// button's own.
     /// </summary>
     public class CommunitySolution : UIBaseSolution
     {
@@ -74,7 +75,8 @@ namespace Cyrivan.InputSolutionNs
         {
             base.Update();
             CommunicateState menu = UISystemNs.UIStateMgr.Instance.currentState as CommunicateState;
-            if (menu != null && Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed)
+            if (menu != null && Module<PlayerActionModule>.Self.FixedActionSet.primaryConfirm.WasPressed
+                && Singleton<InputDeviceDetector>.Instance.CurDevice != InputDevice.MouseKeyboard)
             {
                 menu.Choose(0);
             }

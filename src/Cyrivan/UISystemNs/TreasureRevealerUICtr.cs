@@ -37,13 +37,13 @@ namespace Cyrivan.UISystemNs
         }
 
         /// <summary>
-        /// Picks the target the view aims at: the one most in front of the camera.
+        /// Picks the target the view aims at: the one most in front of the camera; none behind it.
         /// </summary>
         public void SelectAimed()
         {
             Transform view = Camera.main.transform;
             int index = -1;
-            float best = float.MinValue;
+            float best = 0f;
             for (int i = 0; i < targets.Count; i++)
             {
                 Transform target = targets[i].revealPoint.transf;
