@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using Cyrivan;
 
 /// <summary>
 /// The voxel terrain of a voxel scene: a sparse store of voxels by integer coordinate, with the
 /// seeded noise the generators share. It is the scene's terrain object; GetInstance is null
-/// outside a voxel scene. No meshes are built from it here.
+/// outside a voxel scene. No meshes are built from it here; each non-empty voxel keeps a unit box
+/// collider on the voxel layer (16), as the chunks' colliders would, for the rays that dig it.
 /// </summary>
 public class VoxelTerrainManager : MonoBehaviour
 {
@@ -17,9 +19,16 @@ public class VoxelTerrainManager : MonoBehaviour
 
     private readonly Dictionary<long, Voxel> voxels = new Dictionary<long, Voxel>();
 
+    private readonly Dictionary<long, BoxCollider> colliders = new Dictionary<long, BoxCollider>();
+
+    private GameObject colliderRoot;
+
     void Awake()
     {
         GetInstance = this;
+        colliderRoot = new GameObject("Colliders");
+        colliderRoot.layer = Layers.Voxel;
+        colliderRoot.transform.SetParent(transform, false);
         if (NoiseRand == null)
         {
             GenRandomSeed();
@@ -52,13 +61,25 @@ public class VoxelTerrainManager : MonoBehaviour
     public void WriteVoxel(int x, int y, int z, byte type, byte volume)
     {
         long key = Key(x, y, z);
+        BoxCollider box;
         if (volume == 0)
         {
             voxels.Remove(key);
+            if (colliders.TryGetValue(key, out box))
+            {
+                Destroy(box);
+                colliders.Remove(key);
+            }
         }
         else
         {
             voxels[key] = new Voxel(volume, type);
+            if (!colliders.ContainsKey(key))
+            {
+                box = colliderRoot.AddComponent<BoxCollider>();
+                box.center = colliderRoot.transform.InverseTransformPoint(VoxelTerrainUtils.Local2World(x, y, z));
+                colliders[key] = box;
+            }
         }
     }
 
@@ -79,6 +100,11 @@ public class VoxelTerrainManager : MonoBehaviour
     public void Clear()
     {
         voxels.Clear();
+        foreach (BoxCollider box in colliders.Values)
+        {
+            Destroy(box);
+        }
+        colliders.Clear();
     }
 
     public bool IsReady()
@@ -104,7 +130,7 @@ public class VoxelTerrainManager : MonoBehaviour
 
     public void Deserialize(BinaryReader r)
     {
-        voxels.Clear();
+        Clear();
         int count = r.ReadInt32();
         for (int i = 0; i < count; i++)
         {

@@ -1,6 +1,6 @@
 /// <summary>
-/// The voxel terrain's chunk builder. No chunk meshes or colliders are built here, so there is
-/// never a collider still pending.
+/// The voxel terrain's chunk builder. No chunk meshes are built here, and VoxelTerrainManager
+/// sets a voxel's collider as the voxel is written, so there is never a collider still pending.
 /// </summary>
 public static class VxTerrainChunkMgr
 {

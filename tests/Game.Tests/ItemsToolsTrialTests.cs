@@ -52,14 +52,9 @@ namespace Game.Tests
                 ScenarioModule.Self.LoadScenario(Scenes.Voxeldungeon);
                 Frames(3);
                 Assert.True(Cmd.Self.Execute("AddPackageItem 1006001 1"));
-                // The player stands before the stone stamped into the terrain (x 3 to 5), facing it;
-                // the terrain's collider (layer 16) stands where its chunks would build it.
+                // The player stands before the stone stamped into the terrain (x 3 to 5), facing it.
                 Player.Self.GamePos = new Vector3(2f, 10f, 0f);
                 Player.Self.GameRot = Quaternion.Euler(0f, 90f, 0f);
-                GameObject wall = new GameObject("TerrainCollider");
-                wall.layer = Layers.Voxel;
-                wall.transform.position = new Vector3(4f, 10.5f, 0f);
-                wall.AddComponent<BoxCollider>().size = new Vector3(3f, 2f, 3f);
                 float stamina = Player.Self.Stamina;
                 InputManager.SetMouse(Mouse.LeftButton, true);
                 for (int i = 0; i < 20; i++)
