@@ -333,9 +333,9 @@ INSERT INTO Text VALUES (101006, 'good friend');
 INSERT INTO Text VALUES (101007, 'close friend');
 INSERT INTO Text VALUES (101008, 'confidant');
 INSERT INTO Text VALUES (101009, 'soul mate');
-INSERT INTO Text VALUES (101010, 'girlfriend/boyfriend');
-INSERT INTO Text VALUES (101014, 'wife/husband');
-INSERT INTO Text VALUES (101016, 'estranged wife/estranged husband');
+INSERT INTO Text VALUES (101010, 'boyfriend/girlfriend');
+INSERT INTO Text VALUES (101014, 'husband/wife');
+INSERT INTO Text VALUES (101016, 'estranged husband/estranged wife');
 INSERT INTO Text VALUES (102001, 'Emily');
 INSERT INTO Text VALUES (102002, 'Farmer');
 INSERT INTO Text VALUES (102101, 'Hello there.');
@@ -796,8 +796,9 @@ INSERT INTO Spawn_Animal VALUES (3100001, 1, 3, 3);
 INSERT INTO Audio VALUES (48, 'Audio/UI/FavorUp', 'UI'), (49, 'Audio/UI/RelationshipUp', 'UI'),
     (51, 'Audio/UI/RelationshipDown', 'UI');
 -- SceneItemCreation: a creation that is published when finished (finish_type 1), and the question
--- it asks then (segment 365, answered in choice dialog 557: 0 publishes, 1 starts over).
-INSERT INTO Creation_Ref VALUES (101, 0, 'Sprites/Creation/101', 2000001, 'Mission/Blueprint/101', 'Mission/Creation/101', 1, 1500000, '1500000,2000001');
+-- it asks then (segment 365, answered in choice dialog 557: 0 publishes, 1 starts over). Its site is
+-- 100's: the finish kind is the row's, not the prefab's.
+INSERT INTO Creation_Ref VALUES (101, 0, 'Sprites/Creation/101', 2000001, 'Mission/Blueprint/101', 'Mission/Creation/100', 1, 1500000, '1500000,2000001');
 INSERT INTO Conv_Base VALUES (107, 0, 100600, '', ''), (108, 1, 100601, '', ''), (109, 1, 100602, '', '');
 INSERT INTO Conv_Segment VALUES (365, -2, -2, '107&108&109');
 INSERT INTO Text VALUES (100600, 'Publish the finished work?'), (100601, 'Publish'), (100602, 'Start over');

@@ -216,8 +216,19 @@ namespace Ccc
                 });
         }
 
+        /// <summary>
+        /// A started item out of its time is ended here, so its duel is stopped once.
+        /// </summary>
         public void Tick()
         {
+            for (int i = 0; i < items.Count; i++)
+            {
+                if (items[i].IsTimeOut())
+                {
+                    items[i].EndSurvivalPk();
+                    StopPk();
+                }
+            }
         }
 
         public void Serialize(BinaryWriter w)

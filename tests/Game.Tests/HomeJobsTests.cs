@@ -172,6 +172,28 @@ namespace Game.Tests
             }
         }
 
+        // A slot clicked (its release equips it) goes to building mode; Return's release there
+        // is not the bag's.
+        [Fact]
+        public void APieceClickedInTheBagIsPutDownWithReturnAndNoSecondBuildingModeOpens()
+        {
+            using (AtHome("8000002 2"))
+            {
+                Tap(Key.B);
+                InputManager.SetMouse(Mouse.LeftButton, true);
+                Frames(1);
+                Screen("InGameMenu").GetComponentInChildren<PackageUICtr>().GetComponentsInChildren<PlayerItemBarSlot>(true)[BarSlot(8000002)].selectableBg.onClick.Invoke();
+                InputManager.SetMouse(Mouse.LeftButton, false);
+                Frames(2);
+                Assert.Equal(UIStateMgr.StateType.FarmBuilding, UIStateMgr.Instance.currentState.type);
+                Tap(Key.W);
+                Tap(Key.Return);
+                Tap(Key.Escape);
+                Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
+                Assert.Equal(1, Module<Player>.Self.bag.GetItemCount(8000002));
+            }
+        }
+
         // The last count picker the automata's menu opened, confirmed.
         internal static void ConfirmCount()
         {

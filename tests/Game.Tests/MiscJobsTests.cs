@@ -338,6 +338,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ASurvivalDuelEndsAtItsListedTimeAndThePlayerSurvivesIt()
+        {
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                PKSystem pk = Module<PKSystem>.Self;
+                Module<PlotModule>.Self.SurvivalPk.Add(Emily, 30);
+                float started = 0f;
+                pk.OnPKStartCB += id => started = Time.time;
+                List<int> survived = new List<int>();
+                Module<PlotModule>.Self.SurvivalPk.SurvivalPkWin += survived.Add;
+                pk.StartGame(emily);
+                for (int i = 0; i < 1000 && pk.FinishType == PKFinishTypeEnum.None; i++)
+                {
+                    EngineLoop.Tick(0.1f);
+                }
+                Assert.InRange(Time.time - started, 30f, 30.1f);
+                Frames(6f);
+                Assert.Equal(new List<int> { Emily }, survived);
+                Assert.False(Module<PlotModule>.Self.SurvivalPk.IsSurvival(Emily));
+            }
+        }
+
+        [Fact]
         public void DuelsWithARivalStopAtThreeADayAreKeptInTheSaveWithTheSurvivalDuelsAndTheDayCountClearsOnWaking()
         {
             using (new StartedGame())

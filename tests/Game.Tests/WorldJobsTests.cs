@@ -873,8 +873,16 @@ namespace Game.Tests
             {
                 ScenarioModule.Self.LoadScenario(Scenes.Main);
                 EngineLoop.Tick(0.02f);
-                SceneItemCreation site = CreationSite(Player.Self.GamePos + Player.Self.actor.Forward * 2);
-                site.RefId = 101;
+                EngineLoop.Tick(0.02f);
+                // Creation 101 picked in an empty board's blueprint book; the player at its site.
+                Module<Cyrivan.NotebookSystem.BlueprintResearchManager>.Self.finishedCreationId.Add(101);
+                SceneItemCreationBoard board = CreationBoard();
+                board.GetComponent<PlayerTarget>().DoObjectAction();
+                EngineLoop.Tick(0.02f);
+                Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<Cyrivan.UISystemNs.SynthesisBookForCreationUI>().transform.Find("Entries").GetChild(0).Find("Bg").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                SceneItemCreation site = SceneItemManager.Self.GetCreationItem(board.ID);
+                Player.Self.GamePos = site.transform.position - Player.Self.actor.Forward * 2;
                 List<int> published = new List<int>();
                 site.PublishEvent += (refId, id) => published.Add(refId);
                 Action<int> answer = null;
@@ -905,6 +913,7 @@ namespace Game.Tests
                     }
                 }
                 Assert.Equal(new List<int> { 101 }, published);
+                Assert.False(board.HasBlueprint);
             }
         }
 

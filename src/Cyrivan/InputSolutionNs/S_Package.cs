@@ -21,6 +21,8 @@ namespace Cyrivan.InputSolutionNs
     /// </summary>
     public class PackageUI_NotMain_Solution : UIBaseSolution
     {
+        private static bool confirmBegun;
+
         protected override void Update()
         {
             base.Update();
@@ -28,18 +30,20 @@ namespace Cyrivan.InputSolutionNs
         }
 
         /// <summary>
-        /// Confirm uses or equips the item, the interact key acts on it, the shortcut key starts
-        /// moving it to the item bar, the rotate key sorts the bag, the fast-run key held splits a
-        /// stack, the stick scrolls the item's text.
+        /// Confirm uses or equips the item (on its release, if it was pressed while the bag was on
+        /// top), the interact key acts on it, the shortcut key starts moving it to the item bar,
+        /// the rotate key sorts the bag, the fast-run key held splits a stack, the stick scrolls
+        /// the item's text.
         /// </summary>
         internal static void PackageKeys()
         {
             PlayerActionModule input = Module<PlayerActionModule>.Self;
             FixedActionSet actions = input.FixedActionSet;
-            if (actions.primaryConfirm.WasReleased)
+            if (actions.primaryConfirm.WasReleased && confirmBegun)
             {
                 MessageManager.Instance.Dispatch("UIOtherPackageEquip", null);
             }
+            confirmBegun = actions.primaryConfirm.IsPressed && (confirmBegun || actions.primaryConfirm.WasPressed);
 
             if (input.WasAcionPressed(ActionType.ActionInteract))
             {
