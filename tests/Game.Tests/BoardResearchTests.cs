@@ -25,6 +25,7 @@ using UnityEngine;
 using Xunit;
 using static Game.Tests.StartedGame;
 using Object = UnityEngine.Object;
+using static Game.Tests.PlayerTests;
 
 namespace Game.Tests
 {
@@ -83,14 +84,6 @@ namespace Game.Tests
             GameObject board = Object.Instantiate(prefab);
             EngineLoop.Tick(0.02f);
             return board.GetComponent<SceneItemMissionBoard>();
-        }
-
-        static void Tap(Key key)
-        {
-            InputManager.SetKey(key, true);
-            EngineLoop.Tick(0.02f);
-            InputManager.SetKey(key, false);
-            EngineLoop.Tick(0.02f);
         }
 
         // J20

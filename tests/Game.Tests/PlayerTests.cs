@@ -26,7 +26,7 @@ namespace Game.Tests
     // The player area: the input modes, the jet pack, the battle state, held equipment, wake-up.
     public class PlayerTests
     {
-        static void Tap(Key key)
+        internal static void Tap(Key key)
         {
             InputManager.SetKey(key, true);
             EngineLoop.Tick(0.02f);

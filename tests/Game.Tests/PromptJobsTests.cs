@@ -19,6 +19,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using StateType = Cyrivan.UISystemNs.UIStateMgr.StateType;
+using static Game.Tests.PlayerTests;
 
 namespace Game.Tests
 {
@@ -26,14 +27,6 @@ namespace Game.Tests
     // mask and the player guide's tips, driven from the jobs that send them.
     public class PromptJobsTests
     {
-        static void Tap(Key key)
-        {
-            InputManager.SetKey(key, true);
-            EngineLoop.Tick(0.02f);
-            InputManager.SetKey(key, false);
-            EngineLoop.Tick(0.02f);
-        }
-
         static Transform Hud(string path)
         {
             return UIStateComm.Instance.transform.Find(path);

@@ -10,6 +10,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 using StateType = Cyrivan.UISystemNs.UIStateMgr.StateType;
+using static Game.Tests.PlayerTests;
 
 namespace Game.Tests
 {
@@ -25,14 +26,6 @@ namespace Game.Tests
         static StateType Current
         {
             get { return UIStateMgr.Instance.currentState.type; }
-        }
-
-        static void Tap(Key key)
-        {
-            InputManager.SetKey(key, true);
-            EngineLoop.Tick(0.02f);
-            InputManager.SetKey(key, false);
-            EngineLoop.Tick(0.02f);
         }
 
         [Fact]
