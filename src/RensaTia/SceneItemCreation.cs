@@ -621,11 +621,12 @@ namespace RensaTia
 			if (args.type == ConversationManager.Args.EType.Choice && args.curCId == 557)
 			{
 				Module<ConversationManager>.Self.Eventor -= OnSelected;
-				// Choice 0 publishes; choice 1 clears AllSet and unlocks the parts after the reset
-				// effect. Any other index does nothing.
+				// Choice 0 takes the site down, as a pickup does, and publishes; choice 1 clears
+				// AllSet and unlocks the parts after the reset effect. Any other index does nothing.
 				switch (args.SelectIndex)
 				{
 				case 0:
+					Module<SceneItemManager>.Self.DeleteSceneItem(Type, ID);
 					if (PublishEvent != null)
 					{
 						PublishEvent(refId, ID);

@@ -65,11 +65,16 @@ namespace Game.Tests
                 Press(InputControlType.Action2);
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
 
-                // With the mouse, a click on Leave in her menu leaves.
+                // With the mouse, a click takes Chat; the pad's first A on her line brings her
+                // menu back, and a click on Leave leaves.
                 player.gamePos = emily.gamePos - player.Forward * 1.5f;
                 EngineLoop.Tick(1f);
                 HomeJobsTests.Tap(Key.F);
                 Button[] menu = UIStateComm.Instance.transform.Find("Communicate").GetComponentsInChildren<Button>();
+                Click(menu[0]);
+                Assert.Equal(UIStateMgr.StateType.DialogChoice, UIStateMgr.Instance.currentState.type);
+                Press(InputControlType.Action1);
+                Assert.Equal(UIStateMgr.StateType.CommunicateUI, UIStateMgr.Instance.currentState.type);
                 Click(menu[menu.Length - 1]);
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
             }

@@ -914,6 +914,14 @@ namespace Game.Tests
                 }
                 Assert.Equal(new List<int> { 101 }, published);
                 Assert.False(board.HasBlueprint);
+                // The published site is taken down; picked again, the blueprint builds a new one.
+                Assert.Null(SceneItemManager.Self.GetCreationItem(board.ID));
+                board.GetComponent<PlayerTarget>().DoObjectAction();
+                EngineLoop.Tick(0.02f);
+                Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<Cyrivan.UISystemNs.SynthesisBookForCreationUI>().transform.Find("Entries").GetChild(0).Find("Bg").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                Assert.True(board.HasBlueprint);
+                Assert.NotNull(SceneItemManager.Self.GetCreationItem(board.ID));
             }
         }
 

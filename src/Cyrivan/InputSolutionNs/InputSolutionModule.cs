@@ -106,6 +106,14 @@ namespace Cyrivan.InputSolutionNs
             disable.Remove(value);
         }
 
+        protected override void OnLoad()
+        {
+            // Made first, the device detector is updated before the solutions, so a press counts
+            // as its device's in its own frame.
+            InputDeviceDetector detector = Singleton<InputDeviceDetector>.Instance;
+            base.OnLoad();
+        }
+
         protected override void Update()
         {
             IInputSolution top = Top();
