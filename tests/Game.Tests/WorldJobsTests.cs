@@ -877,10 +877,14 @@ namespace Game.Tests
                 // Creation 101 picked in an empty board's blueprint book; the player at its site.
                 Module<Cyrivan.NotebookSystem.BlueprintResearchManager>.Self.finishedCreationId.Add(101);
                 SceneItemCreationBoard board = CreationBoard();
-                board.GetComponent<PlayerTarget>().DoObjectAction();
-                EngineLoop.Tick(0.02f);
-                Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<Cyrivan.UISystemNs.SynthesisBookForCreationUI>().transform.Find("Entries").GetChild(0).Find("Bg").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                EngineLoop.Tick(0.02f);
+                Action pickInBook = () =>
+                {
+                    board.GetComponent<PlayerTarget>().DoObjectAction();
+                    EngineLoop.Tick(0.02f);
+                    Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<Cyrivan.UISystemNs.SynthesisBookForCreationUI>().transform.Find("Entries").GetChild(0).Find("Bg").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+                    EngineLoop.Tick(0.02f);
+                };
+                pickInBook();
                 SceneItemCreation site = SceneItemManager.Self.GetCreationItem(board.ID);
                 Player.Self.GamePos = site.transform.position - Player.Self.actor.Forward * 2;
                 List<int> published = new List<int>();
@@ -916,10 +920,7 @@ namespace Game.Tests
                 Assert.False(board.HasBlueprint);
                 // The published site is taken down; picked again, the blueprint builds a new one.
                 Assert.Null(SceneItemManager.Self.GetCreationItem(board.ID));
-                board.GetComponent<PlayerTarget>().DoObjectAction();
-                EngineLoop.Tick(0.02f);
-                Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<Cyrivan.UISystemNs.SynthesisBookForCreationUI>().transform.Find("Entries").GetChild(0).Find("Bg").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                EngineLoop.Tick(0.02f);
+                pickInBook();
                 Assert.True(board.HasBlueprint);
                 Assert.NotNull(SceneItemManager.Self.GetCreationItem(board.ID));
             }
