@@ -61,12 +61,12 @@ public class AutomataItem{
 
     /// <summary>
     /// Keeps the unfinished remainder: count 5 at progress 0.6 leaves 2 unfinished; after taking 3,
-    /// count 2 gives progress 0. Taking every unit makes count 0 and the division undefined.
+    /// count 2 gives progress 0. Taking every unit makes count 0 and progress 0.
     /// </summary>
     public void TakeItem() {
         float all = (1f - progress) * count;
         count -= GetResult();
-        progress = 1 - Mathf.Clamp01(all / count);
+        progress = count > 0 ? 1 - Mathf.Clamp01(all / count) : 0f;
     }
     /// <summary>
     /// 获取结果
