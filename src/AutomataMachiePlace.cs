@@ -93,6 +93,10 @@ public class AutomataMachiePlace :Cyrivan.HomeViewerNs.UnitViewer, Cyrivan.HotAr
         }
         if (addItemTask != null) {
             Singleton<TaskRunner>.Self.CancelTask(addItemTask);
+            if (pendingItems != null && Module<Player>.Self != null) {
+                Module<Player>.Self.bag.AddItemList(pendingItems);
+            }
+            pendingItems = null;
         }
     }
 
@@ -390,6 +394,7 @@ public class AutomataMachiePlace :Cyrivan.HomeViewerNs.UnitViewer, Cyrivan.HotAr
         playerTargetAction.TriggerEvent += Handler;
     }
     private TaskRunner.TaskObj addItemTask;
+    private List<IdCount> pendingItems;
     private void Handler(ActionType type) {
         if (type == ActionType.ActionInteract) {
             // An empty fetch means nothing is ready, so the interaction opens the machine instead.
@@ -404,10 +409,15 @@ public class AutomataMachiePlace :Cyrivan.HomeViewerNs.UnitViewer, Cyrivan.HotAr
                 {
                     
                 }
-                // Items reach the bag 0.57 seconds later, timed with the sow animation; OnDestroy
-                // cancels the task if the object goes first.
+                // Items reach the bag 0.57 seconds later, timed with the sow animation; if the
+                // object goes first, OnDestroy cancels the task and adds them at once.
+                pendingItems = items;
                 addItemTask = Singleton<TaskRunner>.Instance.RunTask(() =>
                 {
+                    if (pendingItems == items)
+                    {
+                        pendingItems = null;
+                    }
                     Module<Cyrivan.AudioNs.AudioModule>.Self.PlayEffect2D(17);
                     Module<Player>.Self.bag.AddItemList(items);
                 }, 0.57f);
