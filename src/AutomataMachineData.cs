@@ -260,12 +260,12 @@ public class AutomataMachineData : AutoMachineData , IHomePluginEffectTarget {
                 if (item.progress <= 1)
                 {
                     float r = 0f;
-                    add = item.AddTime(addLeft, machineId, out r, GetSpeedBuffer());
+                    addLeft = item.AddTime(addLeft, machineId, out r, GetSpeedBuffer());
                 }
             }
             if (toNext)
             {
-                add -= addLeft;
+                add -= lasttimeLeft;
             }
         }
         if (!PowerMachineWorking)
