@@ -761,7 +761,7 @@ public class AutomataMachineMenuCtr : MonoBehaviour
             return;
         }
         // Materials are removed before queuing. If AddItemToMachine returns false afterwards, they
-        // are not put back here.
+        // are put back.
         if (curItem.RequireItem1 != null)
         {
             Module<Player>.Self.bag.RemoveItem(curItem.RequireItem1.ItemBase.ID, curItem.RequireItem1.Number * num);
@@ -793,6 +793,18 @@ public class AutomataMachineMenuCtr : MonoBehaviour
             var temp = Module<AutomataMgr>.Self.AddItemToMachine(machine.machineId, curItem.itemId, resultNum, spawnTime);
             if (!temp)
             {
+                if (curItem.RequireItem1 != null)
+                {
+                    Module<Player>.Self.bag.AddItem(curItem.RequireItem1.ItemBase.ID, curItem.RequireItem1.Number * num);
+                }
+                if (curItem.RequireItem2 != null)
+                {
+                    Module<Player>.Self.bag.AddItem(curItem.RequireItem2.ItemBase.ID, curItem.RequireItem2.Number * num);
+                }
+                if (curItem.RequireItem3 != null)
+                {
+                    Module<Player>.Self.bag.AddItem(curItem.RequireItem3.ItemBase.ID, curItem.RequireItem3.Number * num);
+                }
                 UIUtils.ShowTips(ETipType.LackOf,TextMgr.GetStr(100500));
                 // The list is rebuilt so counts and marks reflect the refused queue.
                 ChangePage(curPageIndex);
@@ -816,7 +828,8 @@ public class AutomataMachineMenuCtr : MonoBehaviour
             }
             else
             {
-				MessageManager.Instance.Dispatch ("RewardUI", new object[]{ title, desc, okText, new int[] { curItem.itemId, extraItem.ItemBase.ID}, new int[] { resultNum } }, DispatchType.IMME, 2);
+				Module<Player>.Self.bag.AddItem(extraItem.ItemBase.ID, extraItem.Number * num);
+				MessageManager.Instance.Dispatch ("RewardUI", new object[]{ title, desc, okText, new int[] { curItem.itemId, extraItem.ItemBase.ID}, new int[] { resultNum, extraItem.Number * num } }, DispatchType.IMME, 2);
             }
         }
         FreshItem();
