@@ -1638,8 +1638,8 @@ namespace Cyrivan.ActorNs
         public void SerializeAi(BinaryWriter w)
         {
             // Layout: version, state, action count, then type and data for each action, then goals
-            // and items. The running action is written as the first queued one. This drains
-            // mActionQueue, so the live queue is empty after saving.
+            // and items. The running action is written as the first queued one. A copy of
+            // mActionQueue is drained, so the live queue is kept after saving.
             w.Write(Version_Behavior_Cur);
             w.Write((int)mBehaveState);
             if (mAction != null)
@@ -1650,22 +1650,23 @@ namespace Cyrivan.ActorNs
             {
                 w.Write(mActionQueue.Count);
             }
+            Queue<ActionPara> queue = new Queue<ActionPara>(mActionQueue);
             ActionPara para = null;
             if (mAction != null)
             {
                 para = mAction;
             }
-            else if (mActionQueue.Count > 0)
+            else if (queue.Count > 0)
             {
-                para = mActionQueue.Dequeue();
+                para = queue.Dequeue();
             }
             while (para != null)
             {
                 w.Write((int)para.type);
                 para.Serialize(w);
-                if (mActionQueue.Count > 0)
+                if (queue.Count > 0)
                 {
-                    para = mActionQueue.Dequeue();
+                    para = queue.Dequeue();
                 }
                 else
                 {
@@ -2439,8 +2440,8 @@ namespace Cyrivan.ActorNs
 
             public void SetExpression(ExpressionBlendData newData, ExpressionPlayMode playMode, ExpressionBlendType blendType)
             {
-                // Two nulls in a row is a no-op. A null newData with existing curData still
-                // reaches IsSupport below.
+                // Two nulls in a row is a no-op. A null newData with existing curData is
+                // treated like an unsupported expression below.
                 if (newData == null && curData == null)
                     return;
 
@@ -2457,7 +2458,7 @@ namespace Cyrivan.ActorNs
 
                 // An unsupported expression still fades or snaps out the previous one according to
                 // the blend type, leaving the layer empty.
-                if (!newData.IsSupport(skinnedMeshRenderer))
+                if (newData == null || !newData.IsSupport(skinnedMeshRenderer))
                 {
                     curData = null;
 
