@@ -104,9 +104,9 @@ namespace Cyrivan.ArtifactNs
             }
 
             // adjust
-            int adjustX = Mathf.Abs(Mathf.CeilToInt(pvList.Min(m => m.point.x)));
-            int adjustY = Mathf.Abs(Mathf.CeilToInt(pvList.Min(m => m.point.y)));
-            int adjustZ = Mathf.Abs(Mathf.CeilToInt(pvList.Min(m => m.point.z)));
+            int adjustX = -Mathf.CeilToInt(pvList.Min(m => m.point.x));
+            int adjustY = -Mathf.CeilToInt(pvList.Min(m => m.point.y));
+            int adjustZ = -Mathf.CeilToInt(pvList.Min(m => m.point.z));
 
             for (int i = 0; i < pvList.Count; i++)
             {
@@ -122,13 +122,13 @@ namespace Cyrivan.ArtifactNs
                 pvList[i] = pv;
             }
 
-            int arrayX = Mathf.CeilToInt(pvList.Max(m => m.point.x));
-            int arrayY = Mathf.CeilToInt(pvList.Max(m => m.point.y));
-            int arrayZ = Mathf.CeilToInt(pvList.Max(m => m.point.z));
+            int arrayX = Mathf.CeilToInt(pvList.Max(m => m.point.x)) + 1;
+            int arrayY = Mathf.CeilToInt(pvList.Max(m => m.point.y)) + 1;
+            int arrayZ = Mathf.CeilToInt(pvList.Max(m => m.point.z)) + 1;
 
 
-            // Sizes the grid from the ceiling of the max coordinate. The min clamps below keep
-            // points at that edge in range.
+            // Sizes the grid one past the ceiling of the max coordinate, so every point's cell is
+            // in range.
             byte[, ,] data = new byte[arrayX, arrayY, arrayZ];
 
             for (int i = 0; i < pvList.Count; i++)
