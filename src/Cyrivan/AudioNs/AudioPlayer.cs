@@ -329,6 +329,7 @@ namespace Cyrivan.AudioNs
                 {
                     GetAudio(id, (clip, output) =>
                     {
+                        newClip = clip;
                         ChangeBgm(id);
                     });
                 }
