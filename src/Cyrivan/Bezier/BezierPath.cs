@@ -135,7 +135,7 @@ namespace Cyrivan.Bezier
 
             BezierPoint existing = nodes[index];
             nodes[index] = node;
-            if (node != null)
+            if (node != null || existing != null)
                 updateNodes = true;
             return existing;
         }
