@@ -31,6 +31,7 @@ namespace Cyrivan.CameraSystemNs
         protected override void OnReceiveArguments(object[] args)
         {
             var arg = CameraUtility.FilterArgument<CameraConstraintArg>(args);
+            if (arg == null) return;
             // A target with a Camera also copies its field of view and clip planes; any other
             // transform gives position and rotation only.
             if (arg.Enable)
