@@ -279,14 +279,12 @@ namespace Cyrivan.CameraSystemNs
             if (referenceForward1.y < referenceForward2.y)
             {
                 var angle = Vector3.Angle(referenceForward1, referenceForward2);
-                var finalAngle = angle + relativePitch;
-                return finalAngle;
+                return angle;
             }
             else
             {
                 var angle = -Vector3.Angle(referenceForward1, referenceForward2);
-                var finalAngle = angle + relativePitch;
-                return finalAngle;
+                return angle;
             }
         }
     }
