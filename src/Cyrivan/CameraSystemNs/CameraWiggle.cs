@@ -52,12 +52,12 @@ namespace Cyrivan.CameraSystemNs
 
 		protected virtual void ExecuteWiggle(CameraAgent agent, Vector3 upAxis, Vector3 rightAxis, Vector3 forwardAxis)
 		{
-			// Turns the agent's up onto world up, opposite gravity. With default gravity that is
+			// Turns the given up axis onto world up, opposite gravity. With default gravity that is
 			// (0,1,0), so the rotated axes form a level frame.
-			Quaternion quaternion = Quaternion.FromToRotation(agent.Up, -Physics.gravity.normalized);
-			Vector3 position = quaternion * agent.Up;
-			Vector3 position2 = quaternion * agent.Right;
-			Vector3 position3 = quaternion * agent.Forward;
+			Quaternion quaternion = Quaternion.FromToRotation(upAxis, -Physics.gravity.normalized);
+			Vector3 position = quaternion * upAxis;
+			Vector3 position2 = quaternion * rightAxis;
+			Vector3 position3 = quaternion * forwardAxis;
 			for (int num = mHyperWiggleList.Count - 1; num >= 0; num--)
 			{
 				HyperWiggleMeta hyperWiggleMeta = mHyperWiggleList[num];
