@@ -19,6 +19,8 @@ namespace Cyrivan.ClashDetectNs
 				if (detector != null) {
 					SetDetector (detector);
 				}
+			} else {
+				SetDetector (detectors);
 			}
 		}
 
