@@ -147,6 +147,8 @@ namespace Cyrivan.DungeonModuleNs
             // Picks a random conf whose id the door point accepts; an empty idArr accepts any
             // conf.
             DunGenLocker_Callbacker.Conf targetConf = confArr.Random().FirstOrDefault(m => doorDummyPoint.idArr.Length == 0 || doorDummyPoint.idArr.Contains(m.id));
+            if (targetConf == null)
+                return false;
             if( targetConf.CurrentCount >= targetConf.countLimit )
             {
                 context.DunGen.CallbackerList.ForEach(m => m.OnGenerateUpdate(context, "Callbacker-Create Locker Count Error", new object[] { lockedDoorRoom, targetConf.CurrentCount, targetConf.countLimit }));
