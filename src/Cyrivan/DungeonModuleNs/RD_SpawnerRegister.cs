@@ -11,6 +11,11 @@ namespace Cyrivan.DungeonModuleNs
 
         public SpawnPoint spawnPoint;
 
+        void Reset()
+        {
+            OnReset();
+        }
+
         void OnReset()
         {
             if (spawnPoint == null)
