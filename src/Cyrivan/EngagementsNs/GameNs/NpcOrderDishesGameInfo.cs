@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Cyrivan.EngagementsNs.GameNs
@@ -63,8 +64,8 @@ namespace Cyrivan.EngagementsNs.GameNs
 			for (int i = 0; i < config.Length; i++) 
 			{
 				string[] temp = config [i].Split(',');
-				target [i] = Convert.ToInt32(temp [0]);
-				chance [i] = Convert.ToSingle(temp [1]);
+				target [i] = Convert.ToInt32(temp [0], CultureInfo.InvariantCulture);
+				chance [i] = Convert.ToSingle(temp [1], CultureInfo.InvariantCulture);
 			}
 		}
 
