@@ -90,15 +90,14 @@ namespace Cyrivan.FarmNs
 			}
 			// Dead fish return early, so they neither lose hp nor count breeding days.
 			CurHp -= consumeValue * multiple;
-			// The hunger check comes first, and dead hp is also below half, so the dead hint never
-			// fires from here.
-			if (IsHunger)
-			{
-                FishBowl.ShowHungerHint();
-			}
-			else if (IsDead)
+			// The dead check comes first, since dead hp is also below half.
+			if (IsDead)
 			{
                 FishBowl.ShowDeadHint();
+			}
+			else if (IsHunger)
+			{
+                FishBowl.ShowHungerHint();
 			}
 			if (OnFishStateChange != null)
 			{
