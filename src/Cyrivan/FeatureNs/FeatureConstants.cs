@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Boo.Lang;
 
@@ -136,13 +137,13 @@ namespace Cyrivan.FeatureNs
 				float[] array2 = new float[num];
 				for (int i = 0; i < num; i++)
 				{
-					array2[i] = float.Parse(array[i]);
+					array2[i] = float.Parse(array[i], CultureInfo.InvariantCulture);
 				}
 				return array2;
 			}
 			return new float[1]
 			{
-				float.Parse(array[0])
+				float.Parse(array[0], CultureInfo.InvariantCulture)
 			};
 		}
 

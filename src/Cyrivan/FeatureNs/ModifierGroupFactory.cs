@@ -165,7 +165,7 @@ namespace Cyrivan.FeatureNs
                 valueStr = GetGeneralValueFromFeatureValue(valueStr);
                 // The raw value is a fraction. For example, "0.15" becomes "15%", and input that
                 // does not parse becomes "???".
-                return float.Parse(valueStr) * 100f + "%";
+                return float.Parse(valueStr, System.Globalization.CultureInfo.InvariantCulture) * 100f + "%";
             }
             catch (System.Exception)
             {
@@ -191,7 +191,7 @@ namespace Cyrivan.FeatureNs
                 }
                 else
                 {
-                    return float.Parse(valueStr) * 100f + "%";
+                    return float.Parse(valueStr, System.Globalization.CultureInfo.InvariantCulture) * 100f + "%";
                 }
             }
             catch (System.Exception)
@@ -211,7 +211,7 @@ namespace Cyrivan.FeatureNs
                 if (valueStr.StartsWith("(+)"))
                 {
                     valueStr = valueStr.Replace("(+)", string.Empty);
-                    return float.Parse(valueStr);
+                    return float.Parse(valueStr, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                 {
@@ -229,7 +229,7 @@ namespace Cyrivan.FeatureNs
 
         public static string CreateAddParamFromFixedValue(float addValue)
         {
-            return "(+)" + addValue;
+            return "(+)" + addValue.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }

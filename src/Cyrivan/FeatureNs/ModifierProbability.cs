@@ -63,7 +63,7 @@ namespace Cyrivan.FeatureNs
             string[] str1 = ParseParam(str);
             if (str1 == null || str1.Length < 2)
                 return;
-            probability = float.Parse(str1[0]);
+            probability = float.Parse(str1[0], System.Globalization.CultureInfo.InvariantCulture);
             base.SetParam(str1[1]);
         }
     }
@@ -79,7 +79,7 @@ namespace Cyrivan.FeatureNs
             string[] str1 = ParseParam(str);
             if (str1 == null || str1.Length < 2)
                 return null;
-            return new ModifierProbabilityRatio(float.Parse(str1[0]), str1[1]);
+            return new ModifierProbabilityRatio(float.Parse(str1[0], System.Globalization.CultureInfo.InvariantCulture), str1[1]);
         }
     }
 
@@ -95,7 +95,7 @@ namespace Cyrivan.FeatureNs
             string[] str1 = ParseParam(str);
             if (str1 == null || str1.Length < 2)
                 return null;
-            return new ModifierProbabilityPlusValue(float.Parse(str1[0]), str1[1]);
+            return new ModifierProbabilityPlusValue(float.Parse(str1[0], System.Globalization.CultureInfo.InvariantCulture), str1[1]);
         }
     }
 }
