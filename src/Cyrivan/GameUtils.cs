@@ -42,7 +42,10 @@ namespace Cyrivan
 
             RenderTexture.active = tempTarget;
             // Detaching the target lets the camera render to the screen again.
+            RenderTexture rt = cam.targetTexture;
             cam.targetTexture = null;
+            rt.Release();
+            UnityEngine.Object.Destroy(rt);
             return shoot;
         }
 
@@ -564,7 +567,9 @@ namespace Cyrivan
                                 mat.shader = shader;
                                 mat.CopyPropertiesFromMaterial(renders[r].materials[m]);
                                 mat.SetFloat("_Mode", 2f);
-                                return;
+                                Material[] mats = renders[r].materials;
+                                mats[m] = mat;
+                                renders[r].materials = mats;
                             }
 
                             Color color = mat.GetColor("_Color");
@@ -587,7 +592,7 @@ namespace Cyrivan
 
         #region DeepCopy
         /// <summary>
-        /// Strings and value types come back unchanged. Any other type needs a public parameterless
+        /// Strings and value types come back unchanged. Any other non-array type needs a public parameterless
         /// constructor, or CreateInstance throws. A field whose copy fails keeps the new instance's
         /// default; this includes a null field, whose GetType throws.
         /// </summary>
@@ -596,6 +601,20 @@ namespace Cyrivan
             if (obj is string || obj.GetType().IsValueType == true)
             {
                 return obj;
+            }
+
+            Array src = obj as Array;
+            if (src != null)
+            {
+                Array arr = (Array)src.Clone();
+                if (arr.Rank == 1)
+                {
+                    for (int i = arr.GetLowerBound(0); i <= arr.GetUpperBound(0); i++)
+                    {
+                        if (arr.GetValue(i) != null) arr.SetValue(DeepCopy(arr.GetValue(i)), i);
+                    }
+                }
+                return (T)(object)arr;
             }
 
             object retValue = (T)Activator.CreateInstance(obj.GetType());
@@ -901,7 +920,7 @@ namespace Cyrivan
         // 随机整理添加到list
         public static List<T> RandomSortList<T>(T[] list)
         {
-            // Copying first leaves the array's order untouched, since the List overload sorts in
+            // Copying first leaves the array's order untouched, since the List overload shuffles in
             // place.
             List<T> tempList = new List<T>(list);
             return RandomSortList<T>(tempList);
@@ -914,8 +933,13 @@ namespace Cyrivan
         /// <param name="list"></param>
         public static List<T> RandomSortList<T>(List<T> list)
         {
-            list.Sort(delegate (T a, T b) {
-                return UnityEngine.Random.Range(-1, 1); });
+            for (int i = list.Count - 1; i > 0; i--)
+            {
+                int j = UnityEngine.Random.Range(0, i + 1);
+                T tmp = list[i];
+                list[i] = list[j];
+                list[j] = tmp;
+            }
             return list;
         }
 
