@@ -140,7 +140,7 @@ namespace Cyrivan.GearSystem
         {
             Actor actor = other.GetComponent<Actor>();
             if (actor)
-                actor.GearInfo.floatPlaneGear = null;
+                actor.GearInfo.passGear = null;
 
             if (Module<Player>.Self.actor.transform == other.transform)
                 havePlayer = false;
