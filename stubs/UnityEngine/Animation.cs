@@ -28,6 +28,7 @@ namespace UnityEngine
 
     public class RuntimeAnimatorController : Object
     {
+        public AnimationClip[] animationClips = new AnimationClip[0];
     }
 
     public class AnimationClip : Object
@@ -44,11 +45,6 @@ namespace UnityEngine
         public float normalizedTime;
     }
 
-    public struct AnimatorClipInfo
-    {
-        public AnimationClip clip;
-    }
-
     public class Animator : Behaviour
     {
         public Avatar avatar;
@@ -62,11 +58,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { }
         public void SetInteger(string name, int value) { }
         public void SetTrigger(string name) { }
-
-        public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
-        {
-            return new AnimatorClipInfo[0];
-        }
 
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }

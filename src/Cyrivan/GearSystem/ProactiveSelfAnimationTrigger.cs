@@ -49,18 +49,17 @@ namespace Cyrivan.GearSystem
             {
                 if (animator)
                 {                    
-                    // Only clips of the state currently playing on layer 0 are listed. A clip not
-                    // found here keeps a length of 0.
-                    AnimatorClipInfo[] aci = animator.GetCurrentAnimatorClipInfo(0);
-                    for (int i = 0; i < aci.Length; i++)
+                    // All clips of the controller are listed. A clip not found here keeps a length of 0.
+                    AnimationClip[] clips = animator.runtimeAnimatorController ? animator.runtimeAnimatorController.animationClips : new AnimationClip[0];
+                    for (int i = 0; i < clips.Length; i++)
                     {
-                        if (aci[i].clip.name == openAnimationName)
+                        if (clips[i].name == openAnimationName)
                         {
-                            openAnimTime = aci[i].clip.length;
+                            openAnimTime = clips[i].length;
                         }
-                        else if (aci[i].clip.name == closeAnimationName)
+                        else if (clips[i].name == closeAnimationName)
                         {
-                            closeAnimTime = aci[i].clip.length;
+                            closeAnimTime = clips[i].length;
                         }
                     }
                 }
