@@ -35,10 +35,10 @@ namespace Cyrivan.GearSystem
         {
             if (!arrived)
             {
-                rotTarget.localEulerAngles = Vector3.Lerp(rotTarget.localEulerAngles, targetAngle, Time.deltaTime * speed);
+                rotTarget.localEulerAngles = LerpAngles(rotTarget.localEulerAngles, targetAngle, Time.deltaTime * speed);
                 // A squared-distance threshold below 1 ends the leg once the combined angle
                 // difference is under 1 degree.
-                if ((rotTarget.localEulerAngles - targetAngle).sqrMagnitude < 1f)
+                if (AngleSqrDistance(rotTarget.localEulerAngles, targetAngle) < 1f)
                 {
                     enabled = !enabled;
                     arrived = true;
@@ -46,13 +46,26 @@ namespace Cyrivan.GearSystem
             }
             else
             {
-                rotTarget.localEulerAngles = Vector3.Lerp(rotTarget.localEulerAngles, oringinAngle, Time.deltaTime * speed);
-                if ((rotTarget.localEulerAngles - oringinAngle).sqrMagnitude < 1f)
+                rotTarget.localEulerAngles = LerpAngles(rotTarget.localEulerAngles, oringinAngle, Time.deltaTime * speed);
+                if (AngleSqrDistance(rotTarget.localEulerAngles, oringinAngle) < 1f)
                 {
                     enabled = !enabled;
                     arrived = false;
                 }
             }
+        }
+
+        private static Vector3 LerpAngles(Vector3 a, Vector3 b, float t)
+        {
+            return new Vector3(Mathf.LerpAngle(a.x, b.x, t), Mathf.LerpAngle(a.y, b.y, t), Mathf.LerpAngle(a.z, b.z, t));
+        }
+
+        private static float AngleSqrDistance(Vector3 a, Vector3 b)
+        {
+            float x = Mathf.DeltaAngle(a.x, b.x);
+            float y = Mathf.DeltaAngle(a.y, b.y);
+            float z = Mathf.DeltaAngle(a.z, b.z);
+            return x * x + y * y + z * z;
         }
 
         /// <summary>
