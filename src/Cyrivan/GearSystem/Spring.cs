@@ -95,6 +95,12 @@ namespace Cyrivan.GearSystem
             transList.Add(new ForceItem(other.transform, velocity, time, forwardForce));
         }
 
+        public void OnTriggerExit(Collider other)
+        {
+            // An item that leaves before its launch started is dropped.
+            transList.RemoveAll(i => i.target == other.transform && !i.Jump);
+        }
+
         void SetGravity(Transform t, bool g)
         {
             // Gravity is only switched off or restored when closeGravity is set.
