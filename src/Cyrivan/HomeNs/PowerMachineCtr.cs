@@ -35,6 +35,8 @@ namespace Cyrivan.HomeNs
 
         public void InitMachine(PowerMachine machine)
         {
+            if (powerMachine != null)
+                powerMachine.OnNeedFresh -= OnFresh;
             powerMachine = machine;
             GameUtils.ClearChildren(workingFx);
             GameObject go = Module<EffectMgr>.Self.Create(workingFx.transform.position, machine.Machine.workingFx);
@@ -100,6 +102,7 @@ namespace Cyrivan.HomeNs
 
         private void InitHandler()
         {
+            playerTarget.TriggerEvent -= Handler;
             playerTarget.TriggerEvent += Handler;
             powerMachine.OnNeedFresh += OnFresh;
         }
