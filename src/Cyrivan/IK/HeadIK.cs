@@ -204,11 +204,11 @@ namespace Cyrivan.IK
 
 
         /// <summary>
-        /// The pauseTime argument is ignored. The length of the pause comes from the field set by
-        /// PlayOnce.
+        /// The pauseTime argument sets how long the pause lasts.
         /// </summary>
         public void Pause(float pauseTime)
         {
+            this.pauseTime = pauseTime;
             IKState = CustomIKState.Pause;
             StatePercent = pausePercent;
             PauseCurrentTime = TimerTotal;
