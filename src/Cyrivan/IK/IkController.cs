@@ -116,15 +116,15 @@ namespace Cyrivan.IK
         }
 
 		/// <summary>
-		/// Clearing obj first makes OnDrop's obj check fail, so the object keeps its parent and
-		/// kinematic state when resumed this way.
+		/// obj is cleared after resuming so OnDrop can still detach the held object and hand it
+		/// back to physics.
 		/// </summary>
 		public void Resume()
         {
-            obj = null;
-			
 			if (interactionSystem != null)
 				interactionSystem.ResumeAll();
+
+            obj = null;
 		}
 
         public Transform GetHead()
@@ -217,7 +217,7 @@ namespace Cyrivan.IK
                 float angleV = Vector3.Angle(lookDirV, Vector3.forward);
 
                 angleH = lookDirH.x < 0f ? -angleH : angleH;
-                angleV = lookDirV.z < 0f ? -angleV : angleV;
+                angleV = lookDirV.y > 0f ? -angleV : angleV;
                 // Pitch is zeroed when the target is nearly level with or behind the head, which
                 // stops the head flipping when looking backwards.
                 if (lookDirV.z < 0.1f) angleV = 0;
