@@ -29,7 +29,6 @@ namespace Cyrivan.InputSolutionNs
         /// CamCapture is placed after the gameplay actions.
         /// </summary>
         CamCapture,
-        Max,
-        ActionCount = Max
+        Max
     }
 }

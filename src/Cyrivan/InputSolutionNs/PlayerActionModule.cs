@@ -20,9 +20,9 @@ namespace Cyrivan.InputSolutionNs
         private FixedActionSet fixedActionSet;
         private CustomableActionSet customableActionSet;
         /// <summary>
-        /// Sized by ActionCount, so every ActionType below ActionCount can index it directly.
+        /// Sized by Max, so every ActionType below Max can index it directly.
         /// </summary>
-        private TooltipItem[] tooltipItems = new TooltipItem[(int)ActionType.ActionCount];
+        private TooltipItem[] tooltipItems = new TooltipItem[(int)ActionType.Max];
 
         // 获取某个动作的TooltipItem（执事界面）
         private TooltipItem TooltipItem(ActionType type) {
@@ -71,8 +71,8 @@ namespace Cyrivan.InputSolutionNs
 
         // 初始化TooltipItems数组
         private void InitTooltipItems() {
-            // Relies on ActionType values running from 0 up to ActionCount with no gaps.
-            for (ActionType type = 0; (int)type < (int)ActionType.ActionCount; ++type) {
+            // Relies on ActionType values running from 0 up to Max with no gaps.
+            for (ActionType type = 0; (int)type < (int)ActionType.Max; ++type) {
                 tooltipItems[(int)type] = new TooltipItem();
             }
         }

@@ -50,9 +50,9 @@ namespace Cyrivan.InputSolutionNs
 
         private void Listen()
         {
-            // Starts at ActionAttack and stops before ActionCount, so values outside that range
+            // Starts at ActionAttack and stops before Max, so values outside that range
             // are never listed.
-            for (ActionType i = ActionType.ActionAttack; i < ActionType.ActionCount; ++i)
+            for (ActionType i = ActionType.ActionAttack; i < ActionType.Max; ++i)
             {
                 bool isPressing = PlayerActionModule.Self.IsAcionPressed(i);
                 var item = PlayerActionModule.Self.GetTooltipItem(i);
