@@ -98,7 +98,7 @@ namespace Cyrivan.MiniGameNs
             //位移公式1  s = 0.5at^2 + current      位移公式2  v =  at
             // 停止时间为T   化解可得  a  = 2 * (f - current) / T^2
             //带入1或者2  1 -> s = 2 * (f - current) / T^3 * 2      2-> v = 2 * (f - current) / T^2*T
-            float accelerate = main * 2 / Mathf.Pow(tmp.StopDelayTime, 2);
+            float accelerate = (main - currentAlready) * 2 / Mathf.Pow(tmp.StopDelayTime, 2);
             StartCoroutine(StopAScrollDelay(accelerate, tmp));
             return Result;
         }
@@ -123,7 +123,7 @@ namespace Cyrivan.MiniGameNs
             //位移公式1  s = 0.5at^2 + current      位移公式2  v =  at
             // 停止时间为T   化解可得  a  = 2 * (f - current) / T^2
             //带入1或者2  1 -> s = 2 * (f - current) / T^3 * 2      2-> v = 2 * (f - current) / T^2*T
-            float accelerate = main * 2 / Mathf.Pow(tmp.StopDelayTime, 2);
+            float accelerate = (main - currentAlready) * 2 / Mathf.Pow(tmp.StopDelayTime, 2);
             StartCoroutine(StopAScrollDelay(accelerate, tmp));
             Debug.Log(System.Convert.ToInt32(main % 360f / finalAAngle) + "::" + main % 360f / finalAAngle + "::");
             // main is rounded up to a whole symbol, so main % 360 / finalAAngle is an integer
@@ -140,9 +140,9 @@ namespace Cyrivan.MiniGameNs
             // Stops early if OnEnd clears isWork; the stop event still fires afterwards.
             while (TimeCount < scroll.StopDelayTime && isWork)
             {
-                // Decelerating motion from 0 that reaches realSpeed * T / 2 at T; it sets the
-                // angle absolutely, measured from zero.
-                float currentAngle = realSpeed * TimeCount - 0.5f * accelerate * Mathf.Pow(TimeCount, 2);
+                // Decelerating motion from initAngle that turns realSpeed * T / 2 further by T; it
+                // sets the angle absolutely.
+                float currentAngle = initAngle + realSpeed * TimeCount - 0.5f * accelerate * Mathf.Pow(TimeCount, 2);
                 scroll.scroller.localEulerAngles = new Vector3(currentAngle, 0, 0);
                 TimeCount += Time.deltaTime;
                 yield return null;
