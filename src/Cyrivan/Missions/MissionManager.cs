@@ -1211,9 +1211,9 @@ namespace Cyrivan.Missions
                 if (npc == null)
                 {
                     Debug.LogError("错误：未找到放置Icon的NPC，ID：" + npcId);
-                    // If one NPC is missing, return aborts the whole refresh, and the remaining
-                    // NPCs are left unupdated.
-                    return;
+                    // If one NPC is missing, it is skipped and the remaining NPCs are still
+                    // updated.
+                    continue;
                 }
                 var iconList = NpcMissionIconList.FindAll(it => it.npcId == npcId);
                 if (iconList.Count > 0)
@@ -1235,7 +1235,7 @@ namespace Cyrivan.Missions
                     if (npc == null)
                     {
                         Debug.LogError("错误：未找到放置Icon的NPC，ID：" + npcWithIcon[i]);
-                        return;
+                        continue;
                     }
                     SetIndicatorValue(npc, null);
                     npcWithIcon.RemoveAt(i);
