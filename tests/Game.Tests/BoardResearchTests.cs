@@ -353,7 +353,7 @@ namespace Game.Tests
             }
         }
 
-        // Goals a story script moves: a counter stepped up and down, a villager to find.
+        // Goals a story script moves: a counter stepped up and down (a full one still steps down), a villager to find.
         [Fact]
         public void ACounterGoalNeverGoesBelowZeroAndHoldsOnceFullAndAFindGoalIsDoneByOneVisit()
         {
@@ -374,8 +374,12 @@ namespace Game.Tests
                 Assert.Equal(1, counter.GetCurState()[0].count);
                 Assert.False(missions.CheckTargetCanSubmit(1, 1));
                 missions.ChangeTargetCounter(1, 1, 7);
-                missions.ChangeTargetCounter(1, 1, 7, false);
+                missions.ChangeTargetCounter(1, 1, 7);
                 Assert.Equal(2, counter.GetCurState()[0].count);
+                missions.ChangeTargetCounter(1, 1, 7, false);
+                Assert.Equal(1, counter.GetCurState()[0].count);
+                Assert.False(missions.CheckTargetCanSubmit(1, 1));
+                missions.ChangeTargetCounter(1, 1, 7);
                 Assert.True(missions.CheckTargetCanSubmit(1, 1));
 
                 missions.AddMissionTarget(1, 2, (int)MissionTargetType.FindNPC, 0, 0, "4000001_2", 4000001);

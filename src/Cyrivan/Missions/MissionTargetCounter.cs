@@ -57,9 +57,9 @@ namespace Cyrivan.Missions
 		{
 			IdCount pro = progress.Find(it => it.id == transId);
 			IdCount normal = generalArgs.Find(it => it.id == transId);
-			// Ids that are not in progress are ignored. Once a part is full, further calls,
-			// decrements included, do nothing.
-			if (pro != null && pro.count < normal.count)
+			// Ids that are not in progress are ignored. Once a part is full, further increments
+			// do nothing, but decrements still apply.
+			if (pro != null && (!isAdd || pro.count < normal.count))
 			{
 				if (isAdd)
 				{
