@@ -26,6 +26,7 @@ namespace Cyrivan.Missions
 
         private bool InBackTrigger = false;
         private bool stopTalk = true;
+        private Coroutine talkCoroutine;
         private BoolTrue backToTriggerLocker = new BoolTrue();
 
         public void InitTrigger(NpcAreaTriggerType type, float radius)
@@ -129,15 +130,16 @@ namespace Cyrivan.Missions
         {
             if (stopTalk)
             {
-                StopCoroutine(KeepTalkingCloser()); 
-                StartCoroutine(KeepTalkingCloser());
+                if (talkCoroutine != null) StopCoroutine(talkCoroutine);
+                talkCoroutine = StartCoroutine(KeepTalkingCloser());
                 stopTalk = false;
             }
         }
 
         public void EndTalkCloser()
         {
-            StopCoroutine(KeepTalkingCloser());
+            if (talkCoroutine != null) StopCoroutine(talkCoroutine);
+            talkCoroutine = null;
             stopTalk = true;
         }
 
