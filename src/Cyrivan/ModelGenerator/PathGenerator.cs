@@ -28,7 +28,7 @@ namespace Cyrivan.ModelGenerator
 
         private int[] triangles = new int[0];
 
-        private int preSegement = 0;
+        private int preSegement = -1;
 
         private Transform helper = null;
 
