@@ -124,6 +124,11 @@ namespace Cyrivan.NminiGamesNs
         public void GameOver()
 		{
 
+			if (isGameOver)
+			{
+				return;
+			}
+			isGameOver = true;
 			SumupGame();
 			EffectClose();
             gameOver(curCatchAnimalNumber);
