@@ -54,6 +54,14 @@ namespace Cyrivan.NminiGamesNs
             }
         }
 
+        public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            if (collider != null)
+            {
+                collider.enabled = false;
+            }
+        }
+
       
     }
 }
