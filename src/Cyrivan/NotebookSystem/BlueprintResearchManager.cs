@@ -690,6 +690,10 @@ namespace Cyrivan.NotebookSystem
 
         void RemovePreviewModel()
         {
+            if (sic == null)
+            {
+                sic = Module<SceneItemManager>.Self.GetSceneItem(SceneItemType.Creation, 100) as SceneItemCreation;
+            }
             if (sic != null)
             {
                 Module<SceneItemManager>.Self.DeleteSceneItem(sic.Type, sic.ID);
