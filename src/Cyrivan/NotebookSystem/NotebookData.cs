@@ -194,12 +194,13 @@ namespace Cyrivan.NotebookSystem
 
         /// <summary>
         /// Learned blueprints are rebuilt through AddLearnedBlueprint rather than restored
-        /// directly, so the layout continues from the current currentWritePageIndex.
-        /// SortStartContent must have set it first.
+        /// directly, so the layout continues from the end of start content.
+        /// SortStartContent must have run first.
         /// </summary>
         public void Deserialize(int version, System.IO.BinaryReader r)
         {
             learnedContent = new List<BlueprintBookItem>();
+            currentWritePageIndex = GetShowData().Count;
             int tempRefLength = r.ReadInt32();
             for (int i = 0; i < tempRefLength; i++)
             {
@@ -244,6 +245,7 @@ namespace Cyrivan.NotebookSystem
         public void ClearContent()
         {
             learnedContent = new List<BlueprintBookItem>();
+            currentWritePageIndex = GetShowData().Count;
             unLockDic = new Dictionary<int, List<int>>();
         }
     }
