@@ -131,7 +131,7 @@ namespace Cyrivan
 
 			/// <summary>
 			/// Spawns every row with a scene name and records its actor id. CreateNpc returns null
-			/// for ids missing from NpcRepository, and actor.id then throws. Calling this twice
+			/// for ids missing from NpcRepository, and such rows are skipped. Calling this twice
 			/// adds duplicate ids.
 			/// </summary>
 			public void CreateInitNpc ()
@@ -142,7 +142,8 @@ namespace Cyrivan
 
 						Actor actor = Module<NpcRepository>.Self.CreateNpc (
 							(string)data.sceneName, data.id, data.pos, data.rotation);
-						mActorIDList.Add (actor.id);
+						if (actor != null)
+							mActorIDList.Add (actor.id);
 
 						CccProfiler.End ();
 					}
