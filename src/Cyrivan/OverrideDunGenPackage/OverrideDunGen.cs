@@ -129,7 +129,7 @@ namespace Cyrivan.OverrideDunGenPackage
             if ( context.DungeonMaxDepth >= 1 )
             {
                 var beginRoom = GameObject.Instantiate( info.BeginRoom.gameObject ).GetComponent<OverrideDunGen_Room>();
-                PlaceRoom( context, beginRoom, Vector3.zero );
+                PlaceRoom( context, beginRoom, mRootTransform.position );
 
                 mBranchPathRoomList.Add( beginRoom );
                 mMainPathRoomList.Add( beginRoom );
@@ -193,8 +193,9 @@ namespace Cyrivan.OverrideDunGenPackage
                 }
                 else
                 {
-                    // This failure path returns without calling OnGenerateFinished on the
-                    // callbackers.
+                    // This failure path reports OnGenerateFinished to the callbackers, like the
+                    // middle-room failure path.
+                    mCallbackerList.ForEach( m => m.OnGenerateFinished( context, false ) );
                     return false;
                 }
             }
@@ -206,9 +207,9 @@ namespace Cyrivan.OverrideDunGenPackage
             context.IsMainPath = false;
             for ( int branchCounter = 0; branchCounter < info.BranchCount; branchCounter++ )
             {
-                // Branches start only from rooms other than the first and last created, and only
+                // Branches start only from rooms other than the begin and end rooms, and only
                 // from rooms with a free exit door; when none is left, branching stops.
-                currentRoom = mCreatedRoomList.Take( mCreatedRoomList.Count - 1 ).Skip( 1 )
+                currentRoom = mCreatedRoomList.Skip( 1 ).Where( room => room != mMainPathRoomList[mMainPathRoomList.Count - 1] )
                     .Where( room => room.doorArr.Any( door => ( !door.isConnected ) && door.isExitDoor ) ).RandomSelect();
 
                 if ( currentRoom == null )
@@ -452,7 +453,7 @@ namespace Cyrivan.OverrideDunGenPackage
             room.transform.parent = mRootTransform;
             room.isMainPath = context.IsMainPath;
             room.depth = context.CurrentDungeonDepth;
-            room.transform.localPosition = position;
+            room.transform.position = position;
 
             // The begin room is placed without doors, so it has no parent and no door is marked as
             // connected.
