@@ -303,6 +303,8 @@ namespace Cyrivan.PKSystemNs
 		{
 			mActor.attribute.AddModifier(abilityAttrModifier);
 			mActor.SetHpAsMax(1.0f);
+			mHpMax = mActor.attribute.Data.HpMax;
+			mHp = mHpMax;
 			// A minimum HP of 1 keeps fighters alive during the duel; RestoreHP sets it back to 0.
 			mActor.SetMinHp(1);
 		}
