@@ -686,8 +686,8 @@ namespace Cyrivan
             {
                 tmpActor.SetConversation(Player.Self.actor, string.Empty, 0, 0);
             }
-            // Choice index 0 confirms. Any other index only releases the NPC and hides the dialog,
-            // yet the cooldown entry is still added.
+            // Choice index 0 confirms and adds the cooldown entry. Any other index only releases
+            // the NPC and hides the dialog.
             Action<int> doBreakUp = (int index) =>
             {
                 if (index == 0)
@@ -699,6 +699,9 @@ namespace Cyrivan
 
                     FavorRelationshipUtil.DoBreakup(npcId);
                     ConversationManager.Self.AddConversationToCache(DialogUnit.GetDialogOneFromUnitStr(NpcRepository.Self.GetTalkBreakUp(npcId)), ActorMgr.Self.Get(npcId), true);
+                    // The breakup cooldown lasts seven game days from the current total seconds,
+                    // blocking confession and engagement with that NPC.
+                    breakUp.Add(new PlayerBreakUp(npcId, TimeManager.Self.TotalSecond, new Fenbemex.GameTimeSpan(7, 0, 0, 0).TotalSeconds));
                 }
                 if (tmpActor != null)
                 {
@@ -706,9 +709,6 @@ namespace Cyrivan
                 }
 
                 MessageManager.Instance.Dispatch("HideDialogChoice", null);
-                // The breakup cooldown lasts seven game days from the current total seconds,
-                // blocking confession and engagement with that NPC.
-                breakUp.Add(new PlayerBreakUp(npcId, TimeManager.Self.TotalSecond, new Fenbemex.GameTimeSpan(7, 0, 0, 0).TotalSeconds));
 
             };
             string breakupTitle = string.Format(TextMgr.GetStr(BreakUp_Title_ID), NpcRepository.Self.GetNpcName(npcId));
@@ -2566,9 +2566,9 @@ namespace Cyrivan
             int synthesisCount = r.ReadInt32();
             synthesisMachines = new List<SynthesisMachine>();
             for(int i=0;i< synthesisCount;i++) {
-                int id = r.Read();
+                int id = r.ReadInt32();
                 Vector3 pos = JsonUtility.FromJson<Vector3>(r.ReadString());
-                SynthesisLevelEnum level = (SynthesisLevelEnum)r.Read();
+                SynthesisLevelEnum level = (SynthesisLevelEnum)r.ReadInt32();
                 SynthesisMachine sm = new SynthesisMachine() {
                     id = id,
                     level = level,
@@ -2577,12 +2577,14 @@ namespace Cyrivan
                 synthesisMachines.Add(sm);
             }
 
-            int fixedCount = r.Read();
+            // A save written with no machine list ends here, without the fixed-machine count.
+            int fixedCount = r.BaseStream.Position < r.BaseStream.Length ? r.ReadInt32() : 0;
             if (fixedMachine==null) {
                 fixedMachine = new Dictionary<int, bool>();
             }
+            fixedMachine.Clear();
             for (int i = 0; i < fixedCount; i++) {
-                int id = r.Read();
+                int id = r.ReadInt32();
                 bool fix = r.ReadBoolean();
 
                 fixedMachine.Add(id, fix);
