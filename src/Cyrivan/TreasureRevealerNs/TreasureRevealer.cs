@@ -51,6 +51,8 @@ namespace Cyrivan.TreasureRevealerNs
 		
 		private GameObject projection;
 		
+		private int mAimModeDepth;
+		
 		public static TreasureRevealer Instance
 		{
 			get{ return mInstance; }
@@ -95,7 +97,8 @@ namespace Cyrivan.TreasureRevealerNs
 			{
 				TreasureRevealerUICtr.Instance.Exit();
 			}
-			ExitAimMode();
+			if(mAimModeDepth > 0)
+				ExitAimMode();
 		}
 		
 		public void SetTreasureRevealerUI(ITreasureRevealerUI treasureRevealerUI)
@@ -112,6 +115,8 @@ namespace Cyrivan.TreasureRevealerNs
 			CameraManager.Instance.PopStackActiveController();
 			
 			Module<InputSolutionModule>.Self.Pop();
+			if(mAimModeDepth > 0)
+				mAimModeDepth--;
 			
 			Debug.Log("ExitAimMode");
 			for(int i = 0; i < mAimModeItemDataList.Count; i++)
@@ -137,6 +142,7 @@ namespace Cyrivan.TreasureRevealerNs
 			                                                 {
 				FocusTransform = Module<Player>.Self.actor.transform
 			                                                 });
+			mAimModeDepth++;
 			StartCoroutine(AimMode());
 		}
 		
@@ -221,21 +227,24 @@ namespace Cyrivan.TreasureRevealerNs
 			
 			var treasures = Module<VoxelDungeonManager>.Self.GetItemPoint(Module<ScenarioModule>.Self.CurScenarioNameForGeneration);
 			var portals = Module<VoxelDungeonManager>.Self.GetDynamicPortalEnterPoint(Module<ScenarioModule>.Self.CurScenarioNameForGeneration);
-			// Only the case where both are null is handled; one null list still reaches RemoveAll
-			// below.
+			// Nothing to show when both are null; a single null list is skipped below.
 			if( treasures == null && portals == null )
 				return;
 			
 			// Drops destroyed points and any further than maxDistance from the player before
 			// ranking.
-			treasures.RemoveAll(m=> m == null || Vector3.Distance(Module<Player>.Self.GamePos, m.transform.position) > maxDistance);
-			portals.RemoveAll(m=> m == null || Vector3.Distance(Module<Player>.Self.GamePos, m.transform.position) > maxDistance);
+			if(treasures != null)
+				treasures.RemoveAll(m=> m == null || Vector3.Distance(Module<Player>.Self.GamePos, m.transform.position) > maxDistance);
+			if(portals != null)
+				portals.RemoveAll(m=> m == null || Vector3.Distance(Module<Player>.Self.GamePos, m.transform.position) > maxDistance);
 			
+			if(treasures != null)
 			foreach(var value in treasures)
 			{
 				allInRadius.Add(new RevealLightPoint(value, LightPointType.Treasure));
 			}
 			
+			if(portals != null)
 			foreach(var value in portals)
 			{
 				allInRadius.Add(new RevealLightPoint(value, LightPointType.PortalEnter));
