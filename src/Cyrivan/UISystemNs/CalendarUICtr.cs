@@ -257,8 +257,8 @@ namespace Cyrivan.UISystemNs
             }
 
             GetComponent<UguiSetFirstSelect>().SelectFirst(false);
-            // Detail panel ends on day 1 whatever was selected above.
-            FreshDateInfo(0);
+            // Detail panel shows the day selected above.
+            FreshDateInfo(Module<TimeManager>.Self.Year == curYear && Module<TimeManager>.Self.Month == curMonth ? Module<TimeManager>.Self.Day - 1 : 0);
         }
 
 
