@@ -241,18 +241,17 @@ namespace Cyrivan.UISystemNs.MainMenu.PackageUI
                         break;
                     case ItemType.BoxItem:
                         // The drop list is rolled before the box is removed. Rewards go into the
-                        // bag only when the viewer ends, so closing the screen before that point
-                        // could lose them.
+                        // bag as soon as they are shown; the viewer only displays them.
                         var drops = Module<ItemDropManager>.Self.GetDropItemList(item.GetComponent<ItemBoxItemCmpt>().DropListID);
                         Module<Player>.Self.bag.RemoveItem(item, 1, true, true);
                         var viewer = ReceiveItemViewer.AddReceiveItem(transform, receiveItemTrans.position);
                         viewer.ShowReceive(drops);
+                        foreach (var ditem in drops)
+                        {
+                            Module<Player>.Self.bag.AddItem(ditem, true, AddItemMode.Default);
+                        }
                         viewer.EndShow += delegate ()
                         {
-                            foreach (var ditem in drops)
-                            {
-                                Module<Player>.Self.bag.AddItem(ditem, true, AddItemMode.Default);
-                            }
                             Destroy(viewer.gameObject);
                         };
                         break;
@@ -773,6 +772,7 @@ namespace Cyrivan.UISystemNs.MainMenu.PackageUI
             {
                 if (lockItem)
                 {
+                    lockItem = false;
                     Module<Player>.Self.ReleaseExtraItem();
                 }
 
@@ -864,6 +864,7 @@ namespace Cyrivan.UISystemNs.MainMenu.PackageUI
             {
                 if (doExchange && area == PackageItemExchangeHelper.Area.Package && !Module<Player>.Self.bag.GetItems(bagIndex).IsSlotUnlocked(curSelectItemIndex))
                 {
+                    isExchanging = true;
                     return;
                 }
                 equipCanvasGroup.interactable = true;
