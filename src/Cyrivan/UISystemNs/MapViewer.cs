@@ -217,6 +217,7 @@ namespace Cyrivan.UISystemNs
                 iconData.curIcon = icon;
                 if (GetIconusePrefab(icon))
                 {
+                    GameUtils.ClearChildren(iconObject);
                     image.enabled = false;
                     // In prefab mode the Image is hidden and resized to the child prefab's rect.
                     var prefab = GameUtils.AddChild(iconObject, GetIconPrefab(icon), false);
