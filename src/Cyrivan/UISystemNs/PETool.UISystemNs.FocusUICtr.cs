@@ -307,10 +307,9 @@ namespace Cyrivan.UISystemNs
 			if (Singleton<FactionMgr>.Instance.Attack(factionId, Module<Player>.Self.actor.factionId))
 			{
 				// Friendly-to-player hits cycle with playerHudNum, which runs from 6 to 12 and is
-				// reset to 6 once it passes 12. With a list of 8, the index is playerHudNum % 8 -
-				// 1, so 6..12 gives 5,6,-1,0,1,2,3. A result of -1 is not a valid index, so the
-				// list length and this range have to be changed together.
-				curTextObj = hudTextList[(playerHudNum++) % hudTextList.Count - 1];
+				// reset to 6 once it passes 12. With a list of 8, the index is (playerHudNum - 1)
+				// % 8, so 6..12 gives 5,6,7,0,1,2,3.
+				curTextObj = hudTextList[(playerHudNum++ - 1) % hudTextList.Count];
 				if(playerHudNum > 12 )
 					playerHudNum = 6;
 			}
