@@ -93,10 +93,15 @@ namespace Cyrivan.UISystemNs.PlayUI
                 curWeather = Module<WeatherNs.WeatherModule>.Self.CurWeatherState;
                 FreshWeather(curWeather);
             }
-            // The handler is added and never removed here, so the weather module keeps a reference
-            // to this component after it is destroyed.
+            // The handler is added here and removed in OnDestroy, so the weather module keeps no
+            // reference to this component after it is destroyed.
             Module<WeatherNs.WeatherModule>.Self.WeatherChangeEvent += FreshWeather;
             FreshWeather(Module<WeatherNs.WeatherModule>.Self.CurWeatherState);
+        }
+
+        void OnDestroy()
+        {
+            Module<WeatherNs.WeatherModule>.Self.WeatherChangeEvent -= FreshWeather;
         }
 
         void FreshInfo()
