@@ -82,7 +82,10 @@ namespace Cyrivan.UISystemNs
             lastSetSelect = EventSystem.current.firstSelectedGameObject;
             EventSystem.current.firstSelectedGameObject = null;
             EventSystem.current.SetSelectedGameObject(null);
-            FreshList(new List<IdCount>(infos));
+            var list = new List<IdCount>(infos);
+            FreshList(list);
+            if (list.Count == 0)
+                TryEnd();
         }
         /// <summary>
         /// Old groups are destroyed and a fresh first group made before the base list starts
