@@ -383,9 +383,9 @@ namespace Cyrivan.UISystemNs
                 playerItemBar.FreshItem();
                 FreshStoreage(storeageGrid.curPage);
             }
-            // The highlight uses index directly as the icon position, so it assumes the first
-            // chest page.
-            storeageGrid.allIcons[index].SelectBg(true);
+            // Index is the global chest slot, so it is turned into a page-local icon to restore
+            // the highlight.
+            storeageGrid.allIcons[index - storeageGrid.curPage * storeageGrid.allIcons.Count].SelectBg(true);
         }
 
         /// <summary>
@@ -693,10 +693,10 @@ namespace Cyrivan.UISystemNs
                     {
                         // Dropping a bag item back onto its own icon is not a move, so the search
                         // continues.
-                        if (index != i)
+                        if (index != i + packageGrid.allIcons.Count * packageGrid.curPage)
                         {
                             ItemObject move = Module<Player>.Self.bag.GetItems(BagIndex).GetItemObj(index);
-                            ItemObject present = Module<Player>.Self.bag.GetItems(BagIndex).GetItemObj(i);
+                            ItemObject present = Module<Player>.Self.bag.GetItems(BagIndex).GetItemObj(i + packageGrid.allIcons.Count * packageGrid.curPage);
                             if(present != null && move.ItemBase.ID == present.ItemBase.ID && present.RemainCapacity() != 0)
                             {
                                 //合并
@@ -714,7 +714,7 @@ namespace Cyrivan.UISystemNs
                             }
                             else
                             {
-                                Module<Player>.Self.bag.GetItems(bagIndex).ExchangeIndex(index, i);
+                                Module<Player>.Self.bag.GetItems(bagIndex).ExchangeIndex(index, i + packageGrid.allIcons.Count * packageGrid.curPage);
                             }
                             packageGrid.allIcons[i].SelectBg(true);
                             return true;
