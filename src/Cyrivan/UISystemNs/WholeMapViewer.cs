@@ -379,7 +379,7 @@ namespace Cyrivan.UISystemNs
         public void AheadDungeonMap()
         {
             Debug.Log("ClickAhead");
-            NowPlayingMap = GameMap;
+            NowPlayingMap = curMap;
             forceWorldMap = false;
             string cur = Cyrivan.ModuleNs.Module<ScenarioModule>.Self.CurSceneCfg.sceneName;
             worldScaleTemp = ScaleFactor;
