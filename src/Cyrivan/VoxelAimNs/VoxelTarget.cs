@@ -191,9 +191,9 @@ namespace Cyrivan.VoxelAimNs
                         Vector3 posOfVoxel = VoxelTerrainUtils.Local2World(x, y, z);
 
                         float dis = Vector3.Distance(posOfVoxel, point);
-                        // Scales distance by sqrt(2), so a voxel that far away loses nothing, and
-                        // a farther one has a negative factor that adds volume.
-                        float temp = dis / (maxDis * Mathf.Sqrt(2f));
+                        // Scales distance by sqrt(2), so a voxel that far away or farther loses
+                        // nothing.
+                        float temp = Mathf.Min(dis / (maxDis * Mathf.Sqrt(2f)), 1f);
 
                         float newVol = voxel.Volume;
 
