@@ -50,6 +50,6 @@ public class DeadState : StateComponent
 	public void RemoveDeadUI()
 	{
 		UnityEngine.Object.Destroy (deadUI);
-		MessageManager.Instance.Dispatch ("CameraBlur", new object[] { false }, DispatchType.IMME, 2f);
+		MessageManager.Instance.Dispatch ("CameraAshed", new object[] { false }, DispatchType.IMME, 2f);
 	}
 }
