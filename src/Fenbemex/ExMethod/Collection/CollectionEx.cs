@@ -133,6 +133,8 @@ namespace Fenbemex.ExMethod.Collection
 
         public static IList<T> FilterNull<T>(this IList<T> source)
         {
+            if (source.IsReadOnly)
+                source = new List<T>(source);
             // Walks backwards so RemoveAt does not shift the items still to be visited.
             for (int i = source.Count - 1; i >= 0; i--)
             {
