@@ -11,9 +11,9 @@ namespace Fenbemex
         /// <returns></returns>
         public static string GameTimeSpanToString(GameTimeSpan timeSpan)
         {
-            // Hours is checked before Days, so one whole day with zero hours still prints as
-            // minutes:seconds and drops the day, e.g. 1.00:05:00 gives "05:00".
-            if(timeSpan.Hours == 0)
+            // Minutes:seconds is shown only when there are no days and no hours,
+            // e.g. 0.00:05:00 gives "05:00".
+            if(timeSpan.Days == 0 && timeSpan.Hours == 0)
             {
                 return string.Format("{0:00}:{1:00}", timeSpan.Minutes, timeSpan.Seconds);
             }
