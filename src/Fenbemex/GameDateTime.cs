@@ -432,7 +432,7 @@ namespace Fenbemex
 				// Throws for any hour, minute or second outside the standard's ranges instead of
 				// carrying into the next unit.
 				Int64 totalSeconds = hour * (secondPerMinute * minutePerHour) +
-					minute * minutePerHour + second;
+					minute * secondPerMinute + second;
 				if (totalSeconds > GameTimeSpan.MaxSeconds || totalSeconds < GameTimeSpan.MinSeconds) {
 					throw new ArgumentOutOfRangeException (null, "Overflow_TimeSpanTooLong");
 				}
