@@ -116,10 +116,10 @@ namespace Fenbemex
 			get {
 				double millis = (double)((double)_ticks / (double)GameDateStandard.Instance.TicksPerMillisecond);
 				if (millis > (double)MaxMilliSeconds) {
-					return (double)MaxValue.Milliseconds;
+					return (double)MaxMilliSeconds;
 				}
 				if (millis < (double)MinMilliSeconds) {
-					return (double)-MinValue.Milliseconds;
+					return (double)MinMilliSeconds;
 				}
 				return millis;
 			}
@@ -318,9 +318,9 @@ namespace Fenbemex
 
 		// 文字列表示用
 		public override string ToString () {
-			// The format depends on Hours only: a span of exact whole days has Hours 0 and shows
-			// only minutes and seconds, dropping the days.
-			if (this.Hours == 0) {
+			// The format depends on Days and Hours: a span with no days and no hours shows
+			// only minutes and seconds.
+			if (this.Hours == 0 && this.Days == 0) {
 				return string.Format ("{0:00}:{1:00}", this.Minutes, this.Seconds);
 			} else if (this.Days == 0) {
 				return string.Format ("{0:00}:{1:00}:{2:00}", this.Hours, this.Minutes, this.Seconds);
