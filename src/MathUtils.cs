@@ -216,10 +216,14 @@ public class MathUtils
 		points.Sort (delegate(Transform a, Transform b) {
 			int value = 0;
 			if (a.position.x > b.position.x)
-				value = value + 10;
-			if (a.position.z > b.position.z)
+				value = value - 5;
+			if (a.position.x < b.position.x)
 				value = value + 5;
-			return 0;
+			if (a.position.z > b.position.z)
+				value = value - 10;
+			if (a.position.z < b.position.z)
+				value = value + 10;
+			return value;
 		});
 
 		float x = (points [0].position.x + points [1].position.x + points [2].position.x + points [3].position.x) / 4;
@@ -619,9 +623,9 @@ public class MathUtils
             return 0;
         dir2.Normalize();    
 
-        // Rounding can push the dot of two unit vectors slightly past plus or minus 1; Mathf.Acos
-        // then returns NaN.
-        return Mathf.Acos(Vector3.Dot(dir1, dir2));
+        // Rounding can push the dot of two unit vectors slightly past plus or minus 1, so it is
+        // clamped before Mathf.Acos.
+        return Mathf.Acos(Mathf.Clamp(Vector3.Dot(dir1, dir2), -1f, 1f));
     }
 
     /// <summary>
