@@ -285,6 +285,7 @@ public class Move2D : MonoBehaviour
         else
         {
             //动画结束
+            transform.localPosition = speed * moveTime + (anmc != null ? Vector3.up * anmc.Evaluate(moveTime) : Vector3.zero);
             if (RunTime != null)
                 RunTime(gameObject, new RunTimeEventArgs(timeDelta, moveTime));
 
