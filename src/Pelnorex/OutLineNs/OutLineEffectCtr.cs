@@ -68,7 +68,7 @@ namespace Pelnorex.OutLineNs
         {
             outlineList = new List<OutLine>();
             MessageManager.Instance.Subscribe("ShowOutlineEffect", ShowOutline);
-            MessageManager.Instance.Subscribe("ShowOutlineEffect", HideOutline);
+            MessageManager.Instance.Subscribe("HideOutlineEffect", HideOutline);
             // Stays off until ShowOutline enables it, so no mask cameras or textures exist before
             // then.
             enabled = false;
@@ -246,7 +246,7 @@ namespace Pelnorex.OutLineNs
             OnDisable();
             // Unsubscribed so the static handlers are not called for a destroyed instance.
             MessageManager.Instance.Unsubscribe("ShowOutlineEffect", ShowOutline);
-            MessageManager.Instance.Unsubscribe("ShowOutlineEffect", HideOutline);
+            MessageManager.Instance.Unsubscribe("HideOutlineEffect", HideOutline);
         }
 
         /// <summary>
