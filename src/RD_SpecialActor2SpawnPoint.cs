@@ -42,12 +42,12 @@ public class RD_SpecialActor2SpawnPoint : SpawnPoint
     /// </summary>
     protected virtual void Awake()
     {
-        // If a BoxCollider already exists, setup stops here and the confirm tool is never created.
-        if (gameObject.GetComponent<BoxCollider>() != null)
+        // If a BoxCollider already exists, it is reused as the trigger box.
+        BoxCollider box = gameObject.GetComponent<BoxCollider>();
+        if (box == null)
         {
-            return;
+            box = gameObject.AddComponent<BoxCollider>();//生成碰撞体
         }
-        BoxCollider box = gameObject.AddComponent<BoxCollider>();//生成碰撞体
         box.center = firstShowBounds.center;
         box.size = firstShowBounds.size;
         box.isTrigger = true;
@@ -138,7 +138,7 @@ public class RD_SpecialActor2SpawnPoint : SpawnPoint
         mAsyncConfirmTool.ChangeConfirmState(0, true, true); //怪物生成成功后进行确认
 
 
-        actor.SetAiActive(false);//默认不开启AI，只有当特效播放完成的时候才开启AI
+        actor.SetAiActive(!firstShow);//默认不开启AI，只有当特效播放完成的时候才开启AI
 
         return actor.gameObject;
     }
