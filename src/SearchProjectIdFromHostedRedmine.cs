@@ -49,6 +49,7 @@ public class SearchProjectIdFromHostedRedmine : MonoBehaviour
 
             offset += limit;
         }
+        curCoroutine = null;
     }
 
     string Get(int offset, int limit)
@@ -93,6 +94,7 @@ public class SearchProjectIdFromHostedRedmine : MonoBehaviour
             if (GUILayout.Button("Cancel"))
             {
                 StopCoroutine(curCoroutine);
+                curCoroutine = null;
             }
         }
         GUILayout.EndHorizontal();
