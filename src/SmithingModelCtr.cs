@@ -12,8 +12,11 @@ public class SmithingModelCtr : MonoBehaviour {
     [SerializeField] ParticleSystem particalFinish;
     [SerializeField] ParticleSystem particalHit;
     [SerializeField] Transform hammer;
+    bool subscribed;
     void OnEnable()
     {
+        if (subscribed) return;
+        subscribed = true;
         MessageManager.Instance.Subscribe("SynthesisModel", Handler);
         MessageManager.Instance.Subscribe("SynthesisAnim", SynthesisAnim);
         MessageManager.Instance.Subscribe("SynthesisAnimInt", SynthesisAnimInt);
