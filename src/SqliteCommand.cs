@@ -25,6 +25,7 @@ public class SqliteCommand
   public SqliteDataReader ExecuteReader(string quary)
   {
     SqliteDataReader reader = new global::SqliteDataReader();
+    _command.CommandText = quary;
     reader.SetCmd(_command);
     return reader;
   }
