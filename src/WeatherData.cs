@@ -78,7 +78,7 @@ public class WeatherData
         }
         // Reseeding the shared UnityEngine.Random makes the pick depend only on randomSeed.
         UnityEngine.Random.InitState(randomSeed);
-        int random = UnityEngine.Random.Range(1, total);
+        int random = UnityEngine.Random.Range(0, total);
         int s = 0;
         for (int i = 0; i < max.Count; i++)
         {
