@@ -46,9 +46,12 @@ namespace Game.Tests
                 HomeJobsTests.ConfirmCount();
                 HomeJobsTests.Tap(Key.Escape);
                 AutomataMachineData machine = Module<AutomataMgr>.Self.GetMachine(((AutomataMachine)automata.unit).MachineId);
+                // A second job waits for the first one's time.
+                Assert.True(Module<AutomataMgr>.Self.AddItemToMachine(machine.machineId, 2000001, 1, 30f));
                 HomeJobsTests.Minutes(10);
                 Assert.Equal("1/2", Loads(info));
                 Assert.True(machine.items[0].progress > 0f);
+                Assert.Equal(0f, machine.items[1].progress);
 
                 // Turned back to the generator and turned off (F), the recipe stops.
                 PlayerTests.Hold(Key.W, 1);
