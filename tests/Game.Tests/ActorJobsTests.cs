@@ -163,6 +163,8 @@ namespace Game.Tests
                 player.DoMove(player.GamePos + new Vector3(0f, 0f, 3f));
                 player.DoAnimation("Wave");
                 player.EndActionQueue();
+                // A save meanwhile leaves the queue as it was.
+                Singleton<Cyrivan.ArchiveNs.Archive>.Instance.SaveCurPlayer();
                 EngineLoop.Tick(0.1f);
                 Assert.True(player.IsActionRunning(ACType.Move));
                 Assert.False(player.IsActionRunning(ACType.Animation));
