@@ -586,6 +586,29 @@ namespace Game.Tests
 
         // J27
         [Fact]
+        public void ARotatingPartTurnsToANegativeAngleAndBackTheShortWay()
+        {
+            GameObject gate = new GameObject("Gate");
+            GameObject wing = new GameObject("Wing");
+            wing.transform.SetParent(gate.transform, false);
+            RotateToTargetAngle rotate = gate.AddComponent<RotateToTargetAngle>();
+            rotate.rotTarget = wing.transform;
+            rotate.targetAngle = new Vector3(0, -90, 0);
+            for (int i = 0; i < 100 && rotate.enabled; i++)
+            {
+                EngineLoop.Tick(0.05f);
+            }
+            Assert.False(rotate.enabled);
+            Assert.InRange(wing.transform.localEulerAngles.y, 270f, 271f);
+            rotate.enabled = true;
+            EngineLoop.Tick(0.05f);
+            Assert.True(wing.transform.localEulerAngles.y > 271f);
+            Object.Destroy(gate);
+            EngineLoop.Tick(0f);
+        }
+
+        // J27
+        [Fact]
         public void APassPathSendsACompanionAlongTheSectionLeadingToThePlayersNode()
         {
             using (new StartedGame())
