@@ -279,6 +279,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSpringPadForgetsWhatLeftItBeforeSpaceWentDown()
+        {
+            GameObject pad = new GameObject("Spring");
+            GameObject crate = new GameObject("Crate");
+            GameObject box = new GameObject("Box");
+            try
+            {
+                pad.AddComponent<BoxCollider>().isTrigger = true;
+                pad.AddComponent<Spring>();
+                crate.AddComponent<Rigidbody>();
+                crate.AddComponent<BoxCollider>();
+                box.AddComponent<Rigidbody>();
+                box.AddComponent<BoxCollider>();
+                box.transform.position = new Vector3(50f, 0f, 0f);
+                Frames(2);
+                // The crate steps off the pad and the box steps on before Space goes down.
+                crate.transform.position = new Vector3(-50f, 0f, 0f);
+                box.transform.position = Vector3.zero;
+                Frames(2);
+                Input.SetKey(KeyCode.Space, true);
+                EngineLoop.Tick(0.1f);
+                Input.SetKey(KeyCode.Space, false);
+                Frames(3);
+                Assert.Equal(new Vector3(-50f, 0f, 0f), crate.transform.position);
+                Assert.True(box.transform.position.y > 0f);
+            }
+            finally
+            {
+                Input.SetKey(KeyCode.Space, false);
+                Object.Destroy(pad);
+                Object.Destroy(crate);
+                Object.Destroy(box);
+                EngineLoop.Tick(0f);
+            }
+        }
+
+        [Fact]
         public void TheSpringPadLeavesGravityAloneUnlessToldAndALandedCrateWaitsForSpaceAgain()
         {
             GameObject pad = new GameObject("Spring");
