@@ -87,9 +87,12 @@ namespace Game.Tests
             scroller.StartWork();
             EngineLoop.Tick(0.1f);
             EngineLoop.Tick(0.1f);
-            Assert.InRange(drum.localEulerAngles.x, 1f, 359f);
+            float spun = drum.localEulerAngles.x;
+            Assert.InRange(spun, 1f, 359f);
 
+            // Braking starts where the reel is.
             scroller.StopAScroll(0, 3);
+            Assert.Equal(spun, drum.localEulerAngles.x, 1);
             for (int i = 0; i < 5; i++)
             {
                 EngineLoop.Tick(0.1f);
