@@ -603,6 +603,25 @@ namespace Game.Tests
 
         // J18
         [Fact]
+        public void AClosedMissionsIconLeavesHerEvenWhileAnotherOfItsNpcsIsAway()
+        {
+            using (new StartedGame())
+            {
+                Actor emily = EnterMain();
+                MissionManager missions = MissionManager.Self;
+                missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, MissionNameId = 102001, ReceiveNpc = Emily });
+                missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
+                Assert.NotEqual(MissionIconType.Max, emily.GetMissionIcon());
+                // A villager who is not in the world also marks the mission.
+                missions.AddNpcMissionIcon(1, 4009999, MissionIconType.SideRunning);
+
+                Assert.True(missions.CloseMission(1));
+                Assert.Equal(MissionIconType.Max, emily.GetMissionIcon());
+            }
+        }
+
+        // J18
+        [Fact]
         public void AScriptsMissionRunsFromDeliveryThroughItsGoalToItsRewards()
         {
             using (new StartedGame())
