@@ -1,3 +1,4 @@
+using System.Globalization;
 using Cyrivan.FeatureNs;
 using Cyrivan.ModuleNs;
 using Xunit;
@@ -19,6 +20,27 @@ namespace Game.Tests
                 features.RemoveModifier(ratio);
                 Assert.Equal(3f, features.ModifyFloat(FeatureType.TalkFavor, 10f), 3);
                 Assert.Equal(0f, features.ModifyFloat(FeatureType.GiftFavor, 10f), 3);
+            }
+        }
+
+        [Fact]
+        public void FeatureModifiersReadTheirDecimalsAlikeUnderACommaLocale()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (new StartedGame())
+                {
+                    FeatureModule features = Module<FeatureModule>.Self;
+                    features.AddModifier("TalkFavor_0.5");
+                    features.AddModifier(FeatureType.TalkFavor, 2.5f);
+                    Assert.Equal(7.5f, features.ModifyFloat(FeatureType.TalkFavor, 10f), 3);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 
