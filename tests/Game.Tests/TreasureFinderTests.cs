@@ -2,6 +2,7 @@ using System.Linq;
 using Cyrivan;
 using Cyrivan.CameraSystemNs;
 using Cyrivan.DungeonModuleNs;
+using Cyrivan.InputSolutionNs;
 using Cyrivan.ScenarioNs;
 using Cyrivan.TreasureRevealerNs;
 using Cyrivan.UISystemNs;
@@ -84,6 +85,13 @@ namespace Game.Tests
                 Frames(12);
                 Assert.Equal("AcrossShoulderCamera", CameraManager.Instance.CurrentCameraControllerName);
                 Assert.Empty(Revealed());
+
+                // The finder going with its scene after its view was left leaves the view as it is.
+                Tap(Key.Escape);
+                Object.Destroy(revealer);
+                Frames(2);
+                Assert.Equal("StandardThirdPersonCamera", CameraManager.Instance.CurrentCameraControllerName);
+                Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
                 Assert.Empty(log.errors);
             }
         }
