@@ -261,6 +261,10 @@ namespace Game.Tests
                 ActorMgr.Self.CreateActor(4000001, 4000001);
                 Action<int> answer = null;
                 MessageManager.Instance.Subscribe("ShowDialogChoice", o => answer = (Action<int>)o[2]);
+                // Cancelling keeps nothing from her.
+                player.BreakUp(4000001);
+                answer(1);
+                Assert.True(player.CanExpress(4000001));
                 player.BreakUp(4000001);
                 answer(0);
                 Assert.False(player.CanExpress(4000001));
