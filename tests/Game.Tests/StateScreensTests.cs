@@ -193,6 +193,14 @@ namespace Game.Tests
                 Assert.True(viewer == null);
                 Assert.Equal(2, bag.GetItemCount(1500000));
                 Assert.False(InputSolutionModule.Self.IsDisabled);
+
+                // A box that rolled nothing shows nothing and gives input back all the same.
+                viewer = ReceiveItemViewer.AddReceiveItem(page.transform, Vector3.zero);
+                viewer.ShowReceive(new Cyrivan.ItemSystem.ItemObject[0]);
+                Assert.True(InputSolutionModule.Self.IsDisabled);
+                EngineLoop.Tick(0.5f);
+                EngineLoop.Tick(0.1f);
+                Assert.False(InputSolutionModule.Self.IsDisabled);
             }
         }
     
