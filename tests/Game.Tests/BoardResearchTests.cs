@@ -269,6 +269,10 @@ namespace Game.Tests
                     Assert.Equal(0.8f, research.curProgress, 3);
                     SleepTillMorning();
                     Assert.Equal(BlueprintResearchManager.ResearchState.Finish, research.curState);
+                    // Saved and loaded when done, its model still goes the next morning.
+                    Singleton<Archive>.Instance.SaveCurPlayer();
+                    Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                    research = BlueprintResearchManager.Self;
                     SleepTillMorning();
 
                     Assert.Equal(BlueprintResearchManager.ResearchState.None, research.curState);
