@@ -334,6 +334,7 @@ namespace Game.Tests
                 CalendarUICtr page = OpenMainMenu(game, MainMenuPage.Calendar).GetComponentInChildren<CalendarUICtr>();
                 Transform days = page.transform.Find("Days");
                 Assert.True(days.Find("Day3/Today").gameObject.activeSelf);
+                Assert.Equal("Year 1, month 1, day 4  Spring", Text(page, "Date"));
                 Assert.True(days.Find("Day14/Event0").gameObject.activeSelf);
                 Assert.False(days.Find("Day13/Event0").gameObject.activeSelf);
 
