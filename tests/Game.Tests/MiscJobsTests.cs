@@ -487,6 +487,11 @@ namespace Game.Tests
                 Assert.True(dunGen.Generate(info));
                 Assert.Equal(4, root.transform.childCount);
                 Assert.Equal(4, dunGen.CreatedRoomList.Count);
+                // A dungeon away from the origin starts at its root, its doorways still meeting.
+                root.transform.position = new Vector3(50f, 0f, 0f);
+                Assert.True(dunGen.Generate(info));
+                Assert.Equal(root.transform.position, dunGen.MainPathRoomList[0].transform.position);
+                Assert.All(dunGen.MainPathConnectedDoorList, d => Assert.Equal(0f, Vector3.Distance(d.transform.position, d.connectedAnotherDoor.transform.position), 3));
 
                 OverrideDunGen_Room wideExit = UnityEngine.Object.Instantiate(info.EndRoom);
                 wideExit.GetComponentInChildren<OverrideDunGen_Door>().doorSize = new Vector2(3, 3);
