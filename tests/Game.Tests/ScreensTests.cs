@@ -379,6 +379,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABagItemDraggedOnTheChestScreensSecondBagPageStaysOnThatPage()
+        {
+            using (StartedGame game = new StartedGame())
+            {
+                StoreageUICtr screen = OpenChest(game, Chest(16));
+                Bag.SetItem(0, 10, ItemObject.CreateItem(2000001, 5));
+                MessageManager.Instance.Dispatch("UIBasePage", new object[] { 1 });
+                GridIcon from = screen.packageGrid.allIcons[0];
+                from.OnBeginDrag(new PointerEventData());
+                screen.transform.Find("DragItem").position = screen.packageGrid.allIcons[1].transform.position;
+                from.OnEndDrag(new PointerEventData());
+                Assert.Null(Bag.GetItem(0, 1));
+                Assert.Equal(5, Bag.GetItem(0, 11).Number);
+            }
+        }
+
+        [Fact]
         public void AFullChestOrAFullBagKeepsTheStackThatDoesNotFit()
         {
             using (StartedGame game = new StartedGame())
