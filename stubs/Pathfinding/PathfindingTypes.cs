@@ -1,5 +1,5 @@
 // Stand-in for the A* Pathfinding Project's graph and path types, which the game names only in
-// the signatures of its leftover interfaces and delegates (src/Cyrivan/MG/faosdifjoj.cs).
+// the signatures of its leftover interfaces and delegates (src/Pathfinding/PathfindingEnums.cs).
 namespace Pathfinding
 {
     public class GraphNode
