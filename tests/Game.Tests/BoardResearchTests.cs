@@ -86,7 +86,6 @@ namespace Game.Tests
             return board.GetComponent<SceneItemMissionBoard>();
         }
 
-        // J20
         [Fact]
         public void AtTheBoardTheArrowsChooseAPaperConfirmOpensItsPageItsAcceptStartsItsMissionAndEscGivesPlayBack()
         {
@@ -141,7 +140,7 @@ namespace Game.Tests
             }
         }
 
-        // Issue 22: the order's page.
+        // The order's page.
         [Fact]
         public void TheBoardsOrderPageNamesItsVillagerAndTheCountAndItemShesAskingFor()
         {
@@ -227,7 +226,6 @@ namespace Game.Tests
             screens.click(screens.menu.IndexOf("Research"));
         }
 
-        // J20
         [Fact]
         public void ResearchPaidInDiscsAdvancesEachMorningAndItsLetterTeachesTheBlueprint()
         {
@@ -328,7 +326,7 @@ namespace Game.Tests
             }
         }
 
-        // J18: a goal of killing monsters, for mission 1 (received from villager 4000001).
+        // A goal of killing monsters, for mission 1 (received from villager 4000001).
         [Fact]
         public void AKillGoalCountsOnlyThePlayersKillsOfItsMonsterUpToItsNumberAndIsSaved()
         {

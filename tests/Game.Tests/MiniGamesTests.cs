@@ -23,7 +23,7 @@ namespace Game.Tests
             Module<TimeManager>.Self.SetDateTime(new GameDateTime(1, month, day, hour, 0, 0), true, TimeManager.JumpingType.Test);
         }
 
-        // J16: the festival of the day (dates end it early, it cancels dates in its activity hours).
+        // The festival of the day (dates end it early, it cancels dates in its activity hours).
         [Fact]
         public void TheFestivalRunsItsDaysAndItsActivityBeginsAtItsHour()
         {
@@ -63,7 +63,7 @@ namespace Game.Tests
             return Cyrivan.UISystemNs.UIStateComm.Instance.UiRoot.GetComponentInChildren<SlotMachineUI>().transform.Find(name).GetComponent<UnityEngine.UI.Button>();
         }
 
-        // J29: a slot machine of the scene, used with the interact key: the stake spins the reels,
+        // A slot machine of the scene, used with the interact key: the stake spins the reels,
         // three presses of Start stop them, and what they show is paid.
         [Fact]
         public void TheSlotMachineOpensOnInteractSpinsAtAStakeAndPaysWhatItsReelsShow()
@@ -99,7 +99,7 @@ namespace Game.Tests
             }
         }
 
-        // J29: the console's and the villagers' Gobang through the mini-game manager.
+        // The console's and the villagers' Gobang through the mini-game manager.
         [Fact]
         public void GobangShowsItsScreenAndLeavingTakesItDown()
         {
@@ -156,7 +156,7 @@ namespace Game.Tests
             }
         }
 
-        // J29: what the slot machine's reels win at each stake.
+        // What the slot machine's reels win at each stake.
         [Fact]
         public void TheReelsWinTheFirstMatchingRowAtTheStakeAndAReelNotStoppedWinsNothing()
         {
@@ -177,7 +177,7 @@ namespace Game.Tests
             }
         }
     
-        // J16: which places and events a villager's date group opens at a favor value.
+        // Which places and events a villager's date group opens at a favor value.
         [Fact]
         public void DatePlacesOpenByFavorAndTheLoversOnesOnlyForDates()
         {
@@ -198,7 +198,7 @@ namespace Game.Tests
             }
         }
     
-        // J20: the blueprints learned (the research institute offers only those not learned), saved.
+        // The blueprints learned (the research institute offers only those not learned), saved.
         [Fact]
         public void ABlueprintIsLearnedOnceAndKeptInTheSave()
         {

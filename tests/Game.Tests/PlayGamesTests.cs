@@ -85,7 +85,6 @@ namespace Game.Tests
             return seesaw;
         }
 
-        // J16
         [Fact]
         public void TheSeesawOfADateRidesInTurnsUntilItsJumpsAreDoneAndEndsTheDatesGame()
         {
@@ -158,7 +157,6 @@ namespace Game.Tests
             }
         }
 
-        // J29
         [Fact]
         public void ACowLassoedIsPulledInCountedAndPaidWhenTheRopesAreUsedUp()
         {
@@ -347,7 +345,6 @@ namespace Game.Tests
             }
         }
 
-        // J16
         [Fact]
         public void TheStarGameShowsItsSkyOnTheGameScreenAndLeavesItWhenTheDatesGameEnds()
         {

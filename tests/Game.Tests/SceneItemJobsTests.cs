@@ -47,7 +47,6 @@ namespace Game.Tests
             return (SceneItemCreatorItem)SceneItemManager.Self.GetSceneItem(SceneItemType.BusStop, id);
         }
 
-        // J22, J27
         [Fact]
         public void ABusStopBuiltFromItsMarkTakesThePlayerToAnotherStopAndPlayResumes()
         {
@@ -103,7 +102,6 @@ namespace Game.Tests
             EngineLoop.Tick(0.02f);
         }
 
-        // J22
         [Fact]
         public void ACreationSiteBuiltAtItsBoardIsFinishedInPlayAndGivesItsItemUsingUpTheBlueprint()
         {

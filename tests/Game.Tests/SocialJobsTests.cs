@@ -128,7 +128,6 @@ namespace Game.Tests
             Frames(2);
         }
 
-        // J13
         [Fact]
         public void ANewGamePutsTheVillagersInTheirPlacesAndWakingSendsThemHome()
         {
@@ -171,7 +170,6 @@ namespace Game.Tests
             }
         }
 
-        // J14
         [Fact]
         public void TheInteractBesideAVillagerOpensTheTalkMenuWhoseChoicesWorkAndEscLeaves()
         {
@@ -293,7 +291,6 @@ namespace Game.Tests
             }
         }
 
-        // J15
         [Fact]
         public void AGiftPickedOnTheGiftScreenRaisesHerFavorOnceAndTheDaysCapHolds()
         {
@@ -369,7 +366,6 @@ namespace Game.Tests
             }
         }
 
-        // J16
         [Fact]
         public void AGoodFriendIsAskedOutForTheNextDayMeetsThePlayerInHerWindowAndTheWeekKeepsHerAsked()
         {
@@ -548,7 +544,7 @@ namespace Game.Tests
             }
         }
 
-        // J20: a script's villager leading the player (its actions StartFollowNpc, EndFollowNpc).
+        // A script's villager leading the player (its actions StartFollowNpc, EndFollowNpc).
         [Fact]
         public void AVillagerLeadingThePlayerWalksWhileHeIsCloseAndTheTriggersGoWhenItEnds()
         {
@@ -601,7 +597,6 @@ namespace Game.Tests
             }
         }
 
-        // J18
         [Fact]
         public void AClosedMissionsIconLeavesHerEvenWhileAnotherOfItsNpcsIsAway()
         {
@@ -620,7 +615,6 @@ namespace Game.Tests
             }
         }
 
-        // J18
         [Fact]
         public void AScriptsMissionRunsFromDeliveryThroughItsGoalToItsRewards()
         {
@@ -685,7 +679,6 @@ namespace Game.Tests
             }
         }
 
-        // J19
         [Fact]
         public void ADayBeginsWithAnOrderOnTheBoardAndHandingItInPaysAndTakesItsItems()
         {

@@ -7,7 +7,7 @@ namespace Game.Tests
 {
     public class SocialTests
     {
-        // J15: the feature modifiers that favor tiers (and abilities, items) grant, from the start.
+        // The feature modifiers that favor tiers (and abilities, items) grant, from the start.
         [Fact]
         public void FeatureModifiersAddUpAsRatioAndFlatAmountAndGoAwayWhenRemoved()
         {

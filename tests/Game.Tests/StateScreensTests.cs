@@ -14,7 +14,7 @@ using static Game.Tests.PlayerTests;
 
 namespace Game.Tests
 {
-    // J30: the UI states the game pushes, the screens they put up and the way back to play; the
+    // The UI states the game pushes, the screens they put up and the way back to play; the
     // HUD's marks, the box viewer, the options screen and the main menu's map page.
     public class StateScreensTests
     {

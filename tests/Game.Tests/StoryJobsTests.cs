@@ -63,7 +63,6 @@ namespace Game.Tests
             }
         }
 
-        // J21
         [Fact]
         public void TheStorysFirstScriptDeliversTheProfessorsMissionFromTheStart()
         {
@@ -77,7 +76,7 @@ namespace Game.Tests
             }
         }
 
-        // J18, J20: the offer page of the professor's mission, and the institute it opens.
+        // The offer page of the professor's mission, and the institute it opens.
         [Fact]
         public void TheProfessorsOfferPageStartsHisMissionAndOnceItIsDoneHeOffersResearch()
         {
@@ -121,7 +120,7 @@ namespace Game.Tests
             UnityEngine.Object.Destroy(door);
         }
 
-        // Issue 22: the institute's scene.
+        // The institute's scene.
         [Fact]
         public void TheInstitutesDoorLeadsToTheProfessorWhoseOfferPageStartsHisMissionAndItsWayOutToTown()
         {

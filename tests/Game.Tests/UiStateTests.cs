@@ -18,7 +18,7 @@ using StateType = Cyrivan.UISystemNs.UIStateMgr.StateType;
 
 namespace Game.Tests
 {
-    // J30: the UI root the start adds, its state machine and the screens it opens.
+    // The UI root the start adds, its state machine and the screens it opens.
     public class UiStateTests
     {
         internal static GameObject TestPrefab(string path)

@@ -47,7 +47,6 @@ namespace Game.Tests
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
         }
 
-        // J25
         [Fact]
         public void AFelledTreeLeavesItsStumpAndRegrowsAfterItsFreshDays()
         {
@@ -87,7 +86,6 @@ namespace Game.Tests
             }
         }
 
-        // J25
         [Fact]
         public void TheWeatherChangesWithEachNewDayAsRolledOrAsTheDateIsConfigured()
         {
@@ -128,7 +126,6 @@ namespace Game.Tests
             }
         }
 
-        // J24
         [Fact]
         public void AChickenCarriedToTheHenhouseSitsInItsFirstFreeSlotAndItsMasterCalmsDown()
         {
@@ -207,7 +204,6 @@ namespace Game.Tests
             }
         }
 
-        // J22
         [Fact]
         public void ABusStopMarkBuildsABusStopFromTheKitAndTheSaveKeepsWhoBuiltIt()
         {
@@ -298,7 +294,6 @@ namespace Game.Tests
             EngineLoop.Tick(0.02f);
         }
 
-        // J22
         [Fact]
         public void ACreationSiteTakesItsPartsFromThePlayersHandAndIsPickedUpWhenComplete()
         {
@@ -350,7 +345,6 @@ namespace Game.Tests
             return board;
         }
 
-        // J22
         [Fact]
         public void AnEmptyCreationBoardAsksForTheBlueprintBookAndKeepsTheBlueprintPutUp()
         {
@@ -429,7 +423,6 @@ namespace Game.Tests
             return found;
         }
 
-        // J28
         [Fact]
         public void ASpawnBoxKeepsItsAnimalsInTheirSeasonAndHoursAndThinsThemOutAfter()
         {
@@ -476,7 +469,6 @@ namespace Game.Tests
             }
         }
 
-        // J28
         [Fact]
         public void AHotAreaAgentHidesItsObjectWhileThePlayerIsFarCheckingAtItsInterval()
         {
@@ -516,7 +508,6 @@ namespace Game.Tests
             }
         }
 
-        // J27
         [Fact]
         public void ARollingRockHurtsAndKnocksBackOnlyThePlayer()
         {
@@ -547,7 +538,6 @@ namespace Game.Tests
             }
         }
 
-        // J27
         [Fact]
         public void ARotatingPartTurnsToItsAngleStopsAndTurnsBackWhenStartedAgain()
         {
@@ -584,7 +574,6 @@ namespace Game.Tests
             EngineLoop.Tick(0f);
         }
 
-        // J27
         [Fact]
         public void ARotatingPartTurnsToANegativeAngleAndBackTheShortWay()
         {
@@ -607,7 +596,6 @@ namespace Game.Tests
             EngineLoop.Tick(0f);
         }
 
-        // J27
         [Fact]
         public void APassPathSendsACompanionAlongTheSectionLeadingToThePlayersNode()
         {
@@ -668,7 +656,6 @@ namespace Game.Tests
             }
         }
 
-        // J25
         [Fact]
         public void AReflectionProbeNearTheCameraRefreshesOnceAnHourAndWhenEntered()
         {
@@ -708,7 +695,6 @@ namespace Game.Tests
             }
         }
 
-        // J25
         [Fact]
         public void GrassChunksFarFromTheCameraAreHiddenAndWinterHidesThemAll()
         {
@@ -758,7 +744,6 @@ namespace Game.Tests
             }
         }
 
-        // J25
         [Fact]
         public void GrassIsCutInARectangleOfItsChunksAndASortIsHiddenAndShownAgain()
         {
@@ -797,7 +782,6 @@ namespace Game.Tests
             EngineLoop.Tick(0f);
         }
 
-        // J25
         [Fact]
         public void TheSkyBuildsItsStarFieldAndStarsFlashInViewOnlyAtNight()
         {
@@ -863,7 +847,6 @@ namespace Game.Tests
             }
         }
 
-        // J22
         [Fact]
         public void TheConsoleFinishesOnlyTheCreationSiteThePlayerStandsAt()
         {
