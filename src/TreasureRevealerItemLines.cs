@@ -77,7 +77,7 @@ public class TreasureRevealerItemLines : MonoBehaviour
 		
 		var direction = -Physics.gravity.normalized;
 		// Casts against the opposite of gravity, i.e. upward, up to 300 units, on layer 16 only.
-		Physics.Raycast(new Ray(transform.position, direction), out hitInfo, 300, 1 << 16);
+		Physics.Raycast(new Ray(transform.position, direction), out hitInfo, 300, 1 << Layers.Voxel);
 		
 		if(hitInfo.transform == null)
 		{

@@ -136,7 +136,7 @@ namespace Cyrivan
         private bool GroundBelow(out float height)
         {
             RaycastHit hit;
-            bool found = Physics.Raycast(transform.position + Vector3.up * 0.1f, Vector3.down, out hit, float.PositiveInfinity, 1 << 8 | 1 << 26, QueryTriggerInteraction.Ignore);
+            bool found = Physics.Raycast(transform.position + Vector3.up * 0.1f, Vector3.down, out hit, float.PositiveInfinity, 1 << Layers.Ground | 1 << Layers.Terrain, QueryTriggerInteraction.Ignore);
             height = found ? hit.point.y : 0f;
             return found;
         }

@@ -49,7 +49,7 @@ namespace Cyrivan
 		/// = 256) and Default (1) give 16641. Pass it where a mask is expected, never to
 		/// gameObject.layer.
 		/// </summary>
-		public const int Obstruct = (1 << 14) | (1 << 8) | (1 << 0);
+		public const int Obstruct = (1 << Building) | (1 << Ground) | (1 << Default);
     }
 
     // All Layers Name

@@ -774,7 +774,7 @@ namespace RensaTia
             {
                 // Objects on layer 27 get no outline change, and any outline already showing is
                 // kept.
-                if (selectBoardItem.gameObject.layer != 27)
+                if (selectBoardItem.gameObject.layer != Layers.Outline)
                 {
                     OutLineEffectCtr.HideOutline();
                     OutLineEffectCtr.AddOutLine(selectBoardItem.gameObject, false);

@@ -135,7 +135,7 @@ namespace Game.Tests
                 Vector3 head = Player.Self.actor.transform.position + new Vector3(0f, 1.5f, 0f);
                 Assert.InRange(Vector3.Distance(camera.position, head), 7.9f, 8.1f);
                 GameObject wall = new GameObject("Wall");
-                wall.layer = 8;
+                wall.layer = Layers.Ground;
                 wall.transform.position = Vector3.Lerp(head, camera.position, 0.5f);
                 wall.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
                 Frames(10);

@@ -2656,7 +2656,7 @@ namespace Cyrivan.ActorNs
             if (IsGround())
                 return;
             Vector3 cenPos = GetChacraterControllerBottom();
-            int raycastLayer = 1 << 8 | 1 << 26;
+            int raycastLayer = 1 << Layers.Ground | 1 << Layers.Terrain;
             // Layers 8 and 26 count as ground. If anything is found below, the actor is left in
             // place.
             if (Physics.Raycast(cenPos, Vector3.down, RayMaxDistance, raycastLayer))

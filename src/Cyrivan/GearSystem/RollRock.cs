@@ -40,7 +40,7 @@ namespace Cyrivan.GearSystem
                 rig = gameObject.AddComponent<Rigidbody>();
             }
             // The layer is forced to 23 on every start, whatever was set in the scene.
-            gameObject.layer = 23;
+            gameObject.layer = Layers.GearSystem;
         }
 
         private void FixedUpdate()

@@ -249,7 +249,7 @@ namespace Cyrivan.NminiGamesNs
         {
             // Only colliders on layer 8 count. The ray starts 4 units above the point and reaches
             // 20 down, so ground from 4 above to 16 below is found.
-            LayerMask mask = 1 << 8;
+            LayerMask mask = 1 << Layers.Ground;
 
             lastPos = Vector3.zero;
 

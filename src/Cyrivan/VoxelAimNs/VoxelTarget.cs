@@ -147,7 +147,7 @@ namespace Cyrivan.VoxelAimNs
 
                     RaycastHit hit;
                     // Rays reach 20 units and only test layer 16.
-                    if (Physics.Raycast(from, dir, out hit, 20, 1 << 16))
+                    if (Physics.Raycast(from, dir, out hit, 20, 1 << Layers.Voxel))
                     {
                         DmgResult result = ApplyDig(hit.point, dig);
 
