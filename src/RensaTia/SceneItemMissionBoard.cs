@@ -412,7 +412,7 @@ namespace RensaTia
             {
                 if (missionId == TricycleMissionId && seats.Count <= 1)
                     return false;
-                else if (missionId == 1100400 && seats.Count <= 0)
+                else if (missionId == MissionConstants.MissionId_SpecialOrder_Streetlamp && seats.Count <= 0)
                     return false;
             }
             return true;

@@ -110,7 +110,7 @@ namespace Game.Tests
                 missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, MissionNameId = 102001 });
                 missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", (int)MissionTimeLimitMode.AfterDayBeforeSleep, "1");
                 missions.ShowMissionReceiveDialog(1);
-                string warning = string.Format(TextMgr.GetStr(100563), TextMgr.GetStr(102001));
+                string warning = string.Format(TextMgr.GetStr(MissionConstants.NearlyClose_tips), TextMgr.GetStr(102001));
                 List<object> tips = new List<object>();
                 Action<object[]> heard = o => tips.Add(o[0]);
                 Singleton<TipsMgr>.Instance.TipsEvent += heard;

@@ -764,7 +764,7 @@ namespace Cyrivan.Missions
 
         public void ShowMissionNearlyOvertips(Mission m)
         {
-            string text = string.Format(TextMgr.GetStr(100563), TextMgr.GetStr(m.MissionShowName));
+            string text = string.Format(TextMgr.GetStr(MissionConstants.NearlyClose_tips), TextMgr.GetStr(m.MissionShowName));
             Singleton<TipsMgr>.Instance.Send(new object[] { text, TipsType.Image, MessageUITipImageAssets.ImageType.MissionNearlyOutOfDate });
         }
 
@@ -849,7 +849,7 @@ namespace Cyrivan.Missions
             return false;
         }
 
-        public bool FailMission(int instanceId,int failedReason = 100565)
+        public bool FailMission(int instanceId,int failedReason = MissionConstants.FailedMission_tips)
         {
             Mission mission = m_missions_Running.Find(it => it.InstanceID == instanceId);
             if (mission != null)
@@ -877,7 +877,7 @@ namespace Cyrivan.Missions
             if (mission != null)
             {
                 EndMission(mission, MissionEndResult.GiveUp);
-                ShowMissionFailedTips(mission, 100565);
+                ShowMissionFailedTips(mission, MissionConstants.GiveUpFailedMission_tips);
                 if (Module<MissionProcessManager>.Self.IsScriptMission(instanceId))
                 {
                     EndMissionScript(instanceId, MiraFen.PsScript.EResult.Failed);
@@ -993,7 +993,7 @@ namespace Cyrivan.Missions
             // MissionNO. For example, MissionNO 2100500 maps to 100500. If no such mission exists,
             // nothing more is closed.
             int missionNo = allMissionBaseInfo.Values.ToList().Find(it=>it.InstanceID == instanceId).MissionNO;
-            MissionBaseInfo mbi = allMissionBaseInfo.Values.ToList().Find(it => it.MissionNO == missionNo - 2000000);
+            MissionBaseInfo mbi = allMissionBaseInfo.Values.ToList().Find(it => it.MissionNO == missionNo - MissionConstants.StartRunDist);
             if (mbi != null)
             {
                 EndScript(mbi.InstanceID, eResult);
@@ -1723,20 +1723,20 @@ namespace Cyrivan.Missions
             {
                 // These specific ids show a dialog when the mission is already running. All other
                 // running ids are refused silently.
-                if(missionId == 1100302)
+                if(missionId == MissionConstants.MissionId_SpecialOrder_Tricycle)
                 {
                     Debug.LogWarning("无法接取三轮车任务！");
-                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(100593), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
+                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(MissionConstants.SpecialOrder_Tricycle_CannotTake_Trans), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
                 }
-                else if(missionId == 1100400)
+                else if(missionId == MissionConstants.MissionId_SpecialOrder_Streetlamp)
                 {
                     Debug.LogWarning("无法接取路灯任务！");
-                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(100593), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
+                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(MissionConstants.SpecialOrder_StreetLamp_CannotTake_Trans), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
                 }
-                else if(missionId == 1100411|| missionId ==1100417|| missionId ==1100419)
+                else if(missionId == MissionConstants.MissionId_SpecialOrder_BigBridgeCreate0|| missionId ==MissionConstants.MissionId_SpecialOrder_BigBridgeCreate1|| missionId ==MissionConstants.MissionId_SpecialOrder_BigBridgeCreate2)
                 {
                     Debug.LogWarning("无法接取修桥任务！");
-                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(100593), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
+                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(MissionConstants.SpecialOrder_BigBridgeCreate_CannotTake_Trans), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
                 }
                 return false;
             }
@@ -1753,19 +1753,19 @@ namespace Cyrivan.Missions
                 if (commercialAreaReceiveMaxNum == 0)
                 {
                     Debug.LogWarning("未注册工坊无法接取商会委托。");
-                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(100540), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
+                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(MissionConstants.Need_Regist_Workshop), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
                     return false;
                 }
                 if (m_missions_Running.FindAll(it => Module<MissionProcessManager>.Self.IsOrderMission(it.InstanceID)).Count >= commercialAreaReceiveMaxNum)
                 {
                     Debug.LogWarning("无法接受更多的商会委托。");
-                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(100270), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
+                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(MissionConstants.Cannot_Take_More_Order), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
                     return false;
                 }
                 if (commercialOrderReceivedTodayCount >= commercialAreaReceiveMaxNum)
                 {
                     Debug.LogWarning("今天不能再接受更多的商会委托了。");
-                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(100271), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
+                    MessageManager.Instance.Dispatch("ShowDialogChoice", new object[] { TextMgr.GetStr(MissionConstants.Cannot_Take_Order_Because_Taken_One_Today), null, segmentCallBack, -1 }, DispatchType.IMME, 2f);
                     return false;
                 }
             }
@@ -2143,12 +2143,12 @@ namespace Cyrivan.Missions
 
         public bool CanEmilyChickenHit()
         {
-            return m_missions_Actived.Find(it => it.InstanceID == 1200206||it.InstanceID == 1200208) == null && m_missions_Running.Find(it => it.InstanceID == 1200206||it.InstanceID == 1200208 ) == null;
+            return m_missions_Actived.Find(it => it.InstanceID == MissionConstants.MissionId_EmilyChick||it.InstanceID == MissionConstants.MissionId_EmilyChick_Repeat) == null && m_missions_Running.Find(it => it.InstanceID == MissionConstants.MissionId_EmilyChick||it.InstanceID == MissionConstants.MissionId_EmilyChick_Repeat ) == null;
         }
 
         public void DoAccomplishMission(int missionId)
         {
-            if(missionId == 1100348)//任务：采集晶尘
+            if(missionId == MissionConstants.MissionId_OpenSawmill)//任务：采集晶尘
             {
                 int resPointId = 1;
                 Module<GameResPointModule>.Self.OpenPoint(resPointId);

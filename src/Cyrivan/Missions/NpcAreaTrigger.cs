@@ -161,7 +161,7 @@ namespace Cyrivan.Missions
             if (!actor.IsActionRunning(ACType.Bubble))
             {
                 actor.ClearActionQueue();
-                actor.DoCommand(ACType.Bubble, ACTBubblePara.Construct(100264, 2f, 1));
+                actor.DoCommand(ACType.Bubble, ACTBubblePara.Construct(MissionConstants.FollowNpc_Bubble_Talk_00, 2f, 1));
 				actor.DoCommand(ACType.Rotate, ACTRotateTarPara.Construct(Module<Player>.Self.actor.transform, false));
             }
 			while(true)
@@ -171,7 +171,7 @@ namespace Cyrivan.Missions
 				if(!Module<ConversationManager>.Self.InTalking(actor.id))
 				{
 					actor.ClearActionQueue();
-                	actor.DoCommand(ACType.Bubble, ACTBubblePara.Construct(100264, 2f, 1));
+                	actor.DoCommand(ACType.Bubble, ACTBubblePara.Construct(MissionConstants.FollowNpc_Bubble_Talk_00, 2f, 1));
 					actor.DoCommand(ACType.Rotate, ACTRotateTarPara.Construct(Module<Player>.Self.actor.transform, false));
 				}
 			}
@@ -181,7 +181,7 @@ namespace Cyrivan.Missions
         public void MakePlayerBackToTrigger()
         {
             actor.behaveState = BehaveState.Idle;
-            Module<ConversationManager>.Self.StartMessageConversation(0, 100263, Module<FollowNpcManager>.Self.MakePlayerBacktotrigger, actor);
+            Module<ConversationManager>.Self.StartMessageConversation(0, MissionConstants.FollowNpc_Stop_Talk_00, Module<FollowNpcManager>.Self.MakePlayerBacktotrigger, actor);
         }
 
         public void MakePlayerBackToTriggerOnClick(int index = -1)
