@@ -205,7 +205,7 @@ namespace Game.Tests
             EngineLoop.Tick(0.02f);
             Player.Self.bag.AddItem(Disc, 1, true);
             EngineLoop.Tick(0.02f);
-            Assert.True(MissionManager.Self.HasAccomplishedMission(1100329));
+            Assert.True(MissionManager.Self.HasAccomplishedMission(BlueprintResearchConstants.OpenMission));
         }
 
         // The institute's scene root with the flag where a research shows its model.

@@ -43,7 +43,7 @@ namespace Cyrivan.FavorSystemNs
 			}
 			// Runs after all objects are created. The number equals
 			// FavorConstants.BlackNpc_Higgins.
-			favorManager.AddToBlackList (4000097);
+			favorManager.AddToBlackList (FavorConstants.BlackNpc_Higgins);
 		}
 	}
 }

@@ -155,7 +155,7 @@ namespace Cyrivan.FavorSystemNs
             // The value is clamped to the range -50 to 1000, but the tips and callback receive the
             // requested change, not the applied one. For example, 990 + 30 gives 1000, yet 30 is
             // reported.
-            mFavorValue = Mathf.Clamp(mFavorValue + gainFavorValue, -50, 1000);
+            mFavorValue = Mathf.Clamp(mFavorValue + gainFavorValue, FavorConstants.MIN_FAVOR, FavorConstants.MAX_FAVOR);
 
             // The tips run after the value is updated. This means FavorValueChangeUITips sees the
             // new value, so a drop to exactly 0 triggers its extra tip.

@@ -442,7 +442,7 @@ namespace Cyrivan.FavorSystemNs
 					data = Module<NpcRepository>.Self.GetNpcData(npcIdList[i]);
 					nameList += "/" + TextMgr.GetStr(data.nameID);
 				}
-				UIUtils.ShowTipsMode2( System.String.Format( TextMgr.GetStr( 100894 ), nameList, GetGenderRelation( data.gender, relation ) ), Color.white, 4F );
+				UIUtils.ShowTipsMode2( System.String.Format( TextMgr.GetStr( FavorConstants.DoorLockTips ), nameList, GetGenderRelation( data.gender, relation ) ), Color.white, 4F );
 			}
 
 			return false;

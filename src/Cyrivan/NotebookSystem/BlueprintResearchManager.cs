@@ -163,7 +163,7 @@ namespace Cyrivan.NotebookSystem
         /// </summary>
         public bool CanResearchNpc(int npcId)
         {
-            if (npcId == 4000094 && Module<Missions.MissionManager>.Self.HasAccomplishedMission(1100329))
+            if (npcId == BlueprintResearchConstants.ResearchNpc && Module<Missions.MissionManager>.Self.HasAccomplishedMission(BlueprintResearchConstants.OpenMission))
             {
                 return true;
             }
@@ -515,7 +515,7 @@ namespace Cyrivan.NotebookSystem
                 // directly onto selectList.
                 if (args.curCId == 772)
                 {
-                    Actor npcActor = StoryHelper.GetActor(4000094);
+                    Actor npcActor = StoryHelper.GetActor(BlueprintResearchConstants.ResearchNpc);
                     switch (curState)
                     {
                         case ResearchState.None:
