@@ -261,7 +261,7 @@ public class DynamicItemConfig
 /// </summary>
 public class DynamicItemMgr : ArchivableModule<DynamicItemMgr>
 {
-    int curVersion = 20171207;
+    int curVersion = DynamicConstants.CurVersion;
 
     DDictionary<int, int, float> itemDic;
     Dictionary<int, DynamicItemConfig> posDic;

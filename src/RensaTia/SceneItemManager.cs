@@ -1337,7 +1337,7 @@ namespace RensaTia
         {
 			// Written ahead of the base data and read back into recordVersion by Deserialize; the
 			// two must stay in the same position.
-			w.Write(2018012500);    //recordVersion
+			w.Write(SceneItemConstants.CurVersion);    //recordVersion
             base.Serialize(w);
         }
 

@@ -374,7 +374,7 @@ namespace Cyrivan.FavorSystemNs
         protected override void Serialize(BinaryWriter w)
         {
             // Record version
-            w.Write(201712130);
+            w.Write(FavorConstants.CurVersion);
 
             // BlackList
             w.Write(mBlackList.Count);

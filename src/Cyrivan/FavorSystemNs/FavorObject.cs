@@ -215,7 +215,7 @@ namespace Cyrivan.FavorSystemNs
 
             // Older saves without gift history are detected through the manager's record version.
             // The history list is appended to, not cleared.
-            if (Module<FavorManager>.Self.recordVersion >= 201712130)
+            if (Module<FavorManager>.Self.recordVersion >= FavorConstants.Version_GiftHistory)
             {
                 tmpCount = r.ReadInt32();
                 for (int i = 0; i < tmpCount; i++)

@@ -1826,7 +1826,7 @@ namespace Cyrivan.Missions
             // The written version number is a constant, not the recordVersion field. Deserialize
             // reads it back into recordVersion and compares it against this same constant to
             // decide whether HistoryRecord needs sorting. Keep the two values in step.
-            w.Write(201801290);//recordVersion
+            w.Write(MissionConstants.Version_HistoryRecordInsert);//recordVersion
             // The write order must match Deserialize exactly: orders, active, running, end,
             // history, commercial level, today count, icons, npcWithIcon, then trace.
             // townOrderLevel is not written, so it stays at whatever value it held before the
@@ -1931,7 +1931,7 @@ namespace Cyrivan.Missions
             }
             // Saves older than this version may hold history in any order. They are sorted newest
             // first by endTime, to match AddMissionRecord, which always inserts at index 0.
-            if (recordVersion < 201801290)
+            if (recordVersion < MissionConstants.Version_HistoryRecordInsert)
             {
                 HistoryRecord.Sort((a, b) =>
                 {

@@ -108,7 +108,7 @@ namespace Cyrivan.Missions
 			curMissionIdNo = r.ReadInt32();
 			// Archives below this record version have no seed stored, so the seed from OnInit is
 			// kept.
-			if(ModuleNs.Module<MissionManager>.Self.recordVersion >= 201801040)
+			if(ModuleNs.Module<MissionManager>.Self.recordVersion >= MissionConstants.VersionOrderMissionSeed)
 				randSeed = r.ReadInt32();
 		}
 		protected override void Serialize (System.IO.BinaryWriter w){

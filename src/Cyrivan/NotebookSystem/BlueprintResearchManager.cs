@@ -705,7 +705,7 @@ namespace Cyrivan.NotebookSystem
         {
             // This is a format stamp. Deserialize reads finishedFirst only when the stamp is at
             // least this value, so new fields must be appended after it with a higher stamp.
-            w.Write(201801160);
+            w.Write(BlueprintResearchConstants.Version_FinishItem);
             w.Write(finishedCreationId.Count);
             foreach (var a in finishedCreationId)
             {
@@ -767,7 +767,7 @@ namespace Cyrivan.NotebookSystem
             pastDays = r.ReadInt32();
             // Older saves lack this field, so finishedFirst keeps its value from OnInit, which is
             // true.
-            if (record >= 201801160)
+            if (record >= BlueprintResearchConstants.Version_FinishItem)
             {
                 finishedFirst = r.ReadBoolean();
             }
