@@ -819,9 +819,9 @@ public class AutomataMachineMenuCtr : MonoBehaviour
 
 			// The instant-craft path puts the output straight into the bag and shows a reward
 			// popup.
-			var title = TextMgr.GetStr(100157);
-			var desc = TextMgr.GetStr(201380);
-			var okText = TextMgr.GetStr(100050);
+			var title = TextMgr.GetStr(TextConst.SynthSucces);
+			var desc = TextMgr.GetStr(TextConst.GetRewardList);
+			var okText = TextMgr.GetStr(TextConst.Confirm);
 			if (extraItem == null || curItem.itemId == extraItem.ItemBase.ID)
             {
 				MessageManager.Instance.Dispatch ("RewardUI", new object[]{ title, desc, okText, new int[] { curItem.itemId }, new int[] { resultNum } }, DispatchType.IMME, 2);
@@ -879,9 +879,9 @@ public class AutomataMachineMenuCtr : MonoBehaviour
         {
             Module<Player>.Self.bag.AddItem(workingId, count, false);
 			
-			var title =TextMgr.GetStr(100157);
-			var desc =TextMgr.GetStr(201380);
-			var okText =TextMgr.GetStr(100050);
+			var title =TextMgr.GetStr(TextConst.SynthSucces);
+			var desc =TextMgr.GetStr(TextConst.GetRewardList);
+			var okText =TextMgr.GetStr(TextConst.Confirm);
 			MessageManager.Instance.Dispatch("RewardUI", new object[] { title, desc, okText, new int[] { workingId }, new int[] { count } }, DispatchType.IMME, 2); 
         }
         machine.ClearFinished();

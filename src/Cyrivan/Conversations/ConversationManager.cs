@@ -1876,7 +1876,7 @@ namespace Cyrivan.Conversations
             // 五子棋
             if (Module<NpcRepository>.Self.CanDoInteract(startTalkActor, InteractType.Gobang))
             {
-                choiceList.Add(TextMgr.GetStr(201387));
+                choiceList.Add(TextMgr.GetStr(TextConst.Gobang));
                 ConvBChoice choice = new ConvBChoice();
                 choice.choiceType = ChoiceType.Gobang;
                 choice.relatedId = startTalkActor.id;
@@ -1973,7 +1973,7 @@ namespace Cyrivan.Conversations
             //猜拳
             if (Module<NpcRepository>.Self.CanDoInteract(startTalkActor, InteractType.CaiQuan))
             {
-                choiceList.Add(TextMgr.GetStr(102098));
+                choiceList.Add(TextMgr.GetStr(TextConst.CaiQuan));
                 ConvBChoice choice = new ConvBChoice();
                 choice.choiceType = ChoiceType.CaiQuan;
                 choice.relatedId = startTalkActor.id;
@@ -1985,7 +1985,7 @@ namespace Cyrivan.Conversations
             //雪球大战
             if (Module<NpcRepository>.Self.CanDoInteract(startTalkActor, InteractType.SnowBallFight))
             {
-                choiceList.Add(TextMgr.GetStr(100808));//雪球大战!
+                choiceList.Add(TextMgr.GetStr(TextConst.SnowBallFight));//雪球大战!
                 ConvBChoice choice = new ConvBChoice();
                 choice.choiceType = ChoiceType.SnowBallFight;
                 choice.relatedId = startTalkActor.id;

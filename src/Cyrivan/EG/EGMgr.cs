@@ -157,7 +157,7 @@ namespace Cyrivan.EG
 		    {
 		        projectNames[i] = TextMgr.GetStr(EGData.GetDateName(projects[i]));
 		    }
-		    projectNames[projectNames.Length - 1] = TextMgr.GetStr(100051);
+		    projectNames[projectNames.Length - 1] = TextMgr.GetStr(TextConst.Cancel);
 
 			Action<int> onProject = delegate(int index)
 			{
@@ -175,7 +175,7 @@ namespace Cyrivan.EG
 			    // The cancel option is appended after the NPC's listed times, so any idx below the
 			    // last maps directly to a time id.
 			    System.Array.Resize(ref times, times.Length + 1);
-			    times[times.Length - 1] = TextMgr.GetStr(100051);
+			    times[times.Length - 1] = TextMgr.GetStr(TextConst.Cancel);
 
 				Action<int> onTime = delegate(int idx)
 				{

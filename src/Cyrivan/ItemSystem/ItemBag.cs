@@ -162,16 +162,16 @@ namespace Cyrivan.ItemSystem
                 if (addValue > 0)
                 {
                     if (extra != 0)
-                        TipsMgr.Instance.Send(TextMgr.GetStr(100382), TipsType.Number, "背包", new MoneyTip(), addValue);
+                        TipsMgr.Instance.Send(TextMgr.GetStr(TextConst.Money), TipsType.Number, "背包", new MoneyTip(), addValue);
                     else
-                        TipsMgr.Instance.Send(TextMgr.GetStr(100382), TipsType.Number, "背包", new MoneyTip(), addValue);
+                        TipsMgr.Instance.Send(TextMgr.GetStr(TextConst.Money), TipsType.Number, "背包", new MoneyTip(), addValue);
                 }
                 else
                 {
                     if (extra != 0)
-                        TipsMgr.Instance.Send(TextMgr.GetStr(100382), TipsType.Number, "背包", new MoneyTip(), addValue);
+                        TipsMgr.Instance.Send(TextMgr.GetStr(TextConst.Money), TipsType.Number, "背包", new MoneyTip(), addValue);
                     else
-                        TipsMgr.Instance.Send(TextMgr.GetStr(100382), TipsType.Number, "背包", new MoneyTip(), addValue);
+                        TipsMgr.Instance.Send(TextMgr.GetStr(TextConst.Money), TipsType.Number, "背包", new MoneyTip(), addValue);
                 }
             }
             return true;

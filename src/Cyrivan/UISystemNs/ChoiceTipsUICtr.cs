@@ -55,8 +55,8 @@ namespace Cyrivan.UISystemNs
             onConfirm = args[0] as Action;
             onCancel = args[1] as Action;
             content.text = (string)args[4];
-            confirmLabel.text = TextMgr.GetStr(100050);
-            cancelLabel.text = TextMgr.GetStr(100051);
+            confirmLabel.text = TextMgr.GetStr(TextConst.Confirm);
+            cancelLabel.text = TextMgr.GetStr(TextConst.Cancel);
             box.SetActive(true);
         }
 

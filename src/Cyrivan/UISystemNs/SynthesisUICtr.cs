@@ -895,7 +895,7 @@ namespace Cyrivan.UISystemNs
 				MessageManager.Instance.Dispatch("RewardUI",
 					new object[]
 					{
-						100158, 201380, 100050, new int[1], new int[1]
+						TextConst.SynthFailed, TextConst.GetRewardList, TextConst.Confirm, new int[1], new int[1]
 					}, DispatchType.IMME, 2f);
 				return;
 			}
@@ -909,7 +909,7 @@ namespace Cyrivan.UISystemNs
 				MessageManager.Instance.Dispatch("RewardUI",
 					new object[]
 					{
-						100157, 201380, 100050, id.ToArray(), count.ToArray()
+						TextConst.SynthSucces, TextConst.GetRewardList, TextConst.Confirm, id.ToArray(), count.ToArray()
 					}, DispatchType.IMME, 2f);
 			}
 			else
@@ -917,7 +917,7 @@ namespace Cyrivan.UISystemNs
 				MessageManager.Instance.Dispatch("RewardUI",
 					new object[]
 					{
-						100158, 201380, 100050, id.ToArray(), count.ToArray()
+						TextConst.SynthFailed, TextConst.GetRewardList, TextConst.Confirm, id.ToArray(), count.ToArray()
 					}, DispatchType.IMME, 2f);
 			}
 

@@ -232,11 +232,11 @@ namespace Cyrivan.UISystemNs.MainMenu.PackageUI
                         if (Module<CompoundManager>.Self.UnLockBook(item.ItemBase.ID, true))
                         {
                             Module<Player>.Self.bag.RemoveItem(item, 1, false, true);
-                            UIUtils.ShowTips(0, TextMgr.GetStr(201382));
+                            UIUtils.ShowTips(0, TextMgr.GetStr(TextConst.LearnBookSucces));
                         }
                         else
                         {
-                            UIUtils.ShowTips(0, TextMgr.GetStr(100160));
+                            UIUtils.ShowTips(0, TextMgr.GetStr(TextConst.LearnBookFaild));
                         }
                         break;
                     case ItemType.BoxItem:
