@@ -180,11 +180,11 @@ namespace RensaTia
 		{
 			if (FinishType == CreationFinishType.Pickup)
 			{
-				SetPlayerTargetDescription(100284);
+				SetPlayerTargetDescription(SceneItemConstants.Creation_Pickup_Tip_Trans);
 			}
 			else if (FinishType == CreationFinishType.Publish)
 			{
-				SetPlayerTargetDescription(100283);
+				SetPlayerTargetDescription(SceneItemConstants.Creation_Publish_Tip_Trans);
 			}
 		}
 
@@ -453,11 +453,11 @@ namespace RensaTia
 			{
 				if (FinishType == CreationFinishType.Pickup)
 				{
-					PlayerTargetMulti.SetAction(ActionType.ActionInteract, 100284);
+					PlayerTargetMulti.SetAction(ActionType.ActionInteract, SceneItemConstants.Creation_Pickup_Tip_Trans);
 				}
 				else if (FinishType == CreationFinishType.Publish)
 				{
-					PlayerTargetMulti.SetAction(ActionType.ActionInteract, 100283);
+					PlayerTargetMulti.SetAction(ActionType.ActionInteract, SceneItemConstants.Creation_Publish_Tip_Trans);
 				}
 				PlayerTargetMulti.buttonPoint = getBackButton;
 			}

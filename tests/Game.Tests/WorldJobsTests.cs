@@ -221,7 +221,7 @@ namespace Game.Tests
                 mark.createItemId = 2050001;
                 mark.createItemModel = "Mission/Transfer_Busstop";
                 mark.createItemType = SceneItemType.BusStop;
-                mark.Not_Enough_Material_Trans = 100159;
+                mark.Not_Enough_Material_Trans = SceneItemConstants.Not_Enough_Material_Trans;
                 List<string> built = new List<string>();
                 items.OnCreateSceneItem += (type, id, creator) => built.Add((SceneItemType)type + " " + id + " " + creator);
                 object[] tip = null;
