@@ -61,9 +61,9 @@ public class RandomMode : MonoBehaviour {
 		}
 		//height value
 		float maxA = 1.5f;
-		float frequencyA = 1f/(float)(8+5);
+		float frequencyA = 1f/(8+5);
 		float maxB = 3.0f;
-		float frequencyB = 1f/(float)(5*19);
+		float frequencyB = 1f/(5*19);
 		float maxC = 6.0f;
 		float frequencyC = 1/169f;
 		int ringWidth = 0;

@@ -72,7 +72,7 @@ namespace Cyrivan
 			CollisionFlags flag = controller.Move( targetVelocity*Time.deltaTime );
 			// Grounded is true only when this move touched something below, and the next frame's
 			// update reads it.
-			grounded = (int)(flag & CollisionFlags.Below) != 0;
+			grounded = (flag & CollisionFlags.Below) != 0;
 			
 		}
 

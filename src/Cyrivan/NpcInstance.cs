@@ -141,7 +141,7 @@ namespace Cyrivan
 						CccProfiler.Begin ("create npc");
 
 						Actor actor = Module<NpcRepository>.Self.CreateNpc (
-							(string)data.sceneName, data.id, data.pos, data.rotation);
+							data.sceneName, data.id, data.pos, data.rotation);
 						if (actor != null)
 							mActorIDList.Add (actor.id);
 

@@ -23,7 +23,7 @@ namespace Fenbemex
 		internal extern static long GetSystemTimeAsFileTime ();
 
 		//mask
-		private const UInt64 TicksMask = (UInt64)0x3FFFFFFFFFFFFFFF;
+		private const UInt64 TicksMask = 0x3FFFFFFFFFFFFFFF;
 		/// <summary>
 		/// Holds the tick count in the low 62 bits; every read goes through TicksMask, so any bits
 		/// above them never affect comparison, equality or the date parts.

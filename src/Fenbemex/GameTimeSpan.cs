@@ -114,7 +114,7 @@ namespace Fenbemex
 		/// </summary>
 		public double TotalMilliseconds {
 			get {
-				double millis = (double)((double)_ticks / (double)GameDateStandard.Instance.TicksPerMillisecond);
+				double millis = (double)_ticks / (double)GameDateStandard.Instance.TicksPerMillisecond;
 				if (millis > (double)MaxMilliSeconds) {
 					return (double)MaxMilliSeconds;
 				}

@@ -130,7 +130,7 @@ namespace RensaTia
             else
             {
                 //不存在该info则移除第一个Text类型且ID=-1的链式信息
-                int stackFinalNum = m_IconStackList.FindIndex(it => ((int)it.type == 0 && it.infoId == -1));
+                int stackFinalNum = m_IconStackList.FindIndex(it => (it.type == 0 && it.infoId == -1));
 
                 if (stackFinalNum >= 0)
                     m_IconStackList.RemoveAt(stackFinalNum);

@@ -184,7 +184,7 @@ namespace Cyrivan.Conversations
 
             public void Deserialize(BinaryReader r, int version)
             {
-                dOne = DialogUnit.GetDialogOneFromUnitStr((string)r.ReadString(), null);
+                dOne = DialogUnit.GetDialogOneFromUnitStr(r.ReadString(), null);
                 actorId = r.ReadInt32();
                 needRotate = r.ReadBoolean();
                 curCId = r.ReadInt32();

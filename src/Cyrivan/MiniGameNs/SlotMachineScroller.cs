@@ -92,7 +92,7 @@ namespace Cyrivan.MiniGameNs
 
             float passAngle = 0.5f * delaT * Mathf.Pow(tmp.StopDelayTime, 2) + currentAlready;
             // With Length 10, Result 3 maps to 108 degrees.
-            float endAngle = ((float)Result) / ((float)System.Convert.ToSingle(Length)) * 360;
+            float endAngle = ((float)Result) / System.Convert.ToSingle(Length) * 360;
             float angleCha = endAngle - (passAngle % 360);
             float main = passAngle + angleCha;
             //位移公式1  s = 0.5at^2 + current      位移公式2  v =  at

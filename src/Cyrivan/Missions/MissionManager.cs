@@ -428,7 +428,7 @@ namespace Cyrivan.Missions
 
         public void UpdateCommercialOrderLevel()
         {
-            List<Mission> accomplishedOrders = m_missions_End.FindAll(it => (int)it.groupType == 0 && it.groupId == commercialOrderLevel);
+            List<Mission> accomplishedOrders = m_missions_End.FindAll(it => it.groupType == 0 && it.groupId == commercialOrderLevel);
             // The level rises once 10 commercial orders of the current level sit in the end list.
             // It can rise at most one step per call.
             if (accomplishedOrders.Count >= 10)

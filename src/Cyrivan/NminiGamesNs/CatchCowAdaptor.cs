@@ -38,7 +38,7 @@ namespace Cyrivan.NminiGamesNs
 		/// </summary>
 		public void ReadyEnterGame(params object[] sender)
 		{
-			System.Array array = (Array)sender;
+			System.Array array = sender;
 			GameObject cowroot = array.GetValue(0) as GameObject;
 			GameObject center = array.GetValue(1) as GameObject;
 			Cyrivan.UISystemNs.UIStateMgr.Instance.ChangeStateByType (Cyrivan.UISystemNs.UIStateMgr.StateType.EmptyNoCursor);
@@ -59,8 +59,8 @@ namespace Cyrivan.NminiGamesNs
 
 		public void EnterGame(params object[] sender)
 		{
-			GameObject cowroot = ((Array)sender).GetValue(0) as GameObject;
-			GameObject center = ((Array)sender).GetValue(1) as GameObject;
+			GameObject cowroot = sender.GetValue(0) as GameObject;
+			GameObject center = sender.GetValue(1) as GameObject;
             Module<UIGuideModule>.Self.TryActivate(UIGuideModule.GuideType.CatchCowGame);
 			Module<MiniGameMgr>.Self.Enter(new CatchCowGame(Module<MiniGameMgr>.Self.MiniGamesRoot, cowroot.transform, UISystemNs.UIStateComm.Instance.UiRoot,center.transform));
 

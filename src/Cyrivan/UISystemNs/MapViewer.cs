@@ -340,16 +340,16 @@ namespace Cyrivan.UISystemNs
         {
             if (mapSize_x == 0)
                 return 0;
-            float rate = ((RectTransform)(gameMap.rectTransform)).sizeDelta.x / mapSize_x;
-            return x * rate - ((RectTransform)gameMap.rectTransform).pivot.x * ((RectTransform)(gameMap.rectTransform)).sizeDelta.x;
+            float rate = gameMap.rectTransform.sizeDelta.x / mapSize_x;
+            return x * rate - gameMap.rectTransform.pivot.x * gameMap.rectTransform.sizeDelta.x;
         }
 
         private float GameConvertZaxis(float z)
         {
             if (mapSize_z == 0)
                 return 0;
-            float rate = ((RectTransform)(gameMap.rectTransform)).sizeDelta.y / mapSize_z;
-            return z * rate - ((RectTransform)gameMap.rectTransform).pivot.y * ((RectTransform)(gameMap.rectTransform)).sizeDelta.y;
+            float rate = gameMap.rectTransform.sizeDelta.y / mapSize_z;
+            return z * rate - gameMap.rectTransform.pivot.y * gameMap.rectTransform.sizeDelta.y;
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace Cyrivan.UISystemNs
             imageRT.rectTransform.localEulerAngles = (localPosInMap.x>0)? new Vector3(0, 0, 360 - Vector2.Angle(new Vector2(0, 1), new Vector2(localPosInMap.x, localPosInMap.y))) : new Vector3(0, 0, Vector2.Angle(new Vector2(0, 1), new Vector2(localPosInMap.x, localPosInMap.y)));
             localPosInMap = Vector3.MoveTowards(playMapPos, ConvertGamePosToGameMap(pos), distance);
 
-            localPosInMap = ((RectTransform)gameMap.rectTransform).TransformPoint(localPosInMap);
+            localPosInMap = gameMap.rectTransform.TransformPoint(localPosInMap);
             imageRT.rectTransform.localPosition = this.transform.InverseTransformPoint(localPosInMap);
         }
 
@@ -237,9 +237,9 @@ namespace Cyrivan.UISystemNs
 
         void OnRoomChange(ScenarioModule.Arg arg)
         {
-            ((RectTransform)(gameMap.rectTransform)).gameObject.SetActive(false);
+            gameMap.rectTransform.gameObject.SetActive(false);
             SetMap (arg.toScenarioName, false);
-            ((RectTransform)(gameMap.rectTransform)).gameObject.SetActive(true);
+            gameMap.rectTransform.gameObject.SetActive(true);
         }
         /// <summary>
         /// Clears mapDetail first; only a non-manual scene reached by scene change, or Main, sets
@@ -283,7 +283,7 @@ namespace Cyrivan.UISystemNs
                 mapSize_x = sceneCfg.radius * 2f;
                 mapSize_z = sceneCfg.radius * 2f;
 				deltaCenter = new Vector3 (scene.MapCenter.x - sceneCfg.radius,0,scene.MapCenter.y- sceneCfg.radius);
-                ((RectTransform)gameMap.rectTransform).sizeDelta =new Vector2(mapSize_x* miniSIzeMulti, mapSize_z* miniSIzeMulti);
+                gameMap.rectTransform.sizeDelta =new Vector2(mapSize_x* miniSIzeMulti, mapSize_z* miniSIzeMulti);
                 if (sceneChanged || name == "Main")
                 {
                     mapDetail = MapAreaNameMgr.Instance;
@@ -303,7 +303,7 @@ namespace Cyrivan.UISystemNs
                 mapSize_x = radius * 2;
                 mapSize_z = radius * 2;
                 deltaCenter = new Vector3(center.x - radius, 0, center.z - radius);
-                ((RectTransform)gameMap.rectTransform).sizeDelta = new Vector2(mapSize_x * miniSIzeMulti, mapSize_z * miniSIzeMulti);
+                gameMap.rectTransform.sizeDelta = new Vector2(mapSize_x * miniSIzeMulti, mapSize_z * miniSIzeMulti);
                 ManualMapCreator.Instance.ShowManualMap(manualMapObj, ManualMapCreator.MapType.MiniMap);
                 manualMapObj.SetActive(true);
                 mapDetail = ManualMapCreator.Instance;

@@ -91,7 +91,7 @@ namespace Cyrivan.UISystemNs
                 // Zooms about the active cursor icon: its offset from the map is scaled by new/old
                 // factor, so the point under the cursor stays put. Example: map at 100, cursor at
                 // 40, factor 1 to 1.2 gives (100-40)*1.2+40 = 112.
-                gameMap.rectTransform.localPosition = (gameMap.rectTransform.localPosition - (Vector3)center) * ScaleFactor / lastFactor + (Vector3)center;
+                gameMap.rectTransform.localPosition = (gameMap.rectTransform.localPosition - center) * ScaleFactor / lastFactor + center;
 
                 RelocateGameMapIcon();
             }

@@ -80,7 +80,7 @@ namespace Cyrivan.UISystemNs.CustomActor
             }
             else
             {
-                GoTween temp = Go.to(trans, 0.5f, new GoTweenConfig().position(dummyActor.transform.TransformPoint(camPos[index])).rotation(dummyActor.transform.eulerAngles + camEular[index]).setEaseType(GoEaseType.SineInOut) as GoTweenConfig);
+                GoTween temp = Go.to(trans, 0.5f, new GoTweenConfig().position(dummyActor.transform.TransformPoint(camPos[index])).rotation(dummyActor.transform.eulerAngles + camEular[index]).setEaseType(GoEaseType.SineInOut));
                 cameraTweening = true;
                 temp.setonIterationEndHandler((o) =>
                     {
