@@ -232,7 +232,7 @@ namespace RensaTia
                 Debug.LogError("no prefab! "+modelPath);
                 return;
             }
-            var bObj = UnityEngine.Object.Instantiate(bPrefab) as GameObject;
+            var bObj = UnityEngine.Object.Instantiate(bPrefab);
             bObj.transform.parent = transform;
             bObj.transform.position = emptySeat.pos;
             bObj.transform.eulerAngles = emptySeat.eulerRot;

@@ -25,7 +25,7 @@ namespace TorroLin
             }
             else
             {
-                GameObject gameObject = GameObject.Instantiate(res) as GameObject;
+                GameObject gameObject = GameObject.Instantiate(res);
                 gameObject.name = name;
                 gameObject.transform.SetParent(parent, false);
                 gameObject.transform.localPosition = Vector3.zero;
@@ -57,7 +57,7 @@ namespace TorroLin
             }
             else
             {
-                GameObject gameObject = GameObject.Instantiate(res) as GameObject;
+                GameObject gameObject = GameObject.Instantiate(res);
                 gameObject.name = name;
                 gameObject.transform.SetParent(parent, false);
                 gameObject.transform.localPosition = Vector3.zero;

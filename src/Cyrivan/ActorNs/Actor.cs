@@ -1081,7 +1081,7 @@ namespace Cyrivan.ActorNs
                     mBehavior.transform.localRotation = Quaternion.identity;
                     mBehavior.StartWhenEnabled = false;
                     mBehavior.RestartWhenComplete = true;
-                    mBehavior.ExternalBehavior = Instantiate(b) as ExternalBehavior;
+                    mBehavior.ExternalBehavior = Instantiate(b);
                     try
                     {
                         // Outstanding claims made before the tree existed are honoured at creation
@@ -1924,7 +1924,7 @@ namespace Cyrivan.ActorNs
                 // Mounting the same resource on the same bone replaces the earlier instance. The
                 // method always returns null, even on success.
                 Detach(resPath, boneName);
-                GameObject obj = Instantiate(source) as GameObject;
+                GameObject obj = Instantiate(source);
                 obj.transform.parent = bone;
                 obj.transform.localPosition = Vector3.zero;
                 obj.transform.localEulerAngles = Vector3.zero;
@@ -2349,7 +2349,7 @@ namespace Cyrivan.ActorNs
                 return target;
             }
 
-            GameObject model = Instantiate(modelRoot) as GameObject;
+            GameObject model = Instantiate(modelRoot);
             model.ClearMono(null);
             model.transform.parent = target.transform.parent;
             model.gameObject.transform.position = target.transform.position;
@@ -3851,7 +3851,7 @@ namespace Cyrivan.ActorNs
                 Debug.LogError("Not found model path " + path);
                 return null;
             }
-            GameObject gobj = UnityEngine.Object.Instantiate(obj) as GameObject;
+            GameObject gobj = UnityEngine.Object.Instantiate(obj);
             GameUtils.SetAllChildLayer(gobj.transform, layer, true);
             return gobj;
         }

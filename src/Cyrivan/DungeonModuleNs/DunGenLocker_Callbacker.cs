@@ -194,7 +194,7 @@ namespace Cyrivan.DungeonModuleNs
 
             if (placedKeyPoint != null && doorDummyPoint != null)
             {
-                createdDoorGO = (GameObject)Instantiate(targetConf.doorPrefab);
+                createdDoorGO = Instantiate(targetConf.doorPrefab);
                 // Parented to the root of the first created room so the door is grouped with the
                 // generated dungeon.
                 createdDoorGO.transform.parent = context.DunGen.CreatedRoomList.First().transform.root;
@@ -214,7 +214,7 @@ namespace Cyrivan.DungeonModuleNs
             // halves.
             if (placedKeyPoint != null && createdDoorGO != null)
             {
-                GameObject createdKeyGO = (GameObject)Instantiate(targetConf.keyPrefab);
+                GameObject createdKeyGO = Instantiate(targetConf.keyPrefab);
                 createdKeyGO.transform.parent = context.DunGen.CreatedRoomList.First().transform.root;
                 createdKeyGO.transform.position = placedKeyPoint.transform.position;
                 createdKeyGO.transform.rotation = placedKeyPoint.transform.rotation;

@@ -28,7 +28,7 @@ namespace Cyrivan.DungeonModuleNs
             if (itemBoxPrefab == null)
                 return null;
 
-            GameObject itemBoxGO = GameObject.Instantiate(itemBoxPrefab) as GameObject;
+            GameObject itemBoxGO = GameObject.Instantiate(itemBoxPrefab);
 
             if (mItemBoxRoot == null)
             {
@@ -73,7 +73,7 @@ namespace Cyrivan.DungeonModuleNs
             if (itemBoxPrefab == null)
                 return null;
 
-            GameObject itemBoxGO = GameObject.Instantiate(itemBoxPrefab) as GameObject;
+            GameObject itemBoxGO = GameObject.Instantiate(itemBoxPrefab);
 
             if (mItemBoxRoot == null)
             {

@@ -132,7 +132,7 @@ namespace Cyrivan.Spawn
                     Debug.LogError(_item.dropModelPath + " not exist");
                     return;
                 }
-                GameObject go = GameObject.Instantiate(res) as GameObject;
+                GameObject go = GameObject.Instantiate(res);
                 _plant = go.AddComponent<PlantInteraction>();
                 _plant.transform.parent = _parent;
                 _plant.transform.position = spawnPos;

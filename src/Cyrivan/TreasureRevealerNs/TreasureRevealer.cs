@@ -157,7 +157,7 @@ namespace Cyrivan.TreasureRevealerNs
 			if(projection == null)
 				yield break;
 			
-			mCacheProjectionGO = Instantiate(projection) as GameObject;	
+			mCacheProjectionGO = Instantiate(projection);	
 			
 			mCacheProjectionGO.transform.position = Module<Player>.Self.GamePos;
 			mCacheProjectionGO.transform.position += new Vector3(0, 2f, 0);

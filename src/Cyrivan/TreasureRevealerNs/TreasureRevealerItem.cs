@@ -57,8 +57,8 @@ namespace Cyrivan.TreasureRevealerNs
 		{
 			// Per-item copies so setting _Fade on one item leaves the others and the shared assets
 			// unchanged.
-			mWave1Material = Instantiate(wave1Material) as Material;
-			mWave2Material = Instantiate(wave2Material) as Material;
+			mWave1Material = Instantiate(wave1Material);
+			mWave2Material = Instantiate(wave2Material);
 			
 			mArrowGUI = new ArrowGUI();
 			mArrowGUI.textureInScreen = arrowInScreenTex;

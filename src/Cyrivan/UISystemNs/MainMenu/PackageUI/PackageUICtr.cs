@@ -412,7 +412,7 @@ namespace Cyrivan.UISystemNs.MainMenu.PackageUI
                 return null;
             }
             var boneName = modelInfo.boneName;
-            GameObject model = Instantiate(res) as GameObject;
+            GameObject model = Instantiate(res);
             if (model == null) return null;
 
             var trans = Utils.GetChild(playerInfo.modelTrans, boneName);
