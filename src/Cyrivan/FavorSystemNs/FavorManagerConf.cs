@@ -41,8 +41,7 @@ namespace Cyrivan.FavorSystemNs
 					}
 				}
 			}
-			// Runs after all objects are created. The number equals
-			// FavorConstants.BlackNpc_Higgins.
+			// Runs after all objects are created.
 			favorManager.AddToBlackList (FavorConstants.BlackNpc_Higgins);
 		}
 	}
