@@ -9,21 +9,13 @@ using InControl;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Game.Tests.HomeJobsTests;
 
 namespace Game.Tests
 {
     // Play going on after what could stop it: a load from the death menu, a survival duel's HUD.
     public class PlayRecoveryTests
     {
-        static void Tap(Key key)
-        {
-            InputManager.SetKey(key, true);
-            EngineLoop.Tick(0.02f);
-            InputManager.SetKey(key, false);
-            EngineLoop.Tick(0.02f);
-            EngineLoop.Tick(0.02f);
-        }
-
         [Fact]
         public void AfterADeathAndALoadFromItsMenuEscOpensTheEscMenuAndEscAgainGoesBackToPlay()
         {

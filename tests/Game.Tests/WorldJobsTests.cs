@@ -570,19 +570,14 @@ namespace Game.Tests
             rotate.enabled = true;
             EngineLoop.Tick(0.05f);
             Assert.True(wing.transform.localEulerAngles.y < 89f);
-            Object.Destroy(gate);
-            EngineLoop.Tick(0f);
-        }
 
-        [Fact]
-        public void ARotatingPartTurnsToANegativeAngleAndBackTheShortWay()
-        {
-            GameObject gate = new GameObject("Gate");
-            GameObject wing = new GameObject("Wing");
-            wing.transform.SetParent(gate.transform, false);
-            RotateToTargetAngle rotate = gate.AddComponent<RotateToTargetAngle>();
-            rotate.rotTarget = wing.transform;
+            // A negative angle is reached too, and the way back from it is the short one.
+            for (int i = 0; i < 100 && rotate.enabled; i++)
+            {
+                EngineLoop.Tick(0.05f);
+            }
             rotate.targetAngle = new Vector3(0, -90, 0);
+            rotate.enabled = true;
             for (int i = 0; i < 100 && rotate.enabled; i++)
             {
                 EngineLoop.Tick(0.05f);
