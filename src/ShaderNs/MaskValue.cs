@@ -31,6 +31,7 @@ namespace ShaderNs
 		[ExposeMethod]
 		void OnEnable()
 		{
+			time = 0;
 			renders = GetComponentsInChildren<Renderer>();
 			
 			if (renders != null) {

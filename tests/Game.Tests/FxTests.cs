@@ -149,6 +149,14 @@ namespace Game.Tests
             EngineLoop.Tick(1f);
             Assert.Equal(0.5f, renderer.material.GetFloat("_Mask"), 3);
             Assert.Equal(0f, renderer.material.GetFloat("_UseAO"));
+            EngineLoop.Tick(1.5f);
+            Assert.False(mask.enabled);
+            // A second run, set and switched on again, starts from its own beginning.
+            mask.SetMaskValue("_Mask", 0f, 1f, 2f);
+            mask.enabled = true;
+            EngineLoop.Tick(1f);
+            Assert.True(mask.enabled);
+            Assert.Equal(0.5f, renderer.material.GetFloat("_Mask"), 3);
             Object.Destroy(go);
         }
 
