@@ -116,13 +116,20 @@ namespace Game.Tests
             }
         }
 
-        // Whether the main camera's post effect T is on.
-        static bool EffectOn<T>()
+        // The main camera's post effect T.
+        static T Effect<T>()
         {
             BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
             object asset = typeof(PostEffectCtr).GetField("asset", flags).GetValue(PostEffectCtr.PostEffect);
             IList effects = (IList)typeof(PostEffectAsset).GetField("effectList", flags).GetValue(asset);
-            return (bool)typeof(EffectBase).GetField("enable", flags).GetValue(effects.OfType<T>().Single());
+            return effects.OfType<T>().Single();
+        }
+
+        // Whether the main camera's post effect T is on.
+        static bool EffectOn<T>()
+        {
+            BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            return (bool)typeof(EffectBase).GetField("enable", flags).GetValue(Effect<T>());
         }
 
         [Fact]
@@ -162,6 +169,11 @@ namespace Game.Tests
                 Frames(1);
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);
                 Assert.False(EffectOn<Blur>());
+                // A sender sets the blur's radius and fade through the controller by their names.
+                PostEffectCtr.PostEffect.SetFloatValue(Blur.BlurRadius, 0.25f);
+                PostEffectCtr.PostEffect.SetFloatValue(Blur.Fade, 0.5f);
+                Assert.Equal(0.25f, Effect<Blur>().blurRadius);
+                Assert.Equal(0.5f, Effect<Blur>().fade);
             }
         }
 

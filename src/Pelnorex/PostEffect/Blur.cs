@@ -29,6 +29,8 @@ namespace Pelnorex.PostEffect
             // Registering the same effect name twice is rejected and logged, so only one Blur
             // instance can respond to the message.
             PostEffectCtr.PostEffect.AddBoolAction(Enable, (o) => { enable = o; });
+            PostEffectCtr.PostEffect.AddFloatAction(BlurRadius, (o) => { blurRadius = o; });
+            PostEffectCtr.PostEffect.AddFloatAction(Fade, (o) => { fade = o; });
         }
 
         public override RenderTexture OnRender(Material mat, RenderTexture sourceTexture, RenderTexture destTexture)
