@@ -144,9 +144,14 @@ namespace Game.Tests
                 GameObject wall = new GameObject("Wall");
                 wall.layer = Layers.Ground;
                 wall.transform.position = Vector3.Lerp(head, camera.position, 0.5f);
-                wall.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
+                BoxCollider box = wall.AddComponent<BoxCollider>();
+                box.size = new Vector3(2f, 2f, 2f);
                 Frames(10);
                 Assert.True(Vector3.Distance(camera.position, head) < 4f);
+                // It stays in front of the wall by more than its near clip plane, so the view does
+                // not cut into it.
+                float nearClip = CameraManager.Instance.SourceCamera.nearClipPlane;
+                Assert.True(Vector3.Distance(box.bounds.ClosestPoint(camera.position), camera.position) > nearClip);
                 Object.Destroy(wall);
             }
         }

@@ -164,10 +164,6 @@ namespace Cyrivan.CameraSystemNs
                     targetPos = SphereFix(targetPos, ray, finalDistance, mTargetObstacleSetting, 0.02f, 500);
                     mDebugSpherePosition = targetPos;
 
-                    // The inner offset was only for the sphere test; it is taken off again so the
-                    // camera sits at the fitted point.
-                    targetPos -= innerOffsetVec;
-
                     ischanged = true;
                 }
 
