@@ -26,7 +26,7 @@ namespace Cyrivan.CameraSystemNs
         }
 
         /// <summary>
-        /// Each frame moves the focus target by the direction blended from camera-to-target toward
+        /// Each frame moves the camera by the direction blended from camera-to-target toward
         /// the target's backward axis. It stops when the blended length is within 0.2 of unit
         /// length, then zeroes all angles.
         /// </summary>
@@ -39,7 +39,7 @@ namespace Cyrivan.CameraSystemNs
 
                 // 行插值过渡
                 dir = Vector3.Lerp(dir, expectDir, Time.smoothDeltaTime * 2.0f);
-                mFocusTargetTransform.position += dir;
+                mCameraRedirectionAgent.Position += dir;
 
                 if (Mathf.Abs(expectDir.magnitude - dir.magnitude) < 0.2f)
                 {
