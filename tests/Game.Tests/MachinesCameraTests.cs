@@ -213,6 +213,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABowlWithoutAJarRowHasNoLimitAndItsPairBreeds()
+        {
+            using (new StartedGame())
+            {
+                FishBowl bowl = new FishBowl(2, null);
+                try
+                {
+                    Assert.True(bowl.AddFish(3));
+                    Assert.True(bowl.AddFish(3));
+                    Assert.True(bowl.AddFish(3));
+                    PassDays(3);
+                    Assert.Equal(4, bowl.FishCount);
+                }
+                finally
+                {
+                    bowl.OnDestroy();
+                }
+            }
+        }
+
+        [Fact]
         public void FeedSharedAmongHungryFishGivesNoMoreThanWasPutIn()
         {
             using (new StartedGame())

@@ -350,7 +350,7 @@ namespace Cyrivan.FarmNs
 		{
 			// When the bowl is full neither fish resets its counter, so both stay ready for the
 			// next day.
-			if (fishes.Count < data.maxVolumn)
+			if (CanReproduce)
 			{
 				fish1.Reproduce();
 				fish2.Reproduce();
