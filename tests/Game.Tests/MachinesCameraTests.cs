@@ -86,6 +86,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APlantingBoxGrowsByEveryGameSecondWhenFramesPassHalfSeconds()
+        {
+            using (new StartedGame())
+            {
+                SetDate(new GameDateTime(1, 1, 1, 8, 0, 0));
+                PlantingBoxUnit box = (PlantingBoxUnit)Put(8000003, 0, 0);
+                box.TryAddNutrient(100f, true);
+                box.SetPlant(Seed(6000001));
+
+                // A frame of 0.025 s is 1.5 game seconds; forty of them are a game minute.
+                for (int i = 0; i < 40; i++)
+                {
+                    EngineLoop.Tick(0.025f);
+                }
+                Assert.Equal(new GameDateTime(1, 1, 1, 8, 1, 0), TimeManager.Self.DateTime);
+                Assert.Equal(0.6f, box.CurrentGrowingPercent, 2);
+            }
+        }
+
+        [Fact]
         public void APlantingBoxKeepsItsPerfectGrowthThroughTheSaveAndGrowsNothingOutOfSeason()
         {
             using (new StartedGame())

@@ -195,11 +195,11 @@ namespace Cyrivan.HomeNs
             if (plant != null)
             {
                 // Whole game seconds since the last step; fractions carry to the next update
-                // because lastGrowTime only moves when at least one second passed.
+                // because lastGrowTime moves on by the whole seconds grown only.
                 int sec = (int)(Module<TimeManager>.Self.DateTime - lastGrowTime).TotalSeconds;
                 if (sec > 0)
                 {
-                    lastGrowTime = Module<TimeManager>.Self.DateTime;
+                    lastGrowTime = lastGrowTime.AddSeconds(sec);
                     Grow(sec);
                 }
             }
