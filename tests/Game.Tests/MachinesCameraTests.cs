@@ -314,6 +314,89 @@ namespace Game.Tests
             }
         }
 
+        // A drying machine at (0, 0), the player holding count of 1500000 at it.
+        static IInteractBtn DryingMachineAtHand(int count)
+        {
+            UnitObjInfo info = Module<FarmModule>.Self.PutUnit(ItemObject.CreateItem(8000007), new CeilIndex(0, 0), Rotation.Up);
+            ItemBag bag = Module<Player>.Self.bag;
+            bag.AddItem(1500000, count);
+            bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == 1500000));
+            return info.viewer.GetComponent<PlayerTargetMultiAction>();
+        }
+
+        static DryingMachine DryingMachineAt00()
+        {
+            return (DryingMachine)Module<FarmModule>.Self.GetUnitInfo(new CeilIndex(0, 0)).unit;
+        }
+
+        [Fact]
+        public void AnItemPutInADryingMachineLongAfterItStoppedWithItsGoodsUncollectedStillTakesTenMinutes()
+        {
+            using (new StartedGame())
+            {
+                try
+                {
+                    IInteractBtn target = DryingMachineAtHand(2);
+                    Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                    EngineLoop.Tick(0f);
+                    PassSeconds(10 * 60);
+                    Assert.True(DryingMachineAt00().CheckHasDryedMats());
+                    Assert.False(DryingMachineAt00().CheckHasNeedDryingMats());
+
+                    PassSeconds(60 * 60);
+                    Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                    EngineLoop.Tick(0f);
+                    PassSeconds(5 * 60);
+                    Assert.True(DryingMachineAt00().CheckHasNeedDryingMats());
+                    PassSeconds(5 * 60);
+                    Assert.False(DryingMachineAt00().CheckHasNeedDryingMats());
+                }
+                finally
+                {
+                    DestroyViewers();
+                }
+            }
+        }
+
+        [Fact]
+        public void ADryingMachineKeepsWhatIsDryingAndWhatIsDoneThroughTheSaveAndStopsWhenAllIsDry()
+        {
+            using (new StartedGame())
+            {
+                try
+                {
+                    IInteractBtn target = DryingMachineAtHand(3);
+                    for (int i = 0; i < 3; i++)
+                    {
+                        Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                    }
+                    ItemBag bag = Module<Player>.Self.bag;
+                    int before = bag.GetItemCount(1500000);
+                    EngineLoop.Tick(0f);
+                    PassSeconds(15 * 60);
+
+                    Singleton<Archive>.Instance.SaveCurPlayer();
+                    Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
+                    Assert.True(DryingMachineAt00().CheckHasDryedMats());
+                    Assert.True(DryingMachineAt00().CheckHasNeedDryingMats());
+                    EngineLoop.Tick(0f);
+                    PassSeconds(10 * 60);
+                    Assert.True(DryingMachineAt00().CheckHasNeedDryingMats());
+                    PassSeconds(5 * 60);
+                    Assert.False(DryingMachineAt00().CheckHasNeedDryingMats());
+                    Assert.False(DryingMachineAt00().Machine.working);
+
+                    target = Module<FarmModule>.Self.GetUnitInfo(new CeilIndex(0, 0)).viewer.GetComponent<PlayerTargetMultiAction>();
+                    Assert.True(target.TryDoAction(ActionType.ActionInteract));
+                    Assert.Equal(before + 3, Module<Player>.Self.bag.GetItemCount(1500000));
+                }
+                finally
+                {
+                    DestroyViewers();
+                }
+            }
+        }
+
         static void Frames(int count)
         {
             for (int i = 0; i < count; i++)

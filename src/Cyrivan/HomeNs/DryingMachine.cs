@@ -51,6 +51,18 @@ namespace Cyrivan.HomeNs
         {
             base.OnSerialize(w);
             w.Write(Machine.working);
+            w.Write(dryingMats.Count);
+            foreach (var d in dryingMats)
+            {
+                w.Write(d.Key);
+                w.Write(d.Value);
+            }
+            w.Write(dryedMats.Count);
+            foreach (var d in dryedMats)
+            {
+                w.Write(d.Key);
+                w.Write(d.Value);
+            }
         }
 
         /// <summary>
@@ -60,10 +72,16 @@ namespace Cyrivan.HomeNs
         protected override void OnDeserialize(BinaryReader r)
         {
             base.OnDeserialize(r);
-            // Reloads the machine stats from the database, which also drops any in-memory drying
-            // progress.
+            // Reloads the machine stats from the database; the items drying and those done are
+            // read back after the flag, where a save made before they were kept ends.
             OnInit();
             Machine.working = r.ReadBoolean();
+            if (r.BaseStream.Position == r.BaseStream.Length)
+                return;
+            for (int i = r.ReadInt32(); i > 0; i--)
+                dryingMats[r.ReadInt32()] = r.ReadSingle();
+            for (int i = r.ReadInt32(); i > 0; i--)
+                dryedMats[r.ReadInt32()] = r.ReadInt32();
         }
 
         protected override void OnInit()
@@ -112,7 +130,7 @@ namespace Cyrivan.HomeNs
             
             // Resetting lastTime makes the next update start a fresh baseline instead of applying
             // a large gap.
-            if (dryedMats.Count == 0)
+            if (dryingMats.Count == 0)
                 lastTime = 0;
             if (dryingMats.ContainsKey(id))
                 dryingMats[id] += 10;
