@@ -359,6 +359,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADryingMachineThatDriedTwoKindsAtOnceDriesTheNextTwoKinds()
+        {
+            using (new StartedGame())
+            {
+                try
+                {
+                    IInteractBtn target = DryingMachineAtHand(1);
+                    ItemBag bag = Module<Player>.Self.bag;
+                    foreach (int id in new[] { 1500000, 1004001, 0, 1007001, 1006001 })
+                    {
+                        if (id == 0)
+                        {
+                            EngineLoop.Tick(0f);
+                            PassSeconds(10 * 60);
+                            Assert.False(DryingMachineAt00().Machine.working);
+                            continue;
+                        }
+                        bag.AddItem(id, 1);
+                        bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == id));
+                        Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                    }
+                    EngineLoop.Tick(0f);
+                    PassSeconds(10 * 60);
+                    Assert.False(DryingMachineAt00().CheckHasNeedDryingMats());
+                }
+                finally
+                {
+                    DestroyViewers();
+                }
+            }
+        }
+
+        [Fact]
         public void ADryingMachineKeepsWhatIsDryingAndWhatIsDoneThroughTheSaveAndStopsWhenAllIsDry()
         {
             using (new StartedGame())

@@ -144,8 +144,8 @@ namespace Cyrivan.HomeNs
         {
             bool stop = false;
 
-            // Rebuilds the key snapshot whenever the number of drying entries changes.
-            if (keys.Length != dryingMats.Count)
+            // Rebuilds the key snapshot whenever the drying entries change.
+            if (!keys.SequenceEqual(dryingMats.Keys))
                 keys = dryingMats.Keys.ToArray();
 
             foreach (var k in keys)
