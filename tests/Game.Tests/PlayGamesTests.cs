@@ -247,6 +247,45 @@ namespace Game.Tests
                 }
             }
         }
+    
+        [Fact]
+        public void ACowThatRunsOffTheArcUncaughtIsTheOneReportedLost()
+        {
+            using (StartedGame game = new StartedGame())
+            {
+                EnterMain();
+                UiRoot(game);
+                // The field the cows run on.
+                GameObject ground = new GameObject("Ground");
+                ground.layer = Layers.Ground;
+                ground.transform.position = new Vector3(0f, -0.5f, 0f);
+                ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+                GameObject rope = new GameObject("Rope");
+                try
+                {
+                    InputSolutionModule.Self.Push(SolutionType.MiniCatchCow);
+                    CatchCowAdaptor.Instance.EnterGame(rope, rope);
+                    Frames(2);
+                    AnimalBehavior track = MiniGameMgr.Self.MiniGamesRoot.GetComponentInChildren<AnimalBehavior>();
+                    RunAnimal cow = track.GetComponentInChildren<RunAnimal>();
+                    List<Animal> lost = new List<Animal>();
+                    track.LostCatch += (index, animal) => lost.Add(animal);
+                    Frames(400);
+                    Assert.Empty(lost);
+                    // The stand-in's cow stops at the arc's end; here it runs on past it.
+                    cow.transform.position += cow.CurDir * 3f;
+                    EngineLoop.Tick(0.05f);
+                    Assert.Single(lost);
+                    Assert.Same(cow, lost[0]);
+                }
+                finally
+                {
+                    MiniGameMgr.Self.Exit();
+                    Object.Destroy(rope);
+                    Object.Destroy(ground);
+                }
+            }
+        }
 
         // The catch-cow spot as its scene holds it, a step ahead of the player: F there fades into
         // the round, thrown from the rope's place (its catch box), the cows pulled to the pull's.

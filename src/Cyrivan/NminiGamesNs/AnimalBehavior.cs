@@ -62,9 +62,10 @@ namespace Cyrivan.NminiGamesNs
                 if (!curRunAnimal.InSruggle && HasReached(curRunAnimal))
                 {
                     Debug.Log("失败了！！");
+                    Animal lostAnimal = curRunAnimal;
                     DestroyAnimal();
                     CreateAnimal();
-                    LostCatch(trackIndex, curRunAnimal);
+                    LostCatch(trackIndex, lostAnimal);
 
                 }
 
