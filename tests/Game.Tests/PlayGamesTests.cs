@@ -342,6 +342,20 @@ namespace Game.Tests
                 Assert.Equal(SolutionType.Gaming, InputSolutionModule.Self.Current);
             }
         }
+    
+        [Fact]
+        public void ACatchCowSpotThatIsGoneStartsNoFadeOnTheEnterEvent()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                CatchCowSpot();
+                Object.Destroy(GameObject.Find("CatchCow"));
+                Frames(2);
+                MiniGameEventMgr.Instance.DispatchEvent(EEventType.CatchCowEnter, new EventArg());
+                Assert.Equal(Cyrivan.ScreenMaskNs.FadeState.Max, Cyrivan.ScreenMaskNs.FadeMask.Instance.CurState);
+            }
+        }
 
         // Each game's first-time guide shows over its first round as the HUD's large tip.
         [Fact]

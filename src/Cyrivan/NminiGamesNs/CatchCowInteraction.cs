@@ -65,6 +65,7 @@ namespace Cyrivan.NminiGamesNs
             {
                 playerTarget.eventor -= Handler;
             }
+            MiniGameEventMgr.Instance.UnsubscribeEvent(EEventType.CatchCowEnter, EnterCatchGame);
             FadeMask.Instance.StateChangedEvent -= OnMaskEvent;
         }
 
