@@ -4,9 +4,9 @@ using UnityEngine;
 namespace Cyrivan.NminiGamesNs
 {
     /// <summary>
-    /// An animal running across a catch-cow track: it runs to the position it is sent to, at its
-    /// move speed times its speed curve (over the time since the curve was set), turns, pauses, and
-    /// reports the rope's loop on its head (BeCatched) or body (OnHitBody).
+    /// An animal running across a catch-cow track: it runs to the position it is sent to and on, at
+    /// its move speed times its speed curve (over the time since the curve was set), turns, pauses,
+    /// and reports the rope's loop on its head (BeCatched) or body (OnHitBody).
     /// </summary>
     public abstract class Animal : MonoBehaviour
     {
@@ -89,9 +89,10 @@ namespace Cyrivan.NminiGamesNs
             Vector3 offset = requirePos - transform.position;
             offset.y = 0f;
             float step = speedDelta * Time.deltaTime;
-            if (offset.magnitude <= step)
+            // At or past the position it was sent to, it runs on the way it ran.
+            if (Vector3.Dot(offset, requireDir) <= step)
             {
-                transform.position = new Vector3(requirePos.x, transform.position.y, requirePos.z);
+                transform.position += requireDir * step;
                 return;
             }
             requireDir = offset.normalized;
@@ -107,6 +108,7 @@ namespace Cyrivan.NminiGamesNs
         public void MoveToPostion(Vector3 pos)
         {
             requirePos = pos;
+            requireDir = Vector3.ProjectOnPlane(pos - transform.position, Vector3.up).normalized;
         }
 
         public void StopMove()
