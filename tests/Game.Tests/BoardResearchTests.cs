@@ -392,6 +392,30 @@ namespace Game.Tests
             }
         }
 
+        // A goal of leaving a scene (mode 1): going into its scene does not meet it, going out of it does.
+        [Fact]
+        public void ALeaveSceneGoalIsMetOnGoingOutOfItsSceneNotOnGoingIntoIt()
+        {
+            using (new StartedGame())
+            {
+                EnterMain();
+                MissionManager missions = MissionManager.Self;
+                missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, ReceiveNpc = 4000001 });
+                missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
+                missions.ShowMissionReceiveDialog(1);
+                Mission mission = missions.GetMissionRunning()[0];
+                Assert.True(missions.AddMissionTarget(1, new MissionTargetChangeScene(mission, 1, 0, 0, "1," + Scenes.Playerhome)));
+
+                Assert.True(Commonder.Cmd.Self.Execute("GoHome"));
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                Assert.Equal(Scenes.Playerhome, ScenarioModule.Self.CurrentScenarioName);
+                Assert.False(missions.CheckTargetCanSubmit(1, 1));
+                EnterMain();
+                Assert.True(missions.CheckTargetCanSubmit(1, 1));
+            }
+        }
+
         // A slime (3000001) dies by the hand of the killer given.
         static void Kill(int id, Actor killer)
         {

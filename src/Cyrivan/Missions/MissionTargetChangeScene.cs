@@ -32,8 +32,8 @@ namespace Cyrivan.Missions
 		{
 			if (changeMode == 0)
 			{
-				// Entering is checked after the load ends. Leaving is checked when a load begins,
-				// because the name matched then is the scene being loaded.
+				// Entering is checked after the load ends, against the scene loaded. Leaving is
+				// checked when a load begins, against the scene being left.
 				Cyrivan.ModuleNs.Module<ScenarioModule>.Self.EndLoadEventor += CheckLoadingSceneName;
 			}
 			else if (changeMode == 1)
@@ -62,7 +62,7 @@ namespace Cyrivan.Missions
 
 		public void CheckLoadingSceneName(ScenarioModule.Arg arg)
 		{
-			if (arg.scenarioName == SceneName)
+			if ((changeMode == 1 ? arg.fromSceneName : arg.scenarioName) == SceneName)
 			{
 				// Only ever set to true. Leaving the scene afterwards does not take back
 				// completion.
