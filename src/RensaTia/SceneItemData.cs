@@ -237,11 +237,10 @@ namespace RensaTia
                 }
                 else
                 {
+                    m_IconStackList = new List<IconStack>();
                     for (int i = 0; i < iconCount; i++)
                     {
-                        // The list is rebuilt on every pass, so it ends up with a single entry.
-                        // For example, a count of 3 gives one Text/-1 entry.
-                        m_IconStackList = new List<IconStack>();
+                        // One Text/-1 entry for each saved icon: a count of 3 gives three.
                         m_IconStackList.Add(new IconStack(HoverInfoType.Text, -1));
                     }
                 }

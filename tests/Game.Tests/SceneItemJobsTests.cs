@@ -153,5 +153,72 @@ namespace Game.Tests
                 Assert.False(board.HasBlueprint);
             }
         }
+
+        // A save from before hover infos: its bus stop counted three icons and held nothing after each.
+        [Fact]
+        public void AnOlderSavesItemKeepsOneChainedIconForEachIconItCountedAndLosesOneAtEachRemove()
+        {
+            using (new StartedGame())
+            {
+                ScenarioModule.Self.LoadScenario(Scenes.Main);
+                Ticks(2);
+                Singleton<Cyrivan.ArchiveNs.Archive>.Instance.SaveCurPlayer();
+                string path = Cyrivan.ArchiveNs.Archive.CurPlayerPath;
+                System.IO.BinaryReader r = new System.IO.BinaryReader(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(path)));
+                System.IO.MemoryStream file = new System.IO.MemoryStream();
+                System.IO.BinaryWriter w = new System.IO.BinaryWriter(file);
+                w.Write(r.ReadInt32());
+                int count = r.ReadInt32();
+                w.Write(count);
+                for (int i = 0; i < count; i++)
+                {
+                    string name = r.ReadString();
+                    byte[] part = r.ReadBytes(r.ReadInt32());
+                    if (name == typeof(SceneItemManager).FullName)
+                    {
+                        System.IO.MemoryStream old = new System.IO.MemoryStream();
+                        System.IO.BinaryWriter o = new System.IO.BinaryWriter(old);
+                        o.Write(SceneItemConstants.Version_000);
+                        o.Write(1);
+                        o.Write(true);
+                        o.Write(Scenes.Main);
+                        o.Write((int)SceneItemType.BusStop);
+                        o.Write(7);
+                        o.Write((int)SceneItemType.BusStop);
+                        o.Write("BusStop7");
+                        o.Write(SceneItemConstants.BusStop_modelPath);
+                        for (int f = 0; f < 6; f++)
+                        {
+                            o.Write(0f);
+                        }
+                        o.Write(Scenes.Main);
+                        o.Write(true);
+                        o.Write(true);
+                        o.Write(true);
+                        o.Write(true);
+                        o.Write((int)Cyrivan.Missions.MissionIconType.MainRunning);
+                        o.Write(3);
+                        o.Write(-1);
+                        o.Write(string.Empty);
+                        o.Write(SceneItemConstants.BusStop_ItemId);
+                        part = old.ToArray();
+                    }
+                    w.Write(name);
+                    w.Write(part.Length);
+                    w.Write(part);
+                }
+                System.IO.File.WriteAllBytes(path, file.ToArray());
+
+                Assert.True(Singleton<Cyrivan.ArchiveNs.Archive>.Instance.LoadCurPlayer());
+                SceneItem stop = SceneItemManager.Self.GetSceneItem(SceneItemType.BusStop, 7);
+                Assert.Equal(3, stop.IconStackList.Count);
+                // Each remove that names no icon of the stop takes one chained icon.
+                SceneItemManager.Self.AddOrRemoveIconStack(SceneItemType.BusStop, 7, (int)HoverInfoOrRemove.Remove, (int)HoverInfoType.Mission, 5);
+                SceneItemManager.Self.AddOrRemoveIconStack(SceneItemType.BusStop, 7, (int)HoverInfoOrRemove.Remove, (int)HoverInfoType.Mission, 6);
+                Assert.Single(stop.IconStackList);
+                SceneItemManager.Self.AddOrRemoveIconStack(SceneItemType.BusStop, 7, (int)HoverInfoOrRemove.Remove, (int)HoverInfoType.Mission, 7);
+                Assert.Empty(stop.IconStackList);
+            }
+        }
     }
 }
