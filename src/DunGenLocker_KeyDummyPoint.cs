@@ -3,7 +3,7 @@ using UnityEngine;
 public class DunGenLocker_KeyDummyPoint : DunGenLocker_BaseDummyPoint
 {
     /// <summary>
-    /// Must share an id with the door point to hold its key.
+    /// Must share an id with the door point to hold its key, unless that point accepts any conf.
     /// </summary>
     public int[] idArr;
     [HideInInspector]

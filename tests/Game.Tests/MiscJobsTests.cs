@@ -461,6 +461,44 @@ namespace Game.Tests
             }
         }
 
+        // The floor's last room holds a gate point that takes any lock; its key goes to the room before it.
+        [Fact]
+        public void AGatePointThatTakesAnyLockIsLockedWithItsKeyInAnEarlierRoom()
+        {
+            using (new StartedGame())
+            {
+                GameObject scene = TestPrefab("Dev/TrialFloor");
+                TrialRandomDungeonRuleData.LoadDataBase();
+                TrialRandomDungeonManager mgr = Module<TrialRandomDungeonManager>.Self;
+                mgr.CreateDungeon(1);
+                mgr.floorCount = 2;
+                mgr.curMaxLength = 3;
+                Frames(0.5f);
+
+                OverrideDunGen_Room exit = UnityEngine.Object.Instantiate(scene.transform.Find("Exit").GetComponent<OverrideDunGen_Room>());
+                GameObject gate = new GameObject("Gate");
+                gate.transform.SetParent(exit.transform, false);
+                gate.AddComponent<DunGenLocker_DoorDummyPoint>().idArr = new int[0];
+                GameObject floor = new GameObject("TrialDungeon");
+                DunGenLocker_Callbacker locker = floor.AddComponent<DunGenLocker_Callbacker>();
+                locker.confArr = new[] { new DunGenLocker_Callbacker.Conf { id = 1, doorPrefab = scene.transform.Find("LockedDoor").gameObject, keyPrefab = scene.transform.Find("DoorKey").gameObject } };
+                locker.ignoreFlagArr = new string[0];
+                TrialRandomDungeonController controller = floor.AddComponent<TrialRandomDungeonController>();
+                controller.beginRoom = scene.transform.Find("Start").GetComponent<OverrideDunGen_Room>();
+                controller.endRoom = exit;
+                Frames(0.5f);
+
+                List<OverrideDunGen_Room> rooms = controller.DunGen.MainPathRoomList;
+                Assert.Equal(2, locker.PlacedInfoList.Count);
+                DunGenLocker_Callbacker.PlacedInfo placed = locker.PlacedInfoList[1];
+                Assert.Same(placed.Locked, rooms[3].GetComponentInChildren<DunGenLocker_DoorDummyPoint>().createdGO);
+                Assert.Same(placed.Key, rooms[2].GetComponentInChildren<DunGenLocker_KeyDummyPoint>().createdGO);
+                UnityEngine.Object.Destroy(floor);
+                UnityEngine.Object.Destroy(exit.gameObject);
+                EngineLoop.Tick(0.1f);
+            }
+        }
+
         [Fact]
         public void RoomsAreNeverChainedToTheirOwnKindNorThroughDoorwaysOfAnotherSizeAndANewLayoutReplacesTheOld()
         {

@@ -188,9 +188,9 @@ namespace Cyrivan.DungeonModuleNs
             };
 
             // Skip(1) keeps keys out of the first main-path room; a key point must share an id
-            // with the door and not be taken already.
+            // with the door (any, for a door that accepts any conf) and not be taken already.
             placedKeyPoint = context.DunGen.MainPathRoomList.Skip(1).Where(m => isMeetDeep(m) && (currentRoom.depth - m.depth) <= targetConf.maxDistance).
-                SelectMany(m => m.GetComponentsInChildren<DunGenLocker_KeyDummyPoint>()).Where(m => m.idArr.Intersect(doorDummyPoint.idArr).Count() > 0 && !m.isPlaced).RandomSelect();
+                SelectMany(m => m.GetComponentsInChildren<DunGenLocker_KeyDummyPoint>()).Where(m => (doorDummyPoint.idArr.Length == 0 || m.idArr.Intersect(doorDummyPoint.idArr).Count() > 0) && !m.isPlaced).RandomSelect();
 
             if (placedKeyPoint != null && doorDummyPoint != null)
             {
