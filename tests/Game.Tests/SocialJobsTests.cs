@@ -504,6 +504,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APartnerStopsTheOutingWhileTheDatedVillagerIsNotLoadedAndHerJealousLineIsStillSaid()
+        {
+            using (new StartedGame())
+            {
+                EGMgr dates = SetOffWithEmily();
+                // Emily is not loaded when the professor sees the player.
+                ActorMgr.Self.Destroy(ActorMgr.Self.Get(Emily));
+                Assert.True(Cmd.Self.Execute("SetNpcRelation 4000094 10"));
+                Actor professor = ActorMgr.Self.Get(4000094);
+                ActorMgr.Self.MoveToScenario(professor, Scenes.Main, Player.Self.actor.gamePos + new Vector3(5f, 0f, 0f));
+                Frames(2);
+                Assert.Equal("Who was that?", Line());
+                Next();
+                Assert.Equal(0, dates.GetDateNpcID());
+            }
+        }
+
+        [Fact]
         public void TheVillagersAskedOutThisWeekStayAskedInASaveWithNoDateOn()
         {
             byte[] save;

@@ -299,8 +299,11 @@ namespace Cyrivan.EG
 			else
 			{
 			    // talkId is non-empty only when CanDialog passed, which needs a non-null npc
-			    // unless the stop type is Jealous.
-			    npc.SetConversation(Module<Player>.Self.actor, string.Empty, 0, 0f);
+			    // unless the stop type is Jealous, so npc may be null here.
+			    if (npc != null)
+			    {
+			        npc.SetConversation(Module<Player>.Self.actor, string.Empty, 0, 0f);
+			    }
 				Action<int> onProject = delegate(int idx)
 				{
 				    if (npc != null)
