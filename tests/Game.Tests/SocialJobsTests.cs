@@ -550,6 +550,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AVillagerAskedOutInAGameLeftForTheTitleCanBeAskedOutInTheNewGameBegunThere()
+        {
+            using (new StartedGame())
+            using (Screens screens = new Screens())
+            {
+                EnterMain();
+                FavorManager.Self.GainFavorValue(Emily, 350, false);
+                EGMgr.Self.ShowEngagement(Emily, false);
+                screens.click(0);
+                screens.click(0);
+                EGMgr.Self.CancelEngagement(EGStopType.GiveUp);
+                EngineLoop.Tick(0.02f);
+                Assert.False(EGMgr.Self.CanEngagement(Emily));
+                Ccc.GameMgr.Self.ExitGaming();
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                UIStateComm.Instance.uiRoot.transform.Find("StartUI/NewGame").GetComponent<Button>().onClick.Invoke();
+                EngineLoop.Tick(0.02f);
+                EngineLoop.Tick(0.02f);
+                FavorManager.Self.GainFavorValue(Emily, 350, false);
+                Assert.Equal(350, Favor());
+                Assert.True(EGMgr.Self.CanEngagement(Emily));
+            }
+        }
+
+        [Fact]
         public void TheRestaurantGameReadsHerFoodGroupAndNeverOffersADishSheDislikes()
         {
             using (new StartedGame())

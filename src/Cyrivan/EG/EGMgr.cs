@@ -629,13 +629,14 @@ namespace Cyrivan.EG
 			base.OnTerminate();
 
 			// Cancelling here keeps a live date from surviving into the next session before the
-			// state is reset.
+			// state is reset; the week's asked-out villagers go with it.
 			if (mDate != null)
 			{
 				mDate.Cancel();
 				mDate = null;
 			}
 			mStopType = EGStopType.None;
+			mDates.Clear();
 		}
 
 		protected override void OnRelease()
