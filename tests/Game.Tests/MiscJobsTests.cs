@@ -282,6 +282,8 @@ namespace Game.Tests
                 Actor emily = EnterMain();
                 PKSystem pk = Module<PKSystem>.Self;
                 Module<PlotModule>.Self.SurvivalPk.Add(Emily, 30);
+                // Her duel row gives favor for a win and none for a loss.
+                Module<PK_MultiConfCreator>.Self.PKMultiList.Find(m => m.multiID == 1).fail_Favor = 0;
                 int started = 0;
                 pk.OnPKStartCB += id => started = id;
                 // F beside her, her greeting, then Spar on her talk menu.
@@ -318,6 +320,7 @@ namespace Game.Tests
                     Frames(7f);
                     Assert.Equal(Emily, started);
                     Assert.Equal(PKFinishTypeEnum.None, pk.FinishType);
+                    int favor = Module<Cyrivan.FavorSystemNs.FavorManager>.Self.GetFavorObject(Emily).FavorValue;
                     // The player walks up to her and strikes until she is down.
                     InputManager.SetKey(Key.W, true);
                     for (int i = 0; i < 30 && Vector3.Distance(Module<Player>.Self.actor.transform.position, emily.transform.position) > 1.5f; i++)
@@ -333,6 +336,8 @@ namespace Game.Tests
                         Frames(0.6f);
                     }
                     Assert.Equal(PKFinishTypeEnum.Victory, pk.FinishType);
+                    Frames(1f);
+                    Assert.Equal(favor + 5, Module<Cyrivan.FavorSystemNs.FavorManager>.Self.GetFavorObject(Emily).FavorValue);
                 }
             }
         }

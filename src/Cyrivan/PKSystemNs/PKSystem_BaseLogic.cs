@@ -192,11 +192,11 @@ namespace Cyrivan.PKSystemNs
 			int favorDelta= 0;
 
 			if (type == PKFinishTypeEnum.Fail) {
-				if (mPKContext.MainRival.win_Favor != 0) {
+				if (mPKContext.MainRival.fail_Favor != 0) {
 					favorDelta = mPKContext.MainRival.fail_Favor;
 				} 
 			} else if (type == PKFinishTypeEnum.Victory) {
-				if (mPKContext.MainRival.fail_Favor != 0) {
+				if (mPKContext.MainRival.win_Favor != 0) {
 					favorDelta = mPKContext.MainRival.win_Favor;
 				} 
 			}
