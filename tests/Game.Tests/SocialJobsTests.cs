@@ -190,6 +190,7 @@ namespace Game.Tests
                 Assert.Equal(UIStateMgr.StateType.DialogChoice, UIStateMgr.Instance.currentState.type);
                 Next();
                 Assert.Equal(4, Buttons("Communicate").Count);
+                Assert.True(ConversationManager.Self.InTalking(Emily));
 
                 Tap(Key.Escape);
                 Assert.Equal(UIStateMgr.StateType.Play, UIStateMgr.Instance.currentState.type);

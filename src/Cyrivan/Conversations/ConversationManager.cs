@@ -1477,12 +1477,14 @@ namespace Cyrivan.Conversations
 							, actorId=endStartTalkActorId, baseId=endCurBaseId, talkId=endCurTalkId, segmentId=endCurSegId, segBaseIndex=endCurSegBase, SelectIndex=index });
                     }
                     // Free talk goes back to the choice menu when there is more than one option,
-                    // without raising End. With one option or none, the conversation closes.
+                    // without raising End, and is free talk again while the menu is up. With one
+                    // option or none, the conversation closes.
                     currentChoice = new List<ConvBChoice>();
                     List<string> choiceList = new List<string>();
                     GetChoices(currentChoice, choiceList);
                     if (currentChoice.Count > 1)
                     {
+                        currentDialogType = ConvDialogType.Free;
                         // show Buttons
                         choiceList.Add(TextMgr.GetStr(10));//结束对话
                         ConvBChoice endChoice = new ConvBChoice();
