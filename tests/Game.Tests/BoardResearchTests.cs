@@ -326,6 +326,16 @@ namespace Game.Tests
             }
         }
 
+        // Mission 1, received from villager 4000001, running with no goal yet.
+        static MissionManager ReceiveMission1()
+        {
+            MissionManager missions = MissionManager.Self;
+            missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, ReceiveNpc = 4000001 });
+            missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
+            missions.ShowMissionReceiveDialog(1);
+            return missions;
+        }
+
         // A goal of killing monsters, for mission 1 (received from villager 4000001).
         [Fact]
         public void AKillGoalCountsOnlyThePlayersKillsOfItsMonsterUpToItsNumberAndIsSaved()
@@ -333,10 +343,7 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 EnterMain();
-                MissionManager missions = MissionManager.Self;
-                missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, ReceiveNpc = 4000001 });
-                missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
-                missions.ShowMissionReceiveDialog(1);
+                MissionManager missions = ReceiveMission1();
                 Assert.True(missions.AddMissionTarget(1, 1, (int)MissionTargetType.KillMonster, 0, 0, "3000001_2", 4000001));
                 MissionTargetKillMonster goal = (MissionTargetKillMonster)missions.GetMissionRunning()[0].MissionTargetList[0];
 
@@ -362,10 +369,7 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 EnterMain();
-                MissionManager missions = MissionManager.Self;
-                missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, ReceiveNpc = 4000001 });
-                missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
-                missions.ShowMissionReceiveDialog(1);
+                MissionManager missions = ReceiveMission1();
                 missions.AddMissionTarget(1, 1, (int)MissionTargetType.Counter, 0, 0, "7_2", 4000001);
                 MissionTargetBase counter = missions.GetMissionRunning()[0].MissionTargetList[0];
 
@@ -399,10 +403,7 @@ namespace Game.Tests
             using (new StartedGame())
             {
                 EnterMain();
-                MissionManager missions = MissionManager.Self;
-                missions.AddMissionBaseInfo(new MissionBaseInfo { InstanceID = 1, MissionNO = 1, ReceiveNpc = 4000001 });
-                missions.DeliverMission(missions.GetmissionBaseInfo(1), 0, "", 0, "");
-                missions.ShowMissionReceiveDialog(1);
+                MissionManager missions = ReceiveMission1();
                 Mission mission = missions.GetMissionRunning()[0];
                 Assert.True(missions.AddMissionTarget(1, new MissionTargetChangeScene(mission, 1, 0, 0, "1," + Scenes.Playerhome)));
 

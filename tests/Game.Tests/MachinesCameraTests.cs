@@ -314,13 +314,19 @@ namespace Game.Tests
             }
         }
 
+        // The player gets count of item id and holds it.
+        static void Hold(int id, int count)
+        {
+            ItemBag bag = Module<Player>.Self.bag;
+            bag.AddItem(id, count);
+            bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == id));
+        }
+
         // A drying machine at (0, 0), the player holding count of 1500000 at it.
         static IInteractBtn DryingMachineAtHand(int count)
         {
             UnitObjInfo info = Module<FarmModule>.Self.PutUnit(ItemObject.CreateItem(8000007), new CeilIndex(0, 0), Rotation.Up);
-            ItemBag bag = Module<Player>.Self.bag;
-            bag.AddItem(1500000, count);
-            bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == 1500000));
+            Hold(1500000, count);
             return info.viewer.GetComponent<PlayerTargetMultiAction>();
         }
 
@@ -366,20 +372,17 @@ namespace Game.Tests
                 try
                 {
                     IInteractBtn target = DryingMachineAtHand(1);
-                    ItemBag bag = Module<Player>.Self.bag;
-                    foreach (int id in new[] { 1500000, 1004001, 0, 1007001, 1006001 })
-                    {
-                        if (id == 0)
-                        {
-                            EngineLoop.Tick(0f);
-                            PassSeconds(10 * 60);
-                            Assert.False(DryingMachineAt00().Machine.working);
-                            continue;
-                        }
-                        bag.AddItem(id, 1);
-                        bag.itemBar.SetCurUseIndex(System.Array.FindIndex(bag.itemBar.itemBarItems, item => item != null && item.ItemDataId == id));
-                        Assert.True(target.TryDoAction(ActionType.ActionAttack));
-                    }
+                    Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                    Hold(1004001, 1);
+                    Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                    EngineLoop.Tick(0f);
+                    PassSeconds(10 * 60);
+                    Assert.False(DryingMachineAt00().Machine.working);
+
+                    Hold(1007001, 1);
+                    Assert.True(target.TryDoAction(ActionType.ActionAttack));
+                    Hold(1006001, 1);
+                    Assert.True(target.TryDoAction(ActionType.ActionAttack));
                     EngineLoop.Tick(0f);
                     PassSeconds(10 * 60);
                     Assert.False(DryingMachineAt00().CheckHasNeedDryingMats());

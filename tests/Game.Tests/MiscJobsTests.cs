@@ -407,19 +407,26 @@ namespace Game.Tests
             }
         }
 
+        // The test scene of trial rooms, with the first floor of a two-floor run begun: begin room,
+        // two middle rooms, end room.
+        static GameObject BeginTrialFloor()
+        {
+            GameObject scene = TestPrefab("Dev/TrialFloor");
+            TrialRandomDungeonRuleData.LoadDataBase();
+            TrialRandomDungeonManager mgr = Module<TrialRandomDungeonManager>.Self;
+            mgr.CreateDungeon(1);
+            mgr.floorCount = 2;
+            mgr.curMaxLength = 3;
+            Frames(0.5f);
+            return scene;
+        }
+
         [Fact]
         public void ATrialFloorChainsItsRoomsDoorToDoorLocksADoorWithItsKeyInAnEarlierRoomAndFillsItsChests()
         {
             using (new StartedGame())
             {
-                GameObject scene = TestPrefab("Dev/TrialFloor");
-                TrialRandomDungeonRuleData.LoadDataBase();
-                TrialRandomDungeonManager mgr = Module<TrialRandomDungeonManager>.Self;
-                mgr.CreateDungeon(1);
-                // The first floor of a two-floor run: begin room, two middle rooms, end room.
-                mgr.floorCount = 2;
-                mgr.curMaxLength = 3;
-                Frames(0.5f);
+                GameObject scene = BeginTrialFloor();
 
                 // The TrialDungeon scene's controller, with the locker and the chest configurer beside it.
                 GameObject floor = new GameObject("TrialDungeon");
@@ -472,13 +479,7 @@ namespace Game.Tests
         {
             using (new StartedGame())
             {
-                GameObject scene = TestPrefab("Dev/TrialFloor");
-                TrialRandomDungeonRuleData.LoadDataBase();
-                TrialRandomDungeonManager mgr = Module<TrialRandomDungeonManager>.Self;
-                mgr.CreateDungeon(1);
-                mgr.floorCount = 2;
-                mgr.curMaxLength = 3;
-                Frames(0.5f);
+                GameObject scene = BeginTrialFloor();
 
                 OverrideDunGen_Room exit = UnityEngine.Object.Instantiate(scene.transform.Find("Exit").GetComponent<OverrideDunGen_Room>());
                 GameObject gate = new GameObject("Gate");

@@ -121,7 +121,7 @@ namespace Game.Tests
                 }
             }
         }
-
+    
         [Fact]
         public void ASeesawStartedWithNoVillagerSeatsTheNearestOneAndTheNextRideBuildsAFreshGame()
         {
@@ -210,7 +210,7 @@ namespace Game.Tests
                 }
             }
         }
-
+    
         [Fact]
         public void RopesThatMissAreUsedUpOneThrowAtATimeAndARoundWithNoCatchPaysNothing()
         {

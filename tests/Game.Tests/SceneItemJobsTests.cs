@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 using Cyrivan;
+using Cyrivan.ArchiveNs;
 using Cyrivan.InputSolutionNs;
 using Cyrivan.NotebookSystem;
 using Cyrivan.ModuleNs;
@@ -134,10 +136,10 @@ namespace Game.Tests
 
                 // A load brings them back (the scene its board); at the site, in front of the board,
                 // the player sets its parts and picks up the work.
-                Singleton<Cyrivan.ArchiveNs.Archive>.Instance.SaveCurPlayer();
+                Singleton<Archive>.Instance.SaveCurPlayer();
                 Object.Destroy(board.gameObject);
                 EngineLoop.Tick(0f);
-                Assert.True(Singleton<Cyrivan.ArchiveNs.Archive>.Instance.LoadCurPlayer());
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
                 board = CreationBoard(boardPos);
                 site = SceneItemManager.Self.GetCreationItem(board.ID);
                 Player.Self.GamePos = site.transform.position - board.transform.forward;
@@ -162,11 +164,11 @@ namespace Game.Tests
             {
                 ScenarioModule.Self.LoadScenario(Scenes.Main);
                 Ticks(2);
-                Singleton<Cyrivan.ArchiveNs.Archive>.Instance.SaveCurPlayer();
-                string path = Cyrivan.ArchiveNs.Archive.CurPlayerPath;
-                System.IO.BinaryReader r = new System.IO.BinaryReader(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(path)));
-                System.IO.MemoryStream file = new System.IO.MemoryStream();
-                System.IO.BinaryWriter w = new System.IO.BinaryWriter(file);
+                Singleton<Archive>.Instance.SaveCurPlayer();
+                string path = Archive.CurPlayerPath;
+                BinaryReader r = new BinaryReader(new MemoryStream(File.ReadAllBytes(path)));
+                MemoryStream file = new MemoryStream();
+                BinaryWriter w = new BinaryWriter(file);
                 w.Write(r.ReadInt32());
                 int count = r.ReadInt32();
                 w.Write(count);
@@ -176,8 +178,8 @@ namespace Game.Tests
                     byte[] part = r.ReadBytes(r.ReadInt32());
                     if (name == typeof(SceneItemManager).FullName)
                     {
-                        System.IO.MemoryStream old = new System.IO.MemoryStream();
-                        System.IO.BinaryWriter o = new System.IO.BinaryWriter(old);
+                        MemoryStream old = new MemoryStream();
+                        BinaryWriter o = new BinaryWriter(old);
                         o.Write(SceneItemConstants.Version_000);
                         o.Write(1);
                         o.Write(true);
@@ -207,9 +209,9 @@ namespace Game.Tests
                     w.Write(part.Length);
                     w.Write(part);
                 }
-                System.IO.File.WriteAllBytes(path, file.ToArray());
+                File.WriteAllBytes(path, file.ToArray());
 
-                Assert.True(Singleton<Cyrivan.ArchiveNs.Archive>.Instance.LoadCurPlayer());
+                Assert.True(Singleton<Archive>.Instance.LoadCurPlayer());
                 SceneItem stop = SceneItemManager.Self.GetSceneItem(SceneItemType.BusStop, 7);
                 Assert.Equal(3, stop.IconStackList.Count);
                 // Each remove that names no icon of the stop takes one chained icon.

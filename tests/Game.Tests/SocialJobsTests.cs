@@ -522,6 +522,18 @@ namespace Game.Tests
             }
         }
 
+        // With favor enough, the player asks Emily out, she agrees, and the date is given up.
+        static void AskEmilyOutAndGiveUp(Screens screens)
+        {
+            EnterMain();
+            FavorManager.Self.GainFavorValue(Emily, 350, false);
+            EGMgr.Self.ShowEngagement(Emily, false);
+            screens.click(0);
+            screens.click(0);
+            EGMgr.Self.CancelEngagement(EGStopType.GiveUp);
+            EngineLoop.Tick(0.02f);
+        }
+
         [Fact]
         public void TheVillagersAskedOutThisWeekStayAskedInASaveWithNoDateOn()
         {
@@ -529,13 +541,7 @@ namespace Game.Tests
             using (new StartedGame())
             using (Screens screens = new Screens())
             {
-                EnterMain();
-                FavorManager.Self.GainFavorValue(Emily, 350, false);
-                EGMgr.Self.ShowEngagement(Emily, false);
-                screens.click(0);
-                screens.click(0);
-                EGMgr.Self.CancelEngagement(EGStopType.GiveUp);
-                EngineLoop.Tick(0.02f);
+                AskEmilyOutAndGiveUp(screens);
                 Assert.Equal(0, EGMgr.Self.GetDateNpcID());
                 Singleton<Archive>.Instance.SaveCurPlayer();
                 save = System.IO.File.ReadAllBytes(Archive.CurPlayerPath);
@@ -556,13 +562,7 @@ namespace Game.Tests
             using (new StartedGame())
             using (Screens screens = new Screens())
             {
-                EnterMain();
-                FavorManager.Self.GainFavorValue(Emily, 350, false);
-                EGMgr.Self.ShowEngagement(Emily, false);
-                screens.click(0);
-                screens.click(0);
-                EGMgr.Self.CancelEngagement(EGStopType.GiveUp);
-                EngineLoop.Tick(0.02f);
+                AskEmilyOutAndGiveUp(screens);
                 Assert.False(EGMgr.Self.CanEngagement(Emily));
                 Ccc.GameMgr.Self.ExitGaming();
                 EngineLoop.Tick(0.02f);
